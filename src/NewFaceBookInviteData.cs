@@ -1,0 +1,10 @@
+public class NewFaceBookInviteData
+{
+	public long total;
+
+	public long each;
+
+	public int max;
+
+	public int invite;
+}
