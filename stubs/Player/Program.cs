@@ -1,7 +1,72 @@
-// The start (stand-in for the engine's player): written by the engine stand-in's issue.
+// The start (stand-in for the engine's player): loads StartScene (or the scene named as the first
+// argument), runs frames at about 30 per second in real time, and reads commands from standard input
+// on a separate thread; they run between frames (see UnityEngine.EngineHost.Command and ScreenTree):
+//   screen | click PATH | call Component.Method [ARG] | type PATH TEXT | open NAME | key NAME |
+//   wait SECONDS | quit
+// Anything else prints an error and the Player goes on. When standard input ends, the Player quits.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
 public static class Program
 {
+    const float FrameTime = 1 / 30f;
+
     public static void Main(string[] args)
     {
+        var commands = new BlockingCollection<string>();
+        var reader = new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) commands.Add(line);
+            commands.CompleteAdding();
+        }) { IsBackground = true };
+
+        EngineHost.LoadFirstScene(args.Length > 0 ? args[0] : "StartScene");
+        reader.Start();
+
+        var clock = Stopwatch.StartNew();
+        double waitUntil = 0, next = 0;
+        while (!EngineHost.QuitRequested)
+        {
+            if (clock.Elapsed.TotalSeconds >= waitUntil)
+            {
+                while (commands.TryTake(out string line))
+                {
+                    string cmd = line.Trim();
+                    if (cmd.Length == 0 || cmd.StartsWith("#")) continue;
+                    Console.WriteLine("> " + cmd);
+                    if (cmd == "quit") { Quit(); return; }
+                    if (cmd.StartsWith("wait"))
+                    {
+                        if (double.TryParse(cmd.Substring(4).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double s))
+                        {
+                            waitUntil = clock.Elapsed.TotalSeconds + s;
+                            break;
+                        }
+                        Console.WriteLine("error: wait SECONDS");
+                        continue;
+                    }
+                    string output = EngineHost.Command(cmd);
+                    if (output != null) Console.WriteLine(output);
+                }
+                if (commands.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) break;
+            }
+            EngineHost.Step(FrameTime);
+            next += FrameTime;
+            double sleep = next - clock.Elapsed.TotalSeconds;
+            if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
+            else next = clock.Elapsed.TotalSeconds;
+        }
+        Quit();
+    }
+
+    static void Quit()
+    {
+        EngineHost.SendApplicationMessage("OnApplicationQuit");
+        Console.Out.Flush();
     }
 }

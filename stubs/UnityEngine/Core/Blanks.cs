@@ -11,6 +11,9 @@
 //    - Sprite, Texture/Texture2D, AudioClip, Material: a blank asset named after the field;
 //    - arrays and List<T> of these, null or empty: ArrayCount (13, a hand of cards) elements
 //      (children named field_0, field_1, ...); of assets: AssetCount (64) blank assets.
+//    On the stand-in's own engine components (Image, ScrollRect, Toggle, ...) only object, transform
+//    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
+//    (a Toggle's group, a target graphic): those are wiring the scene would make.
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null. Blank children
 //    are active. Components on blank children get blanks in turn down to MaxDepth (4) levels below
 //    the scene root or prefab; deeper ones keep their nulls.
@@ -78,6 +81,7 @@ namespace UnityEngine
                 {
                     if (!Serialized(f) || k == typeof(Transform) || k == typeof(RectTransform)) continue;
                     Type ft = f.FieldType;
+                    if (IsEngine(k) && Makeable(ft.IsArray ? ft.GetElementType() : ft) && !typeof(Transform).IsAssignableFrom(ft)) continue;
                     object v = f.GetValue(c);
                     if (ft.IsArray && ft.GetArrayRank() == 1)
                     {

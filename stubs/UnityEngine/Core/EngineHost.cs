@@ -129,7 +129,50 @@ namespace UnityEngine
             return typeCache[name] = found;
         }
 
-        /// <summary>The `screen` tree (see Screen.cs).</summary>
+        /// <summary>The `screen` tree (see ScreenTree.cs).</summary>
         public static string Screen() => ScreenTree.Print();
+
+        /// <summary>Puts an object carrying the game's component of that name into the current scene
+        /// (a root, filled with blanks as a scene's root is).</summary>
+        public static GameObject Open(string name)
+        {
+            Type t = FindComponentType(name);
+            if (t == null) return null;
+            var g = new GameObject(name) { placeholder = true };
+            g.activeFlag = false;
+            Blanks.Fill(g.AddInternal(t));
+            g.SetActive(true);
+            return g;
+        }
+
+        /// <summary>Runs one Player command between frames (see ScreenTree.cs for PATH); returns what to
+        /// print, or null. `wait` and `quit` are the caller's (they pace the frames).</summary>
+        public static string Command(string line)
+        {
+            line = line.Trim();
+            int sp = line.IndexOf(' ');
+            string verb = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            switch (verb)
+            {
+                case "screen": return ScreenTree.Print().TrimEnd('\n');
+                case "click": return rest.Length == 0 ? "error: click PATH" : ScreenTree.Click(rest);
+                case "type":
+                {
+                    int s2 = rest.IndexOf(' ');
+                    return s2 < 0 ? ScreenTree.Type(rest, "") : ScreenTree.Type(rest.Substring(0, s2), rest.Substring(s2 + 1));
+                }
+                case "call":
+                {
+                    int s2 = rest.IndexOf(' ');
+                    return s2 < 0 ? ScreenTree.Call(rest, null) : ScreenTree.Call(rest.Substring(0, s2), rest.Substring(s2 + 1));
+                }
+                case "open": return Open(rest) == null ? "error: no component type " + rest : null;
+                case "key":
+                    if (!Enum.TryParse(rest, true, out KeyCode k)) return "error: no key " + rest;
+                    PressKey(k);
+                    return null;
+                default: return "error: unknown command: " + line;
+            }
+        }
     }
 }

@@ -1,24 +1,169 @@
-// Stand-in for looking at the screen: the Player's `screen` tree of the active objects.
+// Stand-in for looking at and touching the screen (the Player's commands, also usable by tests).
+// The `screen` tree lists the active roots (the scene's and the DontDestroyOnLoad ones) and, indented,
+// their active children that show something: a Text's text ("..."), an InputField's text
+// (input="..."), a Toggle's state ([on]/[off]), and `*` on what can be clicked (a Button, a Toggle or
+// another IPointerClickHandler; `(off)` when not interactable). Subtrees that show nothing are left out.
+// PATH rule: object names from the root joined by '/'; among active siblings of the same name the
+// first is `Name`, the next ones `Name[1]`, `Name[2]`, ... (as the tree prints them). A path that is not
+// found from a root is looked for as the end of any active object's path (so `OkButton` alone works
+// when only one object has that name).
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UnityEngine
 {
     internal static class ScreenTree
     {
+        static IEnumerable<GameObject> Roots() => Life.objects.Where(o => o.Live && o.transform.parentT == null).ToArray();
+
+        static IEnumerable<(GameObject go, string seg)> Children(IEnumerable<GameObject> objs)
+        {
+            var seen = new Dictionary<string, int>();
+            foreach (GameObject g in objs)
+            {
+                seen.TryGetValue(g.objName, out int n);
+                seen[g.objName] = n + 1;
+                yield return (g, n == 0 ? g.objName : g.objName + "[" + n + "]");
+            }
+        }
+        static IEnumerable<GameObject> ActiveChildren(GameObject g) => g.transform.children.Where(c => !c.destroyed && c.go.activeFlag).Select(c => c.go).ToArray();
+
         internal static string Print()
         {
             var sb = new StringBuilder();
-            foreach (GameObject g in Life.objects.Where(o => o.Live && o.transform.parentT == null).ToArray())
-                Node(sb, g, 0);
+            foreach (var (g, seg) in Children(Roots())) Node(sb, g, seg, 0, true);
             return sb.ToString();
         }
 
-        static void Node(StringBuilder sb, GameObject g, int depth)
+        static bool Node(StringBuilder sb, GameObject g, string seg, int depth, bool always)
         {
-            sb.Append(' ', depth * 2).Append(g.objName).Append('\n');
-            foreach (Transform ch in g.transform.children)
-                if (!ch.destroyed && ch.go.activeFlag) Node(sb, ch.go, depth + 1);
+            string info = Info(g);
+            var sub = new StringBuilder();
+            bool any = false;
+            foreach (var (c, s) in Children(ActiveChildren(g))) any |= Node(sub, c, s, depth + 1, false);
+            if (!always && info.Length == 0 && !any) return false;
+            sb.Append(' ', depth * 2).Append(seg).Append(info).Append('\n').Append(sub);
+            return true;
+        }
+
+        static string Quote(string s) => "\"" + (s ?? "").Replace("\n", "\\n") + "\"";
+
+        static string Info(GameObject g)
+        {
+            var sb = new StringBuilder();
+            foreach (Component c in g.components)
+            {
+                if (c.destroyed || (c is Behaviour b && !b.enabled)) continue;
+                if (c is Text t && !string.IsNullOrEmpty(t.text)) sb.Append(' ').Append(Quote(t.text));
+                else if (c is InputField f) sb.Append(" input=").Append(Quote(f.text));
+                if (c is Toggle tg) sb.Append(tg.isOn ? " [on]" : " [off]");
+            }
+            IPointerClickHandler h = g.components.OfType<IPointerClickHandler>().FirstOrDefault(c => !(c is Behaviour b) || b.enabled);
+            if (h != null) sb.Append(h is Selectable s && !s.IsInteractable() ? " *(off)" : " *");
+            return sb.ToString();
+        }
+
+        internal static GameObject Find(string path)
+        {
+            string[] segs = path.Split('/');
+            foreach (var (g, seg) in Children(Roots()))
+            {
+                GameObject hit = Walk(g, seg, segs, 0);
+                if (hit != null) return hit;
+            }
+            // anywhere: the path's end
+            var stack = new Stack<GameObject>(Roots().Reverse());
+            while (stack.Count > 0)
+            {
+                GameObject g = stack.Pop();
+                foreach (var (c, seg) in Children(ActiveChildren(g)))
+                {
+                    GameObject hit = Walk(c, seg, segs, 0);
+                    if (hit != null) return hit;
+                }
+                foreach (GameObject c in ActiveChildren(g).Reverse()) stack.Push(c);
+            }
+            return null;
+        }
+
+        static GameObject Walk(GameObject g, string seg, string[] segs, int i)
+        {
+            if (seg != segs[i]) return null;
+            if (i == segs.Length - 1) return g;
+            foreach (var (c, s) in Children(ActiveChildren(g)))
+            {
+                GameObject hit = Walk(c, s, segs, i + 1);
+                if (hit != null) return hit;
+            }
+            return null;
+        }
+
+        /// <summary>A click: the object's (or its nearest parent's) IPointerClickHandlers.</summary>
+        internal static string Click(string path)
+        {
+            GameObject g = Find(path);
+            if (g == null) return "error: no active object " + path;
+            for (Transform t = g.transform; t != null; t = t.parentT)
+            {
+                var handlers = t.go.components.OfType<IPointerClickHandler>().Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).ToArray();
+                if (handlers.Length == 0) continue;
+                var data = new PointerEventData(null) { pointerPress = t.go, pointerEnter = g };
+                foreach (IPointerClickHandler h in handlers)
+                    try { h.OnPointerClick(data); } catch (Exception e) { Life.Report(e); }
+                return null;
+            }
+            return "error: nothing to click on " + path;
+        }
+
+        internal static string Type(string path, string text)
+        {
+            GameObject g = Find(path);
+            InputField f = g?.components.OfType<InputField>().FirstOrDefault(c => !c.destroyed);
+            if (f == null) return "error: no active input field " + path;
+            try { f.text = text; f.onEndEdit.Invoke(f.text); } catch (Exception e) { Life.Report(e); }
+            return null;
+        }
+
+        /// <summary>`call Component.Method [ARG]`: the last made active component of that type name.</summary>
+        internal static string Call(string target, string arg)
+        {
+            int dot = target.LastIndexOf('.');
+            if (dot <= 0) return "error: call Component.Method [ARG]";
+            string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
+            Component comp = Life.objects.Where(o => o.Live).SelectMany(o => o.components)
+                .LastOrDefault(c => !c.destroyed && c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled));
+            if (comp == null) return "error: no active " + typeName;
+            int argc = arg == null ? 0 : 1;
+            MethodInfo m = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argc);
+            if (m == null) return "error: " + typeName + " has no public " + method + " taking " + argc + " argument(s)";
+            object[] args = argc == 0 ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+            try
+            {
+                object r = m.Invoke(comp, args);
+                if (r is System.Collections.IEnumerator e && comp is MonoBehaviour mb) mb.StartCoroutine(e);
+            }
+            catch (TargetInvocationException e) { Life.Report(e.InnerException); }
+            catch (Exception e) { return "error: " + e.Message; }
+            return null;
+        }
+
+        static object Convert(string arg, System.Type t)
+        {
+            if (t == typeof(string)) return arg;
+            if (t.IsEnum) return Enum.Parse(t, arg, true);
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                GameObject g = Find(arg);
+                if (g == null) { g = new GameObject(arg); Object.Destroy(g); }
+                return t == typeof(GameObject) ? g : (object)g.GetComponent(t);
+            }
+            return System.Convert.ChangeType(arg, t, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
