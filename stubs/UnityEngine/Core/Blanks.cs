@@ -15,7 +15,8 @@
 //    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
 //    (a Toggle's group, a target graphic): those are wiring the scene would make.
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null. Blank children
-//    are active. Components on blank children get blanks in turn down to MaxDepth (4) levels below
+//    are active, but for those carrying one of the game's popups (a class derived from its `Popup`):
+//    these start hidden, as a scene's popups do until shown. Components on blank children get blanks in turn down to MaxDepth (4) levels below
 //    the scene root or prefab; deeper ones keep their nulls.
 // R2 Lookups on a placeholder object (a scene root, a prefab, a blank, or a copy of one; never an
 //    object the code made with `new GameObject`):
@@ -65,9 +66,16 @@ namespace UnityEngine
             {
                 Component c = g.AddInternal(component);
                 Fill(c);
+                if (IsPopup(component)) return g;
             }
             g.SetActive(true);
             return g;
+        }
+
+        static bool IsPopup(Type t)
+        {
+            for (Type k = t; k != null; k = k.BaseType) if (k.Name == "Popup" && !IsEngine(k)) return true;
+            return false;
         }
 
         static bool Serialized(FieldInfo f) => !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
