@@ -43,7 +43,7 @@ public class Card : IComparable {
 	public short getRank() { return rank; }
 	public short getSuit() { return suit; }
 
-	int IComparable.CompareTo(Object obj)
+	int IComparable.CompareTo(object obj)
 	{
 		Card c = (Card)obj;
 

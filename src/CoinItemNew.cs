@@ -1,6 +1,5 @@
 using UnityEngine;
 using BestHTTP.JSON;
-using com.zaldetia.capsa;
 using UnityEngine.UI;
 
 /// <summary>

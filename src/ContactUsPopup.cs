@@ -30,8 +30,8 @@ public class ContactUsPopup : Popup {
         // until the reply arrives.
         ServerManager.Instance.SendProtocol(new GetCSInfo(OnGetCSInfo));
 
-        title.text = StringDataManager.GetString(Constant.POPUPS, "CONTACT US");
-        info.text = StringDataManager.GetString(Constant.POPUPS, "CONTACT US INFO");
+        title.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "CONTACT US");
+        info.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "CONTACT US INFO");
     }
 
     public void OnGetCSInfo(GetCSInfoData data)

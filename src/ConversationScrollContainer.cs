@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using Manager;
-using DrasariaUtil;
 
 /// <summary>
 /// Holds one page of emoticon buttons; the buttons come from the prefab's children rather than

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using com.zaldetia.capsa;
 
 /// <summary>
 /// Exchanges diamonds for coins in steps of 100 diamonds.

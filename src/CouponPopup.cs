@@ -23,8 +23,8 @@ public class CouponPopup : Popup {
     {
         base.Show();
         inputField.text = string.Empty;
-        title.text = StringDataManager.GetString(Constant.POPUPS, "COUPON");
-        enterCode.text = StringDataManager.GetString(Constant.POPUPS, "COUPON CODE");
+        title.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "COUPON");
+        enterCode.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "COUPON CODE");
     }
     public override void Hide()
     {

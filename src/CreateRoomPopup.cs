@@ -99,12 +99,12 @@ public class CreateRoomPopup : Popup {
         missionOffText.text = StringDataManager.GetString("OTHER", "OFF").ToUpper();
         speedNormalText.text = StringDataManager.GetString("OTHER", "REGULAR");
         speedFastText.text = StringDataManager.GetString("OTHER", "FAST");
-        TitleText.text = StringDataManager.GetString(Constant.POPUPS, "CREATEROOM_TITLE");
-        PrivateRoomText.text = StringDataManager.GetString(Constant.POPUPS, "CREATEROOM_PRIVATEROOM");
-        CardValueText.text = StringDataManager.GetString(Constant.POPUPS, "CREATEROOM_CARDVALUE");
-        MissionText.text = StringDataManager.GetString(Constant.POPUPS, "CREATEROOM_MISSION");
-        CreateText.text = StringDataManager.GetString(Constant.POPUPS, "CREATEROOM_CREATE");
-        SpeedText.text = StringDataManager.GetString(Constant.POPUPS, "CREATEROOM_PLAYSPEED");
+        TitleText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "CREATEROOM_TITLE");
+        PrivateRoomText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "CREATEROOM_PRIVATEROOM");
+        CardValueText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "CREATEROOM_CARDVALUE");
+        MissionText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "CREATEROOM_MISSION");
+        CreateText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "CREATEROOM_CREATE");
+        SpeedText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "CREATEROOM_PLAYSPEED");
     }
 
     /// <summary>
@@ -264,7 +264,7 @@ public class CreateRoomPopup : Popup {
     public void CreateButton_Click()
     {
         SoundManager.instance.PlayButtonSound();
-        PopupManager.Instance.ShowLoadingPopup(StringDataManager.GetString(Constant.OTHER, "ENTERING"));
+        PopupManager.Instance.ShowLoadingPopup(StringDataManager.GetString(StringDataManager.Category.OTHER, "ENTERING"));
         Debug.Log(privateRoom);
         ISFSObject parameters = new SFSObject();
         parameters.PutLong("BaseBet", bet);

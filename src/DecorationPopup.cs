@@ -8,7 +8,6 @@ using Sfs2X.Entities.Data;
 using DrasariaUtil;
 using System.Collections.Generic;
 
-using Manager;
 
 /// <summary>
 /// Popup for picking a decoration and buying it for the player at SeatIndex, or for every occupied
@@ -47,13 +46,13 @@ public class DecorationPopup : Popup
 
 	private void SetupString()
 	{
-		RecentText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.DECORATION_RECENT);
-		ItemText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.DECORATION_ITEM);
-		PetText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.DECORATION_PET);
-		FoodText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.DECORATION_FOOD);
-		GiftText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.DECORATION_GIFT);
-		GiveText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.RESTRICT_OK);
-		AllText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.TO_ALL);
+		RecentText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.DECORATION_RECENT);
+		ItemText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.DECORATION_ITEM);
+		PetText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.DECORATION_PET);
+		FoodText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.DECORATION_FOOD);
+		GiftText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.DECORATION_GIFT);
+		GiveText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.RESTRICT_OK);
+		AllText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.TO_ALL);
 
 		if (StringDataManager.ActiveLanguages == Languages.CN)
 		{
@@ -167,13 +166,13 @@ public class DecorationPopup : Popup
 		SelectedItemPrice.text = DecorationDataManager.Data[ID].Price.ToString();
 		if (SeatIndex == 0)
 		{
-			Message.text = StringDataManager.GetString(GSTATEKEY.NOTIFICATION, NKEY.CONFIRM_BUY_DECO);
+			Message.text = StringDataManager.GetString(StringDataManager.Category.NOTIFICATION, NKEY.CONFIRM_BUY_DECO);
 
 		}
 		else
 		{
 			// The format string takes the receiving player's displayed name as its argument.
-			Message.text = string.Format(StringDataManager.GetString(GSTATEKEY.NOTIFICATION, NKEY.CONFIRM_BUY_DECO_TO_FRIEND), RoomScene.Instance.Players[SeatIndex].NameLabel.text);
+			Message.text = string.Format(StringDataManager.GetString(StringDataManager.Category.NOTIFICATION, NKEY.CONFIRM_BUY_DECO_TO_FRIEND), RoomScene.Instance.Players[SeatIndex].NameLabel.text);
 		}
 
 	}
@@ -201,7 +200,7 @@ public class DecorationPopup : Popup
 		}
 		else
 		{
-			PopupManager.Instance.ShowNotificationPopup(StringDataManager.GetString(GSTATEKEY.NOTIFICATION, NKEY.NO_COIN_TO_BUY));
+			PopupManager.Instance.ShowNotificationPopup(StringDataManager.GetString(StringDataManager.Category.NOTIFICATION, NKEY.NO_COIN_TO_BUY));
 		}
 	}
 
@@ -238,7 +237,7 @@ public class DecorationPopup : Popup
 		}
 		else
 		{
-			PopupManager.Instance.ShowNotificationPopup(StringDataManager.GetString(GSTATEKEY.NOTIFICATION, NKEY.NO_COIN_TO_BUY));
+			PopupManager.Instance.ShowNotificationPopup(StringDataManager.GetString(StringDataManager.Category.NOTIFICATION, NKEY.NO_COIN_TO_BUY));
 		}
 	}
 }

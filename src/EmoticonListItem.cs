@@ -3,8 +3,6 @@ using UnityEngine.UI;
 
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using Manager;
-using DrasariaUtil;
 
 /// <summary>
 /// One emoticon button; the ID decides the kind: 1000 and below is an icon, above 1000 is a text

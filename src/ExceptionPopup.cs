@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Sfs2X.Requests;
 using Sfs2X.Entities.Data;
 
-using DrasariaUtil;
 
 public class ExceptionPopup : Popup {
     [SerializeField] Text titleText;

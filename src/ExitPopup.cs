@@ -18,9 +18,9 @@ public class ExitPopup : Popup
 
 	public void SetupString()
 	{
-		DescriptionText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.EXIT_DESC);
-		ExitButtonText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.EXIT_BTN);
-		CancelButtonText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.EXIT_CANCEL);
+		DescriptionText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.EXIT_DESC);
+		ExitButtonText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.EXIT_BTN);
+		CancelButtonText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.EXIT_CANCEL);
 	}
 
 	public override void Show()

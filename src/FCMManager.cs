@@ -26,7 +26,7 @@ public class FCMManager : MonoBehaviour
     /// </summary>
     public void Subscribe() {
         FirebaseMessaging.Subscribe ("ALL");
-        if (StringDataManager.ActiveLanguages == Languages.ENG) {
+        if (StringDataManager.ActiveLanguages == Languages.EN) {
             FirebaseMessaging.Subscribe ("ENG");
             FirebaseMessaging.Unsubscribe ("IND");
             FirebaseMessaging.Unsubscribe ("CHN");

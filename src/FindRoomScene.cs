@@ -200,7 +200,7 @@ public class FindRoomScene : Scene
 			// throwing.
 			for(int i = 0; i < RoomTypeManager.Data.Count; i++) 
 			{
-				if(RoomTypeManager.Data[i].type == RoomType.Type.BasicPlus) 
+				if(RoomTypeManager.Data[i].type == RoomType.Type.Beginner) 
 				{
 					if(i < rCnt.Length) 
 						b = b + rCnt[i];

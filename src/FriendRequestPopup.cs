@@ -203,7 +203,7 @@ public class FriendRequestPopup : Popup
 			else
 			{
 				// Falls back to a gender default when the download returns no texture or fails.
-				if(data.Gender == Gender.Man)
+				if(data.Gender == GenderType.Male)
 					Photo.texture = SpriteResourceManager.Instance.profileManImage;
 				else
 					Photo.texture = SpriteResourceManager.Instance.profileWomanImage;
@@ -211,7 +211,7 @@ public class FriendRequestPopup : Popup
 		}
 		else
 		{
-			if(data.Gender == Gender.Man)
+			if(data.Gender == GenderType.Male)
 				Photo.texture = SpriteResourceManager.Instance.profileManImage;
 			else
 				Photo.texture = SpriteResourceManager.Instance.profileWomanImage;

@@ -125,7 +125,7 @@ public class GetFriendRequestPopup : Popup
 			}
 			else
 			{
-				if(data.Gender == Gender.Man)
+				if(data.Gender == GenderType.Male)
 					Photo.texture = SpriteResourceManager.Instance.profileManImage;
 				else
 					Photo.texture = SpriteResourceManager.Instance.profileWomanImage;
@@ -133,7 +133,7 @@ public class GetFriendRequestPopup : Popup
 		}
 		else
 		{
-			if(data.Gender == Gender.Man)
+			if(data.Gender == GenderType.Male)
 				Photo.texture = SpriteResourceManager.Instance.profileManImage;
 			else
 				Photo.texture = SpriteResourceManager.Instance.profileWomanImage;

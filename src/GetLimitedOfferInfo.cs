@@ -114,7 +114,7 @@ public class GetLimitedOfferInfo : ProtocolBase
         {
 
             string activeLimitedOffer = string.Empty;
-            if (StringDataManager.ActiveLanguages == LanguageType.English)
+            if (StringDataManager.ActiveLanguages == Languages.EN)
             { activeLimitedOffer = "There is no available limited offer now."; }
             else {
                 activeLimitedOffer = "Saat ini tidak ada limited offer yang tersedia.";

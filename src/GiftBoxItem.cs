@@ -188,7 +188,7 @@ public class GiftBoxItem : MonoBehaviour
             }
             else
             {
-                if (Gender == GenderType.Man)
+                if (Gender == GenderType.Male)
                 {
                     Photo.texture = SpriteResourceManager.Instance.profileManImage;
                 }
@@ -220,7 +220,7 @@ public class GiftBoxItem : MonoBehaviour
                 texture.LoadImage(WebServer.texture.EncodeToJPG(100));
                 Photo.texture = texture;
             }
-            else if (Gender == GenderType.Man)
+            else if (Gender == GenderType.Male)
             {
                 Photo.texture = SpriteResourceManager.Instance.profileManImage;
             }
@@ -231,7 +231,7 @@ public class GiftBoxItem : MonoBehaviour
         }
         else
         {
-            if (Gender == GenderType.Man)
+            if (Gender == GenderType.Male)
             {
                 Photo.texture = SpriteResourceManager.Instance.profileManImage;
             }

@@ -55,7 +55,7 @@ public class GiftFriendObject : MonoBehaviour
 		_giftToFriendPopup = giftToFriendPopup;
 		_playerID = playerID;
 		friendsName.text = nickname;
-		if (gender == GenderType.Man)
+		if (gender == GenderType.Male)
 		{
 			Photo.texture = SpriteResourceManager.Instance.profileManImage;
 		}

@@ -193,7 +193,7 @@ public class InboxPopup : Popup
             {
                 // No texture or a download error both fall back to the default picture for the
                 // sender's gender, anything not Man getting the woman image.
-                if (data.Gender == (int)PlayerGender.Man)
+                if (data.Gender == (int)GenderType.Male)
                 {
                     Photo.material.mainTexture = SpriteResourceManager.Instance.profileManImage;
                 }
@@ -205,7 +205,7 @@ public class InboxPopup : Popup
         }
         else
         {
-            if (data.Gender == (int)PlayerGender.Man)
+            if (data.Gender == (int)GenderType.Male)
             {
                 Photo.material.mainTexture = SpriteResourceManager.Instance.profileManImage;
             }

@@ -552,7 +552,7 @@ public class MainMenuScene : Scene
         playNowMoneyText.text = GlobalVariables.selectedPlayNowData.BetText;
 
         // Set Image to meet the right Betbase level
-        if (GlobalVariables.selectedPlayNowData.type == RoomType.Type.Normal)
+        if (GlobalVariables.selectedPlayNowData.type == RoomType.Type.Beginner)
         {
             PlayNowGirlImage.sprite = girlRes1;
             playNowMoneyText.color = Color.yellow;

@@ -53,7 +53,7 @@ public class MessageItem : UnityEngine.MonoBehaviour
 		if (data.SenderID == 0) {
 			this.Photo.texture = this._sprDiamond_admin_img;
 		} else {
-			if (this.Gender == GenderType.MALE) {
+			if (this.Gender == GenderType.Male) {
 				this.Photo.texture = this._sprProfile_man;
 			} else {
 				this.Photo.texture = this._sprProfile_woman;
@@ -112,7 +112,7 @@ public class MessageItem : UnityEngine.MonoBehaviour
 		UnityEngine.WWW WebServer = new UnityEngine.WWW (photoURL);
 		yield return WebServer;
 		if (!string.IsNullOrEmpty (WebServer.error)) {
-			if (this.Gender == GenderType.MALE) {
+			if (this.Gender == GenderType.Male) {
 				this.Photo.texture = this._sprProfile_man;
 			} else {
 				this.Photo.texture = this._sprProfile_woman;
@@ -121,7 +121,7 @@ public class MessageItem : UnityEngine.MonoBehaviour
 			UnityEngine.Texture2D texture = new UnityEngine.Texture2D (1, 1, UnityEngine.TextureFormat.ARGB32, false);
 			UnityEngine.ImageConversion.LoadImage (texture, UnityEngine.ImageConversion.EncodeToJPG (WebServer.texture, 100));
 			this.Photo.texture = texture;
-		} else if (this.Gender == GenderType.MALE) {
+		} else if (this.Gender == GenderType.Male) {
 			this.Photo.texture = this._sprProfile_man;
 		} else {
 			this.Photo.texture = this._sprProfile_woman;

@@ -36,9 +36,9 @@ public class NeedFacebookSignInPopup : Popup
 
 	private void SetupString()
 	{
-		title.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.NEED_FB_SIGNIN);
-		contentText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.FB_SIGNIN_CONTENT);
-		warningText.text = StringDataManager.GetString(GSTATEKEY.POPUPS, PKEY.FB_SIGNIN_WARNING);
+		title.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.NEED_FB_SIGNIN);
+		contentText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.FB_SIGNIN_CONTENT);
+		warningText.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, PKEY.FB_SIGNIN_WARNING);
 
 		if (StringDataManager.ActiveLanguages == Languages.CN)
 		{

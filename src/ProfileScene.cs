@@ -424,7 +424,7 @@ public class ProfileScene : Scene {
 		}
 		else
 		{
-			if (this.data.Gender == Gender.Male)
+			if (this.data.Gender == GenderType.Male)
 			{
 				this.Photo.texture = SpriteResourceManager.Instance.profileManImage;
 			}
@@ -528,7 +528,7 @@ public class ProfileScene : Scene {
         }
         else
         {
-			if (this.data.Gender == Gender.Male)
+			if (this.data.Gender == GenderType.Male)
 			{
 				this.Photo.texture = SpriteResourceManager.Instance.profileManImage;
 			}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using GameEnum;
 
 /// <summary>
 /// Invitation popup. It shows the sender's level, room options and photo, and hides itself after 15

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using GameEnum;
 
 /// <summary>
 /// Invitation popup variant that adds a league frame, hides levels of 100 and above, and skips the

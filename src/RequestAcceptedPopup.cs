@@ -66,7 +66,7 @@ public class RequestAcceptedPopup : Popup
             else
             {
                 // A failed download or a missing texture falls back to the gender default image.
-                if(playerGender == GenderType.MALE)
+                if(playerGender == GenderType.Male)
                     Photo.texture = SpriteResourceManager.Instance.profileManImage;
                 else
                     Photo.texture = SpriteResourceManager.Instance.profileWomanImage;
@@ -74,7 +74,7 @@ public class RequestAcceptedPopup : Popup
         }
         else
         {
-            if (playerGender == GenderType.MALE)
+            if (playerGender == GenderType.Male)
                 Photo.texture = SpriteResourceManager.Instance.profileManImage;
             else
                 Photo.texture = SpriteResourceManager.Instance.profileWomanImage;

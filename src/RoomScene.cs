@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Sfs2X.Requests;
 using DG.Tweening;
 using DG.Tweening.Core;
-using NewVersion.CommonScripts.DataManager;
 
 public class RoomScene : MonoBehaviour
 {

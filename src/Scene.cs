@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.U2D;
 using UnityEngine.UI;
-using NewVersion.CommonScripts.DataManager;
 
 public class Scene : MonoBehaviour
 {

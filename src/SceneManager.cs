@@ -1,5 +1,4 @@
 using UnityEngine;
-using NewVersion.CommonScripts.DataManager;
 
 /// <summary>
 /// Lazily created singleton that tracks current and previous scene names around Unity's loader.
@@ -84,5 +83,10 @@ public class SceneManager
     public static string GetActiveSceneName()
     {
         return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+    }
+
+    public static UnityEngine.SceneManagement.Scene GetActiveScene()
+    {
+        return UnityEngine.SceneManagement.SceneManager.GetActiveScene();
     }
 }

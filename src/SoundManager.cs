@@ -49,7 +49,7 @@ public class SoundManager : MonoBehaviour {
 		Play (channel, Resources.Load<AudioClip> ("Sounds/"+channel +"/" + filename), true, _volume * v);
 	}
 
-	public void Play (Channel channel, AudioClip audioClip, bool stopPrev, float v = 1.0f) {
+	public void Play (Channel channel, AudioClip audioClip, bool stopPrev = true, float v = 1.0f) {
 		if (audioClip == null)
 			return;
 

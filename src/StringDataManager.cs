@@ -113,4 +113,16 @@ public class StringDataManager
     {
         Instance.loadData(Languages.EN);
     }
+
+    /// <summary>
+    /// Category names of the string tables, for the first argument of GetString.
+    /// </summary>
+    public static class Category
+    {
+        public const string PROPERTY = "PROPERTY";
+        public const string POPUPS = "POPUPS";
+        public const string OTHER = "OTHER";
+        public const string STORE = "STORE";
+        public const string NOTIFICATION = "NOTIFICATION";
+    }
 }

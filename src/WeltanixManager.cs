@@ -1,7 +1,6 @@
 using UnityEngine;
 using BestHTTP.JSON;
 using Newtonsoft.Json;
-using com.zaldetia.capsa;
 
 /// <summary>
 /// Bridge to an external Android payment plugin reached through the Unity player activity.

@@ -1,0 +1,43 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// The daily spin paid with diamonds. The reply has the same shape as GetSpinResult's.
+/// </summary>
+public class UsePremiumSpin : ProtocolBase
+{
+    UnityAction<GetSpinResultData> callBack;
+    UnityAction<string> errorCallBack;
+
+    public UsePremiumSpin(UnityAction<GetSpinResultData> cb, UnityAction<string> errorCb)
+    {
+        SendObject = new JObject(
+           new JProperty("Action", "UsePremiumSpin"),
+           new JProperty("Token", PlayerPrefs.GetString("CapsaSaveData"))
+        );
+
+        callBack = cb;
+        errorCallBack = errorCb;
+    }
+
+    public override void OnResponse(string json)
+    {
+        var data = JsonConvert.DeserializeObject<GetSpinResultData>(json);
+        if (callBack != null)
+        {
+            callBack(data);
+            callBack = null;
+        }
+    }
+
+    public override void OnError(string json)
+    {
+        Debug.Log(json);
+        if (errorCallBack != null)
+        {
+            errorCallBack(json);
+        }
+    }
+}
