@@ -1,15 +1,10 @@
 using UnityEngine;
-using SimpleJSON;
 using Newtonsoft.Json.Linq;
 using Facebook.Unity;
 using System.Collections.Generic;
 using System.Text;
-using com.adjust.sdk;
 using UnityEngine.UI;
-using PaymentIQ.Models;
-using ServerModels;
 using DG.Tweening;
-using WebViewForms;
 
 
 /// <summary>

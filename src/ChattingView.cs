@@ -3,13 +3,11 @@ using System.Collections;
 using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
-using SampleClassLibrary;
 
 /// <summary>
 /// Support chat panel for the VIP lounge. Opening it loads the newest history page, then asks for

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BestHTTP.JSON;
 using com.zaldetia.capsa;
 using UnityEngine.UI;
 

@@ -1,13 +1,9 @@
 using System;
 using UnityEngine.UI;
 using UnityEngine;
-using Sfs2X.Logging;
 using Sfs2X.Entities.Data;
-using Sfs2X.Util;
 using Sfs2X.Core;
-using Sfs2X.Util.Config;
 using Newtonsoft.Json.Linq;
-using Facebook;
 using Facebook.Unity;
 
 /// <summary>

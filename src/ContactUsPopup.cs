@@ -4,12 +4,8 @@ using UnityEngine;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Requests;
-using Sfs2X.Util;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities;
-using ExitGames.Client.Photon;
-using Sfs2X.Logging;
-using Sample.Scripts.Root;
 
 /// <summary>
 /// Shows support contact details fetched from the server each time the popup opens.

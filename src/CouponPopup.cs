@@ -3,12 +3,8 @@ using UnityEngine;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Requests;
-using Sfs2X.Util;
 using Sfs2X.Entities.Data;
-using Sample.Scripts.Root;
 using Sfs2X.Entities;
-using ExitGames.Client.Photon;
-using Sfs2X.Logging;
 
 /// <summary>
 /// Lets the player redeem a coupon code and adds coin rewards to the local balance.

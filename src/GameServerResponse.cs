@@ -6,7 +6,6 @@ using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using Sfs2X.Util;
 using System.Collections;
 using DG.Tweening;
 using UnityEngine.SceneManagement;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 /// <summary>
 /// Popup for a league promotion that shows either the promotion prize or, when there is no prize,

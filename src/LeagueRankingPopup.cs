@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Ranking popup with three tabs; only one panel is shown at a time and the inactive tabs are

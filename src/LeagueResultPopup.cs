@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 /// <summary>
 /// Popup for the end of season, choosing one of the maintained, promoted or relegated layouts from

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Security.Cryptography;
 using System.Text;
-using SBaseLib;
 
 public class NewWebViewPopup : Popup 
 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections;
 using Newtonsoft.Json;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class PlayerObject : MonoBehaviour
 {

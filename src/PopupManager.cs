@@ -6,10 +6,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 using DG.Tweening;
 using Sfs2X.Entities.Data;
-using Sfs2X.Util;
 using Newtonsoft.Json;
 
 /// <summary>

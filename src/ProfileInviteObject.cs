@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using Sfs2X.Core;
-using Sfs2X.Util;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
 
 public class ProfileInviteObject : MonoBehaviour {

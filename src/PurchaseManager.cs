@@ -1,5 +1,4 @@
 using System;
-using SA.Android.Vending.Billing;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Sfs2X.Util;
 using Sfs2X.Entities.Data;
 using System;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BestHTTP.JSON;
 using Newtonsoft.Json;
 using com.zaldetia.capsa;
 

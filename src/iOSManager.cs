@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Runtime.InteropServices;
 using System;
-using BestHTTP.JSON;
 
 /// <summary>
 /// Bridge to native iOS code for in-app purchases, image pickers, SMS and email; native code calls
