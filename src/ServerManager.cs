@@ -217,16 +217,17 @@ public class ServerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the server addresses from the GetVersion reply.
+    /// Takes the server addresses from the GetVersion reply: a web address is its Url followed by
+    /// the path in extrainfo; the master server's extrainfo is its zone.
     /// </summary>
     public void GetUrlInfo(string json)
     {
         GetVersionData data = JsonConvert.DeserializeObject<GetVersionData>(json);
         ServerAddressInfo info = data.serverAddressInfo;
 
-        gameDataServerUrl = info.webApi.Url + "/" + info.webApi.extrainfo;
-        contentServerUrl = info.contentServer.Url + "/" + info.contentServer.extrainfo;
-        _3rdPartyPaymentUrl = info._3rdPartyPayment.Url + "/" + info._3rdPartyPayment.extrainfo;
+        gameDataServerUrl = info.webApi.Url + info.webApi.extrainfo;
+        contentServerUrl = info.contentServer.Url + info.contentServer.extrainfo;
+        _3rdPartyPaymentUrl = info._3rdPartyPayment.Url + info._3rdPartyPayment.extrainfo;
         masterServerHost = info.masterServer.address;
         masterServerPort = info.masterServer.port;
         zone = info.masterServer.extrainfo;
