@@ -3,12 +3,8 @@ using UnityEngine;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Requests;
-using Sfs2X.Util;
 using Sfs2X.Entities.Data;
-using Sample.Scripts.Root;
 using Sfs2X.Entities;
-using ExitGames.Client.Photon;
-using Sfs2X.Logging;
 
 /// <summary>
 /// Lets the player redeem a coupon code and adds coin rewards to the local balance.
@@ -23,8 +19,8 @@ public class CouponPopup : Popup {
     {
         base.Show();
         inputField.text = string.Empty;
-        title.text = StringDataManager.GetString(Constant.POPUPS, "COUPON");
-        enterCode.text = StringDataManager.GetString(Constant.POPUPS, "COUPON CODE");
+        title.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "COUPON");
+        enterCode.text = StringDataManager.GetString(StringDataManager.Category.POPUPS, "COUPON CODE");
     }
     public override void Hide()
     {
