@@ -1,7 +1,25 @@
-// The servers' stand-in: written by its issue.
+// Stand-in for the game's servers (web API, lobby and game SmartFox servers) on 127.0.0.1.
+// Usage: GameServer [--http PORT] [--sfs PORT]   (0 or absent = a free port)
+// Prints one line "READY http=<port> sfs=<port>" once listening; runs until stdin closes or it is
+// killed.
+using System;
+using GameServerStandIn;
+
 public static class Program
 {
     public static void Main(string[] args)
     {
+        int http = 0, sfs = 0;
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "--http") http = int.Parse(args[++i]);
+            else if (args[i] == "--sfs") sfs = int.Parse(args[++i]);
+        }
+        var host = new GameServerHost();
+        var ports = host.Start(http, sfs);
+        Console.WriteLine($"READY http={ports.http} sfs={ports.sfs}");
+        Console.Out.Flush();
+        while (Console.In.ReadLine() != null) { }
+        host.Stop();
     }
 }

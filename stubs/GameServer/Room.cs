@@ -1,0 +1,324 @@
+// Stand-in for a game server's table: seats, the countdown, the deal of 13 cards to each seat, the
+// arranging time, the hands taken (or the time-out) and the results, in the formats that
+// GameServerResponse parses. The card rules are not written again: a person's rows are ranked by
+// the combination ranks the client itself sends with its hand (UserDeckCombo), a computer player's
+// rows count as plain high cards, and equal ranks are decided plainly by the sum of card values.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServerStandIn
+{
+    public enum Phase { Wait, Countdown, Play, Result }
+
+    public class Seat
+    {
+        public Player Player; public Conn Conn;
+        public bool Waiting, Done, LeaveAfter, Salah, TimedOut, InRoom;
+        public string[] Cards, Hand; public int[] Combo;
+        public long TableCoins;
+        public int Mission, MissionObtain;
+    }
+
+    public class Room
+    {
+        public int Id, Grade = -1, BotsToAdd, Round, T;
+        public long BaseBet, Pot;
+        public bool Mission, Fast, Vip, Tournament;
+        public Player Creator;
+        public Phase Phase = Phase.Wait;
+        public readonly Seat[] Seats = new Seat[4];
+        string[] lastTotal = Enumerable.Repeat(Empty, 4).ToArray();
+        const string Empty = "-1:0:0:-1:0:0:0:0";
+        static readonly Random rng = new Random();
+        const int Rounds = 3; // a tournament's rounds
+
+        public int Free => Seats.Count(s => s == null);
+        public bool HasHumans => Seats.Any(s => s != null && !s.Player.Bot);
+        public Seat SeatOf(Player p) => Seats.FirstOrDefault(s => s?.Player == p);
+        int ArrangeTime => Fast ? 30 : 60;
+
+        /// <summary>The client's PlayingStatus value by name (its own enum), else a plain number.</summary>
+        static int Status(string name, int plain)
+        {
+            var t = typeof(Encrypt).Assembly.GetType(name.StartsWith("T_") ? "TournamentPlayingStatus" : "PlayingStatus");
+            name = name.StartsWith("T_") ? name.Substring(2) : name;
+            return t != null && Enum.TryParse(t, name, out var v) ? Convert.ToInt32(v) : plain;
+        }
+
+        int PlayingStatus => Phase switch
+        {
+            Phase.Wait => Status("WAIT_START_GAME", 1),
+            Phase.Countdown => Status("COUNTDOWN_START_GAME", 2),
+            Phase.Play => Status("GAME_PLAY", 4),
+            _ => Status("RESULT", 6),
+        };
+
+        public void FillWithBots(int upTo, State st)
+        {
+            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).Take(Math.Max(0, upTo - Seats.Count(s => s != null))))
+                Sit(b, null, null);
+        }
+
+        public void Sit(Player p, Conn c, SfsServer srv)
+        {
+            var seat = SeatOf(p);
+            if (seat == null)
+            {
+                int i = Array.IndexOf(Seats, null);
+                seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
+                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
+                if (srv != null) Broadcast("UserEnterRoom", EnterInfo(seat, i), p);
+            }
+            seat.Conn = c;
+            if (c != null && BotsToAdd > 0)
+            {
+                // The stand-in seats computer players beside the first person, so a game can start.
+                var st = srv.State;
+                foreach (var b in st.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
+                BotsToAdd = 0;
+            }
+        }
+
+        P EnterInfo(Seat s, int index) => new P()
+            .O("UserData", new P().I("user_id", s.Player.Id).L("Coins", s.Player.Coins).S("nick", s.Player.Nick).I("Gender", s.Player.Gender)
+                .I("Lvl", s.Player.Level).I("DecoID", s.Player.Decorations.LastOrDefault() - (s.Player.Decorations.Count == 0 ? 1 : 0)).L("TableCoins", s.TableCoins))
+            .I("SeatIndex", index).B("isWaitNextGame", s.Waiting).B("IsTournament", Tournament).B("CanInvitePlayer", !Tournament && Free > 0);
+
+        public void Stand(Player p, SfsServer srv)
+        {
+            int i = Array.FindIndex(Seats, s => s?.Player == p);
+            if (i < 0) return;
+            Seats[i] = null;
+            Broadcast("UserLeaveRoom", new P().I("user_id", p.Id).B("IsTournament", Tournament).L("TournamentAddPot", 0));
+            if (!HasHumans) Phase = Phase.Wait;
+        }
+
+        /// <summary>The client has loaded its room scene (it asked for CurrentRoomInfo).</summary>
+        public void Ready(Conn c, SfsServer srv) { var s = SeatOf(c.Player); if (s != null) s.InRoom = true; }
+
+        public void Broadcast(string cmd, P p, Player except = null)
+        {
+            foreach (var s in Seats) if (s?.Conn != null && s.Player != except) s.Conn.Ext(cmd, p, Id);
+        }
+
+        public P Info(bool reconnect)
+        {
+            var o = new P().I("PlayingStatus", PlayingStatus).B("IsReconnect", reconnect).L("BaseBet", BaseBet).B("IsVip", Vip).B("FastRoom", Fast)
+                .B("HasMission", Mission).B("IsTournament", Tournament).I("TournamentGrade", Grade).L("PotCoins", Pot)
+                .I("TournamentCurrentRound", Round).L("TournamentCurrentCardValue", BaseBet);
+            for (int i = 0; i < 4; i++)
+            {
+                var s = Seats[i]; var q = s?.Player;
+                o.O(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
+                    .L("TableCoins", s?.TableCoins ?? 0).S("nick", q?.Nick ?? "").I("Gender", q?.Gender ?? 0).I("Lvl", q?.Level ?? 0)
+                    .L("Exp", q?.Exp ?? 0).I("DecoID", q == null || q.Decorations.Count == 0 ? -1 : q.Decorations.Last())
+                    .B("CanInvitePlayer", !Tournament && Free > 0).I("VipGrade", q?.VipGrade ?? 0));
+            }
+            return o;
+        }
+
+        public P GameInfo(Player p)
+        {
+            var s = SeatOf(p); int mine = Array.IndexOf(Seats, s);
+            var o = new P().I("MySeat", mine).B("IsPlayingGame", s?.Done ?? false).SA("MyCards", s?.Hand ?? s?.Cards ?? new string[0])
+                .B("HasMission", Mission).I("CurrMission", s?.Mission ?? 0).I("MissionObtain", s?.MissionObtain ?? 0)
+                .SA("LastTotalResult", lastTotal).B("IsTournament", Tournament).L("ServerTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())
+                .I("Time", Phase == Phase.Play ? Math.Max(0, T) : 0).I("LastResultID", 0).I("PlayingStatus", PlayingStatus)
+                .I("TournamentCurrentRound", Round).L("TournamentCurrentBaseBet", BaseBet).L("TournamentCurrentCardValue", BaseBet)
+                .L("TableCoins", s?.TableCoins ?? 0).L("MyCoins", p.Coins);
+            for (int i = 0; i < 4; i++)
+            {
+                var q = Seats[i];
+                var seat = new P().I("user_id", q?.Player.Id ?? -1).S("PlayerStatus", q == null ? "EMPTY" : q.Waiting ? "WAIT_OTHER_PLAYER" : q.Done ? "PLAYING_DONE" : "PLAYING");
+                o.O("Seat" + i, seat).O(i.ToString(), seat);
+            }
+            return o;
+        }
+
+        public P ReadyInfo() => new P().SA("ReadyPlayer", Seats.Select(s => s == null || s.Waiting ? "-1:0" : s.Player.Id + ":" + (s.Done ? 1 : 0)));
+
+        /// <summary>A person's hand: the 13 card ids (back, middle, front rows) and the rows' combination ranks.</summary>
+        public void Submit(Player p, int[] deck, int[] combo, SfsServer srv)
+        {
+            var s = SeatOf(p);
+            if (s == null || Phase != Phase.Play || s.Cards == null || s.Waiting) return;
+            var names = deck.Select(CardName).ToArray();
+            bool same = names.Length == 13 && names.All(n => n != null) && names.OrderBy(n => n).SequenceEqual(s.Cards.OrderBy(n => n));
+            s.Hand = same ? names : s.Cards;
+            s.Salah = !same;
+            s.Combo = combo.Length == 3 ? combo : new[] { 0, 0, 0 };
+            s.Done = true;
+            Broadcast("ReadyInfo", ReadyInfo());
+        }
+
+        /// <summary>A card id of the client's PlayingCards enum as its code ("S6"), or null.</summary>
+        static string CardName(int id)
+        {
+            var t = typeof(Encrypt).Assembly.GetType("PlayingCards");
+            return t != null && Enum.IsDefined(t, id) ? Enum.GetName(t, id) : null;
+        }
+
+        static readonly string[] Suits = { "D", "C", "H", "S" };
+        static int Value(string card) { int r = int.Parse(card.Substring(1)); return r == 1 ? 14 : r; }
+
+        /// <summary>One second of the table's life.</summary>
+        public void Second(SfsServer srv, State st)
+        {
+            if (!HasHumans) return;
+            switch (Phase)
+            {
+                case Phase.Wait:
+                    if (Seats.Any(s => s != null && !s.Player.Bot && s.InRoom) && Seats.Count(s => s != null) >= 2)
+                    {
+                        Phase = Phase.Countdown; T = 10;
+                        foreach (var s in Seats.Where(s => s != null)) { s.Waiting = false; s.Done = false; s.Salah = false; s.TimedOut = false; s.Hand = s.Cards = null; }
+                        if (Tournament) { Round++; Broadcast("WaitForNextRound", RoundInfo()); }
+                    }
+                    else if (Seats.Count(s => s != null) < 2) Broadcast("WaitForOtherUser", new P());
+                    break;
+                case Phase.Countdown:
+                    Broadcast("CountdownStartGame", new P().I("Time", T));
+                    if (--T < 0) Deal();
+                    break;
+                case Phase.Play:
+                    Broadcast("CountdownPlayGameWeb", new P().I("Time", Math.Max(0, T)));
+                    foreach (var s in Seats.Where(s => s != null && s.Player.Bot && !s.Done && s.Cards != null))
+                        if (ArrangeTime - T >= 3 + s.Player.Id % 5) { BotHand(s); Broadcast("ReadyInfo", ReadyInfo()); }
+                    if (Seats.All(s => s == null || s.Waiting || s.Done) || T <= -5) Results(srv);
+                    T--;
+                    break;
+                case Phase.Result:
+                    if (--T > 0) break;
+                    EndHand(srv);
+                    break;
+            }
+        }
+
+        P RoundInfo() => new P().I("TournamentCurrentRound", Round).L("TournamentCurrentBaseBet", BaseBet)
+            .L("TournamentCurrentCardValue", BaseBet).L("PotCoins", Pot);
+
+        void Deal()
+        {
+            var deck = Suits.SelectMany(s => Enumerable.Range(1, 13).Select(r => s + r)).OrderBy(_ => rng.Next()).ToList();
+            int k = 0;
+            foreach (var s in Seats.Where(s => s != null))
+            {
+                s.Cards = deck.Skip(13 * k++).Take(13).ToArray();
+                if (Mission) { s.Mission = 1 + rng.Next(9); s.MissionObtain = 2; }
+                if (s.Conn == null) continue;
+                s.Conn.Ext("ShuffleCard", new P().SA("Cards", s.Cards), Id);
+                if (Mission) s.Conn.Ext("Mission", new P().I("MissionID", s.Mission).I("MissionObtain", s.MissionObtain), Id);
+                s.Conn.Ext("CountdownPlayGame", new P().L("ServerTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()).I("Time", ArrangeTime), Id);
+            }
+            Phase = Phase.Play; T = ArrangeTime;
+        }
+
+        /// <summary>A computer player lays its cards out plainly: highest five at the back, lowest three in front.</summary>
+        static void BotHand(Seat s)
+        {
+            s.Hand = s.Cards.OrderByDescending(Value).ToArray();
+            s.Combo = new[] { 0, 0, 0 };
+            s.Done = true;
+        }
+
+        static string[] Row(Seat s, int row) => row == 0 ? s.Hand.Take(5).ToArray() : row == 1 ? s.Hand.Skip(5).Take(5).ToArray() : s.Hand.Skip(10).ToArray();
+        // Combination rank of a row (back 0, middle 1, front 2); the client sends them front first.
+        static int ComboOf(Seat s, int row) => s.Combo[2 - row];
+        static (int, int) Strength(Seat s, int row) => s.Salah ? (-1, 0) : (ComboOf(s, row), Row(s, row).Sum(Value));
+
+        static int Compare(Seat a, Seat b, int row) => Strength(a, row).CompareTo(Strength(b, row));
+
+        void Results(SfsServer srv)
+        {
+            var playing = Seats.Where(s => s != null && !s.Waiting && s.Cards != null).ToList();
+            foreach (var s in playing.Where(s => !s.Done))
+            {
+                // The time ran out: a person's cards stay as dealt and count as set wrongly.
+                if (s.Player.Bot) BotHand(s);
+                else { s.Hand = s.Cards; s.Combo = new[] { 0, 0, 0 }; s.Salah = true; s.TimedOut = true; s.Done = true; }
+            }
+            var units = playing.ToDictionary(s => s, s => 0);
+            for (int a = 0; a < playing.Count; a++)
+                for (int b = a + 1; b < playing.Count; b++)
+                    for (int row = 0; row < 3; row++)
+                    {
+                        int c = Compare(playing[a], playing[b], row);
+                        units[playing[a]] += Math.Sign(c); units[playing[b]] -= Math.Sign(c);
+                    }
+
+            // Rounds as the client reads them: the first player against each other, back row first.
+            var round = new List<string>();
+            var A = playing[0];
+            for (int row = 0; row < 3; row++)
+                foreach (var B in playing.Skip(1))
+                {
+                    int c = Compare(A, B, row);
+                    var winner = c >= 0 ? A : B;
+                    round.Add(string.Join(":", row, A.Player.Id, B.Player.Id, c > 0 ? 1 : 2, 0, Math.Sign(c) * BaseBet,
+                        Cards(A, row), Digits(A, row), Cards(B, row), Digits(B, row), ComboOf(winner, row), 0));
+                }
+
+            var total = new string[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var s = Seats[i];
+                if (s == null || !playing.Contains(s)) { total[i] = Empty; continue; }
+                var p = s.Player;
+                long money = units[s] * BaseBet;
+                long before = Tournament ? s.TableCoins : p.Coins;
+                long after = Math.Max(0, before + money);
+                money = after - before;
+                if (Tournament) s.TableCoins = after; else p.Coins = after;
+                p.Played++; p.Exp += money > 0 ? 20 : 10; if (money > 0) { p.Wins++; p.MostWin = Math.Max(p.MostWin, money); }
+                p.LeaguePoint += Math.Max(0, units[s]) * 10;
+                bool up = false;
+                while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; }
+                total[i] = string.Join(":", p.Id, money, s.Salah ? 1 : 0, -1, after, 0, up ? 1 : 0, p.Level, Math.Max(0, units[s]) * 10);
+            }
+            lastTotal = total;
+            foreach (var s in Seats.Where(s => s?.Conn != null))
+                s.Conn.Ext("GameResult", new P().SA("RoundResult", round).SA("TotalResult", total).B("TimeoutSalahSusun", s.TimedOut), Id);
+            Phase = Phase.Result; T = 8;
+        }
+
+        static string Cards(Seat s, int row) => string.Concat(Row(s, row).Select(c => (s.Salah ? "B" : c) + "."));
+
+        /// <summary>A row's combination rank as the digits the client splits (back may take two digits, front one).</summary>
+        static string Digits(Seat s, int row)
+        {
+            int back = ComboOf(s, 0), v = ComboOf(s, row);
+            if (row == 2 || (row == 1 && back < 10)) v = Math.Min(9, v);
+            return Math.Max(0, v).ToString();
+        }
+
+        void EndHand(SfsServer srv)
+        {
+            Phase = Phase.Wait;
+            if (Tournament && Round >= Rounds)
+            {
+                var best = Seats.Where(s => s != null).OrderByDescending(s => s.TableCoins).First();
+                foreach (var s in Seats.Where(s => s?.Conn != null).ToList())
+                {
+                    if (s == best) { s.Player.Coins += s.TableCoins; s.Player.LeaguePoint += 100; s.Conn.Ext("TournamentWin", new P().L("TournamentTotalWin", s.TableCoins).L("TournamentRankPoint", 100), Id); }
+                    else s.Conn.Ext("TournamentFailLeave", new P(), Id);
+                }
+                for (int i = 0; i < 4; i++) Seats[i] = null;
+                srv.Closed(this);
+                return;
+            }
+            foreach (var s in Seats.Where(s => s != null).ToList())
+            {
+                long left = Tournament ? s.TableCoins : s.Player.Coins;
+                bool broke = left < (Tournament ? 1 : BaseBet * 5);
+                if (broke && s.Conn != null) s.Conn.Ext("BankruptLeave", new P(), Id);
+                if (broke && s.Player.Bot) s.Player.Coins = 5000000;
+                if (s.LeaveAfter || (broke && s.Conn != null))
+                {
+                    if (s.Conn != null) s.Conn.Ext("RequestLeaveRoom", new P().B("RequestResult", true), Id);
+                    Stand(s.Player, srv);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,513 @@
+// Stand-in for the game's lobby ("master") and game SmartFox servers: one TCP port on 127.0.0.1
+// for both, one JSON line per message (COMMON.md contract 3; SFSObject values as [typeCode, value]).
+// The lobby answers the extension commands that MasterServerResponse parses (rooms, friends,
+// invitations, customer service chat); a room seats plain computer players beside a person, deals,
+// times the arranging and sends the results in the formats GameServerResponse parses.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServerStandIn
+{
+    /// <summary>Builds an SFSObject in its wire form: key -> [typeCode, value].</summary>
+    public class P
+    {
+        public readonly JObject J = new JObject();
+        P Put(string k, string code, JToken v) { J[k] = new JArray(code, v); return this; }
+        public P I(string k, int v) => Put(k, "i", v);
+        public P L(string k, long v) => Put(k, "l", v);
+        public P B(string k, bool v) => Put(k, "b", v);
+        public P S(string k, string v) => Put(k, "s", v ?? "");
+        public P SA(string k, IEnumerable<string> v) => Put(k, "s[]", new JArray(v));
+        public P IA(string k, IEnumerable<int> v) => Put(k, "i[]", new JArray(v));
+        public P O(string k, P v) => Put(k, "o", v.J);
+        public P A(string k, IEnumerable<P> v) => Put(k, "a", new JArray(v.Select(x => new JArray("o", x.J))));
+        public P Err(string code, string en, string id, string cn) => S("ErrorCode", code).SA("ErrorMessage", new[] { en, id, cn });
+
+        /// <summary>The plain value of `k` in a wire SFSObject, or null.</summary>
+        public static JToken V(JObject o, string k) => (o?[k] as JArray)?[1];
+        public static int Int(JObject o, string k, int d = 0) => V(o, k) is JToken t && t.Type != JTokenType.Null ? (int)t : d;
+        public static long Long(JObject o, string k) => V(o, k) is JToken t && t.Type != JTokenType.Null ? (long)t : 0;
+        public static bool Bool(JObject o, string k) => V(o, k) is JToken t && t.Type == JTokenType.Boolean && (bool)t;
+        public static string Str(JObject o, string k) => V(o, k)?.ToString();
+        public static int[] Ints(JObject o, string k) => (V(o, k) as JArray)?.Select(x => (int)x).ToArray() ?? new int[0];
+    }
+
+    public class Conn
+    {
+        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room;
+        public void Send(JObject m)
+        {
+            try { lock (this) { W.Write(m.ToString(Formatting.None) + "\n"); W.Flush(); } } catch { }
+        }
+        public void Ext(string cmd, P p, int room = -1) =>
+            Send(new JObject(new JProperty("t", "ext"), new JProperty("cmd", cmd), new JProperty("params", p.J), new JProperty("room", room)));
+    }
+
+    public partial class SfsServer
+    {
+        readonly State st;
+        TcpListener listener;
+        readonly List<Conn> conns = new List<Conn>();
+        readonly Dictionary<int, Room> rooms = new Dictionary<int, Room>();
+        int nextRoom = 1;
+        volatile bool running;
+        public int Port { get; private set; }
+        public string Address => "127.0.0.1:" + Port;
+
+        public SfsServer(State state) { st = state; }
+        public State State => st;
+
+        public int Start(int port)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            running = true;
+            new Thread(Accept) { IsBackground = true, Name = "standin-sfs" }.Start();
+            new Thread(Clock) { IsBackground = true, Name = "standin-rooms" }.Start();
+            return Port;
+        }
+
+        public void Stop()
+        {
+            running = false;
+            try { listener?.Stop(); } catch { }
+            lock (st.Lock) foreach (var c in conns.ToList()) c.Tcp.Close();
+        }
+
+        void Accept()
+        {
+            while (running)
+            {
+                TcpClient tcp;
+                try { tcp = listener.AcceptTcpClient(); } catch { return; }
+                var c = new Conn { Tcp = tcp, W = new StreamWriter(tcp.GetStream(), new UTF8Encoding(false)) };
+                lock (st.Lock) conns.Add(c);
+                new Thread(() => Read(c)) { IsBackground = true }.Start();
+            }
+        }
+
+        void Read(Conn c)
+        {
+            try
+            {
+                var r = new StreamReader(c.Tcp.GetStream(), Encoding.UTF8);
+                string line;
+                while ((line = r.ReadLine()) != null)
+                {
+                    if (line.Trim().Length == 0) continue;
+                    JObject m;
+                    try { m = JObject.Parse(line); } catch { continue; }
+                    lock (st.Lock)
+                    {
+                        try { Handle(c, m); }
+                        catch (Exception e) { Console.Error.WriteLine("sfs: " + e); }
+                    }
+                }
+            }
+            catch { }
+            lock (st.Lock) Drop(c);
+        }
+
+        void Drop(Conn c)
+        {
+            if (!conns.Remove(c)) return;
+            if (c.Room != null) Leave(c, c.Room);
+            if (c.Player != null && !conns.Any(o => o.Player == c.Player)) c.Player.Online = false;
+            try { c.Tcp.Close(); } catch { }
+        }
+
+        /// <summary>The lobby connection of a player, if signed in.</summary>
+        Conn Lobby(Player p) => conns.LastOrDefault(c => c.Player == p && c.Room == null) ?? conns.LastOrDefault(c => c.Player == p);
+
+        /// <summary>Sends a server announcement to everyone in the lobby.</summary>
+        public void Announce(string text)
+        {
+            lock (st.Lock) foreach (var c in conns.Where(c => c.Player != null)) c.Ext("ServerAnnouncement", new P().S("msg", text));
+        }
+
+        void Handle(Conn c, JObject m)
+        {
+            string t = (string)m["t"];
+            var prm = m["params"] as JObject ?? new JObject();
+            switch (t)
+            {
+                case "login": Login(c, (string)m["zone"], (string)m["user"], (string)m["pass"], prm); break;
+                case "logout":
+                    if (c.Room != null) Leave(c, c.Room);
+                    c.Send(new JObject(new JProperty("t", "logout")));
+                    break;
+                case "join": Join(c, m["room"]); break;
+                case "leave": if (c.Room != null) Leave(c, c.Room); break;
+                case "ext":
+                    if (c.Player == null) return;
+                    string cmd = (string)m["cmd"];
+                    if (c.Room != null && RoomCommand(c, c.Room, cmd, prm)) return;
+                    LobbyCommand(c, cmd, prm);
+                    break;
+            }
+        }
+
+        void Login(Conn c, string zone, string user, string pass, JObject prm)
+        {
+            // The player is found by the web token (in the params, the password or the user name),
+            // else by the player id as user name.
+            string token = P.Str(prm, "Token") ?? P.Str(prm, "token");
+            var p = st.ByToken(token) ?? st.ByToken(pass) ?? st.ByToken(user)
+                ?? (int.TryParse(user, out var id) ? st.ById(id) : null);
+            if (p == null || p.Bot)
+            {
+                c.Send(new JObject(new JProperty("t", "loginError"), new JProperty("code", 2), new JProperty("message", "Unknown player")));
+                return;
+            }
+            if (p.Blocked)
+            {
+                c.Send(new JObject(new JProperty("t", "loginError"), new JProperty("code", 207), new JProperty("message", "This account is blocked.")));
+                return;
+            }
+            // A second sign-in in the same zone pushes the older connection out.
+            foreach (var old in conns.Where(o => o != c && o.Player == p && o.Zone == (zone ?? "") && o.Room == null).ToList())
+            {
+                old.Ext("DuplicateLogin", new P().I("user_id", p.Id));
+                try { old.Tcp.Close(); } catch { }
+            }
+            c.Player = p; c.Zone = zone ?? ""; p.Online = true;
+            var info = new P().I("user_id", p.Id).S("nick", p.Nick).L("Coins", p.Coins).I("Gender", p.Gender).I("Lvl", p.Level)
+                .L("Exp", p.Exp).L("TotalDiamond", p.Diamonds).I("TotalFriends", p.Friends.Count).B("IsGuest", p.LoginType == "Guest")
+                .S("ServerTime", DateTime.UtcNow.ToString("o"));
+            c.Send(new JObject(new JProperty("t", "login"), new JProperty("user", p.Nick), new JProperty("id", p.Id), new JProperty("params", info.J)));
+            // Pending friend requests are pushed on sign-in, as they would be when they arrive.
+            foreach (var from in p.FriendRequests.Select(st.ById).Where(o => o != null))
+                c.Ext("GetFriendRequest", new P().I("user_id", from.Id).S("nick", from.Nick));
+        }
+
+        // ---------------- lobby ----------------
+
+        static readonly long[][] Bets = { new long[] { 500, 1000, 2000 }, new long[] { 5000, 10000, 20000 }, new long[] { 50000, 100000, 200000 } };
+        static long MinHand(long bet) => bet * (bet == 500 ? 10 : 20);
+
+        void LobbyCommand(Conn c, string cmd, JObject prm)
+        {
+            var p = c.Player;
+            switch (cmd)
+            {
+                case "KeepAlive": c.Ext("KeepAlive", new P().L("Time", Now)); break;
+                case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now)); break;
+                case "getHotTime":
+                    c.Ext("getHotTime", new P().B("isHotTime", false).I("HotTimeRewardTimes", 0).I("HotTimeTaxReduce", 0).I("HotTimeCurrent", 0).L("HotTimeTimeleft", 0));
+                    break;
+                case "GetAllRoomParams":
+                    {
+                        int id = 0, recommended = 1;
+                        var lists = Bets.Select(level => level.Select(bet =>
+                        {
+                            id++;
+                            if (p.Coins >= MinHand(bet)) recommended = id;
+                            return new P().I("Id", id).L("BaseBet", bet).L("MinHandCoin", MinHand(bet));
+                        }).ToList()).ToList();
+                        c.Ext("GetAllRoomParams", new P().A("BeginnerRoom", lists[0]).A("ExpertRoom", lists[1]).A("MasterRoom", lists[2]).I("RecomandedRoom", recommended));
+                        break;
+                    }
+                case "PlayNow":
+                case "CreateRoom":
+                    {
+                        long bet = P.Long(prm, "BaseBet");
+                        if (bet <= 0) bet = 500;
+                        if (p.Coins < MinHand(bet))
+                        {
+                            c.Ext("RoomToEnter", new P().Err("E301", "You do not have enough coins for this table.", "Koin Anda tidak cukup untuk meja ini.", "你的金币不足以进入此桌。"));
+                            break;
+                        }
+                        bool mission = P.Bool(prm, "HasMission"), fast = P.Bool(prm, "FastRoom");
+                        Room room = cmd == "PlayNow"
+                            ? rooms.Values.FirstOrDefault(r => !r.Vip && !r.Tournament && r.BaseBet == bet && r.Mission == mission && r.Fast == fast && r.Free > 0)
+                            : null;
+                        room ??= NewRoom(bet, mission, fast, P.Bool(prm, "IsVip"), false, cmd == "PlayNow" ? 3 : 1, p);
+                        c.Ext("RoomToEnter", new P().I("RoomKey", room.Id).S("GameServerAddress", Address).B("IsTournament", false).B("RoomNotLikeRequest", false));
+                        break;
+                    }
+                case "JoinTournament":
+                    {
+                        int grade = P.Int(prm, "TournamentGrade");
+                        long fee = 10000L * (grade + 1);
+                        if (p.Coins < fee)
+                        {
+                            c.Ext("RoomToEnter", new P().Err("E301", "You do not have enough coins for the tournament.", "Koin Anda tidak cukup untuk turnamen.", "你的金币不足以参加锦标赛。"));
+                            break;
+                        }
+                        var room = rooms.Values.FirstOrDefault(r => r.Tournament && r.Grade == grade && r.Free > 0 && r.Phase == Phase.Wait)
+                            ?? NewRoom(1000L * (grade + 1), false, false, false, true, 3, null);
+                        room.Grade = grade;
+                        c.Ext("RoomToEnter", new P().I("RoomKey", room.Id).S("GameServerAddress", Address).B("IsTournament", true).B("RoomNotLikeRequest", false));
+                        break;
+                    }
+                case "FindRoom":
+                    {
+                        long bet = P.Long(prm, "BaseBet");
+                        int mission = P.Int(prm, "MissionType", -1), speed = P.Int(prm, "SearchSpeedType", -1);
+                        // Two tables of computer players are always open at the asked stake.
+                        while (rooms.Values.Count(r => r.BaseBet == bet && !r.Tournament && !r.Vip) < 2)
+                        {
+                            var r = NewRoom(bet, mission == 1, speed == 1, false, false, 0, null);
+                            r.FillWithBots(2, st);
+                        }
+                        var list = rooms.Values.Where(r => r.BaseBet == bet && !r.Tournament && !r.Vip
+                            && (mission < 0 || r.Mission == (mission == 1)) && (speed < 0 || r.Fast == (speed == 1))).Select(TableInfo).ToList();
+                        c.Ext("FindRoom", new P().A("RoomList", list));
+                        break;
+                    }
+                case "ExitFindRoom": break;
+                case "CheckIsInGameRoom":
+                    {
+                        var room = rooms.Values.FirstOrDefault(r => r.Seats.Any(s => s?.Player == p));
+                        c.Ext("CheckIsInGameRoom", new P().I("RoomKey", room?.Id ?? -1).S("GameServerAddress", Address).B("IsTournament", room?.Tournament ?? false));
+                        break;
+                    }
+                case "ListMyFriends":
+                    {
+                        var o = new P(); int i = 0;
+                        foreach (var f in p.Friends.Select(st.ById).Where(x => x != null))
+                            o.O((i++).ToString(), new P().I("user_id", f.Id).S("nick", f.Nick).B("IsOnline", f.Online || f.Bot).B("IsPlayingGame", InRoom(f)));
+                        c.Ext("ListMyFriends", o);
+                        break;
+                    }
+                case "SearchUser":
+                    {
+                        var f = st.ByNick(P.Str(prm, "nick") ?? "");
+                        c.Ext("SearchUser", new P().I("user_id", f?.Id ?? -1).S("nick", f?.Nick).B("IsOnline", f != null && (f.Online || f.Bot)).B("IsPlayingGame", f != null && InRoom(f)));
+                        break;
+                    }
+                case "AddFriendRequest":
+                    {
+                        var f = st.ById(P.Int(prm, "user_id", P.Int(prm, "TargetID")));
+                        if (f != null && f != p && !p.Friends.Contains(f.Id) && !f.BlockList.Contains(p.Id))
+                        {
+                            if (f.Bot) { MakeFriends(p, f); c.Ext("ApprovedFriendRequest", FriendInfo(f)); }
+                            else if (!f.FriendRequests.Contains(p.Id))
+                            {
+                                f.FriendRequests.Add(p.Id);
+                                if (f.Online) Lobby(f)?.Ext("GetFriendRequest", new P().I("user_id", p.Id).S("nick", p.Nick));
+                            }
+                        }
+                        c.Ext("AddFriendRequest", new P().I("user_id", f?.Id ?? -1).B("IsSuccess", f != null));
+                        break;
+                    }
+                case "ResultFriendRequest":
+                case "AcceptAllFriendRequest":
+                    {
+                        var ids = cmd == "AcceptAllFriendRequest" ? p.FriendRequests.ToList() : new List<int> { P.Int(prm, "user_id") };
+                        bool approved = cmd == "AcceptAllFriendRequest" || P.Bool(prm, "IsApproved");
+                        foreach (var f in ids.Select(st.ById).Where(x => x != null))
+                        {
+                            p.FriendRequests.Remove(f.Id);
+                            if (!approved) continue;
+                            MakeFriends(p, f);
+                            if (f.Online) Lobby(f)?.Ext("ApprovedFriendRequest", FriendInfo(p));
+                        }
+                        c.Ext(cmd, new P().B("IsApproved", approved).I("TotalFriends", p.Friends.Count));
+                        break;
+                    }
+                case "DeleteFriend":
+                    {
+                        var f = st.ById(P.Int(prm, "user_id", P.Int(prm, "TargetID")));
+                        if (f != null) { p.Friends.Remove(f.Id); f.Friends.Remove(p.Id); }
+                        c.Ext("DeleteFriend", new P().I("user_id", f?.Id ?? -1).I("TotalFriends", p.Friends.Count));
+                        break;
+                    }
+                case "InviteGetUsers":
+                    {
+                        bool friendsOnly = P.Bool(prm, "FriendRoomOnly");
+                        var users = st.Players.Values.Where(o => o != p && (o.Online || o.Bot) && !InRoom(o) && (!friendsOnly || p.Friends.Contains(o.Id))).Take(20).ToList();
+                        var o = new P().IA("UserList", users.Select(u => u.Id));
+                        foreach (var u in users) o.O(u.Id.ToString(), FriendInfo(u).B("IsTournament", false));
+                        c.Ext("InviteGetUsers", o);
+                        break;
+                    }
+                case "InviteToGame":
+                    {
+                        var f = st.ById(P.Int(prm, "user_id"));
+                        rooms.TryGetValue(P.Int(prm, "RoomKey"), out var room);
+                        if (f == null || room == null) break;
+                        if (f.Bot) { if (room.Free > 0 && !room.Seats.Any(s => s?.Player == f)) room.Sit(f, null, this); break; }
+                        if (f.BlockList.Contains(p.Id) || !f.Online) break;
+                        Lobby(f)?.Ext("InviteToGame", FriendInfo(p).I("RoomKey", room.Id).S("GameServerAddress", Address).L("BaseBet", room.BaseBet)
+                            .B("HasMission", room.Mission).B("FastRoom", room.Fast).B("IsVip", room.Vip).B("IsFriend", f.Friends.Contains(p.Id))
+                            .B("IsTournament", room.Tournament).I("TournamentGrade", room.Grade));
+                        break;
+                    }
+                case "ClientCSServiceStatus":
+                    c.Ext(cmd, new P().I("cs_service_stage", 1).S("cs_service_message", "Customer service is open.").L("last_case_number", p.Id).B("has_record", cs.ContainsKey(p.Id)));
+                    break;
+                case "ClientCSHistory":
+                    c.Ext(cmd, new P().A("msgs", Cs(p)));
+                    break;
+                case "ClientCSReadCheck":
+                    c.Ext(cmd, new P().B("has_new", false).L("last_msg_id", Cs(p).Count));
+                    break;
+                case "ClientCSChat":
+                    {
+                        var list = Cs(p);
+                        var msg = CsMessage(list.Count + 1, p.Id, p.Nick, P.Str(prm, "msg"));
+                        list.Add(msg);
+                        c.Ext(cmd, new P().O("msg", msg));
+                        // The stand-in's game master answers every message once, plainly.
+                        var reply = CsMessage(list.Count + 1, 0, "game_master", "Thank you, your message has been received.");
+                        list.Add(reply);
+                        c.Ext(cmd, new P().O("msg", reply));
+                        break;
+                    }
+                default:
+                    Console.Error.WriteLine("sfs: unknown lobby command " + cmd);
+                    break;
+            }
+        }
+
+        readonly Dictionary<int, List<P>> cs = new Dictionary<int, List<P>>();
+        List<P> Cs(Player p) => cs.TryGetValue(p.Id, out var l) ? l : cs[p.Id] = new List<P>();
+        static P CsMessage(long id, int sender, string nick, string text) => new P().L("msg_id", id).I("sender_user_id", sender)
+            .S("sender", nick).S("msg", text).S("created_at", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss")).B("game_master", sender == 0);
+
+        void MakeFriends(Player a, Player b)
+        {
+            if (!a.Friends.Contains(b.Id)) a.Friends.Add(b.Id);
+            if (!b.Friends.Contains(a.Id)) b.Friends.Add(a.Id);
+        }
+
+        P FriendInfo(Player f) => new P().I("user_id", f.Id).S("nick", f.Nick).I("Gender", f.Gender).I("Lvl", f.Level)
+            .I("LeagueGrade", State.Grade(f)).I("LeagueDivision", State.Division(f));
+
+        bool InRoom(Player p) => rooms.Values.Any(r => r.HasHumans && r.Seats.Any(s => s?.Player == p));
+
+        P TableInfo(Room r)
+        {
+            var o = new P().S("GameServerAddress", Address).I("RoomKey", r.Id).L("BaseBet", r.BaseBet).B("HasMission", r.Mission)
+                .B("FastRoom", r.Fast).B("IsPlayingGame", r.Phase != Phase.Wait).B("IsVip", r.Vip);
+            for (int i = 0; i < 4; i++)
+            {
+                var q = r.Seats[i]?.Player; string n = (i + 1).ToString();
+                o.I("UserSeat" + n, q?.Id ?? -1).S("NicknameSeat" + n, q?.Nick ?? "").I("GenderSeat" + n, q?.Gender ?? 0).I("LevelSeat" + n, q?.Level ?? 0)
+                    .I("VipGrade" + n, q?.VipGrade ?? 0).I("LeagueGrade" + n, q == null ? 0 : State.Grade(q)).I("LeagueDivision" + n, q == null ? 0 : State.Division(q));
+            }
+            return o;
+        }
+
+        static long Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+
+        Room NewRoom(long bet, bool mission, bool fast, bool vip, bool tournament, int bots, Player creator)
+        {
+            var r = new Room { Id = nextRoom++, BaseBet = bet, Mission = mission, Fast = fast, Vip = vip, Tournament = tournament, BotsToAdd = bots, Creator = creator };
+            rooms[r.Id] = r;
+            return r;
+        }
+
+        // ---------------- game server side ----------------
+
+        void Join(Conn c, JToken which)
+        {
+            if (c.Player == null) return;
+            Room room = null;
+            if (which != null && int.TryParse(which.ToString(), out var id)) rooms.TryGetValue(id, out room);
+            room ??= rooms.Values.FirstOrDefault(r => r.Id.ToString() == which?.ToString());
+            if (room == null || (room.Free == 0 && !room.Seats.Any(s => s?.Player == c.Player)))
+            {
+                c.Send(new JObject(new JProperty("t", "roomJoinError"), new JProperty("code", 20), new JProperty("message", "Room is not available")));
+                c.Ext("JoinRoom", new P().Err("E302", "This table is no longer available.", "Meja ini sudah tidak tersedia.", "此桌已不可用。"));
+                return;
+            }
+            if (c.Room != null && c.Room != room) Leave(c, c.Room);
+            c.Room = room;
+            c.Send(new JObject(new JProperty("t", "roomJoin"), new JProperty("room", new JObject(new JProperty("id", room.Id), new JProperty("name", room.Id.ToString())))));
+            room.Sit(c.Player, c, this);
+            c.Ext("RoomInfo", room.Info(false), room.Id);
+        }
+
+        void Leave(Conn c, Room room)
+        {
+            c.Room = null;
+            room.Stand(c.Player, this);
+            if (!room.HasHumans && room.Phase != Phase.Wait) room.Phase = Phase.Wait;
+            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) rooms.Remove(room.Id);
+        }
+
+        /// <summary>Commands sent inside a room; false when the lobby should take it.</summary>
+        bool RoomCommand(Conn c, Room room, string cmd, JObject prm)
+        {
+            var p = c.Player;
+            switch (cmd)
+            {
+                case "CurrentRoomInfo": room.Ready(c, this); c.Ext("CurrentRoomInfo", room.Info(false), room.Id); return true;
+                case "CurrentGameInfo": c.Ext("CurrentGameInfo", room.GameInfo(p), room.Id); return true;
+                case "GameReady": room.Submit(p, P.Ints(prm, "UserMakeDeck"), P.Ints(prm, "UserDeckCombo"), this); return true;
+                case "ResortDeck":
+                    {
+                        var s = room.SeatOf(p);
+                        if (s?.Cards != null) { s.Done = false; room.Broadcast("ReadyInfo", room.ReadyInfo()); c.Ext("ResortCard", new P().SA("Cards", s.Cards), room.Id); }
+                        return true;
+                    }
+                case "SendRoomMessage":
+                    room.Broadcast("GetRoomMessage", new P().I("SenderID", p.Id).S("nick", p.Nick).S("Time", DateTime.Now.ToString("HH:mm")).S("msg", P.Str(prm, "msg")));
+                    return true;
+                case "SendRoomExpresion":
+                    room.Broadcast("GetRoomExpresion", new P().I("SenderID", p.Id).I("ExpresionID", P.Int(prm, "ExpresionID")));
+                    return true;
+                case "BuyDeco":
+                    {
+                        var to = P.Ints(prm, "UserList"); long price = 1000L * Math.Max(1, to.Length);
+                        if (p.Coins < price)
+                        {
+                            c.Ext("BuyDeco", new P().Err("E301", "You do not have enough coins.", "Koin Anda tidak cukup.", "你的金币不足。"), room.Id);
+                            return true;
+                        }
+                        p.Coins -= price;
+                        foreach (var q in to.Select(st.ById).Where(x => x != null)) q.Decorations.Add(P.Int(prm, "DecoID"));
+                        room.Broadcast("GetDeco", new P().I("DecoID", P.Int(prm, "DecoID")).I("SenderID", p.Id).IA("UserList", to).L("Coins", p.Coins));
+                        return true;
+                    }
+                case "RequestLeaveRoom":
+                    {
+                        // Leaving is granted at once outside a hand; during a hand the seat is given up
+                        // when the hand ends.
+                        bool now = room.Phase != Phase.Play;
+                        if (!now) room.SeatOf(p).LeaveAfter = true;
+                        c.Ext("RequestLeaveRoom", new P().B("RequestResult", now), room.Id);
+                        return true;
+                    }
+                case "KeepAlive": c.Ext("TestTick", new P().L("Time", Now), room.Id); return true;
+                case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now), room.Id); return true;
+            }
+            return false;
+        }
+
+        /// <summary>Once a second: every room with a person in it moves on; connections in rooms get a tick.</summary>
+        void Clock()
+        {
+            int tick = 0;
+            while (running)
+            {
+                Thread.Sleep(1000);
+                lock (st.Lock)
+                {
+                    try
+                    {
+                        foreach (var r in rooms.Values.ToList()) r.Second(this, st);
+                        if (++tick % 5 == 0)
+                            foreach (var c in conns.Where(c => c.Room != null)) c.Ext("TestTick", new P().L("Time", Now), c.Room.Id);
+                    }
+                    catch (Exception e) { Console.Error.WriteLine("rooms: " + e); }
+                }
+            }
+        }
+
+        internal void Closed(Room r) => rooms.Remove(r.Id);
+        internal Conn ConnOf(Player p, Room r) => conns.FirstOrDefault(c => c.Player == p && c.Room == r);
+        internal IEnumerable<Conn> ConnsIn(Room r) => conns.Where(c => c.Room == r);
+    }
+}

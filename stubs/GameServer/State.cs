@@ -1,0 +1,85 @@
+// Stand-in for the game's servers (web API, lobby and game servers): the one state they share,
+// kept in memory only. Players, their tokens, coins, diamonds, friends, inbox, gifts and so on.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServerStandIn
+{
+    public class Player
+    {
+        public int Id;
+        public string Token, Nick, LoginType = "Guest", LoginId = "", Password = "", Email = "", FacebookId = "";
+        public string PersonalMessage = "";
+        public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak;
+        public long Coins = 100000, Diamonds = 30, Exp, LeaguePoint, MostWin;
+        public bool Bot, Blocked, Online, ReferralClaimed, AdWatched;
+        public DateTime Registered = DateTime.UtcNow, LastLogin = DateTime.UtcNow, NextFreeSpin = DateTime.MinValue;
+        public List<int> Friends = new List<int>(), FriendRequests = new List<int>(), BlockList = new List<int>();
+        public List<int> Properties = new List<int>(), Decorations = new List<int>(), Achievements = new List<int>();
+        public List<Message> Inbox = new List<Message>();
+        public List<Gift> Gifts = new List<Gift>();
+        public List<CardPack> CardPacks = new List<CardPack>();
+        public HashSet<int> MissionsClaimed = new HashSet<int>();
+        public string ReferralCode => "CS" + Id;
+        public int TournamentGrade = -1;
+    }
+
+    public class Message { public int Id, SenderId; public string Sender, Text; public bool Read; public DateTime Time = DateTime.UtcNow; }
+    public class Gift { public int Id, SenderId, Type; public long Value; public string Sender; public DateTime Time = DateTime.UtcNow; }
+    public class CardPack { public int ProductKey; public bool Used; public DateTime Expires = DateTime.UtcNow.AddDays(7); }
+
+    /// <summary>All the stand-in's data; every member is used under its lock.</summary>
+    public class State
+    {
+        public readonly object Lock = new object();
+        public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
+        public readonly Random Rng = new Random();
+        int nextId = 10001, nextMsg = 1;
+
+        public State()
+        {
+            // A few people who are already here, to find, befriend and play beside.
+            foreach (var (nick, g) in new[] { ("Budi", 0), ("Sari", 1), ("Ming", 0), ("Dewi", 1) })
+            {
+                var p = NewPlayer("Guest");
+                p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Coins = 5000000;
+            }
+        }
+
+        public Player NewPlayer(string loginType)
+        {
+            var p = new Player { Id = nextId++, Token = Guid.NewGuid().ToString("N"), LoginType = loginType };
+            p.Nick = "Guest" + p.Id;
+            Players[p.Id] = p;
+            return p;
+        }
+
+        public Player ByToken(string token) =>
+            string.IsNullOrEmpty(token) ? null : Players.Values.FirstOrDefault(p => p.Token == token);
+
+        public Player ById(int id) => Players.TryGetValue(id, out var p) ? p : null;
+
+        public Player ByNick(string nick) =>
+            Players.Values.FirstOrDefault(p => string.Equals(p.Nick, nick, StringComparison.OrdinalIgnoreCase));
+
+        public IEnumerable<Player> Bots => Players.Values.Where(p => p.Bot);
+
+        public void Send(Player to, Player from, string text)
+        {
+            to.Inbox.Add(new Message { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Text = text });
+        }
+
+        public void GiveGift(Player to, Player from, int type, long value)
+        {
+            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Type = type, Value = value });
+        }
+
+        /// <summary>League grade 1..5 from the points; division 1..3 inside a grade.</summary>
+        public static int Grade(Player p) => Math.Min(5, 1 + (int)(p.LeaguePoint / 1000));
+        public static int Division(Player p) => 3 - (int)(p.LeaguePoint % 1000 / 334);
+
+        public int LeagueRank(Player p) =>
+            1 + Players.Values.Count(o => Grade(o) == Grade(p) && o.LeaguePoint > p.LeaguePoint);
+    }
+}

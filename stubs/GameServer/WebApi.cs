@@ -1,0 +1,482 @@
+// Stand-in for the game's web API: one dispatcher from the request's `Action` to a small handler.
+// Replies have the shape the client's request classes read (their OnResponse and data classes);
+// a data class found in the client assembly is first filled with blank values by reflection
+// (Shape), so no nested object the client reads is missing, and then the handler's values go on
+// top. Errors carry ErrorCode and one ErrorMessage per language (EN, ID, CN).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServerStandIn
+{
+    public class WebApi
+    {
+        readonly State st;
+        readonly GameServerHost host;
+        readonly Dictionary<string, Func<JObject, Player, JToken>> actions;
+        // Actions that need no signed-in player.
+        static readonly HashSet<string> open = new HashSet<string> {
+            "GetVersion", "RegisterUser", "LoginUserWithAuthToken", "LoginUserWithFacebook",
+            "LoginToServer", "RegisterToServer", "LoginToServerWithFacebook", "addClientPaymentErrorLog", "addGoogleCPGLog" };
+
+        public WebApi(State state, GameServerHost h)
+        {
+            st = state; host = h;
+            actions = new Dictionary<string, Func<JObject, Player, JToken>>(StringComparer.OrdinalIgnoreCase)
+            {
+                ["GetVersion"] = GetVersion,
+                ["RegisterUser"] = (r, p) => Login(st.NewPlayer("Guest"), r),
+                ["LoginUserWithAuthToken"] = LoginWithToken,
+                ["LoginUserWithFacebook"] = LoginFacebook,
+                ["LoginToServerWithFacebook"] = LoginFacebook,
+                ["LoginToServer"] = LoginWithPassword,
+                ["RegisterToServer"] = RegisterWithPassword,
+                ["GetUserData"] = (r, p) => Profile(p, p),
+                ["GetPlayerData"] = (r, p) => Profile(st.ById(Int(r, 0)) ?? p, p),
+                ["GetMyLeagueInfo"] = (r, p) => Shape("GetMyLeagueInfoData", League(p)),
+                ["GetLeagueInfos"] = GetLeagueInfos,
+                ["GetMyLeagueRankList"] = (r, p) => Shape("GetMyLeagueRankListData", new JObject(
+                    new JProperty("myRank", League(p)), new JProperty("myLeague", RankList(State.Grade(p))))),
+                ["GetTopPlayerRankList"] = (r, p) => RankList(Int(r, 0, "Grade")),
+                ["GetMyLeagueHistory"] = (r, p) => Shape("GetMyLeagueHistoryData", null),
+                ["GetLeagueLounge"] = (r, p) => Shape("GetLeagueLoungeData", new JObject(
+                    new JProperty("myRank", League(p)), new JProperty("season", Season()),
+                    new JProperty("leagueInfos", new JArray(Enumerable.Range(1, 5).Select(g => new JObject(
+                        new JProperty("grade", g), new JProperty("gradeTitle", GradeTitle(g)), new JProperty("rewardRatio", g * 10))))))),
+                ["GetSpecialEventNumbers"] = SpecialEvents,
+                ["ChangeUserNickname"] = ChangeNickname,
+                ["ChangeNickname"] = ChangeNickname,
+                ["ChangeUserPersonalMessage"] = (r, p) => { p.PersonalMessage = Str(r, 0, "NewPersonalMessage"); return Ok(p); },
+                ["ChangePersonalMessage"] = (r, p) => { p.PersonalMessage = Str(r, 0, "NewPersonalMessage"); return Ok(p); },
+                ["ExchangeDia2Coin"] = ExchangeDia2Coin,
+                ["BuyCoinUseDiamond"] = ExchangeDia2Coin,
+                ["GetAdVideoReward"] = (r, p) => { p.Coins += 500; return new JObject(new JProperty("reward", 500L)); },
+                ["GetSpinInfo"] = (r, p) => Shape("GetSpinInfoData", new JObject(new JProperty("PlayerID", p.Id),
+                    new JProperty("FreeStatus", FreeSpin(p) ? 1 : 0), new JProperty("DiaUsage", 5), new JProperty("DailyStreak", p.SpinStreak),
+                    new JProperty("NextSpinSeconds", Math.Max(0L, (long)(p.NextFreeSpin - DateTime.UtcNow).TotalSeconds)))),
+                ["GetSpinResult"] = Spin, ["UseFreeSpin"] = Spin, ["UsePremiumSpin"] = Spin,
+                ["GetFreeCoinInfo"] = FreeCoinInfo,
+                ["GetBankruptRecoveryCoin"] = (r, p) => { long a = p.Coins < 5000 ? 10000 : 0; p.Coins += a; return new JObject(new JProperty("amount", a), new JProperty("InHandMoney", p.Coins)); },
+                ["GetFacebookFriendByMe"] = (r, p) => new JObject(new JProperty("fbids", new JArray())),
+                ["GetSentGiftFacebookFriend"] = (r, p) => new JObject(new JProperty("fbids", new JArray())),
+                ["GetFacebookFriendSavingReward"] = (r, p) => new JObject(new JProperty("RewardValue", 0)),
+                ["GetFacebookFriendsInfo"] = (r, p) => new JObject(new JProperty("invite", new JArray()), new JProperty("friends", new JArray())),
+                ["GetReferralFriendsInfo"] = (r, p) => Shape("GetReferralData", new JObject(new JProperty("referralCode", p.ReferralCode),
+                    new JProperty("rewardCoin", 10000L), new JProperty("referralCodeReward", 10000L))),
+                ["CalimReferralRewardSaving"] = (r, p) => { long v = p.ReferralClaimed ? 0 : 10000; p.ReferralClaimed = true; p.Coins += v;
+                    return new JObject(new JProperty("RewardValue", v), new JProperty("Message", Msg("Reward received.", "Hadiah diterima.", "已领取奖励。"))); },
+                ["InputReferralCode"] = InputReferralCode, ["SaveReferralCode"] = InputReferralCode,
+                ["GetAyamBankStatus"] = (r, p) => Shape("GetAyamBankStatusData", new JObject(new JProperty("PlayerID", p.Id),
+                    new JProperty("AyamGrade", 1), new JProperty("Minimum", 10000L), new JProperty("Maximum", 1000000L), new JProperty("PriceCurrency", "IDR"),
+                    new JProperty("Price", 15000.0), new JProperty("StoreCode", "ayam_bank_1"), new JProperty("productName", "Ayam Bank"), new JProperty("ProductKey", 900))),
+                ["ResetAyamBank"] = (r, p) => Ok(p),
+                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", StoreItems()))),
+                ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", null),
+                ["getDiaItem"] = (r, p) => Shape("GetDiaItemData", null),
+                ["getPayMethodList"] = (r, p) => Shape("GetPayMethodListData", null),
+                ["getPromotionInfo"] = (r, p) => new JObject(),
+                ["getLimitedOfferInfo"] = (r, p) => Shape("GetLimitedOfferInfoData", null),
+                ["GetVipLounge"] = (r, p) => Shape("GetVipLoungeData", null),
+                ["GetUserCardPack"] = (r, p) => Shape("GetUserCardPackData", new JObject(new JProperty("Total", p.CardPacks.Count),
+                    new JProperty("Data", new JArray(p.CardPacks.Select(c => Shape("CardPackData", new JObject(new JProperty("productKey", c.ProductKey),
+                        new JProperty("productName", "Card pack " + c.ProductKey), new JProperty("IsUsed", c.Used ? 1 : 0),
+                        new JProperty("SecondsLeft", (long)(c.Expires - DateTime.UtcNow).TotalSeconds)))))))),
+                ["ActivateCardPack"] = ActivateCardPack,
+                ["GetCSInfo"] = (r, p) => Shape("GetCSInfoData", new JObject(new JProperty("csInfo", new JObject(
+                    new JProperty("Website", "http://127.0.0.1/"), new JProperty("Email", "support@localhost"))))),
+                // Ranking and tournament (ServerManager's coroutines)
+                ["GetRankListCoroutine"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", RankList(State.Grade(p)))),
+                ["GetRewardsListCoroutine"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
+                ["GetCurrentTournametInfoCoroutine"] = (r, p) => new JObject(new JProperty("TournamentGrade", Math.Max(0, p.TournamentGrade)),
+                    new JProperty("EntryFee", 10000L), new JProperty("Status", 1)),
+                // Profiles, friends, messages, gifts, blocking (ServerManager's own calls)
+                ["GetPlayerProfileArray"] = (r, p) => new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
+                ["ListAllMyFriends"] = (r, p) => List(p.Friends.Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
+                ["GetUserFriendRequest"] = (r, p) => List(p.FriendRequests.Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
+                ["LoadAllMessages"] = (r, p) => List(p.Inbox.Select(InboxItem)),
+                ["ReadMessage"] = (r, p) => { var m = p.Inbox.FirstOrDefault(x => x.Id == Int(r, 0)); if (m == null) return Err("E301", "Message not found.", "Pesan tidak ditemukan.", "找不到消息。"); m.Read = true; return InboxItem(m); },
+                ["DeleteMessages"] = (r, p) => { var ids = Ids(r); p.Inbox.RemoveAll(m => ids.Contains(m.Id)); return Ok(p); },
+                ["ComposeMessageByNickname"] = ComposeMessage,
+                ["ListMyGift"] = (r, p) => List(p.Gifts.Select(g => new JObject(new JProperty("GiftID", g.Id), new JProperty("SenderID", g.SenderId),
+                    new JProperty("SenderNickname", g.Sender), new JProperty("GiftType", g.Type), new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time))))),
+                ["AcceptGift"] = AcceptGift,
+                ["SendGiftToFriend"] = SendGift,
+                ["SendShare"] = (r, p) => Ok(p),
+                ["BlockPlayer"] = (r, p) => { int id = Int(r, 0); if (!p.BlockList.Contains(id)) p.BlockList.Add(id); return Ok(p); },
+                ["UnblockPlayers"] = (r, p) => { var ids = Ids(r); p.BlockList.RemoveAll(ids.Contains); return Ok(p); },
+                ["LoadBlockList"] = (r, p) => List(p.BlockList.Select(st.ById).Where(o => o != null).Select(o => new JObject(
+                    new JProperty("BlockedID", o.Id), new JProperty("Nickname", o.Nick), new JProperty("Gender", o.Gender), new JProperty("Level", o.Level)))),
+                ["SendReportServer"] = (r, p) => Ok(p),
+                // Properties, decorations, achievements, missions
+                ["GetUserPropertyList"] = (r, p) => List(p.Properties.Select(id => new JObject(new JProperty("PropertyID", id)))),
+                ["GetPlayerPropertyData"] = (r, p) => { var o = st.ById(Int(r, 0)) ?? p; return List(o.Properties.Select(id => new JObject(new JProperty("PropertyID", id)))); },
+                ["BuyPropertyUseDiamond"] = BuyProperty,
+                ["SellProperty"] = (r, p) => { int id = Int(r, 0); if (!p.Properties.Remove(id)) return Err("E301", "You do not own this.", "Anda tidak memilikinya.", "你没有这个物品。"); p.Coins += 10000; return Ok(p); },
+                ["GetPlayerAchievement"] = (r, p) => { var o = st.ById(Int(r, 0)) ?? p; return Shape("ServerAchievementResponseData", null); },
+                ["GetDailyMission"] = (r, p) => new JArray(Enumerable.Range(1, 3).Select(i => new JObject(new JProperty("MissonID", (long)i),
+                    new JProperty("Status", p.MissionsClaimed.Contains(i) ? 2L : (p.Played >= i ? 1L : 0L)), new JProperty("Target", (long)i),
+                    new JProperty("Current", (long)Math.Min(p.Played, i)), new JProperty("RewardType", 0L), new JProperty("RewardValue", 1000L * i)))),
+                ["ClaimDailyMission"] = ClaimMission,
+                ["GetDailyLoginCount"] = (r, p) => new JObject(new JProperty("DailyLoginGiftDay", p.DailyLoginDay), new JProperty("Reward", 1000L * p.DailyLoginDay)),
+                ["UploadProfilePicture"] = (r, p) => Ok(p),
+                ["SendFacebookInviteData"] = (r, p) => Ok(p), ["InviteFacebookFriends_v15"] = (r, p) => Ok(p), ["SendMysteriousBox"] = (r, p) => Ok(p),
+                ["UseCoupon"] = (r, p) => Err("E301", "This coupon is not valid.", "Kupon ini tidak berlaku.", "此优惠券无效。"),
+                ["ReceiveWelcombackBonus"] = (r, p) => Ok(p), ["ReceiveVipPayBackInfo"] = (r, p) => Ok(p),
+                // Payments: the stand-in takes none.
+                ["GooglePaymentRequest"] = Unpaid, ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
+                ["Ready4XimPay"] = Unpaid, ["Ready4WeltaNix"] = Unpaid, ["RequestPaymentWeltaNix"] = Unpaid,
+                ["addClientPaymentErrorLog"] = (r, p) => new JObject(), ["addGoogleCPGLog"] = (r, p) => new JObject(),
+                ["GetFacebookInvite"] = (r, p) => new JObject(),
+            };
+        }
+
+        /// <summary>Answers one decrypted request JSON with the reply JSON.</summary>
+        public string Handle(string json)
+        {
+            JObject req;
+            try { req = JObject.Parse(json); }
+            catch { return Err("E002", "Bad request.", "Permintaan salah.", "请求错误。").ToString(Formatting.None); }
+            string action = (string)req["Action"] ?? "";
+            lock (st.Lock)
+            {
+                if (!actions.TryGetValue(action, out var f))
+                {
+                    Console.Error.WriteLine("web: unknown action " + action);
+                    return Err("E003", "Unknown request: " + action, "Permintaan tidak dikenal: " + action, "未知请求: " + action).ToString(Formatting.None);
+                }
+                Player p = null;
+                if (!open.Contains(action))
+                {
+                    // The stand-in keeps no disk: an unknown token (a restart) gets a new guest.
+                    string token = (string)req["Token"];
+                    p = st.ByToken(token);
+                    if (p == null) { p = st.NewPlayer("Guest"); if (!string.IsNullOrEmpty(token)) p.Token = token; }
+                    if (p.Blocked) return Blocked().ToString(Formatting.None);
+                }
+                return f(req, p).ToString(Formatting.None);
+            }
+        }
+
+        // ---- replies ----
+
+        public static JObject Err(string code, string en, string id, string cn) =>
+            new JObject(new JProperty("ErrorCode", code), new JProperty("ErrorMessage", new JArray(en, id, cn)));
+
+        static JObject Blocked() => Err("E207", "This account is blocked.", "Akun ini diblokir.", "此账号已被封停。");
+        static JArray Msg(string en, string id, string cn) => new JArray(en, id, cn);
+        static JObject List(IEnumerable<JToken> items) { var a = new JArray(items); return new JObject(new JProperty("Total", a.Count), new JProperty("Data", a)); }
+        static string Time(DateTime t) => t.ToString("yyyy-MM-dd HH:mm:ss");
+
+        JObject Ok(Player p) => new JObject(new JProperty("IsSucess", true), new JProperty("IsSuccess", true),
+            new JProperty("InHandMoney", p.Coins), new JProperty("TotalDiamond", p.Diamonds));
+
+        JObject Unpaid(JObject r, Player p) => Err("E932", "The payment was not made.", "Pembayaran tidak dilakukan.", "未完成付款。");
+
+        JObject GetVersion(JObject r, Player p)
+        {
+            JObject Info(string proto, int port, string extra = "") => new JObject(new JProperty("protocol", proto),
+                new JProperty("address", "127.0.0.1"), new JProperty("port", port), new JProperty("extrainfo", extra));
+            return new JObject(
+                new JProperty("Version", "0.0.0"), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
+                new JProperty("MaintenanceStatus", 0), new JProperty("MaintenanceMessage", Msg("", "", "")),
+                new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
+                new JProperty("SignupBonus", new JObject(new JProperty("N", 100000), new JProperty("F", 200000), new JProperty("G", 150000))),
+                new JProperty("serverAddressInfo", new JObject(
+                    new JProperty("webApi", Info("http", host.HttpPort, "/")),
+                    new JProperty("fileUpload", Info("http", host.HttpPort, "/upload/")),
+                    new JProperty("contentServer", Info("http", host.HttpPort, "/content/")),
+                    new JProperty("masterServer", Info("tcp", host.SfsPort)),
+                    new JProperty("_3rdPartyPayment", Info("http", host.HttpPort, "/pay/")),
+                    new JProperty("portalApi", Info("http", host.HttpPort, "/")))));
+        }
+
+        JObject Login(Player p, JObject r)
+        {
+            if (p.Blocked) return Blocked();
+            p.LastLogin = DateTime.UtcNow;
+            string device = (string)r["DeviceID"];
+            if (!string.IsNullOrEmpty(device) && string.IsNullOrEmpty(p.LoginId) && p.LoginType == "Guest") p.LoginId = device;
+            return new JObject(new JProperty("Token", p.Token), new JProperty("PlayerID", p.Id), new JProperty("Nickname", p.Nick),
+                new JProperty("LoginType", p.LoginType), new JProperty("LoginID", p.LoginId), new JProperty("Gender", p.Gender),
+                new JProperty("IsNewUser", p.Played == 0 && p.LastLogin - p.Registered < TimeSpan.FromSeconds(2)));
+        }
+
+        JObject LoginWithToken(JObject r, Player _)
+        {
+            string token = (string)r["Token"];
+            var p = st.ByToken(token);
+            if (p == null) { p = st.NewPlayer("Guest"); if (!string.IsNullOrEmpty(token)) p.Token = token; }
+            return Login(p, r);
+        }
+
+        JObject LoginFacebook(JObject r, Player _)
+        {
+            string fb = (string)r["FacebookID"] ?? Str(r, 0);
+            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? st.ByToken((string)r["GuestToken"]) ?? st.NewPlayer("Facebook");
+            p.FacebookId = fb; p.LoginType = "Facebook"; p.LoginId = fb;
+            string first = (string)r["FirstName"] ?? Str(r, 1);
+            if (p.Nick.StartsWith("Guest") && !string.IsNullOrEmpty(first) && st.ByNick(first) == null) p.Nick = first;
+            return Login(p, r);
+        }
+
+        JObject LoginWithPassword(JObject r, Player _)
+        {
+            string id = Str(r, 0, "LoginID"), pass = Str(r, 1, "Password");
+            var p = st.Players.Values.FirstOrDefault(o => o.LoginId == id && o.LoginType != "Guest");
+            if (p == null || p.Password != pass)
+                return Err("E001", "Wrong ID or password.", "ID atau kata sandi salah.", "账号或密码错误。");
+            return Login(p, r);
+        }
+
+        JObject RegisterWithPassword(JObject r, Player _)
+        {
+            string id = Str(r, 0, "LoginID"), pass = Str(r, 1, "Password"), email = Str(r, 3, "Email");
+            if (st.Players.Values.Any(o => o.LoginId == id && o.LoginType != "Guest"))
+                return Err("E201", "This ID is already in use.", "ID ini sudah digunakan.", "此账号已被使用。");
+            var p = st.ByToken((string)r["Token"]) ?? st.NewPlayer("Email");
+            p.LoginType = "Email"; p.LoginId = id; p.Password = pass; p.Email = email; p.Gender = Int(r, 2, "Gender");
+            return Login(p, r);
+        }
+
+        JObject Profile(Player o, Player me)
+        {
+            long min = ExpFor(o.Level), max = ExpFor(o.Level + 1);
+            return Shape("UserProfileData", new JObject(
+                new JProperty("League", League(o)), new JProperty("Nickname", o.Nick), new JProperty("PersonalMessage", o.PersonalMessage),
+                new JProperty("InHandMoney", o.Coins), new JProperty("PlayerEXP", o.Exp), new JProperty("PlayerLevel", o.Level),
+                new JProperty("MaxExp", max), new JProperty("MinExp", min), new JProperty("WinCount", o.Wins), new JProperty("TotalMatchPlayed", o.Played),
+                new JProperty("MostWinCoin", o.MostWin), new JProperty("LoginID", o.LoginId), new JProperty("LoginType", o.LoginType),
+                new JProperty("RegistrationTime", Time(o.Registered)), new JProperty("LastLogin", Time(o.LastLogin)), new JProperty("PlayerID", o.Id),
+                new JProperty("Gender", o.Gender), new JProperty("IsFriend", me.Friends.Contains(o.Id) ? 1 : 0), new JProperty("TotalFriend", o.Friends.Count),
+                new JProperty("FreeNickname", o.FreeNickname), new JProperty("DailyLoginGiftDay", o.DailyLoginDay), new JProperty("vipGrade", o.VipGrade),
+                new JProperty("vipGradeTitle", "VIP " + o.VipGrade), new JProperty("NextLevelReward", 1000L * (o.Level + 1)),
+                new JProperty("TotalDiamond", o.Diamonds)));
+        }
+
+        public static long ExpFor(int level) => 100L * (level - 1) * level;
+
+        static string GradeTitle(int g) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, g))];
+        static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "OPEN"),
+            new JProperty("leftSec", (long)(7 * 24 * 3600)));
+
+        JObject League(Player p) => new JObject(new JProperty("rank", st.LeagueRank(p)), new JProperty("division", State.Division(p)),
+            new JProperty("point", p.LeaguePoint), new JProperty("playerID", p.Id), new JProperty("season", Season()),
+            new JProperty("grade", new JObject(new JProperty("code", State.Grade(p)), new JProperty("title", GradeTitle(State.Grade(p))))));
+
+        JObject GetLeagueInfos(JObject r, Player p) => Shape("GetLeagueInfosData", new JObject(new JProperty("season", Season()),
+            new JProperty("info", new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(League)))));
+
+        JArray RankList(int grade) => new JArray(st.Players.Values.Where(o => State.Grade(o) == grade).OrderByDescending(o => o.LeaguePoint).Take(50)
+            .Select((o, i) => new JObject(new JProperty("rank", i + 1), new JProperty("playerID", o.Id), new JProperty("nickName", o.Nick), new JProperty("point", o.LeaguePoint))));
+
+        JObject Trimmed(Player o, Player me) => new JObject(new JProperty("PlayerID", o.Id), new JProperty("Nickname", o.Nick),
+            new JProperty("Gender", o.Gender), new JProperty("PlayerLevel", o.Level), new JProperty("Level", o.Level), new JProperty("InHandMoney", o.Coins),
+            new JProperty("IsOnline", o.Online), new JProperty("IsFriend", me.Friends.Contains(o.Id) ? 1 : 0), new JProperty("PersonalMessage", o.PersonalMessage),
+            new JProperty("vipGrade", o.VipGrade), new JProperty("League", League(o)));
+
+        JObject InboxItem(Message m) => new JObject(new JProperty("MessageID", m.Id), new JProperty("SenderID", m.SenderId),
+            new JProperty("SenderNickname", m.Sender), new JProperty("Nickname", m.Sender), new JProperty("Message", m.Text),
+            new JProperty("IsRead", m.Read ? 1 : 0), new JProperty("SendTime", Time(m.Time)));
+
+        bool FreeSpin(Player p) => DateTime.UtcNow >= p.NextFreeSpin;
+
+        JObject SpecialEvents(JObject r, Player p) => Shape("SpecialEventData", new JObject(
+            new JProperty("season", new JObject(new JProperty("week", "1"), new JProperty("status", "OPEN"), new JProperty("store", "Y"), new JProperty("leftSec", 604800L), new JProperty("userGrade", State.Grade(p)))),
+            new JProperty("DailySpin", new JObject(new JProperty("hasFreeSpin", FreeSpin(p)), new JProperty("hasEvent", false))),
+            new JProperty("mission", new JObject(new JProperty("CanClaim1", p.Played >= 1 && !p.MissionsClaimed.Contains(1)),
+                new JProperty("CanClaim2", p.Played >= 2 && !p.MissionsClaimed.Contains(2)), new JProperty("CanClaim3", p.Played >= 3 && !p.MissionsClaimed.Contains(3)))),
+            new JProperty("Freecoin", new JObject(new JProperty("isAvailable", p.AdWatched ? "N" : "Y"), new JProperty("leftSec", 0L))),
+            new JProperty("TotalGift", p.Gifts.Count), new JProperty("TotalFriendRequest", p.FriendRequests.Count),
+            new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.CardPacks.Count(c => !c.Used)),
+            new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
+            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade), new JProperty("max", 1000L), new JProperty("point", 0L))))),
+            new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", "N"))), new JProperty("vip", "N"),
+                new JProperty("levelup", new JObject(new JProperty("status", "N"))), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
+                new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
+            new JProperty("ayam", new JObject(new JProperty("aevent", "N"), new JProperty("canReset", "N"), new JProperty("isFull", "N"), new JProperty("max", 1000000L))),
+            new JProperty("special_event", new JObject(new JProperty("has", "N"), new JProperty("leftSec", -1L)))));
+
+        JObject FreeCoinInfo(JObject r, Player p) => Shape("GetFreeCoinInfoData", new JObject(
+            new JProperty("unityAd", new JObject(new JProperty("viewCount", p.AdWatched ? 1 : 0), new JProperty("maxReward", 500L), new JProperty("display", true))),
+            new JProperty("fbDailyMission", new JObject(new JProperty("max", 10), new JProperty("rewardInfo", new JObject(new JProperty("total", 10000), new JProperty("each", 1000))))),
+            new JProperty("bankruptHelper", new JObject(new JProperty("status", p.Coins < 5000), new JProperty("recoveryCoin", new JObject(
+                new JProperty("leftHelpCount", 3), new JProperty("amount", 10000L), new JProperty("vipBonusRate", "0%"), new JProperty("vipGradeTitle", "VIP " + p.VipGrade), new JProperty("leagueBonusRate", "0%"))))),
+            new JProperty("referralCodeReward", 10000L)));
+
+        JObject ChangeNickname(JObject r, Player p)
+        {
+            string nick = Str(r, 0, "NewNickname")?.Trim();
+            if (string.IsNullOrEmpty(nick))
+                return Err("E301", "Please enter a nickname.", "Silakan masukkan nama panggilan.", "请输入昵称。");
+            var other = st.ByNick(nick);
+            if (other != null && other != p)
+                return Err("E301", "This nickname is already taken.", "Nama panggilan ini sudah dipakai.", "此昵称已被使用。");
+            if (p.FreeNickname == 0)
+            {
+                if (p.Diamonds < 10) return NotEnough("diamonds", "berlian", "钻石");
+                p.Diamonds -= 10;
+            }
+            p.Nick = nick; p.FreeNickname = 0;
+            return Ok(p);
+        }
+
+        static JObject NotEnough(string en, string id, string cn) =>
+            Err("E301", "You do not have enough " + en + ".", "Anda tidak memiliki cukup " + id + ".", cn + "不足。");
+
+        JObject ExchangeDia2Coin(JObject r, Player p)
+        {
+            long dia = r["DiaAmount"] != null ? (long)r["DiaAmount"] : Int(r, 0);
+            if (dia <= 0 || p.Diamonds < dia) return NotEnough("diamonds", "berlian", "钻石");
+            p.Diamonds -= dia; p.Coins += dia * 10000;
+            return new JObject(new JProperty("TotalDiamond", p.Diamonds), new JProperty("InHandMoney", p.Coins),
+                new JProperty("Message", "Exchanged " + dia + " diamonds."), new JProperty("IsSucess", true));
+        }
+
+        JObject Spin(JObject r, Player p)
+        {
+            bool premium = ((string)r["Action"]).Contains("Premium") || !FreeSpin(p);
+            if (premium) { if (p.Diamonds < 5) return NotEnough("diamonds", "berlian", "钻石"); p.Diamonds -= 5; }
+            else { p.NextFreeSpin = DateTime.UtcNow.AddDays(1); p.SpinStreak++; }
+            int slot = st.Rng.Next(8); long reward = 1000L * (slot + 1);
+            p.Coins += reward;
+            return Shape("GetSpinResultData", new JObject(new JProperty("PlayerID", p.Id), new JProperty("Slot", slot), new JProperty("Index", slot),
+                new JProperty("RewardType", 0), new JProperty("RewardValue", reward), new JProperty("InHandMoney", p.Coins), new JProperty("TotalDiamond", p.Diamonds)));
+        }
+
+        JObject InputReferralCode(JObject r, Player p)
+        {
+            string code = Str(r, 0, "ReferralCode");
+            var o = st.Players.Values.FirstOrDefault(x => x.ReferralCode == code);
+            if (o == null || o == p) return Err("E301", "This referral code is not valid.", "Kode referensi ini tidak berlaku.", "此推荐码无效。");
+            p.Coins += 10000;
+            return Ok(p);
+        }
+
+        JObject ActivateCardPack(JObject r, Player p)
+        {
+            int key = Int(r, 0, "ProductKey");
+            var c = p.CardPacks.FirstOrDefault(x => x.ProductKey == key && !x.Used);
+            if (c == null) return Err("E301", "No such card pack.", "Paket kartu tidak ada.", "没有此卡包。");
+            c.Used = true; p.Coins += 10000;
+            return Shape("ActivateCardPackData", new JObject(new JProperty("InHandMoney", p.Coins)));
+        }
+
+        JObject ComposeMessage(JObject r, Player p)
+        {
+            var to = st.ByNick(Str(r, 0, "Nickname"));
+            if (to == null) return new JObject(new JProperty("IsSucess", false), new JProperty("ErrorMessage", Msg("No player has this nickname.", "Tidak ada pemain dengan nama ini.", "没有此昵称的玩家。")));
+            if (!to.BlockList.Contains(p.Id)) st.Send(to, p, Str(r, 1, "Message"));
+            return new JObject(new JProperty("IsSucess", true));
+        }
+
+        JObject AcceptGift(JObject r, Player p)
+        {
+            var ids = Ids(r);
+            foreach (var g in p.Gifts.Where(g => ids.Contains(g.Id) || ids.Count == 0).ToList())
+            {
+                if (g.Type == 1) p.Diamonds += g.Value; else p.Coins += g.Value;
+                p.Gifts.Remove(g);
+            }
+            return Ok(p);
+        }
+
+        JObject SendGift(JObject r, Player p)
+        {
+            var to = st.ById(Int(r, 0));
+            int type = Int(r, 1, "GiftType"); long value = Int(r, 2, "Value");
+            if (to == null) return Err("E301", "No such player.", "Pemain tidak ada.", "没有此玩家。");
+            if (value <= 0) value = type == 1 ? 1 : 1000;
+            if ((type == 1 ? p.Diamonds : p.Coins) < value) return type == 1 ? NotEnough("diamonds", "berlian", "钻石") : NotEnough("coins", "koin", "金币");
+            if (type == 1) p.Diamonds -= value; else p.Coins -= value;
+            st.GiveGift(to, p, type, value);
+            return Ok(p);
+        }
+
+        JObject BuyProperty(JObject r, Player p)
+        {
+            int id = Int(r, 0);
+            if (p.Diamonds < 10) return NotEnough("diamonds", "berlian", "钻石");
+            p.Diamonds -= 10;
+            foreach (var to in Ids(r, 1).Select(st.ById).Where(o => o != null).DefaultIfEmpty(p)) to.Properties.Add(id);
+            return Ok(p);
+        }
+
+        JObject ClaimMission(JObject r, Player p)
+        {
+            int id = Int(r, 0);
+            if (p.Played < id || !p.MissionsClaimed.Add(id))
+                return Err("E301", "This mission cannot be claimed.", "Misi ini tidak bisa diklaim.", "此任务无法领取。");
+            p.Coins += 1000L * id;
+            return Ok(p);
+        }
+
+        IEnumerable<JObject> StoreItems() => Enumerable.Range(1, 4).Select(i => new JObject(
+            new JProperty("productKey", 100 + i), new JProperty("productCode", "coin_" + i), new JProperty("productName", (i * 100) + "K coins"),
+            new JProperty("reward", new JObject(new JProperty("org", i * 100000L), new JProperty("value", i * 100000L))),
+            new JProperty("price", new JObject(new JProperty("currency", "IDR"), new JProperty("org", i * 15000L), new JProperty("sale", i * 15000L))),
+            new JProperty("tagCode", ""), new JProperty("displayTier", "1"), new JProperty("specialOffer", "N")));
+
+        // ---- request arguments ----
+        // ServerManager's own calls name their arguments after its parameters; these readers take a
+        // known name when given, else the request's own arguments in order.
+        static readonly HashSet<string> common = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
+            "Action", "Token", "DeviceID", "LoginOs", "loginOS", "GcmKey", "ApnsKey", "FcmKey", "InternalCode", "Lang", "CountryCode", "Platform", "ClientVersion" };
+
+        static JToken Arg(JObject r, int index, string name)
+        {
+            if (name != null && r[name] != null) return r[name];
+            return r.Properties().Where(x => !common.Contains(x.Name)).Select(x => x.Value).ElementAtOrDefault(index);
+        }
+
+        static string Str(JObject r, int index, string name = null) => Arg(r, index, name)?.ToString();
+
+        static int Int(JObject r, int index, string name = null)
+        {
+            var t = Arg(r, index, name);
+            return t != null && int.TryParse(t.ToString(), out var v) ? v : (t?.Type == JTokenType.Boolean ? ((bool)t ? 1 : 0) : 0);
+        }
+
+        static List<int> Ids(JObject r, int index = 0)
+        {
+            var t = Arg(r, index, "PlayerIDS");
+            if (t is JArray a) return a.Select(x => int.TryParse(x.ToString(), out var v) ? v : 0).ToList();
+            return t != null && int.TryParse(t.ToString(), out var one) ? new List<int> { one } : new List<int>();
+        }
+
+        // ---- shapes ----
+
+        /// <summary>
+        /// The client's data class `typeName` with every field blank (strings "", numbers 0, lists
+        /// empty, nested classes filled the same way), with `values` laid over it. Without that class
+        /// in the client assembly, `values` alone.
+        /// </summary>
+        public static JObject Shape(string typeName, JObject values)
+        {
+            var t = typeof(Encrypt).Assembly.GetType(typeName);
+            var o = t != null ? Blank(t, 0) as JObject ?? new JObject() : new JObject();
+            if (values != null) o.Merge(values, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+            return o;
+        }
+
+        static JToken Blank(Type t, int depth)
+        {
+            if (t == typeof(string)) return "";
+            if (t == typeof(bool)) return false;
+            if (t.IsEnum || t.IsPrimitive || t == typeof(decimal)) return 0;
+            if (typeof(IDictionary).IsAssignableFrom(t)) return new JObject();
+            if (t.IsArray || typeof(IEnumerable).IsAssignableFrom(t)) return new JArray();
+            if (depth > 6 || !t.IsClass || t.Namespace?.StartsWith("UnityEngine") == true) return JValue.CreateNull();
+            var o = new JObject();
+            foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                var name = f.GetCustomAttribute<JsonPropertyAttribute>()?.PropertyName ?? f.Name;
+                o[name] = Blank(f.FieldType, depth + 1);
+            }
+            return o;
+        }
+    }
+}
