@@ -49,8 +49,19 @@ namespace UnityEngine
         }
         public byte[] EncodeToJPG(int quality = 75) => data ?? new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 };
         public byte[] EncodeToPNG() => data ?? new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' };
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) => new Color[Math.Max(0, blockWidth * blockHeight)];
+        Color[] Pixels => pixels != null && pixels.Length == width * height ? pixels : (pixels = new Color[Math.Max(0, width * height)]);
+        public Color[] GetPixels() => (Color[])Pixels.Clone();
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var block = new Color[Math.Max(0, blockWidth * blockHeight)];
+            Color[] all = Pixels;
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++)
+                    if (x + i < width && y + j < height) block[j * blockWidth + i] = all[(y + j) * width + x + i];
+            return block;
+        }
         public void SetPixels(Color[] colors) { pixels = colors; }
+        public bool Resize(int width, int height) { this.width = width; this.height = height; pixels = null; return true; }
         public void Apply() { }
     }
 

@@ -34,9 +34,9 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Cloner.Clone(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            Object o = Cloner.Clone(original);
+            T o = (T)Cloner.Clone(original);
             Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
             if (t != null) { t.position = position; t.rotation = rotation; }
             return o;
