@@ -57,7 +57,7 @@ namespace UnityEngine.UI
             if (!m_Interactable) return false;
             for (Transform t = transform; t != null; t = t.parent)
             {
-                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                CanvasGroup g = t.gameObject.GetComponentRaw(typeof(CanvasGroup)) as CanvasGroup;
                 if (g != null && g.enabled && !g.interactable) return false;
             }
             return true;
@@ -111,7 +111,9 @@ namespace UnityEngine.UI
         protected override void OnEnable()
         {
             base.OnEnable();
-            if (m_Group != null) m_Group.RegisterToggle(this);
+            if (m_Group == null) return;
+            m_Group.RegisterToggle(this);
+            if (m_IsOn) m_Group.NotifyToggleOn(this);
         }
 
         protected override void OnDisable()
