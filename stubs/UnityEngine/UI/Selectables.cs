@@ -268,10 +268,9 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                int v = value < 0 ? 0 : value > m_Options.Count - 1 ? m_Options.Count - 1 : value;
-                if (m_Value == v) return;
-                m_Value = v;
-                onValueChanged.Invoke(v);
+                if (value == m_Value || m_Options.Count == 0) return;
+                m_Value = value < 0 ? 0 : value > m_Options.Count - 1 ? m_Options.Count - 1 : value;
+                onValueChanged.Invoke(m_Value);
             }
         }
     }
