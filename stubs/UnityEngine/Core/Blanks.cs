@@ -35,6 +35,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
+#pragma warning disable SYSLIB0050 // NotSerialized/Serializable: how Unity tells which fields it keeps
+
 namespace UnityEngine
 {
     internal static class Blanks
@@ -78,7 +80,7 @@ namespace UnityEngine
             return false;
         }
 
-        static bool Serialized(FieldInfo f) => !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+        static bool Serialized(FieldInfo f) => !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         /// <summary>R1 on one component (called before its Awake).</summary>
         internal static void Fill(Component c)

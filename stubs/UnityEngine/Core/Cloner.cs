@@ -10,6 +10,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
+#pragma warning disable SYSLIB0050 // NotSerialized/Serializable: how Unity tells which fields it keeps
+
 namespace UnityEngine
 {
     internal static class Cloner
@@ -68,12 +70,12 @@ namespace UnityEngine
             for (Type k = t; k != null && k != typeof(Object); k = k.BaseType)
                 foreach (FieldInfo fi in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (fi.IsInitOnly || fi.IsNotSerialized || typeof(Delegate).IsAssignableFrom(fi.FieldType)) continue;
+                    if (fi.IsInitOnly || (fi.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(fi.FieldType)) continue;
                     if (k.Assembly != engine && !fi.IsPublic && !fi.IsDefined(typeof(SerializeField), true)) continue;
                     Type ft = fi.FieldType;
                     bool ok = ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft) || ft.IsArray
                         || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-                        || (ft.IsClass && !ft.IsAbstract && (ft.Assembly == engine || ft.IsSerializable) && !typeof(IEnumerable).IsAssignableFrom(ft));
+                        || (ft.IsClass && !ft.IsAbstract && (ft.Assembly == engine || (ft.Attributes & TypeAttributes.Serializable) != 0) && !typeof(IEnumerable).IsAssignableFrom(ft));
                     if (ok) list.Add(fi);
                 }
             return fieldCache[t] = list.ToArray();
