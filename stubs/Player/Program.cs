@@ -6,6 +6,7 @@
 // Anything else prints an error and the Player goes on. When standard input ends, the Player quits.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
@@ -14,6 +15,22 @@ using UnityEngine;
 public static class Program
 {
     const float FrameTime = 1 / 30f;
+
+    /// <summary>What the game's scenes hold beside their root that the code finds only through a
+    /// static Instance (no field, no prefab, no AddComponent makes them): the first scene's
+    /// DontDestroyOnLoad singletons and the room's state machine and result animation.</summary>
+    public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
+    {
+        ["StartScene"] = new[] { "FCMManager", "ReferrerReceiver", "WeltanixManager", "XimPayManager" },
+        ["RoomScene"] = new[] { "RoomStateManager", "CardResultAni" },
+    };
+
+    /// <summary>Starts the game as the Player does (tests use it too): the scenes' objects, then the first scene.</summary>
+    public static void Start(string firstScene = "StartScene")
+    {
+        foreach (var pair in SceneObjects) EngineHost.SceneObjects[pair.Key] = pair.Value;
+        EngineHost.LoadFirstScene(firstScene);
+    }
 
     public static void Main(string[] args)
     {
@@ -25,7 +42,7 @@ public static class Program
             commands.CompleteAdding();
         }) { IsBackground = true };
 
-        EngineHost.LoadFirstScene(args.Length > 0 ? args[0] : "StartScene");
+        Start(args.Length > 0 ? args[0] : "StartScene");
         reader.Start();
 
         var clock = Stopwatch.StartNew();

@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by the game's code during messages, coroutines and invokes.</summary>
         public static IReadOnlyList<Exception> Exceptions => exceptions;
         public static string ActiveScene { get; private set; }
+        /// <summary>Objects a scene holds beside its root (scene name -> the game's component names),
+        /// placed as roots when the scene is built; the start (Player) fills it with the game's.</summary>
+        public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>();
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -109,6 +112,9 @@ namespace UnityEngine
             if (t == null) Debug.LogError("Scene " + name + ": no component type of that name");
             else Blanks.Fill(root.AddInternal(t));
             root.SetActive(true);
+            if (SceneObjects.TryGetValue(name, out string[] extra))
+                foreach (string e in extra)
+                    if (Open(e) == null) Debug.LogError("Scene " + name + ": no component type " + e);
         }
 
         /// <summary>A component type by its name: the game's own first, then the engine's.</summary>
