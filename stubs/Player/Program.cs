@@ -12,7 +12,7 @@ using System.Globalization;
 using System.Threading;
 using UnityEngine;
 
-public static class Program
+public static class PlayerStart
 {
     const float FrameTime = 1 / 30f;
 

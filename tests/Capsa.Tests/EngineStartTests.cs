@@ -39,7 +39,7 @@ public class EngineStartTests : IDisposable
     [Fact]
     public void FirstStartAsksTheLanguageAndTheNextStartLoadsStraightAway()
     {
-        Program.Start();
+        PlayerStart.Start();
         Assert.True(EngineHost.RunUntil(() => Scene == "LanguageScene", 10));
 
         Assert.Null(EngineHost.Command("call LanguageScene.SelectLanguage ID"));
@@ -50,7 +50,7 @@ public class EngineStartTests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
 
         EngineHost.Reset();
-        Program.Start();
+        PlayerStart.Start();
         EngineHost.Step();
         EngineHost.Step();
         Assert.Equal("LoadingScene", Scene);
