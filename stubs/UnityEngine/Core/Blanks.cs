@@ -14,6 +14,8 @@
 //    On the stand-in's own engine components (Image, ScrollRect, Toggle, ...) only object, transform
 //    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
 //    (a Toggle's group, a target graphic): those are wiring the scene would make.
+//    A field whose name contains "prefab" (any case) holds a prefab: its blank is not a child but a
+//    prefab asset (no messages, not on screen) that Instantiate copies into the scene.
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null. Blank children
 //    are active, but for those carrying one of the game's popups (a class derived from its `Popup`):
 //    these start hidden, as a scene's popups do until shown. Components on blank children get blanks in turn down to MaxDepth (4) levels below
@@ -22,10 +24,12 @@
 //    object the code made with `new GameObject`):
 //    - Transform.Find(name or path) makes the missing children (blank, no component);
 //    - GetChild(i) makes blank children up to index i;
-//    - GetComponent of an ENGINE type it lacks adds it (with its R1 blanks); a game type it lacks
-//      gives null (the code tests game types for null);
-//    - GetComponentInChildren of an engine type that no child carries adds a child named after the type;
-//      GetComponentsInChildren of one makes ArrayCount such children (named Type_0, ...).
+//    - GetComponent of a component type it lacks (engine or game; not abstract) adds it, with its R1
+//      blanks (a prefab held in a GameObject field is asked for the game's item component);
+//    - GetComponentInChildren of an ENGINE type that no child carries adds a child named after the
+//      type; GetComponentsInChildren of one makes ArrayCount such children (named Type_0, ...); for the
+//      game's types these stay empty (the code lists its items with them); GetComponentInParent and
+//      GetComponents never make anything.
 // R3 Assets (Resources): Load of a Sprite/Texture2D/AudioClip/Material path gives a blank asset
 //    named after the file (one per path); LoadAll<Sprite>/<Texture2D> gives AssetCount (64) blank ones
 //    named file_0.. (a card sheet needs 52+). A prefab path gives a placeholder: see Resources.
@@ -125,6 +129,15 @@ namespace UnityEngine
         static object Make(Component owner, Type t, string name, bool single)
         {
             if (IsAsset(t)) return Asset(t, name);
+            if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                var p = new GameObject(name) { placeholder = true, assetFlag = true, blankDepth = owner.go.blankDepth + 1 };
+                if (t == typeof(GameObject)) return p;
+                if (t == typeof(Transform) || t == typeof(RectTransform)) return p.transform;
+                Component pc = p.AddInternal(t);
+                Fill(pc);
+                return pc;
+            }
             Transform named = owner.transform.children.FirstOrDefault(ch => !ch.destroyed && ch.go.objName == name);
             if (named != null)
             {
@@ -145,10 +158,10 @@ namespace UnityEngine
             return Child(owner.transform, name, t).GetComponentRaw(t);
         }
 
-        /// <summary>R2: GetComponent of an engine type a placeholder lacks.</summary>
+        /// <summary>R2: GetComponent of a type a placeholder lacks.</summary>
         internal static Component OnDemand(GameObject g, Type t)
         {
-            if (!IsEngine(t) || !Makeable(t)) return null;
+            if (!Makeable(t)) return null;
             Component c = g.AddInternal(t);
             Fill(c);
             if (g.Live) Life.Activate(c);

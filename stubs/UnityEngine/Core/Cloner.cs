@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly Assembly engine = typeof(Object).Assembly;
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Clone(Object original)
+        internal static Object Clone(Object original, Transform parent = null)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.go;
@@ -30,9 +30,8 @@ namespace UnityEngine
             copy.objName = src.objName + "(Clone)";
             foreach (var pair in map)
                 if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
-            bool active = src.activeFlag;
-            copy.activeFlag = false;
-            copy.SetActive(active);
+            if (parent != null) copy.transform.SetParent(parent, false);
+            copy.SetActive(src.activeFlag);
             return original is GameObject ? copy : map[original];
         }
 

@@ -271,23 +271,25 @@ namespace UnityEngine
         static MonoBehaviour[] LiveBehaviours() =>
             objects.Where(g => g.Live).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
 
-        static void SendAll(string message)
+        static void SendAll(MonoBehaviour[] all, string message)
         {
-            foreach (MonoBehaviour mb in LiveBehaviours())
-                if (mb.started && mb.enableSent && !mb.destroyed && mb.go.Live) Send(mb, message, null);
+            foreach (MonoBehaviour mb in all)
+                if (FindMethod(mb.GetType(), message) != null && mb.started && mb.enableSent && !mb.destroyed && mb.go.Live)
+                    Send(mb, message, null);
         }
 
         internal static void Frame()
         {
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            MonoBehaviour[] all = LiveBehaviours();
+            foreach (MonoBehaviour mb in all)
                 if (!mb.started && mb.enableSent && !mb.destroyed && mb.go.Live) { mb.started = true; Send(mb, "Start", null); }
-            SendAll("FixedUpdate");
+            SendAll(all, "FixedUpdate");
             StepCoroutines(Phase.Fixed);
-            SendAll("Update");
+            SendAll(all, "Update");
             StepInvokes();
             StepCoroutines(Phase.Update);
             EngineHost.RaiseFrameUpdate();
-            SendAll("LateUpdate");
+            SendAll(all, "LateUpdate");
             StepCoroutines(Phase.End);
             foreach (var d in destroyQueue.ToArray())
                 if (Time.time >= d.at) { destroyQueue.Remove(d); DestroyNow(d.obj); }

@@ -43,9 +43,7 @@ namespace UnityEngine
         }
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            T o = (T)Cloner.Clone(original);
-            ((o as GameObject)?.transform ?? (o as Component)?.transform)?.SetParent(parent, false);
-            return o;
+            return (T)Cloner.Clone(original, parent);
         }
 
         /// <summary>Destroyed at the end of the frame (as Unity does); the delay form waits on the frame clock.</summary>
