@@ -2,7 +2,10 @@
 // The `screen` tree lists the active roots (the scene's and the DontDestroyOnLoad ones) and, indented,
 // their active children that show something: a Text's text ("..."), an InputField's text
 // (input="..."), a Toggle's state ([on]/[off]), and `*` on what can be clicked (a Button, a Toggle or
-// another IPointerClickHandler; `(off)` when not interactable). Subtrees that show nothing are left out.
+// another IPointerClickHandler; `(off)` when not interactable). Subtrees that show nothing are left out
+// (roots too, but the scene's). Under the scene's root and under each shown popup (a game class
+// derived from `Popup`) a line `= Type: Method, Method(arg)` names the public handlers that `call`
+// can reach (the scene's button wiring is not written).
 // PATH rule: object names from the root joined by '/'; among active siblings of the same name the
 // first is `Name`, the next ones `Name[1]`, `Name[2]`, ... (as the tree prints them). A path that is not
 // found from a root is looked for as the end of any active object's path (so `OkButton` alone works
@@ -36,7 +39,7 @@ namespace UnityEngine
         internal static string Print()
         {
             var sb = new StringBuilder();
-            foreach (var (g, seg) in Children(Roots())) Node(sb, g, seg, 0, true);
+            foreach (var (g, seg) in Children(Roots())) Node(sb, g, seg, 0, g.objName == EngineHost.ActiveScene);
             return sb.ToString();
         }
 
@@ -46,9 +49,38 @@ namespace UnityEngine
             var sub = new StringBuilder();
             bool any = false;
             foreach (var (c, s) in Children(ActiveChildren(g))) any |= Node(sub, c, s, depth + 1, false);
-            if (!always && info.Length == 0 && !any) return false;
-            sb.Append(' ', depth * 2).Append(seg).Append(info).Append('\n').Append(sub);
+            string calls = always || depth <= 1 ? Calls(g, always) : "";
+            if (!always && info.Length == 0 && !any && calls.Length == 0) return false;
+            sb.Append(' ', depth * 2).Append(seg).Append(info).Append('\n');
+            if (calls.Length > 0) sb.Append(' ', depth * 2 + 2).Append(calls).Append('\n');
+            sb.Append(sub);
             return true;
+        }
+
+        static readonly HashSet<string> messages = new HashSet<string> { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate",
+            "OnEnable", "OnDisable", "OnDestroy", "OnGUI", "OnApplicationPause", "OnApplicationFocus", "OnApplicationQuit" };
+
+        static string Calls(GameObject g, bool sceneRoot)
+        {
+            Assembly engine = typeof(Object).Assembly;
+            var sb = new StringBuilder();
+            foreach (Component c in g.components)
+            {
+                if (c.destroyed || c.GetType().Assembly == engine) continue;
+                bool popup = false;
+                for (System.Type k = c.GetType(); k != null; k = k.BaseType) popup |= k.Name == "Popup";
+                if (!sceneRoot && !popup) continue;
+                var names = new List<string>();
+                for (System.Type k = c.GetType(); k != null && k.Assembly != engine; k = k.BaseType)
+                    foreach (MethodInfo m in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    {
+                        if (m.IsSpecialName || messages.Contains(m.Name) || m.GetParameters().Length > 1) continue;
+                        string n = m.GetParameters().Length == 1 ? m.Name + "(" + m.GetParameters()[0].ParameterType.Name + ")" : m.Name;
+                        if (!names.Contains(n)) names.Add(n);
+                    }
+                if (names.Count > 0) sb.Append(sb.Length > 0 ? "; " : "= ").Append(c.GetType().Name).Append(": ").Append(string.Join(", ", names));
+            }
+            return sb.ToString();
         }
 
         static string Quote(string s) => "\"" + (s ?? "").Replace("\n", "\\n") + "\"";
