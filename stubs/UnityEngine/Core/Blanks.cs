@@ -11,8 +11,12 @@
 //    - Sprite, Texture/Texture2D, AudioClip, Material: a blank asset named after the field;
 //    - arrays and List<T> of these, null or empty: ArrayCount (13, a hand of cards) elements
 //      (children named field_0, field_1, ...); of assets: AssetCount (64) blank assets.
+//    On the stand-in's own engine components (Image, ScrollRect, Toggle, ...) only object, transform
+//    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
+//    (a Toggle's group, a target graphic): those are wiring the scene would make.
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null. Blank children
-//    are active. Components on blank children get blanks in turn down to MaxDepth (4) levels below
+//    are active, but for those carrying one of the game's popups (a class derived from its `Popup`):
+//    these start hidden, as a scene's popups do until shown. Components on blank children get blanks in turn down to MaxDepth (4) levels below
 //    the scene root or prefab; deeper ones keep their nulls.
 // R2 Lookups on a placeholder object (a scene root, a prefab, a blank, or a copy of one; never an
 //    object the code made with `new GameObject`):
@@ -30,6 +34,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+
+#pragma warning disable SYSLIB0050 // NotSerialized/Serializable: how Unity tells which fields it keeps
 
 namespace UnityEngine
 {
@@ -62,12 +68,19 @@ namespace UnityEngine
             {
                 Component c = g.AddInternal(component);
                 Fill(c);
+                if (IsPopup(component)) return g;
             }
             g.SetActive(true);
             return g;
         }
 
-        static bool Serialized(FieldInfo f) => !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+        static bool IsPopup(Type t)
+        {
+            for (Type k = t; k != null; k = k.BaseType) if (k.Name == "Popup" && !IsEngine(k)) return true;
+            return false;
+        }
+
+        static bool Serialized(FieldInfo f) => !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         /// <summary>R1 on one component (called before its Awake).</summary>
         internal static void Fill(Component c)
@@ -78,6 +91,7 @@ namespace UnityEngine
                 {
                     if (!Serialized(f) || k == typeof(Transform) || k == typeof(RectTransform)) continue;
                     Type ft = f.FieldType;
+                    if (IsEngine(k) && Makeable(ft.IsArray ? ft.GetElementType() : ft) && !typeof(Transform).IsAssignableFrom(ft)) continue;
                     object v = f.GetValue(c);
                     if (ft.IsArray && ft.GetArrayRank() == 1)
                     {

@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by the game's code during messages, coroutines and invokes.</summary>
         public static IReadOnlyList<Exception> Exceptions => exceptions;
         public static string ActiveScene { get; private set; }
+        /// <summary>Objects a scene holds beside its root (scene name -> the game's component names),
+        /// placed as roots when the scene is built; the start (Player) fills it with the game's.</summary>
+        public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>();
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -109,6 +112,9 @@ namespace UnityEngine
             if (t == null) Debug.LogError("Scene " + name + ": no component type of that name");
             else Blanks.Fill(root.AddInternal(t));
             root.SetActive(true);
+            if (SceneObjects.TryGetValue(name, out string[] extra))
+                foreach (string e in extra)
+                    if (Open(e) == null) Debug.LogError("Scene " + name + ": no component type " + e);
         }
 
         /// <summary>A component type by its name: the game's own first, then the engine's.</summary>
@@ -129,7 +135,50 @@ namespace UnityEngine
             return typeCache[name] = found;
         }
 
-        /// <summary>The `screen` tree (see Screen.cs).</summary>
+        /// <summary>The `screen` tree (see ScreenTree.cs).</summary>
         public static string Screen() => ScreenTree.Print();
+
+        /// <summary>Puts an object carrying the game's component of that name into the current scene
+        /// (a root, filled with blanks as a scene's root is).</summary>
+        public static GameObject Open(string name)
+        {
+            Type t = FindComponentType(name);
+            if (t == null) return null;
+            var g = new GameObject(name) { placeholder = true };
+            g.activeFlag = false;
+            Blanks.Fill(g.AddInternal(t));
+            g.SetActive(true);
+            return g;
+        }
+
+        /// <summary>Runs one Player command between frames (see ScreenTree.cs for PATH); returns what to
+        /// print, or null. `wait` and `quit` are the caller's (they pace the frames).</summary>
+        public static string Command(string line)
+        {
+            line = line.Trim();
+            int sp = line.IndexOf(' ');
+            string verb = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            switch (verb)
+            {
+                case "screen": return ScreenTree.Print().TrimEnd('\n');
+                case "click": return rest.Length == 0 ? "error: click PATH" : ScreenTree.Click(rest);
+                case "type":
+                {
+                    int s2 = rest.IndexOf(' ');
+                    return s2 < 0 ? ScreenTree.Type(rest, "") : ScreenTree.Type(rest.Substring(0, s2), rest.Substring(s2 + 1));
+                }
+                case "call":
+                {
+                    int s2 = rest.IndexOf(' ');
+                    return s2 < 0 ? ScreenTree.Call(rest, null) : ScreenTree.Call(rest.Substring(0, s2), rest.Substring(s2 + 1));
+                }
+                case "open": return Open(rest) == null ? "error: no component type " + rest : null;
+                case "key":
+                    if (!Enum.TryParse(rest, true, out KeyCode k)) return "error: no key " + rest;
+                    PressKey(k);
+                    return null;
+                default: return "error: unknown command: " + line;
+            }
+        }
     }
 }
