@@ -1,14 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Builds the local player's 13 cards for the arrange screen from the dealt card codes: the first
-/// 3 go to the front row, the next 5 to the middle and the last 5 to the back, each registered
-/// with the ArrangeCard screen under its row index.
+/// Builds the local player's 13 cards (Prefabs/CardObject) for the arrange screen from the dealt
+/// card codes: the first 3 go to the front row, the next 5 to the middle and the last 5 to the
+/// back, each registered with the ArrangeCard screen under its row index.
 /// </summary>
 public class CardCreatorArrange : MonoBehaviour
 {
-	public CardObject cardPrefab;
-
 	/// <summary>
 	/// Front, middle and back rows, in ArrangeCard's group order.
 	/// </summary>
@@ -19,6 +17,7 @@ public class CardCreatorArrange : MonoBehaviour
 	public void CreateCard(CardManager cardManager, string[] cardCodes)
 	{
 		ArrangeCard arrangeCard = RoomScene.Instance.roomAnimation.arrangeCard;
+		Object cardPrefab = Resources.Load("Prefabs/CardObject");
 		int index = 0;
 		for (int row = 0; row < RowSizes.Length; row++)
 		{
@@ -29,8 +28,7 @@ public class CardCreatorArrange : MonoBehaviour
 
 			for (int i = 0; i < RowSizes[row]; i++)
 			{
-				CardObject card = Instantiate(cardPrefab, cardRoot[row]);
-				card.gameObject.SetActive(true);
+				CardObject card = (Instantiate(cardPrefab, cardRoot[row]) as GameObject).GetComponent<CardObject>();
 				card.CardCode = cardCodes[index++];
 				card.GroupIndex = row;
 				cardManager.AssignCardSprite(card.CardFront, card.CardCode);

@@ -3,9 +3,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The store screen. Its lists come from the store requests: the coin products bought with money
-/// (getStoreInformation, one StoreItem each), the coin products bought with diamonds
-/// (getCoinItemList, one CoinItemNew each) and the diamond product (getDiaItem, bought through the
-/// BuyDiamondPopup). Purchases and popups refresh it through Refresh, UpdateCoin and
+/// (getStoreInformation, one Prefabs/StoreItem each), the coin products bought with diamonds
+/// (getCoinItemList, one Prefabs/CoinItemNew each) and the diamond product (getDiaItem, bought
+/// through the BuyDiamondPopup). Purchases and popups refresh it through Refresh, UpdateCoin and
 /// DisplayDiamond.
 /// </summary>
 public class StoreScene : Scene
@@ -15,9 +15,7 @@ public class StoreScene : Scene
 	public GameObject loadingScreen;
 
 	public Transform storeItemRoot;
-	public StoreItem storeItemPrefab;
 	public Transform coinItemRoot;
-	public CoinItemNew coinItemPrefab;
 	public GameObject coinShopClosed;
 	public Text coinShopClosedText;
 
@@ -72,8 +70,7 @@ public class StoreScene : Scene
 		ClearChildren(storeItemRoot);
 		foreach (GetStoreInfoData.Item item in data.items)
 		{
-			StoreItem storeItem = Instantiate(storeItemPrefab, storeItemRoot);
-			storeItem.gameObject.SetActive(true);
+			StoreItem storeItem = (Instantiate(Resources.Load("Prefabs/StoreItem"), storeItemRoot) as GameObject).GetComponent<StoreItem>();
 			storeItem.thirdPartyListView = thirdPartyListView;
 			storeItem.loadingScreen = loadingScreen;
 			storeItem.SetItem(item);
@@ -91,8 +88,7 @@ public class StoreScene : Scene
 		ClearChildren(coinItemRoot);
 		for (int i = 0; i < data.items.Length; i++)
 		{
-			CoinItemNew coinItem = Instantiate(coinItemPrefab, coinItemRoot);
-			coinItem.gameObject.SetActive(true);
+			CoinItemNew coinItem = (Instantiate(Resources.Load("Prefabs/CoinItemNew"), coinItemRoot) as GameObject).GetComponent<CoinItemNew>();
 			coinItem.coinText = coinText;
 			coinItem.diamondDisplay = diamondDisplay;
 			coinItem.SetData(data.items[i], i);
