@@ -70,14 +70,14 @@ namespace GameServerStandIn
                 if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
                 if (srv != null) Broadcast("UserEnterRoom", EnterInfo(seat, i), p);
             }
-            seat.Conn = c;
             if (c != null && BotsToAdd > 0)
             {
-                // The stand-in seats computer players beside the first person, so a game can start.
-                var st = srv.State;
-                foreach (var b in st.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
+                // The stand-in seats computer players beside the first person, so a game can start
+                // (that person sees them in RoomInfo).
+                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
                 BotsToAdd = 0;
             }
+            seat.Conn = c;
         }
 
         P EnterInfo(Seat s, int index) => new P()
