@@ -42,7 +42,7 @@ namespace GameServerStandIn
 
     public class Conn
     {
-        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room;
+        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby;
         public void Send(JObject m)
         {
             try { lock (this) { W.Write(m.ToString(Formatting.None) + "\n"); W.Flush(); } } catch { }
@@ -173,12 +173,6 @@ namespace GameServerStandIn
                 c.Send(new JObject(new JProperty("t", "loginError"), new JProperty("code", 207), new JProperty("message", "This account is blocked.")));
                 return;
             }
-            // A second sign-in in the same zone pushes the older connection out.
-            foreach (var old in conns.Where(o => o != c && o.Player == p && o.Zone == (zone ?? "") && o.Room == null).ToList())
-            {
-                old.Ext("DuplicateLogin", new P().I("user_id", p.Id));
-                try { old.Tcp.Close(); } catch { }
-            }
             c.Player = p; c.Zone = zone ?? ""; p.Online = true;
             var info = new P().I("user_id", p.Id).S("nick", p.Nick).L("Coins", p.Coins).I("Gender", p.Gender).I("Lvl", p.Level)
                 .L("Exp", p.Exp).L("TotalDiamond", p.Diamonds).I("TotalFriends", p.Friends.Count).B("IsGuest", p.LoginType == "Guest")
@@ -197,6 +191,18 @@ namespace GameServerStandIn
         void LobbyCommand(Conn c, string cmd, JObject prm)
         {
             var p = c.Player;
+            if (!c.IsLobby)
+            {
+                // A second lobby sign-in of the same player pushes the older one out; it is told not
+                // to reconnect.
+                c.IsLobby = true;
+                foreach (var old in conns.Where(o => o != c && o.Player == p && o.IsLobby).ToList())
+                {
+                    old.Ext("DuplicateLogin", new P().I("user_id", p.Id));
+                    old.Ext("StopReconnect", new P());
+                    try { old.Tcp.Close(); } catch { }
+                }
+            }
             switch (cmd)
             {
                 case "KeepAlive": c.Ext("KeepAlive", new P().L("Time", Now)); break;

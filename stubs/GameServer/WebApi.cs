@@ -89,34 +89,39 @@ namespace GameServerStandIn
                 ["GetCSInfo"] = (r, p) => Shape("GetCSInfoData", new JObject(new JProperty("csInfo", new JObject(
                     new JProperty("Website", "http://127.0.0.1/"), new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
-                ["GetRankListCoroutine"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", RankList(State.Grade(p)))),
-                ["GetRewardsListCoroutine"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
-                ["GetCurrentTournametInfoCoroutine"] = (r, p) => new JObject(new JProperty("TournamentGrade", Math.Max(0, p.TournamentGrade)),
-                    new JProperty("EntryFee", 10000L), new JProperty("Status", 1)),
+                ["GetRankListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
+                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"))),
+                ["GetRewardsListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
+                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800))),
+                ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", null),
                 // Profiles, friends, messages, gifts, blocking (ServerManager's own calls)
                 ["GetPlayerProfileArray"] = (r, p) => new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
-                ["ListAllMyFriends"] = (r, p) => List(p.Friends.Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
-                ["GetUserFriendRequest"] = (r, p) => List(p.FriendRequests.Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
+                ["ListAllMyFriends"] = (r, p) => { var l = List(p.Friends.Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))); l["TotalFriend"] = l["Total"]; return l; },
+                ["GetUserFriendRequest"] = (r, p) => new JArray(p.FriendRequests.Select(id => new JObject(new JProperty("PlayerID", id), new JProperty("UpdateTime", Time(DateTime.UtcNow))))),
                 ["LoadAllMessages"] = (r, p) => List(p.Inbox.Select(InboxItem)),
-                ["ReadMessage"] = (r, p) => { var m = p.Inbox.FirstOrDefault(x => x.Id == Int(r, 0)); if (m == null) return Err("E301", "Message not found.", "Pesan tidak ditemukan.", "找不到消息。"); m.Read = true; return InboxItem(m); },
+                ["ReadMessage"] = (r, p) => { var m = p.Inbox.FirstOrDefault(x => x.Id == Int(r, 0)); if (m == null) return Err("E301", "Message not found.", "Pesan tidak ditemukan.", "找不到消息。");
+                    m.Read = true; var o = InboxItem(m); o["IsCTCoupon"] = false; o["IsBlocked"] = p.BlockList.Contains(m.SenderId); return o; },
                 ["DeleteMessages"] = (r, p) => { var ids = Ids(r); p.Inbox.RemoveAll(m => ids.Contains(m.Id)); return Ok(p); },
                 ["ComposeMessageByNickname"] = ComposeMessage,
                 ["ListMyGift"] = (r, p) => List(p.Gifts.Select(g => new JObject(new JProperty("GiftID", g.Id), new JProperty("SenderID", g.SenderId),
-                    new JProperty("SenderNickname", g.Sender), new JProperty("GiftType", g.Type), new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time))))),
+                    new JProperty("Nickname", g.Sender), new JProperty("Gender", st.ById(g.SenderId)?.Gender ?? 0), new JProperty("GiftType", g.Type),
+                    new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time)), new JProperty("CanShareFacebook", false)))),
                 ["AcceptGift"] = AcceptGift,
                 ["SendGiftToFriend"] = SendGift,
                 ["SendShare"] = (r, p) => Ok(p),
                 ["BlockPlayer"] = (r, p) => { int id = Int(r, 0); if (!p.BlockList.Contains(id)) p.BlockList.Add(id); return Ok(p); },
                 ["UnblockPlayers"] = (r, p) => { var ids = Ids(r); p.BlockList.RemoveAll(ids.Contains); return Ok(p); },
                 ["LoadBlockList"] = (r, p) => List(p.BlockList.Select(st.ById).Where(o => o != null).Select(o => new JObject(
-                    new JProperty("BlockedID", o.Id), new JProperty("Nickname", o.Nick), new JProperty("Gender", o.Gender), new JProperty("Level", o.Level)))),
+                    new JProperty("BlockID", o.Id), new JProperty("BlockTime", Time(DateTime.UtcNow)), new JProperty("Nickname", o.Nick), new JProperty("Gender", o.Gender),
+                    new JProperty("LeagueGrade", State.Grade(o)), new JProperty("LeagueDivision", State.Division(o))))),
                 ["SendReportServer"] = (r, p) => Ok(p),
                 // Properties, decorations, achievements, missions
-                ["GetUserPropertyList"] = (r, p) => List(p.Properties.Select(id => new JObject(new JProperty("PropertyID", id)))),
-                ["GetPlayerPropertyData"] = (r, p) => { var o = st.ById(Int(r, 0)) ?? p; return List(o.Properties.Select(id => new JObject(new JProperty("PropertyID", id)))); },
+                ["GetUserPropertyList"] = (r, p) => Properties(p),
+                ["GetPlayerPropertyData"] = (r, p) => Properties(st.ById(Int(r, 0)) ?? p),
                 ["BuyPropertyUseDiamond"] = BuyProperty,
                 ["SellProperty"] = (r, p) => { int id = Int(r, 0); if (!p.Properties.Remove(id)) return Err("E301", "You do not own this.", "Anda tidak memilikinya.", "你没有这个物品。"); p.Coins += 10000; return Ok(p); },
-                ["GetPlayerAchievement"] = (r, p) => { var o = st.ById(Int(r, 0)) ?? p; return Shape("ServerAchievementResponseData", null); },
+                ["GetPlayerAchievement"] = (r, p) => { var o = st.ById(Int(r, 0)) ?? p; return List(o.Achievements.Select(a => new JObject(
+                    new JProperty("AchievementID", a), new JProperty("CompletionTime", Time(o.Registered))))); },
                 ["GetDailyMission"] = (r, p) => new JArray(Enumerable.Range(1, 3).Select(i => new JObject(new JProperty("MissonID", (long)i),
                     new JProperty("Status", p.MissionsClaimed.Contains(i) ? 2L : (p.Played >= i ? 1L : 0L)), new JProperty("Target", (long)i),
                     new JProperty("Current", (long)Math.Min(p.Played, i)), new JProperty("RewardType", 0L), new JProperty("RewardValue", 1000L * i)))),
@@ -274,13 +279,19 @@ namespace GameServerStandIn
             .Select((o, i) => new JObject(new JProperty("rank", i + 1), new JProperty("playerID", o.Id), new JProperty("nickName", o.Nick), new JProperty("point", o.LeaguePoint))));
 
         JObject Trimmed(Player o, Player me) => new JObject(new JProperty("PlayerID", o.Id), new JProperty("Nickname", o.Nick),
-            new JProperty("Gender", o.Gender), new JProperty("PlayerLevel", o.Level), new JProperty("Level", o.Level), new JProperty("InHandMoney", o.Coins),
-            new JProperty("IsOnline", o.Online), new JProperty("IsFriend", me.Friends.Contains(o.Id) ? 1 : 0), new JProperty("PersonalMessage", o.PersonalMessage),
-            new JProperty("vipGrade", o.VipGrade), new JProperty("League", League(o)));
+            new JProperty("Gender", o.Gender), new JProperty("InHandMoney", o.Coins), new JProperty("PlayerEXP", o.Exp), new JProperty("League", League(o)));
 
-        JObject InboxItem(Message m) => new JObject(new JProperty("MessageID", m.Id), new JProperty("SenderID", m.SenderId),
-            new JProperty("SenderNickname", m.Sender), new JProperty("Nickname", m.Sender), new JProperty("Message", m.Text),
-            new JProperty("IsRead", m.Read ? 1 : 0), new JProperty("SendTime", Time(m.Time)));
+        JObject InboxItem(Message m)
+        {
+            var o = st.ById(m.SenderId);
+            return new JObject(new JProperty("InboxID", m.Id), new JProperty("SenderID", m.SenderId), new JProperty("SentTime", Time(m.Time)),
+                new JProperty("Message", m.Text), new JProperty("IsRead", m.Read ? 1 : 0), new JProperty("IsCTCoupon", 0), new JProperty("Gender", o?.Gender ?? 0),
+                new JProperty("Nickname", m.Sender), new JProperty("LeagueGrade", o == null ? 1 : State.Grade(o)), new JProperty("LeagueDivision", o == null ? 3 : State.Division(o)),
+                new JProperty("PersonalMessage", o?.PersonalMessage ?? ""), new JProperty("InHandMoney", o?.Coins ?? 0), new JProperty("PlayerEXP", o?.Exp ?? 0));
+        }
+
+        static JObject Properties(Player o) => List(o.Properties.GroupBy(id => id).Select(g => new JObject(
+            new JProperty("PropertyID", g.Key), new JProperty("Quantity", g.Count()))));
 
         bool FreeSpin(Player p) => DateTime.UtcNow >= p.NextFreeSpin;
 
