@@ -431,8 +431,9 @@ namespace GameServerStandIn
             if (c.Room != null && c.Room != room) Leave(c, c.Room);
             c.Room = room;
             c.Send(new JObject(new JProperty("t", "roomJoin"), new JProperty("room", new JObject(new JProperty("id", room.Id), new JProperty("name", room.Id.ToString())))));
+            bool again = room.SeatOf(c.Player) != null;
             room.Sit(c.Player, c, this);
-            c.Ext("RoomInfo", room.Info(false), room.Id);
+            c.Ext("RoomInfo", room.Info(again), room.Id);
         }
 
         void Leave(Conn c, Room room)

@@ -194,7 +194,7 @@ namespace GameServerStandIn
                     new JProperty("webApi", Info("http", host.HttpPort, "/")),
                     new JProperty("fileUpload", Info("http", host.HttpPort, "/upload/")),
                     new JProperty("contentServer", Info("http", host.HttpPort, "/content/")),
-                    new JProperty("masterServer", Info("tcp", host.SfsPort)),
+                    new JProperty("masterServer", Info("tcp", host.SfsPort, "Capsa")),
                     new JProperty("_3rdPartyPayment", Info("http", host.HttpPort, "/pay/")),
                     new JProperty("portalApi", Info("http", host.HttpPort, "/")))));
         }
