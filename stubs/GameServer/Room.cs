@@ -78,6 +78,7 @@ namespace GameServerStandIn
                 BotsToAdd = 0;
             }
             seat.Conn = c;
+            if (c != null) seat.LeaveAfter = false;
         }
 
         P EnterInfo(Seat s, int index) => new P()

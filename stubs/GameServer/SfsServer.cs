@@ -120,7 +120,10 @@ namespace GameServerStandIn
         void Drop(Conn c)
         {
             if (!conns.Remove(c)) return;
-            if (c.Room != null) Leave(c, c.Room);
+            // A connection lost during a hand keeps its seat until the hand ends, so the player can come back.
+            var seat = c.Room?.SeatOf(c.Player);
+            if (seat != null && seat.Conn == c && c.Room.Phase == Phase.Play && seat.Cards != null) { seat.Conn = null; seat.LeaveAfter = true; }
+            else if (c.Room != null) Leave(c, c.Room);
             if (c.Player != null && !conns.Any(o => o.Player == c.Player)) c.Player.Online = false;
             try { c.Tcp.Close(); } catch { }
         }
