@@ -82,7 +82,7 @@ namespace GameServerStandIn
         }
 
         P EnterInfo(Seat s, int index) => new P()
-            .O("UserData", new P().I("user_id", s.Player.Id).L("Coins", s.Player.Coins).S("nick", s.Player.Nick).I("Gender", s.Player.Gender)
+            .Obj("UserData", new P().I("user_id", s.Player.Id).L("Coins", s.Player.Coins).S("nick", s.Player.Nick).I("Gender", s.Player.Gender)
                 .I("Lvl", s.Player.Level).I("DecoID", s.Player.Decorations.LastOrDefault() - (s.Player.Decorations.Count == 0 ? 1 : 0)).L("TableCoins", s.TableCoins))
             .I("SeatIndex", index).B("isWaitNextGame", s.Waiting).B("IsTournament", Tournament).B("CanInvitePlayer", !Tournament && Free > 0);
 
@@ -111,7 +111,7 @@ namespace GameServerStandIn
             for (int i = 0; i < 4; i++)
             {
                 var s = Seats[i]; var q = s?.Player;
-                o.O(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
+                o.Obj(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
                     .L("TableCoins", s?.TableCoins ?? 0).S("nick", q?.Nick ?? "").I("Gender", q?.Gender ?? 0).I("Lvl", q?.Level ?? 0)
                     .L("Exp", q?.Exp ?? 0).I("DecoID", q == null || q.Decorations.Count == 0 ? -1 : q.Decorations.Last())
                     .B("CanInvitePlayer", !Tournament && Free > 0).I("VipGrade", q?.VipGrade ?? 0));
@@ -132,7 +132,7 @@ namespace GameServerStandIn
             {
                 var q = Seats[i];
                 var seat = new P().I("user_id", q?.Player.Id ?? -1).S("PlayerStatus", q == null ? "EMPTY" : q.Waiting ? "WAIT_OTHER_PLAYER" : q.Done ? "PLAYING_DONE" : "PLAYING");
-                o.O("Seat" + i, seat).O(i.ToString(), seat);
+                o.Obj("Seat" + i, seat).Obj(i.ToString(), seat);
             }
             return o;
         }

@@ -1,5 +1,5 @@
 // Stand-in for the game's lobby ("master") and game SmartFox servers: one TCP port on 127.0.0.1
-// for both, one JSON line per message (COMMON.md contract 3; SFSObject values as [typeCode, value]).
+// for both, one JSON line per message (COMMON.md contract 3), SFSObjects through Sfs2X.Core.Wire.
 // The lobby answers the extension commands that MasterServerResponse parses (rooms, friends,
 // invitations, customer service chat); a room seats plain computer players beside a person, deals,
 // times the arranging and sends the results in the formats GameServerResponse parses.
@@ -13,31 +13,31 @@ using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Sfs2X.Core;
+using Sfs2X.Entities.Data;
 
 namespace GameServerStandIn
 {
-    /// <summary>Builds an SFSObject in its wire form: key -> [typeCode, value].</summary>
+    /// <summary>Builds an SFSObject (the Sfs2X stand-in's, sent through its Wire) in a line.</summary>
     public class P
     {
-        public readonly JObject J = new JObject();
-        P Put(string k, string code, JToken v) { J[k] = new JArray(code, v); return this; }
-        public P I(string k, int v) => Put(k, "i", v);
-        public P L(string k, long v) => Put(k, "l", v);
-        public P B(string k, bool v) => Put(k, "b", v);
-        public P S(string k, string v) => Put(k, "s", v ?? "");
-        public P SA(string k, IEnumerable<string> v) => Put(k, "s[]", new JArray(v));
-        public P IA(string k, IEnumerable<int> v) => Put(k, "i[]", new JArray(v));
-        public P O(string k, P v) => Put(k, "o", v.J);
-        public P A(string k, IEnumerable<P> v) => Put(k, "a", new JArray(v.Select(x => new JArray("o", x.J))));
+        public readonly SFSObject O = new SFSObject();
+        public P I(string k, int v) { O.PutInt(k, v); return this; }
+        public P L(string k, long v) { O.PutLong(k, v); return this; }
+        public P B(string k, bool v) { O.PutBool(k, v); return this; }
+        public P S(string k, string v) { O.PutUtfString(k, v ?? ""); return this; }
+        public P SA(string k, IEnumerable<string> v) { O.PutUtfStringArray(k, v.ToArray()); return this; }
+        public P IA(string k, IEnumerable<int> v) { O.PutIntArray(k, v.ToArray()); return this; }
+        public P Obj(string k, P v) { O.PutSFSObject(k, v.O); return this; }
+        public P A(string k, IEnumerable<P> v) { var a = new SFSArray(); foreach (var x in v) a.AddSFSObject(x.O); O.PutSFSArray(k, a); return this; }
         public P Err(string code, string en, string id, string cn) => S("ErrorCode", code).SA("ErrorMessage", new[] { en, id, cn });
 
-        /// <summary>The plain value of `k` in a wire SFSObject, or null.</summary>
-        public static JToken V(JObject o, string k) => (o?[k] as JArray)?[1];
-        public static int Int(JObject o, string k, int d = 0) => V(o, k) is JToken t && t.Type != JTokenType.Null ? (int)t : d;
-        public static long Long(JObject o, string k) => V(o, k) is JToken t && t.Type != JTokenType.Null ? (long)t : 0;
-        public static bool Bool(JObject o, string k) => V(o, k) is JToken t && t.Type == JTokenType.Boolean && (bool)t;
-        public static string Str(JObject o, string k) => V(o, k)?.ToString();
-        public static int[] Ints(JObject o, string k) => (V(o, k) as JArray)?.Select(x => (int)x).ToArray() ?? new int[0];
+        // Request values, with a default when the client left the key out.
+        public static int Int(SFSObject o, string k, int d = 0) => o.ContainsKey(k) ? o.GetInt(k) : d;
+        public static long Long(SFSObject o, string k) => o.GetLong(k);
+        public static bool Bool(SFSObject o, string k) => o.GetBool(k);
+        public static string Str(SFSObject o, string k) => o.GetUtfString(k);
+        public static int[] Ints(SFSObject o, string k) => o.GetIntArray(k) ?? new int[0];
     }
 
     public class Conn
@@ -48,7 +48,7 @@ namespace GameServerStandIn
             try { lock (this) { W.Write(m.ToString(Formatting.None) + "\n"); W.Flush(); } } catch { }
         }
         public void Ext(string cmd, P p, int room = -1) =>
-            Send(new JObject(new JProperty("t", "ext"), new JProperty("cmd", cmd), new JProperty("params", p.J), new JProperty("room", room)));
+            Send(new JObject(new JProperty("t", "ext"), new JProperty("cmd", cmd), new JProperty("params", Wire.Write(p.O)), new JProperty("room", room)));
     }
 
     public partial class SfsServer
@@ -140,7 +140,7 @@ namespace GameServerStandIn
         void Handle(Conn c, JObject m)
         {
             string t = (string)m["t"];
-            var prm = m["params"] as JObject ?? new JObject();
+            var prm = Wire.Read(m["params"] as JObject);
             switch (t)
             {
                 case "login": Login(c, (string)m["zone"], (string)m["user"], (string)m["pass"], prm); break;
@@ -159,7 +159,7 @@ namespace GameServerStandIn
             }
         }
 
-        void Login(Conn c, string zone, string user, string pass, JObject prm)
+        void Login(Conn c, string zone, string user, string pass, SFSObject prm)
         {
             // The player is found by the web token (in the params, the password or the user name),
             // else by the player id as user name.
@@ -180,7 +180,7 @@ namespace GameServerStandIn
             var info = new P().I("user_id", p.Id).S("nick", p.Nick).L("Coins", p.Coins).I("Gender", p.Gender).I("Lvl", p.Level)
                 .L("Exp", p.Exp).L("TotalDiamond", p.Diamonds).I("TotalFriends", p.Friends.Count).B("IsGuest", p.LoginType == "Guest")
                 .S("ServerTime", DateTime.UtcNow.ToString("o"));
-            c.Send(new JObject(new JProperty("t", "login"), new JProperty("user", p.Nick), new JProperty("id", p.Id), new JProperty("params", info.J)));
+            c.Send(new JObject(new JProperty("t", "login"), new JProperty("user", p.Nick), new JProperty("id", p.Id), new JProperty("params", Wire.Write(info.O))));
             // Pending friend requests are pushed on sign-in, as they would be when they arrive.
             foreach (var from in p.FriendRequests.Select(st.ById).Where(o => o != null))
                 c.Ext("GetFriendRequest", new P().I("user_id", from.Id).S("nick", from.Nick));
@@ -191,7 +191,7 @@ namespace GameServerStandIn
         static readonly long[][] Bets = { new long[] { 500, 1000, 2000 }, new long[] { 5000, 10000, 20000 }, new long[] { 50000, 100000, 200000 } };
         static long MinHand(long bet) => bet * (bet == 500 ? 10 : 20);
 
-        void LobbyCommand(Conn c, string cmd, JObject prm)
+        void LobbyCommand(Conn c, string cmd, SFSObject prm)
         {
             var p = c.Player;
             if (!c.IsLobby)
@@ -284,7 +284,7 @@ namespace GameServerStandIn
                     {
                         var o = new P(); int i = 0;
                         foreach (var f in p.Friends.Select(st.ById).Where(x => x != null))
-                            o.O((i++).ToString(), new P().I("user_id", f.Id).S("nick", f.Nick).B("IsOnline", f.Online || f.Bot).B("IsPlayingGame", InRoom(f)));
+                            o.Obj((i++).ToString(), new P().I("user_id", f.Id).S("nick", f.Nick).B("IsOnline", f.Online || f.Bot).B("IsPlayingGame", InRoom(f)));
                         c.Ext("ListMyFriends", o);
                         break;
                     }
@@ -336,7 +336,7 @@ namespace GameServerStandIn
                         bool friendsOnly = P.Bool(prm, "FriendRoomOnly");
                         var users = st.Players.Values.Where(o => o != p && (o.Online || o.Bot) && !InRoom(o) && (!friendsOnly || p.Friends.Contains(o.Id))).Take(20).ToList();
                         var o = new P().IA("UserList", users.Select(u => u.Id));
-                        foreach (var u in users) o.O(u.Id.ToString(), FriendInfo(u).B("IsTournament", false));
+                        foreach (var u in users) o.Obj(u.Id.ToString(), FriendInfo(u).B("IsTournament", false));
                         c.Ext("InviteGetUsers", o);
                         break;
                     }
@@ -366,11 +366,11 @@ namespace GameServerStandIn
                         var list = Cs(p);
                         var msg = CsMessage(list.Count + 1, p.Id, p.Nick, P.Str(prm, "msg"));
                         list.Add(msg);
-                        c.Ext(cmd, new P().O("msg", msg));
+                        c.Ext(cmd, new P().Obj("msg", msg));
                         // The stand-in's game master answers every message once, plainly.
                         var reply = CsMessage(list.Count + 1, 0, "game_master", "Thank you, your message has been received.");
                         list.Add(reply);
-                        c.Ext(cmd, new P().O("msg", reply));
+                        c.Ext(cmd, new P().Obj("msg", reply));
                         break;
                     }
                 default:
@@ -448,7 +448,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>Commands sent inside a room; false when the lobby should take it.</summary>
-        bool RoomCommand(Conn c, Room room, string cmd, JObject prm)
+        bool RoomCommand(Conn c, Room room, string cmd, SFSObject prm)
         {
             var p = c.Player;
             switch (cmd)
