@@ -38,21 +38,12 @@ namespace GameServerStandIn
         public Seat SeatOf(Player p) => Seats.FirstOrDefault(s => s?.Player == p);
         int ArrangeTime => Fast ? 30 : 60;
 
-        /// <summary>The client's PlayingStatus value by name (its own enum), else a plain number.</summary>
-        static int Status(string name, int plain)
-        {
-            var t = typeof(Encrypt).Assembly.GetType(name.StartsWith("T_") ? "TournamentPlayingStatus" : "PlayingStatus");
-            name = name.StartsWith("T_") ? name.Substring(2) : name;
-            return t != null && Enum.TryParse(t, name, out var v) ? Convert.ToInt32(v) : plain;
-        }
+        int PlayingStatus => (int)(Phase == Phase.Play ? global::PlayingStatus.GAME_PLAY
+            : Phase == Phase.Result ? global::PlayingStatus.RESULT : global::PlayingStatus.WAIT_START_GAME);
 
-        int PlayingStatus => Phase switch
-        {
-            Phase.Wait => Status("WAIT_START_GAME", 1),
-            Phase.Countdown => Status("COUNTDOWN_START_GAME", 2),
-            Phase.Play => Status("GAME_PLAY", 4),
-            _ => Status("RESULT", 6),
-        };
+        int TournamentStatus => (int)(Phase == Phase.Play ? TournamentPlayingStatus.GAME_PLAY
+            : Phase == Phase.Result ? TournamentPlayingStatus.RESULT
+            : Phase == Phase.Countdown ? TournamentPlayingStatus.COUNTDOWN_START_ROUND : TournamentPlayingStatus.WAIT_FOR_PLAYER);
 
         public void FillWithBots(int upTo, State st)
         {
@@ -125,7 +116,7 @@ namespace GameServerStandIn
             var o = new P().I("MySeat", mine).B("IsPlayingGame", s?.Done ?? false).SA("MyCards", s?.Hand ?? s?.Cards ?? new string[0])
                 .B("HasMission", Mission).I("CurrMission", s?.Mission ?? 0).I("MissionObtain", s?.MissionObtain ?? 0)
                 .SA("LastTotalResult", lastTotal).B("IsTournament", Tournament).L("ServerTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())
-                .I("Time", Phase == Phase.Play ? Math.Max(0, T) : 0).I("LastResultID", 0).I("PlayingStatus", PlayingStatus)
+                .I("Time", Phase == Phase.Play ? Math.Max(0, T) : 0).I("LastResultID", (int)GameResultType.Normal).I("PlayingStatus", Tournament ? TournamentStatus : PlayingStatus)
                 .I("TournamentCurrentRound", Round).L("TournamentCurrentBaseBet", BaseBet).L("TournamentCurrentCardValue", BaseBet)
                 .L("TableCoins", s?.TableCoins ?? 0).L("MyCoins", p.Coins);
             for (int i = 0; i < 4; i++)
@@ -154,11 +145,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>A card id of the client's PlayingCards enum as its code ("S6"), or null.</summary>
-        static string CardName(int id)
-        {
-            var t = typeof(Encrypt).Assembly.GetType("PlayingCards");
-            return t != null && Enum.IsDefined(t, id) ? Enum.GetName(t, id) : null;
-        }
+        static string CardName(int id) => Enum.IsDefined(typeof(PlayingCards), id) ? ((PlayingCards)id).ToString() : null;
 
         static readonly string[] Suits = { "D", "C", "H", "S" };
         static int Value(string card) { int r = int.Parse(card.Substring(1)); return r == 1 ? 14 : r; }
