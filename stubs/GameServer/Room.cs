@@ -177,6 +177,7 @@ namespace GameServerStandIn
                     T--;
                     break;
                 case Phase.Result:
+                    if (Tournament && Round < Rounds) Broadcast(T > 1 ? "TournamentCountdownBet" : "TournamentResultBet", T > 1 ? new P().I("Time", T) : BetResult());
                     if (--T > 0) break;
                     EndHand(srv);
                     break;
@@ -268,6 +269,23 @@ namespace GameServerStandIn
             foreach (var s in Seats.Where(s => s?.Conn != null))
                 s.Conn.Ext("GameResult", new P().SA("RoundResult", round).SA("TotalResult", total).B("TimeoutSalahSusun", s.TimedOut), Id);
             Phase = Phase.Result; T = 8;
+            // Between a tournament's rounds: the next round's stakes, the betting time and everyone's call.
+            if (Tournament && Round < Rounds)
+                foreach (var s in Seats.Where(s => s?.Conn != null))
+                    s.Conn.Ext("TournamentDisplayBet", new P().I("TournamentLastRound", Round).L("TournamentLastBaseBet", BaseBet).I("TournamentLastRoundStatus", 1)
+                        .I("TournamentBankruptCoin", 0).I("TournamentBankruptDia", 0).I("TournamentCurrentRound", Round + 1).L("TournamentCurrentBaseBet", BaseBet)
+                        .L("TournamentCurrentCardValue", BaseBet).I("TournamentNextRound", Math.Min(Rounds, Round + 2)).L("TournamentNextBaseBet", BaseBet)
+                        .L("TableCoins", s.TableCoins).I("TotalDiamond", (int)s.Player.Diamonds).L("Coins", s.Player.Coins)
+                        .L("TournamentContinueCoin", 0).I("TournamentContinueDia", 0).I("Time", T).B("IsTournament", true), Id);
+        }
+
+        P BetResult()
+        {
+            var o = new P();
+            for (int i = 0; i < 4; i++)
+                o.Obj(i.ToString(), new P().I("user_id", Seats[i]?.Player.Id ?? -1).L("TableCoins", Seats[i]?.TableCoins ?? 0)
+                    .B("TournamentContinueUseDia", false).I("TournamentBetStatus", Seats[i] == null ? -1 : 1));
+            return o;
         }
 
         static string Cards(Seat s, int row) => string.Concat(Row(s, row).Select(c => (s.Salah ? "B" : c) + "."));

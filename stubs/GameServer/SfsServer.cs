@@ -245,15 +245,16 @@ namespace GameServerStandIn
                     }
                 case "JoinTournament":
                     {
-                        int grade = P.Int(prm, "TournamentGrade");
-                        long fee = 10000L * (grade + 1);
+                        // Grades 1..3 cost the low, middle and high base bets that GetCurrentTournametInfoCoroutine names.
+                        int grade = Math.Clamp(P.Int(prm, "TournamentGrade"), 1, 3);
+                        long fee = 1000L * grade;
                         if (p.Coins < fee)
                         {
                             c.Ext("RoomToEnter", new P().Err("E301", "You do not have enough coins for the tournament.", "Koin Anda tidak cukup untuk turnamen.", "你的金币不足以参加锦标赛。"));
                             break;
                         }
                         var room = rooms.Values.FirstOrDefault(r => r.Tournament && r.Grade == grade && r.Free > 0 && r.Phase == Phase.Wait)
-                            ?? NewRoom(1000L * (grade + 1), false, false, false, true, 3, null);
+                            ?? NewRoom(fee / 10, false, false, false, true, 3, null);
                         room.Grade = grade;
                         c.Ext("RoomToEnter", new P().I("RoomKey", room.Id).S("GameServerAddress", Address).B("IsTournament", true).B("RoomNotLikeRequest", false));
                         break;

@@ -93,7 +93,11 @@ namespace GameServerStandIn
                     new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"))),
                 ["GetRewardsListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
                     new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800))),
-                ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", null),
+                ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", "On"),
+                    new JProperty("tournamentTitle", "Tournament"), new JProperty("start", Time(DateTime.UtcNow.Date)), new JProperty("end", Time(DateTime.UtcNow.Date.AddDays(1))),
+                    new JProperty("timeleft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
+                    new JProperty("lowGradeBaseBet", 1000), new JProperty("midGradeBaseBet", 2000), new JProperty("highGradeBaseBet", 3000),
+                    new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint))),
                 // Profiles, friends, messages, gifts, blocking (ServerManager's own calls)
                 ["GetPlayerProfileArray"] = (r, p) => new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
                 ["ListAllMyFriends"] = (r, p) => { var l = List(p.Friends.Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))); l["TotalFriend"] = l["Total"]; return l; },
