@@ -38,21 +38,12 @@ namespace GameServerStandIn
         public Seat SeatOf(Player p) => Seats.FirstOrDefault(s => s?.Player == p);
         int ArrangeTime => Fast ? 30 : 60;
 
-        /// <summary>The client's PlayingStatus value by name (its own enum), else a plain number.</summary>
-        static int Status(string name, int plain)
-        {
-            var t = typeof(Encrypt).Assembly.GetType(name.StartsWith("T_") ? "TournamentPlayingStatus" : "PlayingStatus");
-            name = name.StartsWith("T_") ? name.Substring(2) : name;
-            return t != null && Enum.TryParse(t, name, out var v) ? Convert.ToInt32(v) : plain;
-        }
+        int PlayingStatus => (int)(Phase == Phase.Play ? global::PlayingStatus.GAME_PLAY
+            : Phase == Phase.Result ? global::PlayingStatus.RESULT : global::PlayingStatus.WAIT_START_GAME);
 
-        int PlayingStatus => Phase switch
-        {
-            Phase.Wait => Status("WAIT_START_GAME", 1),
-            Phase.Countdown => Status("COUNTDOWN_START_GAME", 2),
-            Phase.Play => Status("GAME_PLAY", 4),
-            _ => Status("RESULT", 6),
-        };
+        int TournamentStatus => (int)(Phase == Phase.Play ? TournamentPlayingStatus.GAME_PLAY
+            : Phase == Phase.Result ? TournamentPlayingStatus.RESULT
+            : Phase == Phase.Countdown ? TournamentPlayingStatus.COUNTDOWN_START_ROUND : TournamentPlayingStatus.WAIT_FOR_PLAYER);
 
         public void FillWithBots(int upTo, State st)
         {
@@ -70,18 +61,19 @@ namespace GameServerStandIn
                 if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
                 if (srv != null) Broadcast("UserEnterRoom", EnterInfo(seat, i), p);
             }
-            seat.Conn = c;
             if (c != null && BotsToAdd > 0)
             {
-                // The stand-in seats computer players beside the first person, so a game can start.
-                var st = srv.State;
-                foreach (var b in st.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
+                // The stand-in seats computer players beside the first person, so a game can start
+                // (that person sees them in RoomInfo).
+                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
                 BotsToAdd = 0;
             }
+            seat.Conn = c;
+            if (c != null) seat.LeaveAfter = false;
         }
 
         P EnterInfo(Seat s, int index) => new P()
-            .O("UserData", new P().I("user_id", s.Player.Id).L("Coins", s.Player.Coins).S("nick", s.Player.Nick).I("Gender", s.Player.Gender)
+            .Obj("UserData", new P().I("user_id", s.Player.Id).L("Coins", s.Player.Coins).S("nick", s.Player.Nick).I("Gender", s.Player.Gender)
                 .I("Lvl", s.Player.Level).I("DecoID", s.Player.Decorations.LastOrDefault() - (s.Player.Decorations.Count == 0 ? 1 : 0)).L("TableCoins", s.TableCoins))
             .I("SeatIndex", index).B("isWaitNextGame", s.Waiting).B("IsTournament", Tournament).B("CanInvitePlayer", !Tournament && Free > 0);
 
@@ -110,7 +102,7 @@ namespace GameServerStandIn
             for (int i = 0; i < 4; i++)
             {
                 var s = Seats[i]; var q = s?.Player;
-                o.O(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
+                o.Obj(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
                     .L("TableCoins", s?.TableCoins ?? 0).S("nick", q?.Nick ?? "").I("Gender", q?.Gender ?? 0).I("Lvl", q?.Level ?? 0)
                     .L("Exp", q?.Exp ?? 0).I("DecoID", q == null || q.Decorations.Count == 0 ? -1 : q.Decorations.Last())
                     .B("CanInvitePlayer", !Tournament && Free > 0).I("VipGrade", q?.VipGrade ?? 0));
@@ -124,14 +116,14 @@ namespace GameServerStandIn
             var o = new P().I("MySeat", mine).B("IsPlayingGame", s?.Done ?? false).SA("MyCards", s?.Hand ?? s?.Cards ?? new string[0])
                 .B("HasMission", Mission).I("CurrMission", s?.Mission ?? 0).I("MissionObtain", s?.MissionObtain ?? 0)
                 .SA("LastTotalResult", lastTotal).B("IsTournament", Tournament).L("ServerTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())
-                .I("Time", Phase == Phase.Play ? Math.Max(0, T) : 0).I("LastResultID", 0).I("PlayingStatus", PlayingStatus)
+                .I("Time", Phase == Phase.Play ? Math.Max(0, T) : 0).I("LastResultID", (int)GameResultType.Normal).I("PlayingStatus", Tournament ? TournamentStatus : PlayingStatus)
                 .I("TournamentCurrentRound", Round).L("TournamentCurrentBaseBet", BaseBet).L("TournamentCurrentCardValue", BaseBet)
                 .L("TableCoins", s?.TableCoins ?? 0).L("MyCoins", p.Coins);
             for (int i = 0; i < 4; i++)
             {
                 var q = Seats[i];
                 var seat = new P().I("user_id", q?.Player.Id ?? -1).S("PlayerStatus", q == null ? "EMPTY" : q.Waiting ? "WAIT_OTHER_PLAYER" : q.Done ? "PLAYING_DONE" : "PLAYING");
-                o.O("Seat" + i, seat).O(i.ToString(), seat);
+                o.Obj("Seat" + i, seat).Obj(i.ToString(), seat);
             }
             return o;
         }
@@ -153,11 +145,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>A card id of the client's PlayingCards enum as its code ("S6"), or null.</summary>
-        static string CardName(int id)
-        {
-            var t = typeof(Encrypt).Assembly.GetType("PlayingCards");
-            return t != null && Enum.IsDefined(t, id) ? Enum.GetName(t, id) : null;
-        }
+        static string CardName(int id) => Enum.IsDefined(typeof(PlayingCards), id) ? ((PlayingCards)id).ToString() : null;
 
         static readonly string[] Suits = { "D", "C", "H", "S" };
         static int Value(string card) { int r = int.Parse(card.Substring(1)); return r == 1 ? 14 : r; }
@@ -189,6 +177,7 @@ namespace GameServerStandIn
                     T--;
                     break;
                 case Phase.Result:
+                    if (Tournament && Round < Rounds) Broadcast(T > 1 ? "TournamentCountdownBet" : "TournamentResultBet", T > 1 ? new P().I("Time", T) : BetResult());
                     if (--T > 0) break;
                     EndHand(srv);
                     break;
@@ -280,6 +269,23 @@ namespace GameServerStandIn
             foreach (var s in Seats.Where(s => s?.Conn != null))
                 s.Conn.Ext("GameResult", new P().SA("RoundResult", round).SA("TotalResult", total).B("TimeoutSalahSusun", s.TimedOut), Id);
             Phase = Phase.Result; T = 8;
+            // Between a tournament's rounds: the next round's stakes, the betting time and everyone's call.
+            if (Tournament && Round < Rounds)
+                foreach (var s in Seats.Where(s => s?.Conn != null))
+                    s.Conn.Ext("TournamentDisplayBet", new P().I("TournamentLastRound", Round).L("TournamentLastBaseBet", BaseBet).I("TournamentLastRoundStatus", 1)
+                        .I("TournamentBankruptCoin", 0).I("TournamentBankruptDia", 0).I("TournamentCurrentRound", Round + 1).L("TournamentCurrentBaseBet", BaseBet)
+                        .L("TournamentCurrentCardValue", BaseBet).I("TournamentNextRound", Math.Min(Rounds, Round + 2)).L("TournamentNextBaseBet", BaseBet)
+                        .L("TableCoins", s.TableCoins).I("TotalDiamond", (int)s.Player.Diamonds).L("Coins", s.Player.Coins)
+                        .L("TournamentContinueCoin", 0).I("TournamentContinueDia", 0).I("Time", T).B("IsTournament", true), Id);
+        }
+
+        P BetResult()
+        {
+            var o = new P();
+            for (int i = 0; i < 4; i++)
+                o.Obj(i.ToString(), new P().I("user_id", Seats[i]?.Player.Id ?? -1).L("TableCoins", Seats[i]?.TableCoins ?? 0)
+                    .B("TournamentContinueUseDia", false).I("TournamentBetStatus", Seats[i] == null ? -1 : 1));
+            return o;
         }
 
         static string Cards(Seat s, int row) => string.Concat(Row(s, row).Select(c => (s.Salah ? "B" : c) + "."));
