@@ -1,10 +1,10 @@
-// Enabled once the loaders compile (engine stand-in and the own enums): drop this #if and its #endif.
-#if DATA_TESTS
 using System;
 using System.Linq;
 using Xunit;
 
-// The data files under src/Resources, read through the game's own loaders.
+// The data files under src/Resources, read through the game's own loaders (static tables the game's
+// run also sets, so with the engine's tests, one at a time).
+[Collection("Engine")]
 public class DataTests
 {
     // One key of each category, then the format strings with the number of arguments their
@@ -74,4 +74,3 @@ public class DataTests
         }
     }
 }
-#endif
