@@ -60,11 +60,17 @@ namespace GameServerStandIn
                     new JProperty("NextSpinSeconds", Math.Max(0L, (long)(p.NextFreeSpin - DateTime.UtcNow).TotalSeconds)))),
                 ["GetSpinResult"] = Spin, ["UseFreeSpin"] = Spin, ["UsePremiumSpin"] = Spin,
                 ["GetFreeCoinInfo"] = FreeCoinInfo,
-                ["GetBankruptRecoveryCoin"] = (r, p) => { long a = p.Coins < 5000 ? 10000 : 0; p.Coins += a; return new JObject(new JProperty("amount", a), new JProperty("InHandMoney", p.Coins)); },
+                ["GetBankruptRecoveryCoin"] = (r, p) =>
+                {
+                    if (p.Coins >= 5000) return Err("E301", "You can get help only when you are out of coins.", "Bantuan hanya saat koin Anda habis.", "金币用完时才能领取救济。");
+                    p.Coins += 10000;
+                    return new JObject(new JProperty("PlayerID", p.Id), new JProperty("InHandMoney", p.Coins), new JProperty("BaseHelp", 10000L),
+                        new JProperty("VipBonus", 0L), new JProperty("LeagueBonus", 0L), new JProperty("TotalAmount", 10000L));
+                },
                 ["GetFacebookFriendByMe"] = (r, p) => new JObject(new JProperty("fbids", new JArray())),
                 ["GetSentGiftFacebookFriend"] = (r, p) => new JObject(new JProperty("fbids", new JArray())),
                 ["GetFacebookFriendSavingReward"] = (r, p) => new JObject(new JProperty("RewardValue", 0)),
-                ["GetFacebookFriendsInfo"] = (r, p) => new JObject(new JProperty("invite", new JArray()), new JProperty("friends", new JArray())),
+                ["GetFacebookFriendsInfo"] = (r, p) => Shape("NewFaceBookInviteData", new JObject(new JProperty("total", 10000L), new JProperty("each", 1000L), new JProperty("max", 10), new JProperty("invite", 0))),
                 ["GetReferralFriendsInfo"] = (r, p) => Shape("GetReferralData", new JObject(new JProperty("referralCode", p.ReferralCode),
                     new JProperty("rewardCoin", 10000L), new JProperty("referralCodeReward", 10000L))),
                 ["CalimReferralRewardSaving"] = (r, p) => { long v = p.ReferralClaimed ? 0 : 10000; p.ReferralClaimed = true; p.Coins += v;
@@ -112,7 +118,7 @@ namespace GameServerStandIn
                     new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time)), new JProperty("CanShareFacebook", false)))),
                 ["AcceptGift"] = AcceptGift,
                 ["SendGiftToFriend"] = SendGift,
-                ["SendShare"] = (r, p) => Ok(p),
+                ["SendShare"] = (r, p) => { p.Coins += 1000; var o = Ok(p); o["BonusCoin"] = 1000L; return o; },
                 ["BlockPlayer"] = (r, p) => { int id = Int(r, 0); if (!p.BlockList.Contains(id)) p.BlockList.Add(id); return Ok(p); },
                 ["UnblockPlayers"] = (r, p) => { var ids = Ids(r); p.BlockList.RemoveAll(ids.Contains); return Ok(p); },
                 ["LoadBlockList"] = (r, p) => List(p.BlockList.Select(st.ById).Where(o => o != null).Select(o => new JObject(
