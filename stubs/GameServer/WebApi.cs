@@ -53,7 +53,15 @@ namespace GameServerStandIn
                 ["ChangeUserPersonalMessage"] = (r, p) => { p.PersonalMessage = Str(r, 0, "NewPersonalMessage"); return Ok(p); },
                 ["ChangePersonalMessage"] = (r, p) => { p.PersonalMessage = Str(r, 0, "NewPersonalMessage"); return Ok(p); },
                 ["ExchangeDia2Coin"] = ExchangeDia2Coin,
-                ["BuyCoinUseDiamond"] = ExchangeDia2Coin,
+                ["BuyCoinUseDiamond"] = (r, p) =>
+                {
+                    string code = Str(r, 0, "productCode") ?? "";
+                    int i = code.StartsWith("coin_") && int.TryParse(code.Substring(5), out var n) && n >= 1 && n <= 4 ? n : 0;
+                    if (i == 0) return Err("E301", "No such item.", "Barang tidak ada.", "没有此商品。");
+                    if (p.Diamonds < i * 10L) return NotEnough("diamonds", "berlian", "钻石");
+                    p.Diamonds -= i * 10L; p.Coins += CoinPack(i);
+                    return Ok(p);
+                },
                 ["GetAdVideoReward"] = (r, p) => { p.Coins += 500; return new JObject(new JProperty("reward", 500L)); },
                 ["GetSpinInfo"] = (r, p) => Shape("GetSpinInfoData", new JObject(new JProperty("PlayerID", p.Id),
                     new JProperty("FreeStatus", FreeSpin(p) ? 1 : 0), new JProperty("DiaUsage", 5), new JProperty("DailyStreak", p.SpinStreak),
@@ -80,9 +88,10 @@ namespace GameServerStandIn
                     new JProperty("AyamGrade", 1), new JProperty("Minimum", 10000L), new JProperty("Maximum", 1000000L), new JProperty("PriceCurrency", "IDR"),
                     new JProperty("Price", 15000.0), new JProperty("StoreCode", "ayam_bank_1"), new JProperty("productName", "Ayam Bank"), new JProperty("ProductKey", 900))),
                 ["ResetAyamBank"] = (r, p) => Ok(p),
-                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", StoreItems()))),
-                ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", null),
-                ["getDiaItem"] = (r, p) => Shape("GetDiaItemData", null),
+                // Diamonds are sold for money (the billing stand-ins leave them unpaid); coins for diamonds.
+                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("dia_", i, i * 10L, "IDR", i * 15000L)))))),
+                ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("coin_", i, CoinPack(i), "DIA", i * 10L)))))),
+                ["getDiaItem"] = (r, p) => Shape("GetDiaItemData", new JObject(new JProperty("items", Item("dia_", 1, 10L, "IDR", 15000L)))),
                 ["getPayMethodList"] = (r, p) => Shape("GetPayMethodListData", null),
                 ["getPromotionInfo"] = (r, p) => new JObject(),
                 ["getLimitedOfferInfo"] = (r, p) => Shape("GetLimitedOfferInfoData", null),
@@ -435,11 +444,14 @@ namespace GameServerStandIn
             return Ok(p);
         }
 
-        IEnumerable<JObject> StoreItems() => Enumerable.Range(1, 4).Select(i => new JObject(
-            new JProperty("productKey", 100 + i), new JProperty("productCode", "coin_" + i), new JProperty("productName", (i * 100) + "K coins"),
-            new JProperty("reward", new JObject(new JProperty("org", i * 100000L), new JProperty("value", i * 100000L))),
-            new JProperty("price", new JObject(new JProperty("currency", "IDR"), new JProperty("org", i * 15000L), new JProperty("sale", i * 15000L))),
-            new JProperty("tagCode", ""), new JProperty("displayTier", "1"), new JProperty("specialOffer", "N")));
+        static long CoinPack(int i) => i * 100000L;
+
+        static JObject Item(string prefix, int i, long reward, string currency, long price) => new JObject(
+            new JProperty("productKey", (prefix == "dia_" ? 100 : 200) + i), new JProperty("productCode", prefix + i),
+            new JProperty("productName", reward + (prefix == "dia_" ? " diamonds" : " coins")),
+            new JProperty("reward", new JObject(new JProperty("org", reward), new JProperty("value", reward), new JProperty("sale", reward))),
+            new JProperty("price", new JObject(new JProperty("currency", currency), new JProperty("org", price), new JProperty("sale", price))),
+            new JProperty("tagCode", ""), new JProperty("displayTier", "1"), new JProperty("specialOffer", "N"));
 
         // ---- request arguments ----
         // ServerManager's own calls name their arguments after its parameters; these readers take a
