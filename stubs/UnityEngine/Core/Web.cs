@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's PlayerPrefs (kept in the file playerprefs.json under
 // Application.persistentDataPath, written at each change) and WWW/WWWForm (real HTTP through
-// HttpClient on a background task: GET, or a url-encoded POST with a form).
+// HttpClient on a background task: GET, or a url-encoded POST with a form; a file:// address reads
+// the local file).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,6 +86,11 @@ namespace UnityEngine
             {
                 try
                 {
+                    if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                    {
+                        body = await File.ReadAllBytesAsync(url.Substring(7));
+                        return;
+                    }
                     HttpResponseMessage r = form == null
                         ? await client.GetAsync(url)
                         : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
