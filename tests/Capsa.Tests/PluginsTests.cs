@@ -20,6 +20,8 @@ public class PluginsTests : IDisposable
     public PluginsTests()
     {
         Environment.SetEnvironmentVariable("CAPSA_DATA_DIR", dataDir);
+        _ = BillingManager.instance;
+        BillingManager.RemoveGameObject();   // its listeners' flag is static: as on a fresh start
         EngineHost.Reset(clearPrefs: true);
     }
 
@@ -95,5 +97,49 @@ public class PluginsTests : IDisposable
         Assert.Equal(0, calls);
         EngineHost.RunFor(0.5f, 0.1f);
         Assert.Equal(1, calls);
+    }
+
+    // Buying diamonds on Android: the store stand-in answers that billing is unavailable, and the
+    // purchase ends with the store's message; no purchase record is kept.
+    [Fact]
+    public void DiamondPurchaseEndsWithTheStoresMessageWhenBillingIsUnavailable()
+    {
+        BillingManager.instance.init();
+        PurchaseManager.Instance.BuyPurchase(new PurchaseData { productCode = "diamond_100", productKey = 7 });
+        EngineHost.RunFor(0.2f);
+
+        var popup = (NotificationPopup)PopupManager.Instance.GetPopup("NotificationPopup");
+        Assert.True(PopupManager.Instance.IsShowPopups("NotificationPopup"));
+        Assert.Equal("Billing service unavailable on device.", popup.NotificationText.text);
+        Assert.Equal(0, AndroidInAppPurchaseManager.instance.inventory.GetConsumeCount());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // With a paying store (a test's own switch), the order is recorded as purchased, then marked
+    // consumed once the store consumes it, and the record outlives a restart (saved in PlayerPrefs).
+    [Fact]
+    public void PaidPurchaseKeepsItsConsumeRecordAcrossARestart()
+    {
+        AndroidInAppPurchaseManager.TestPaid = true;
+        try
+        {
+            BillingManager.instance.init();
+            PurchaseManager.Instance.BuyPurchase(new PurchaseData { productCode = "diamond_100", productKey = 7 });
+            EngineHost.RunFor(0.2f);
+        }
+        finally
+        {
+            AndroidInAppPurchaseManager.TestPaid = false;
+        }
+        var record = AndroidInAppPurchaseManager.instance.inventory.consume.Single();
+        Assert.Equal(("diamond_100", "7", TempleteType.Consumed), (record.SKU, record.productkey, record.type));
+        Assert.Empty(AndroidInAppPurchaseManager.instance.inventory.purchases);
+
+        // Paused (Scene.OnApplicationPause saves the records), then started afresh.
+        SA_Singleton<AndroidInAppPurchaseManager>.instance.inventory.saveConsumeData();
+        BillingManager.RemoveGameObject();
+        EngineHost.Reset();
+        BillingManager.instance.init();
+        Assert.Equal(record.orderId, AndroidInAppPurchaseManager.instance.inventory.consume.Single().orderId);
     }
 }

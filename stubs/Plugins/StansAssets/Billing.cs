@@ -2,7 +2,8 @@
 // bookkeeping (GoogleConsumeTemplate, TempleteType, AndroidInventory.consume...). No store is
 // reached: setup, product details, purchases and consumes all answer failed (a device where Google
 // Play billing is unavailable). Only a test may set AndroidInAppPurchaseManager.TestPaid, to get paid
-// purchases and successful consumes. The consume records are kept in PlayerPrefs.
+// purchases and successful consumes. The consume records are written to PlayerPrefs by saveConsumeData
+// (the game calls it when paused or quitting) and read back by loadConsumeData.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -80,13 +81,11 @@ public class AndroidInventory
 			consume[i] = template;
 		else
 			consume.Add(template);
-		saveConsumeData();
 	}
 
 	public void removeConsume(string orderId)
 	{
 		consume.RemoveAll(c => c.orderId == orderId);
-		saveConsumeData();
 	}
 
 	public GoogleConsumeTemplate GetConsumeDetails(string orderId)
