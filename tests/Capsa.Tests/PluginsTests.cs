@@ -142,4 +142,22 @@ public class PluginsTests : IDisposable
         BillingManager.instance.init();
         Assert.Equal(record.orderId, AndroidInAppPurchaseManager.instance.inventory.consume.Single().orderId);
     }
+
+    // The news page: the web view shows the news address, and the page's "don't show today" message
+    // closes the popup and keeps today's date.
+    [Fact]
+    public void NewsPageDontShowTodayClosesAndKeepsTheDate()
+    {
+        WebViewPopup.OpenNewsPopup();
+        EngineHost.RunFor(0.2f);
+        var webView = PopupManager.Instance.GetPopup("WebViewPopup").GetComponent<UniWebView>();
+        Assert.Equal(WebViewPopup._webURL, webView.currentUrl);
+        Assert.True(webView.Shown);
+
+        webView.ReceiveMessageFromPage("uniwebview://todayshow");
+        EngineHost.Step();
+        Assert.False(PopupManager.Instance.IsShowPopups("WebViewPopup"));
+        Assert.Equal(DateTime.Now.Month * 100 + DateTime.Now.Day, PlayerPrefs.GetInt("WEBVIEWSHOW"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }

@@ -1,8 +1,7 @@
 // Stand-in for UniWebView 2 (a native web view component): nothing is drawn or fetched. It keeps the
 // address it shows (for an HTML string, the first absolute address in it, the page that HTML opens),
 // reports the load as complete on the next frame, and passes on the messages the page would send
-// ("uniwebview://path?key=value", given to ReceiveMessageFromPage). The back key asks
-// OnWebViewShouldClose, as on Android.
+// ("uniwebview://path?key=value", given to ReceiveMessageFromPage).
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -108,13 +107,10 @@ public class UniWebView : MonoBehaviour
 
 	void Update()
 	{
-		if (loading)
-		{
-			loading = false;
-			if (OnLoadComplete != null)
-				OnLoadComplete(this, true, null);
-		}
-		if (Shown && Input.GetKeyDown(KeyCode.Escape) && (OnWebViewShouldClose == null || OnWebViewShouldClose(this)))
-			Hide();
+		if (!loading)
+			return;
+		loading = false;
+		if (OnLoadComplete != null)
+			OnLoadComplete(this, true, null);
 	}
 }
