@@ -160,4 +160,25 @@ public class PluginsTests : IDisposable
         Assert.Equal(DateTime.Now.Month * 100 + DateTime.Now.Day, PlayerPrefs.GetInt("WEBVIEWSHOW"));
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    // Facebook sign-in from the loading screen: the stand-in user's data and friends arrive through
+    // the Graph replies, and the listener is told once, when the last friends page is in.
+    [Fact]
+    public void FacebookSignInLoadsTheUserAndItsFriends()
+    {
+        var fb = FacebookManager.instance;
+        int loaded = 0;
+        fb.onLoadMyFacebookInfo += () => loaded++;
+        fb.LoginFromLoading();
+        Assert.True(fb.IsAuth);
+
+        fb.LoadMyFacebookData(true);
+        Assert.Equal(1, loaded);
+        Assert.True(fb.IsLoadedUserInfo);
+        Assert.False(string.IsNullOrEmpty(fb.myFacebookInfo.id));
+        Assert.Equal(3, fb.myFacebookInfo.friends.data.Count);
+        Assert.All(fb.myFacebookInfo.friends.data, f => Assert.StartsWith("http", f.picture.data.url));
+        fb.Logout();
+        Assert.False(fb.IsAuth);
+    }
 }
