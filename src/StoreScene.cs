@@ -29,6 +29,7 @@ public class StoreScene : Scene
 	{
 		ServerManager.Instance.OnGetUserData += OnGetUserData;
 		diamondDisplay.getDiaCount = OnGetDiaCount;
+		convertCoinPopup.gameObject.SetActive(false);
 
 		ShowCoin();
 		DisplayDiamond();
@@ -64,8 +65,7 @@ public class StoreScene : Scene
 		loadingScreen.SetActive(false);
 		PopupManager.Instance.CloseLoadingTransactionPopup();
 
-		ServerManager.Instance.PlayerData.InHandMoney = data.InHandMoney;
-		ShowCoin();
+		coinText.text = CapsaUtilities.ConvertDisplayNumberForComma(data.InHandMoney);
 
 		ClearChildren(storeItemRoot);
 		foreach (GetStoreInfoData.Item item in data.items)
