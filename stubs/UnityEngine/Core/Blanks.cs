@@ -26,7 +26,7 @@
 //    - GetChild(i) makes blank children up to index i;
 //    - GetComponent of a component type it lacks (engine or game; not abstract) adds it, with its R1
 //      blanks (a prefab held in a GameObject field is asked for the game's item component);
-//    - GetComponentInChildren of an ENGINE type that no child carries adds a child named after the
+//    - GetComponentInChildren of an ENGINE type that no child (active or not) carries adds a child named after the
 //      type; GetComponentsInChildren of one makes ArrayCount such children (named Type_0, ...); for the
 //      game's types these stay empty (the code lists its items with them); GetComponentInParent and
 //      GetComponents never make anything.

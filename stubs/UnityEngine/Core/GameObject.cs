@@ -119,15 +119,18 @@ namespace UnityEngine
                 Component c = g.GetComponentRaw(typeof(T));
                 if (c != null) return (T)(object)c;
             }
-            return placeholder ? (T)(object)Blanks.OnDemandInChildren(this, typeof(T), 1).FirstOrDefault() : default;
+            return placeholder && !HasInTree(typeof(T)) ? (T)(object)Blanks.OnDemandInChildren(this, typeof(T), 1).FirstOrDefault() : default;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             T[] found = SelfAndDescendants(includeInactive).SelectMany(g => g.components.Where(c => !c.destroyed).OfType<T>()).ToArray();
-            if (found.Length == 0 && placeholder) found = Blanks.OnDemandInChildren(this, typeof(T), Blanks.ArrayCount).Cast<T>().ToArray();
+            if (found.Length == 0 && placeholder && !HasInTree(typeof(T))) found = Blanks.OnDemandInChildren(this, typeof(T), Blanks.ArrayCount).Cast<T>().ToArray();
             return found;
         }
+        /// <summary>Any (even inactive) object of the tree carries one: then nothing is made.</summary>
+        bool HasInTree(Type t) => SelfAndDescendants(true).Any(g => g.GetComponentRaw(t) != null);
+
         public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
         {
