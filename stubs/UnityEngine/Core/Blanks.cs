@@ -3,8 +3,8 @@
 //
 // R1 Fields. When the stand-in builds a scene's root component, loads a prefab, or makes a blank
 //    component, every serialized field (public or [SerializeField], not [NonSerialized]) that is
-//    null gets a blank:
-//    - GameObject: a child object named after the field;  Transform/RectTransform: that child's transform;
+//    null gets a blank (a child already named after the field, from a prefab file, is used first):
+//    - GameObject: a child object named after the field; Transform/RectTransform: that child's transform;
 //    - a component type of the game: the one on the same object or its nearest parent carrying that
 //      type (a child that points back at its scene), else a child named after the field carrying it;
 //    - an engine component type (Text, Image, Button, ...): a child named after the field carrying it;
@@ -16,20 +16,21 @@
 //    (a Toggle's group, a target graphic): those are wiring the scene would make.
 //    A field whose name contains "prefab" (any case) holds a prefab: its blank is not a child but a
 //    prefab asset (no messages, not on screen) that Instantiate copies into the scene.
-//    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null. Blank children
-//    are active, but for those carrying one of the game's popups (a class derived from its `Popup`):
-//    these start hidden, as a scene's popups do until shown. Components on blank children get blanks in turn down to MaxDepth (4) levels below
-//    the scene root or prefab; deeper ones keep their nulls.
+//    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null.
+//    Blank children are active, but for those carrying one of the game's popups (a class derived
+//    from its `Popup`): these start hidden, as a scene's popups do until shown.
+//    Components on blank children get blanks in turn down to MaxDepth (4) levels below the scene
+//    root or prefab; deeper ones keep their nulls.
 // R2 Lookups on a placeholder object (a scene root, a prefab, a blank, or a copy of one; never an
 //    object the code made with `new GameObject`):
 //    - Transform.Find(name or path) makes the missing children (blank, no component);
 //    - GetChild(i) makes blank children up to index i;
-//    - GetComponent of a component type it lacks (engine or game; not abstract) adds it, with its R1
-//      blanks (a prefab held in a GameObject field is asked for the game's item component);
-//    - GetComponentInChildren of an ENGINE type that no child (active or not) carries adds a child named after the
-//      type; GetComponentsInChildren of one makes ArrayCount such children (named Type_0, ...); for the
-//      game's types these stay empty (the code lists its items with them); GetComponentInParent and
-//      GetComponents never make anything.
+//    - GetComponent of a component type it lacks (engine or game; not abstract) adds it, with its
+//      R1 blanks (a prefab held in a GameObject field is asked for the game's item component);
+//    - GetComponentInChildren of an ENGINE type that no object of the tree (active or not) carries
+//      adds a child named after the type; GetComponentsInChildren of one makes ArrayCount such
+//      children (Type_0, ...); for the game's types both stay empty (the code lists its items with
+//      them); GetComponentInParent and GetComponents never make anything.
 // R3 Assets (Resources): Load of a Sprite/Texture2D/AudioClip/Material path gives a blank asset
 //    named after the file (one per path); LoadAll<Sprite>/<Texture2D> gives AssetCount (64) blank ones
 //    named file_0.. (a card sheet needs 52+). A prefab path gives a placeholder: see Resources.
