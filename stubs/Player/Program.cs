@@ -67,7 +67,9 @@ public static class PlayerStart
                         Console.WriteLine("error: wait SECONDS");
                         continue;
                     }
-                    string output = EngineHost.Command(cmd);
+                    string output;
+                    try { output = EngineHost.Command(cmd); }
+                    catch (Exception e) { output = "error: " + e.Message; }
                     if (output != null) Console.WriteLine(output);
                 }
                 if (commands.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) break;

@@ -174,7 +174,9 @@ namespace UnityEngine
             MethodInfo m = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argc);
             if (m == null) return "error: " + typeName + " has no public " + method + " taking " + argc + " argument(s)";
-            object[] args = argc == 0 ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+            object[] args;
+            try { args = argc == 0 ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) }; }
+            catch (Exception e) { return "error: argument " + arg + ": " + e.Message; }
             try
             {
                 object r = m.Invoke(comp, args);
