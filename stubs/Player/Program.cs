@@ -74,7 +74,8 @@ public static class PlayerStart
                 }
                 if (commands.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) break;
             }
-            EngineHost.Step(FrameTime);
+            try { EngineHost.Step(FrameTime); }
+            catch (Exception e) { Console.Error.WriteLine("[Error] " + e); }
             next += FrameTime;
             double sleep = next - clock.Elapsed.TotalSeconds;
             if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
