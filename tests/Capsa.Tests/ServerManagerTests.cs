@@ -1,0 +1,75 @@
+using System;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+// The sign-in chain that LoadingScene drives through ServerManager, against the server stand-in
+// started in-process on free ports.
+[Collection("Engine")]
+public class ServerManagerTests : IDisposable
+{
+    readonly GameServerHost host = new GameServerHost();
+    readonly string serverUrl = Environment.GetEnvironmentVariable("CAPSA_SERVER_URL");
+
+    public ServerManagerTests()
+    {
+        var ports = host.Start();
+        Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + ports.http + "/");
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        host.Stop();
+        Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", serverUrl);
+    }
+
+    static void StartLoadingScene(bool firstStart)
+    {
+        EngineHost.Reset(clearPrefs: firstStart);
+        EngineHost.LoadFirstScene("LoadingScene");
+    }
+
+    static bool LeftLoadingScene()
+    {
+        return EngineHost.ActiveScene == "TutorialScene" || EngineHost.ActiveScene == "MainMenuScene";
+    }
+
+    // First start: GetVersion, RegisterUser, master server login, GetUserData, league, next scene.
+    // A later start signs the same player in again with the saved token (LoginUserWithAuthToken).
+    [Fact]
+    public void SignInRegistersThenLogsInWithTheSavedToken()
+    {
+        StartLoadingScene(firstStart: true);
+        Assert.True(EngineHost.RunUntil(LeftLoadingScene, 20), "first start stayed in " + EngineHost.ActiveScene);
+        Assert.True(ServerManager.Instance.MasterServer.IsConnected);
+        int registered = ServerManager.Instance.PlayerData.PlayerID;
+        Assert.Equal(registered, ServerManager.Instance.PlayerID);
+        Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString("CapsaSaveData")));
+
+        StartLoadingScene(firstStart: false);
+        Assert.True(EngineHost.RunUntil(LeftLoadingScene, 20), "later start stayed in " + EngineHost.ActiveScene);
+        Assert.Equal(registered, ServerManager.Instance.PlayerData.PlayerID);
+        Assert.True(ServerManager.Instance.MasterServer.IsConnected);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // A blocked account's login reply carries ErrorCode E207: it reaches OnServerError, and
+    // LoadingScene shows the block notice in the active language instead of going on.
+    [Fact]
+    public void BlockedAccountGetsTheBlockNotice()
+    {
+        StartLoadingScene(firstStart: true);
+        Assert.True(EngineHost.RunUntil(LeftLoadingScene, 20));
+        host.State.ById(ServerManager.Instance.PlayerID).Blocked = true;
+
+        StartLoadingScene(firstStart: false);
+        LoadingScene scene = UnityEngine.Object.FindObjectOfType<LoadingScene>();
+        Assert.True(EngineHost.RunUntil(() => scene.blockAccountPopup.contentText.text != "", 20));
+        Assert.True(scene.blockAccountPopup.gameObject.activeSelf);
+        string[] messages = { "This account is blocked.", "Akun ini diblokir.", "此账号已被封停。" };
+        Assert.Equal(messages[(int)StringDataManager.ActiveLanguages], scene.blockAccountPopup.contentText.text);
+        EngineHost.RunFor(1);
+        Assert.Equal("LoadingScene", EngineHost.ActiveScene);
+    }
+}
