@@ -46,12 +46,13 @@ namespace GameServerStandIn
                 ["GetLeagueLounge"] = (r, p) => Shape("GetLeagueLoungeData", new JObject(
                     new JProperty("myRank", League(p)), new JProperty("season", Season()),
                     new JProperty("leagueInfos", new JArray(Enumerable.Range(1, 5).Select(g => new JObject(
-                        new JProperty("grade", g), new JProperty("gradeTitle", GradeTitle(g)), new JProperty("rewardRatio", g * 10))))))),
+                        new JProperty("grade", g * 10), new JProperty("gradeTitle", GradeTitle(g * 10)), new JProperty("rewardRatio", g * 10))))))),
                 ["GetSpecialEventNumbers"] = SpecialEvents,
                 ["ChangeUserNickname"] = ChangeNickname,
                 ["ChangeNickname"] = ChangeNickname,
                 ["ChangeUserPersonalMessage"] = (r, p) => { p.PersonalMessage = Str(r, 0, "NewPersonalMessage"); return Ok(p); },
                 ["ChangePersonalMessage"] = (r, p) => { p.PersonalMessage = Str(r, 0, "NewPersonalMessage"); return Ok(p); },
+                ["getDiaAmount"] = (r, p) => new JObject(new JProperty("totDia", p.Diamonds)),
                 ["ExchangeDia2Coin"] = ExchangeDia2Coin,
                 ["BuyCoinUseDiamond"] = (r, p) =>
                 {
@@ -102,7 +103,9 @@ namespace GameServerStandIn
                         new JProperty("SecondsLeft", (long)(c.Expires - DateTime.UtcNow).TotalSeconds)))))))),
                 ["ActivateCardPack"] = ActivateCardPack,
                 ["GetCSInfo"] = (r, p) => Shape("GetCSInfoData", new JObject(new JProperty("csInfo", new JObject(
-                    new JProperty("Website", "http://127.0.0.1/"), new JProperty("Email", "support@localhost"))))),
+                    new JProperty("Website", "http://127.0.0.1:" + host.HttpPort + "/"), new JProperty("Website_ST", "127.0.0.1:" + host.HttpPort),
+                    new JProperty("Facebook", "http://127.0.0.1:" + host.HttpPort + "/fb"), new JProperty("Facebook_ST", "Capsa Susun"),
+                    new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
                 ["GetRankListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
                     new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"))),
@@ -283,8 +286,8 @@ namespace GameServerStandIn
 
         public static long ExpFor(int level) => 100L * (level - 1) * level;
 
-        static string GradeTitle(int g) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, g))];
-        static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "OPEN"),
+        static string GradeTitle(int g) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, g / 10))];
+        static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "LSTS0010"),
             new JProperty("leftSec", (long)(7 * 24 * 3600)));
 
         JObject League(Player p) => new JObject(new JProperty("rank", st.LeagueRank(p)), new JProperty("division", State.Division(p)),
@@ -305,7 +308,7 @@ namespace GameServerStandIn
             var o = st.ById(m.SenderId);
             return new JObject(new JProperty("InboxID", m.Id), new JProperty("SenderID", m.SenderId), new JProperty("SentTime", Time(m.Time)),
                 new JProperty("Message", m.Text), new JProperty("IsRead", m.Read ? 1 : 0), new JProperty("IsCTCoupon", 0), new JProperty("Gender", o?.Gender ?? 0),
-                new JProperty("Nickname", m.Sender), new JProperty("LeagueGrade", o == null ? 1 : State.Grade(o)), new JProperty("LeagueDivision", o == null ? 3 : State.Division(o)),
+                new JProperty("Nickname", m.Sender), new JProperty("LeagueGrade", o == null ? 10 : State.Grade(o)), new JProperty("LeagueDivision", o == null ? 3 : State.Division(o)),
                 new JProperty("PersonalMessage", o?.PersonalMessage ?? ""), new JProperty("InHandMoney", o?.Coins ?? 0), new JProperty("PlayerEXP", o?.Exp ?? 0));
         }
 
@@ -315,7 +318,7 @@ namespace GameServerStandIn
         bool FreeSpin(Player p) => DateTime.UtcNow >= p.NextFreeSpin;
 
         JObject SpecialEvents(JObject r, Player p) => Shape("SpecialEventData", new JObject(
-            new JProperty("season", new JObject(new JProperty("week", "1"), new JProperty("status", "OPEN"), new JProperty("store", "Y"), new JProperty("leftSec", 604800L), new JProperty("userGrade", State.Grade(p)))),
+            new JProperty("season", new JObject(new JProperty("week", "1"), new JProperty("status", "LSTS0010"), new JProperty("store", "Y"), new JProperty("leftSec", 604800L), new JProperty("userGrade", State.Grade(p)))),
             new JProperty("DailySpin", new JObject(new JProperty("hasFreeSpin", FreeSpin(p)), new JProperty("hasEvent", false))),
             new JProperty("mission", new JObject(new JProperty("CanClaim1", p.Played >= 1 && !p.MissionsClaimed.Contains(1)),
                 new JProperty("CanClaim2", p.Played >= 2 && !p.MissionsClaimed.Contains(2)), new JProperty("CanClaim3", p.Played >= 3 && !p.MissionsClaimed.Contains(3)))),
