@@ -150,6 +150,7 @@ public class ComposeMessagePopup : Popup
             PopupManager.Instance.ShowFadeMessagePopup(messageSent, _successMessageTextColor, 2f);
         }
 
+        _loadingCircle.SetActive(false);
         // Hides on both success and failure; a failed send shows no message.
         Hide();
 

@@ -472,6 +472,10 @@ public class MasterServerResponse : MonoBehaviour
                     ServerManager.Instance.OnHotTimeEventData(hotTime);
                 break;
 
+            case "ServerAnnouncement":
+                PopupManager.Instance.ShowServerAnnouncementPopup(_params.GetUtfString("msg"));
+                break;
+
             case "StopReconnect":
                 // Tells the server manager to stop any automatic reconnect attempts.
                 ServerManager.Instance._stopReconnect = true;

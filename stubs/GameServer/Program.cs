@@ -1,7 +1,7 @@
 // Stand-in for the game's servers (web API, lobby and game SmartFox servers) on 127.0.0.1.
 // Usage: GameServer [--http PORT] [--sfs PORT]   (0 or absent = a free port)
 // Prints one line "READY http=<port> sfs=<port>" once listening; runs until stdin closes or it is
-// killed.
+// killed. A line "announce TEXT" on stdin sends TEXT to the lobby as a server announcement.
 using System;
 using GameServerStandIn;
 
@@ -19,7 +19,9 @@ public static class Program
         var ports = host.Start(http, sfs);
         Console.WriteLine($"READY http={ports.http} sfs={ports.sfs}");
         Console.Out.Flush();
-        while (Console.In.ReadLine() != null) { }
+        string line;
+        while ((line = Console.In.ReadLine()) != null)
+            if (line.StartsWith("announce ")) host.Sfs.Announce(line.Substring(9));
         host.Stop();
     }
 }
