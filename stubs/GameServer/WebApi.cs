@@ -325,7 +325,7 @@ namespace GameServerStandIn
             new JProperty("Freecoin", new JObject(new JProperty("isAvailable", p.AdWatched ? "N" : "Y"), new JProperty("leftSec", 0L))),
             new JProperty("TotalGift", p.Gifts.Count), new JProperty("TotalFriendRequest", p.FriendRequests.Count),
             new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.CardPacks.Count(c => !c.Used)),
-            new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
+            new JProperty("Bankrupt", p.Coins < 5000), new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
             new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade), new JProperty("max", 1000L), new JProperty("point", 0L))))),
             new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", "N"))), new JProperty("vip", "N"),
                 new JProperty("levelup", new JObject(new JProperty("status", "N"))), new JProperty("suggest", new JObject(new JProperty("has", "N"))),

@@ -1,0 +1,249 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// Issue 9: the lobby, what the servers push to it, ProfileScene and the message popups, through the
+// game's own scenes and popups on the engine stand-in against the server stand-in in-process.
+[Collection("Engine")]
+public class Job9Tests : IDisposable
+{
+    readonly GameServerHost host = new GameServerHost();
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-job9-" + Guid.NewGuid().ToString("N"));
+    readonly string serverUrl = Environment.GetEnvironmentVariable("CAPSA_SERVER_URL");
+    Player me;
+
+    public Job9Tests()
+    {
+        var ports = host.Start();
+        Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + ports.http + "/");
+        Environment.SetEnvironmentVariable("CAPSA_DATA_DIR", dataDir);
+    }
+
+    public void Dispose()
+    {
+        // Leaving the lobby's scenes asks ServerManager.Instance again while they are destroyed,
+        // which makes a new one with this test's address: it goes too (at the next frame's end).
+        EngineHost.Reset();
+        ServerManager.RemoveGameObject();
+        host.Stop();
+        Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", serverUrl);
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    // A later start (tutorial done) signs in and opens the lobby with its event panel, as the
+    // lobby scene holds one.
+    SpecialEventView Lobby(Action<Player> before = null)
+    {
+        EngineHost.Reset(clearPrefs: true);
+        ServerManager.RemoveGameObject();   // one made while an earlier test's scenes were destroyed
+        PlayerPrefs.SetInt("LanguageSelect", 999);
+        PlayerPrefs.SetInt("TutorialPage", 999);
+        PlayerStart.Start();
+        Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "MainMenuScene", 20), EngineHost.ActiveScene + string.Join("\n", EngineHost.Exceptions) + EngineHost.Screen());
+        lock (host.State.Lock) { me = host.State.ById(ServerManager.Instance.PlayerID); before?.Invoke(me); }
+        var view = EngineHost.Open("SpecialEventView").GetComponent<SpecialEventView>();
+        Assert.True(EngineHost.RunUntil(() => view.leagueRank.text != "", 10));
+        return view;
+    }
+
+    static T Shown<T>(string name) where T : Popup => PopupManager.Instance.GetPopup(name, false) as T;
+    static bool IsShown(string name) => PopupManager.Instance.IsShowPopups(name);
+
+    // Turns the signed-in guest into an e-mail account, as a sign-up does, and refreshes PlayerData.
+    void SignedUp()
+    {
+        lock (host.State.Lock) me.LoginType = "Email";
+        ServerManager.Instance.GetUserData();
+        Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.PlayerData.LoginType == "Email", 10));
+    }
+
+    [Fact]
+    public void LobbyShowsCoinsLeagueBadgeAndUnreadMessages()
+    {
+        var view = Lobby(p => { var budi = host.State.ByNick("Budi"); host.State.Send(p, budi, "Hi there"); });
+        var scene = MainMenuScene.Instance;
+        Assert.Equal("100,000", scene.PlayerProfile.InHandMoney.text);
+        Assert.Equal("1st", view.leagueRank.text);
+        Assert.Equal("1", view.PlayerProfile.rankText.text);
+        Assert.StartsWith("ends in", view.leagueLeftTime.text);
+        Assert.True(view.messageCountBG.activeSelf);
+        Assert.Equal("1", view.messageCountText.text);
+        Assert.True(scene.guestSignupPanel.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ProfileNicknameChecksLengthTakenNameAndChargesAfterTheFreeChange()
+    {
+        Lobby(p => host.State.NewPlayer("Email").Nick = "TakenName");
+        SignedUp();
+        MainMenuScene.Instance.PlayerProfile.OnClick();
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ProfileScene>() != null, 5));
+        var profile = Object.FindObjectOfType<ProfileScene>();
+        EngineHost.RunFor(0.5f);
+        Assert.Equal("Guest" + me.Id, profile.Nickname.text);
+
+        NicknamePopup Enter(string nick)
+        {
+            var popup = Shown<NicknamePopup>("NicknamePopup");
+            if (popup == null || !popup.IsShow) { profile.ChangeNicknameClick(); popup = Shown<NicknamePopup>("NicknamePopup"); }
+            popup.NicknameField.text = nick;
+            popup.OnEditNickChange(nick);
+            popup.OK_Click();
+            Assert.True(EngineHost.RunUntil(() => !IsShown("LoadingTransactionPopup"), 5));
+            return popup;
+        }
+
+        Assert.Equal("The nickname is too short.", Enter("abc").ErrorText.text);
+        Assert.Equal("The nickname is too long.", Enter("ABCDEFGHIJKLMNOPQ").ErrorText.text);
+        Enter("takenname");
+        Assert.Equal("This nickname is already taken.", Shown<NotificationPopup>("NotificationPopup").NotificationText.text);
+        Assert.Equal(30, me.Diamonds);
+
+        var popup = Enter("CapsaKing");
+        Assert.False(popup.IsShow);
+        Assert.Equal("CapsaKing", profile.Nickname.text);
+        Assert.Equal("CapsaKing", me.Nick);
+        Assert.Equal(30, me.Diamonds);
+        Assert.Equal("Changing your nickname costs diamonds.", Enter("CapsaQueen").DescriptionText.text);
+        Assert.Equal("CapsaQueen", me.Nick);
+        Assert.Equal(20, me.Diamonds);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ProfilePersonalMessageAndGuestGate()
+    {
+        Lobby();
+        SceneManager.LoadScene("ProfileScene");
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ProfileScene>() != null, 5));
+        var profile = Object.FindObjectOfType<ProfileScene>();
+        profile.ChangePersonalMessageClick();
+        Assert.True(IsShown("NeedSignInPanel"));
+        PopupManager.Instance.HideAllPopups();
+
+        SignedUp();
+        profile.ChangePersonalMessageClick();
+        var popup = Shown<PersonalMessagePopup>("PersonalMessagePopup");
+        popup.PMField.text = new string('x', 76);
+        popup.OnEditPMChange("");
+        popup.OK_Click();
+        Assert.Equal(StringDataManager.GetString("NOTIFICATION", "PM_LONG"), popup.ErrorText.text);
+        popup.PMField.text = "Hello, I like capsa.";
+        popup.OnEditPMChange("");
+        popup.OK_Click();
+        Assert.True(EngineHost.RunUntil(() => !popup.IsShow, 5));
+        Assert.Equal("Hello, I like capsa.", profile.PersonalMessage.text);
+        Assert.Equal("Hello, I like capsa.", me.PersonalMessage);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void MessagesReadBlockUnblockDeleteAndCompose()
+    {
+        Lobby(p => { var budi = host.State.ByNick("Budi"); host.State.Send(p, budi, "Want to play?"); host.State.Send(p, budi, "Second one"); });
+        SignedUp();
+        MainMenuScene.Instance.Message_Click();
+        var list = Shown<MessagePopup>("MessagePopup");
+        Assert.True(EngineHost.RunUntil(() => list.Grid.GetComponentsInChildren<MessageItem>().Length == 2, 5));
+        var item = list.Grid.GetComponentsInChildren<MessageItem>()[0];
+        Assert.Equal("Want to play?", item.Message.text);
+
+        item.MessageItem_Click();
+        var inbox = Shown<InboxPopup>("InboxPopup");
+        Assert.True(EngineHost.RunUntil(() => inbox.NicknameText.text == "Budi", 5));
+        Assert.Equal("Want to play?", inbox.Message.text);
+        int budiId = item.SenderID;
+        inbox.BlockButton_Click();
+        Assert.True(EngineHost.RunUntil(() => inbox.UnblockButton.activeSelf, 5));
+        Assert.Contains(budiId, me.BlockList);
+        list.BlacklistButton_Click();
+        var blacklist = Shown<BlacklistPopup>("BlacklistPopup");
+        Assert.True(EngineHost.RunUntil(() => blacklist.GetComponentsInChildren<BlacklistItem>().Length == 1, 5));
+        blacklist.Hide();
+        inbox.UnblockButton_Click();
+        Assert.True(EngineHost.RunUntil(() => inbox.BlockButton.activeSelf, 5));
+        Assert.DoesNotContain(budiId, me.BlockList);
+        inbox.DeleteButton_Click();
+        Assert.True(EngineHost.RunUntil(() => !inbox.IsShow, 5));
+        EngineHost.Step();
+        Assert.Single(list.Grid.GetComponentsInChildren<MessageItem>());
+        Assert.Single(me.Inbox);
+
+        // Compose: a short text and an unknown nickname send nothing; two good ones both arrive.
+        var budi = host.State.ByNick("Budi");
+        bool Send(string to, string text)
+        {
+            list.ComposeButton_Click();
+            var c = Shown<ComposeMessagePopup>("ComposeMessagePopup");
+            c.receiver = to; c.OnEditRecChange(to);
+            c.content = text; c.RemoveReturnCharacter(text);
+            c.OnSend();
+            return EngineHost.RunUntil(() => !c.IsShow, 5);
+        }
+        Assert.False(Send("Budi", "Hi"));
+        Assert.Equal(StringDataManager.GetString("NOTIFICATION", "MESSAGE_MINIMUM_CHAR"), Shown<NotificationPopup>("NotificationPopup").NotificationText.text);
+        Assert.True(Send("NoSuchPlayer", "Anyone there?"));
+        Assert.True(Send("Budi", "Good game!"));
+        Assert.True(Send("Budi", "Another round?"));
+        lock (host.State.Lock) Assert.Equal(new[] { "Good game!", "Another round?" }, budi.Inbox.Select(m => m.Text));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PushedAnnouncementDuplicateSignInAndReconnect()
+    {
+        Lobby();
+        host.Sfs.Announce("Maintenance at midnight");
+        Assert.True(EngineHost.RunUntil(() => IsShown("ServerAnnouncementPopup"), 5));
+        Assert.Equal("Maintenance at midnight", Shown<ServerAnnouncementPopup>("ServerAnnouncementPopup").AnnouncementText.text);
+
+        // A dropped lobby connection is opened again.
+        var first = ServerManager.Instance.MasterServer;
+        first.Disconnect();
+        Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.MasterServer != first && ServerManager.Instance.MasterServer.MySelf != null, 5));
+        EngineHost.RunUntil(() => false, 0.5f);   // its first lobby request reaches the server
+
+        // The same account signs in elsewhere: this one is told and quits after its countdown.
+        using var other = new TcpClient("127.0.0.1", host.SfsPort);
+        var w = new StreamWriter(other.GetStream(), new UTF8Encoding(false)) { AutoFlush = true };
+        w.Write("{\"t\":\"login\",\"zone\":\"Capsa\",\"user\":\"" + me.Id + "\",\"pass\":\"" + PlayerPrefs.GetString("CapsaSaveData") + "\",\"params\":{}}\n");
+        w.Write("{\"t\":\"ext\",\"cmd\":\"KeepAlive\",\"params\":{},\"room\":-1}\n");
+        Assert.True(EngineHost.RunUntil(() => IsShown("LoggedOnAnotherDevicePopup"), 5));
+        Assert.False(ServerManager.Instance.MasterServer.IsConnected);
+        Assert.True(EngineHost.RunUntil(() => EngineHost.QuitRequested, 8));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void NewsPageBridgeAndAnotherPlayersProfile()
+    {
+        Lobby();
+        var etc = EngineHost.Open("ETCMenuListView").GetComponent<ETCMenuListView>();
+        EngineHost.Step();
+        etc.OnNewsButtonClick();
+        Assert.True(IsShown("NewWebViewPopup"));
+        Object.FindObjectOfType<WebViewObject>().CallFromJS("msgbox");
+        Assert.False(IsShown("NewWebViewPopup"));
+        Assert.True(IsShown("MessagePopup"));
+
+        int budi;
+        lock (host.State.Lock) budi = host.State.ByNick("Budi").Id;
+        var popup = PopupManager.Instance.ShowPlayerProfilePopup(budi, null) as PlayerProfilePopup;
+        Assert.True(EngineHost.RunUntil(() => popup.Nickname.text == "Budi", 5));
+        popup.AddFriend_Click();
+        Assert.True(EngineHost.RunUntil(() => { lock (host.State.Lock) return me.Friends.Contains(budi); }, 5));
+        popup.Report_Click();
+        var report = Shown<ReportPlayerPopup>("ReportPlayerPopup");
+        Assert.True(report.IsShow);
+        report.ReportPicture_Click();
+        Assert.False(report.IsShow);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+}
