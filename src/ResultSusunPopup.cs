@@ -75,7 +75,6 @@ public class ResultSusunPopup : MonoBehaviour
 		dragonPn.SetActive(false);
 		instantImg.gameObject.SetActive(false);
 		nextRoundPanel.SetActive(false);
-		NextGame.transform.parent.gameObject.SetActive(false);
 
 		for (int i = 0; i < 4; i++)
 		{
