@@ -67,12 +67,15 @@ public static class PlayerStart
                         Console.WriteLine("error: wait SECONDS");
                         continue;
                     }
-                    string output = EngineHost.Command(cmd);
+                    string output;
+                    try { output = EngineHost.Command(cmd); }
+                    catch (Exception e) { output = "error: " + e.Message; }
                     if (output != null) Console.WriteLine(output);
                 }
                 if (commands.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) break;
             }
-            EngineHost.Step(FrameTime);
+            try { EngineHost.Step(FrameTime); }
+            catch (Exception e) { Console.Error.WriteLine("[Error] " + e); }
             next += FrameTime;
             double sleep = next - clock.Elapsed.TotalSeconds;
             if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
