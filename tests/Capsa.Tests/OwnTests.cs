@@ -23,6 +23,10 @@ public class OwnTests : IDisposable
 
     public void Dispose()
     {
+        // The scene goes first, while ServerManager still lives: Reset destroys ServerManager
+        // before the scene, whose OnLeaveScene would then make a new one that outlives the Reset.
+        Scene scene = UnityEngine.Object.FindObjectOfType<Scene>();
+        if (scene != null) UnityEngine.Object.DestroyImmediate(scene.gameObject);
         EngineHost.Reset();
         server.Stop();
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
@@ -54,6 +58,24 @@ public class OwnTests : IDisposable
         Assert.True(EngineHost.RunUntil(() => !store.loadingScreen.activeSelf, 10));
         EngineHost.Step();
         Assert.Equal(count, store.storeItemRoot.childCount);
+    }
+
+    // A player's profile popup fills from the player's data and properties, and its close hands
+    // control back to the caller (the ranking popups reopen themselves this way).
+    [Fact]
+    public void PlayerProfilePopupShowsThePlayerAndCallsBackOnClose()
+    {
+        SignIn();
+        bool closed = false;
+        var popup = (PlayerProfilePopup)PopupManager.Instance.ShowPlayerProfilePopup(ServerManager.Instance.PlayerID, null, () => closed = true);
+        Assert.True(EngineHost.RunUntil(() => popup.Nickname.text != "" && !popup.LoadingCircle.activeSelf, 10));
+        Assert.Equal(ServerManager.Instance.PlayerData.Nickname, popup.Nickname.text);
+        Assert.Same(SpriteResourceManager.Instance.profileManImage, popup.Photo.texture);
+
+        popup.OnCloseClick();
+        Assert.True(closed);
+        Assert.False(popup.IsShow);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     // PopupManager keeps one instance per popup: Show makes it shown, hiding all hides it, and the
