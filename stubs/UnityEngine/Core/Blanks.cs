@@ -9,7 +9,7 @@
 //      type (a child that points back at its scene), else a child named after the field carrying it;
 //    - an engine component type (Text, Image, Button, ...): a child named after the field carrying it;
 //    - Sprite, Texture/Texture2D, AudioClip, Material: a blank asset named after the field;
-//    - arrays and List<T> of these, null or empty: ArrayCount (13, a hand of cards) elements
+//    - arrays and List<T> of these, null or empty: ArrayCount (14: a hand of 13 cards, the card pack's 14 previews) elements
 //      (children named field_0, field_1, ...); of assets: AssetCount (64) blank assets.
 //    On the stand-in's own engine components (Image, ScrollRect, Toggle, ...) only object, transform
 //    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
@@ -17,6 +17,9 @@
 //    A field whose name contains "prefab" (any case) holds a prefab: its blank is not a child but a
 //    prefab asset (no messages, not on screen) that Instantiate copies into the scene.
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null.
+//    Data fields are left as Unity's loading of a scene leaves them: a null string is "", a null
+//    array ArrayCount (14) default elements, a null List an empty one, a null [Serializable] class
+//    a new one (its data fields likewise).
 //    Blank children are active, but for those carrying one of the game's popups (a class derived
 //    from its `Popup`): these start hidden, as a scene's popups do until shown.
 //    Components on blank children get blanks in turn down to MaxDepth (4) levels below the scene
@@ -46,7 +49,7 @@ namespace UnityEngine
 {
     internal static class Blanks
     {
-        internal const int ArrayCount = 13, AssetCount = 64, MaxDepth = 4;
+        internal const int ArrayCount = 14, AssetCount = 64, MaxDepth = 4;
         static readonly Assembly engine = typeof(Object).Assembly;
 
         static bool IsEngine(Type t) => t.Assembly == engine;
@@ -90,18 +93,23 @@ namespace UnityEngine
         /// <summary>R1 on one component (called before its Awake).</summary>
         internal static void Fill(Component c)
         {
-            if (c.go.blankDepth >= MaxDepth) return;
+            bool deep = c.go.blankDepth < MaxDepth;
             for (Type k = c.GetType(); k != null && k != typeof(Component) && k != typeof(Object); k = k.BaseType)
                 foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!Serialized(f) || k == typeof(Transform) || k == typeof(RectTransform)) continue;
                     Type ft = f.FieldType;
-                    if (IsEngine(k) && Makeable(ft.IsArray ? ft.GetElementType() : ft) && !typeof(Transform).IsAssignableFrom(ft)) continue;
+                    Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
                     object v = f.GetValue(c);
+                    if (!Blankable(et ?? ft))
+                    {
+                        if (v == null) f.SetValue(c, Data(ft, 0));
+                        continue;
+                    }
+                    if (!deep || (IsEngine(k) && Makeable(et ?? ft) && !typeof(Transform).IsAssignableFrom(et ?? ft))) continue;
                     if (ft.IsArray && ft.GetArrayRank() == 1)
                     {
-                        Type et = ft.GetElementType();
-                        if ((v == null || ((Array)v).Length == 0) && Blankable(et))
+                        if (v == null || ((Array)v).Length == 0)
                         {
                             int n = IsAsset(et) ? AssetCount : ArrayCount;
                             Array a = Array.CreateInstance(et, n);
@@ -109,10 +117,9 @@ namespace UnityEngine
                             f.SetValue(c, a);
                         }
                     }
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    else if (et != null && !ft.IsArray)
                     {
-                        Type et = ft.GetGenericArguments()[0];
-                        if ((v == null || ((IList)v).Count == 0) && Blankable(et))
+                        if (v == null || ((IList)v).Count == 0)
                         {
                             var list = (IList)(v ?? Activator.CreateInstance(ft));
                             int n = IsAsset(et) ? AssetCount : ArrayCount;
@@ -120,9 +127,37 @@ namespace UnityEngine
                             f.SetValue(c, list);
                         }
                     }
-                    else if ((v == null || (v is Object o && o == null)) && Blankable(ft))
+                    else if (v == null || (v is Object o && o == null))
                         f.SetValue(c, Make(c, ft, f.Name, true));
                 }
+        }
+
+        static bool SerializableClass(Type t) => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
+            && (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Object).IsAssignableFrom(t)
+            && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null
+            && t.Assembly != typeof(object).Assembly && !(t.Namespace ?? "").StartsWith("System") && !(t.Namespace ?? "").StartsWith("Newtonsoft");
+
+        /// <summary>R1 for data fields, as Unity's loading of a scene leaves them: a string is "", an
+        /// array ArrayCount default elements, a List an empty one, a [Serializable] class a new one
+        /// (its own data fields likewise, 3 levels deep); anything else stays null.</summary>
+        static object Data(Type t, int depth)
+        {
+            if (t == typeof(string)) return "";
+            if (depth > 3) return null;
+            if (t.IsArray && t.GetArrayRank() == 1)
+            {
+                Type et = t.GetElementType();
+                if (et != typeof(string) && !et.IsValueType && !SerializableClass(et)) return null;
+                Array a = Array.CreateInstance(et, ArrayCount);
+                if (!et.IsValueType) for (int i = 0; i < ArrayCount; i++) a.SetValue(Data(et, depth + 1), i);
+                return a;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            if (!SerializableClass(t)) return null;
+            object o = Activator.CreateInstance(t);
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Serialized(f) && f.GetValue(o) == null) f.SetValue(o, Data(f.FieldType, depth + 1));
+            return o;
         }
 
         static bool Blankable(Type t) => t == typeof(GameObject) || IsAsset(t) || Makeable(t);

@@ -172,10 +172,13 @@ namespace UnityEngine
             if (comp == null) return "error: no active " + typeName;
             int argc = arg == null ? 0 : 1;
             MethodInfo m = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argc);
+                .Where(x => x.Name == method && x.GetParameters().Length >= argc && x.GetParameters().Skip(argc).All(p => p.IsOptional))
+                .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
             if (m == null) return "error: " + typeName + " has no public " + method + " taking " + argc + " argument(s)";
-            object[] args;
-            try { args = argc == 0 ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) }; }
+            ParameterInfo[] ps = m.GetParameters();
+            var args = new object[ps.Length];
+            for (int i = 0; i < ps.Length; i++) args[i] = ps[i].DefaultValue;
+            try { if (argc == 1) args[0] = Convert(arg, ps[0].ParameterType); }
             catch (Exception e) { return "error: argument " + arg + ": " + e.Message; }
             try
             {
