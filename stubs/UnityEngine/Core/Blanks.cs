@@ -9,8 +9,8 @@
 //      type (a child that points back at its scene), else a child named after the field carrying it;
 //    - an engine component type (Text, Image, Button, ...): a child named after the field carrying it;
 //    - Sprite, Texture/Texture2D, AudioClip, Material: a blank asset named after the field;
-//    - arrays and List<T> of these, null or empty: ArrayCount (14: a hand of 13 cards, the card pack's 14 previews) elements
-//      (children named field_0, field_1, ...); of assets: AssetCount (64) blank assets.
+//    - arrays and List<T> of these, null or empty: ArrayCount (14: a hand of 13 cards, the card
+//      pack's 14 previews) elements (children field_0, field_1, ...); of assets: AssetCount (64).
 //    On the stand-in's own engine components (Image, ScrollRect, Toggle, ...) only object, transform
 //    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
 //    (a Toggle's group, a target graphic): those are wiring the scene would make.
