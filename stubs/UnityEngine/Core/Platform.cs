@@ -71,8 +71,8 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static bool isPlaying => true;
         public static bool HasProLicense() => true;
-        /// <summary>Opening a page is only logged (no browser here); the last address is kept.</summary>
-        public static void OpenURL(string url) { LastOpenedURL = url; Debug.Log("OpenURL " + url); }
+        /// <summary>No browser here: the address is printed (as the phone would show the page) and kept.</summary>
+        public static void OpenURL(string url) { LastOpenedURL = url; Console.WriteLine("[OpenURL] " + url); }
         public static string LastOpenedURL { get; private set; }
         public static void Quit() { EngineHost.QuitRequested = true; }
     }
