@@ -86,6 +86,7 @@ public static class PlayerStart
 
     static void Quit()
     {
+        if (EngineHost.QuitRequested) Console.WriteLine("[Quit] the game quit (Application.Quit)");
         EngineHost.SendApplicationMessage("OnApplicationQuit");
         Console.Out.Flush();
     }
