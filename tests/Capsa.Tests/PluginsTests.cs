@@ -20,6 +20,8 @@ public class PluginsTests : IDisposable
     public PluginsTests()
     {
         Environment.SetEnvironmentVariable("CAPSA_DATA_DIR", dataDir);
+        _ = BillingManager.instance;
+        BillingManager.RemoveGameObject();   // its listeners' flag is static: as on a fresh start
         EngineHost.Reset(clearPrefs: true);
     }
 
@@ -95,5 +97,88 @@ public class PluginsTests : IDisposable
         Assert.Equal(0, calls);
         EngineHost.RunFor(0.5f, 0.1f);
         Assert.Equal(1, calls);
+    }
+
+    // Buying diamonds on Android: the store stand-in answers that billing is unavailable, and the
+    // purchase ends with the store's message; no purchase record is kept.
+    [Fact]
+    public void DiamondPurchaseEndsWithTheStoresMessageWhenBillingIsUnavailable()
+    {
+        BillingManager.instance.init();
+        PurchaseManager.Instance.BuyPurchase(new PurchaseData { productCode = "diamond_100", productKey = 7 });
+        EngineHost.RunFor(0.2f);
+
+        var popup = (NotificationPopup)PopupManager.Instance.GetPopup("NotificationPopup");
+        Assert.True(PopupManager.Instance.IsShowPopups("NotificationPopup"));
+        Assert.Equal("Billing service unavailable on device.", popup.NotificationText.text);
+        Assert.Equal(0, AndroidInAppPurchaseManager.instance.inventory.GetConsumeCount());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // With a paying store (a test's own switch), the order is recorded as purchased, then marked
+    // consumed once the store consumes it, and the record outlives a restart (saved in PlayerPrefs).
+    [Fact]
+    public void PaidPurchaseKeepsItsConsumeRecordAcrossARestart()
+    {
+        AndroidInAppPurchaseManager.TestPaid = true;
+        try
+        {
+            BillingManager.instance.init();
+            PurchaseManager.Instance.BuyPurchase(new PurchaseData { productCode = "diamond_100", productKey = 7 });
+            EngineHost.RunFor(0.2f);
+        }
+        finally
+        {
+            AndroidInAppPurchaseManager.TestPaid = false;
+        }
+        var record = AndroidInAppPurchaseManager.instance.inventory.consume.Single();
+        Assert.Equal(("diamond_100", "7", TempleteType.Consumed), (record.SKU, record.productkey, record.type));
+        Assert.Empty(AndroidInAppPurchaseManager.instance.inventory.purchases);
+
+        // Paused (Scene.OnApplicationPause saves the records), then started afresh.
+        SA_Singleton<AndroidInAppPurchaseManager>.instance.inventory.saveConsumeData();
+        BillingManager.RemoveGameObject();
+        EngineHost.Reset();
+        BillingManager.instance.init();
+        Assert.Equal(record.orderId, AndroidInAppPurchaseManager.instance.inventory.consume.Single().orderId);
+    }
+
+    // The news page: the web view shows the news address, and the page's "don't show today" message
+    // closes the popup and keeps today's date.
+    [Fact]
+    public void NewsPageDontShowTodayClosesAndKeepsTheDate()
+    {
+        WebViewPopup.OpenNewsPopup();
+        EngineHost.RunFor(0.2f);
+        var webView = PopupManager.Instance.GetPopup("WebViewPopup").GetComponent<UniWebView>();
+        Assert.Equal(WebViewPopup._webURL, webView.currentUrl);
+        Assert.True(webView.Shown);
+
+        webView.ReceiveMessageFromPage("uniwebview://todayshow");
+        EngineHost.Step();
+        Assert.False(PopupManager.Instance.IsShowPopups("WebViewPopup"));
+        Assert.Equal(DateTime.Now.Month * 100 + DateTime.Now.Day, PlayerPrefs.GetInt("WEBVIEWSHOW"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Facebook sign-in from the loading screen: the stand-in user's data and friends arrive through
+    // the Graph replies, and the listener is told once, when the last friends page is in.
+    [Fact]
+    public void FacebookSignInLoadsTheUserAndItsFriends()
+    {
+        var fb = FacebookManager.instance;
+        int loaded = 0;
+        fb.onLoadMyFacebookInfo += () => loaded++;
+        fb.LoginFromLoading();
+        Assert.True(fb.IsAuth);
+
+        fb.LoadMyFacebookData(true);
+        Assert.Equal(1, loaded);
+        Assert.True(fb.IsLoadedUserInfo);
+        Assert.False(string.IsNullOrEmpty(fb.myFacebookInfo.id));
+        Assert.Equal(3, fb.myFacebookInfo.friends.data.Count);
+        Assert.All(fb.myFacebookInfo.friends.data, f => Assert.StartsWith("http", f.picture.data.url));
+        fb.Logout();
+        Assert.False(fb.IsAuth);
     }
 }
