@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The servers' stand-in as the game meets it: the game's own scenes on the engine stand-in, the
+// stand-in host in this process on free ports.
+[Collection("Engine")]
+public class GameServerTests : IDisposable
+{
+    readonly GameServerHost server = new GameServerHost();
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-server-" + Guid.NewGuid().ToString("N"));
+
+    public GameServerTests()
+    {
+        var (http, _) = server.Start();
+        Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + http + "/");
+        Environment.SetEnvironmentVariable("CAPSA_DATA_DIR", dataDir);
+        EngineHost.Reset(clearPrefs: true);
+        // An object's OnDestroy during an earlier Reset can make a new ServerManager (reading the
+        // earlier server's address) after the engine's object list was emptied; the game's own
+        // relaunch path removes it.
+        ServerManager.RemoveGameObject();
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        server.Stop();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    static string Scene => SceneManager.GetActiveScene().name;
+
+    /// <summary>A new user: language, registration, lobby sign-in, the tutorial left, the main menu.</summary>
+    Player ReachMainMenu()
+    {
+        PlayerStart.Start();
+        Assert.True(EngineHost.RunUntil(() => Scene == "LanguageScene", 10));
+        Assert.Null(EngineHost.Command("call LanguageScene.SelectLanguage EN"));
+        Assert.Null(EngineHost.Command("call LanguageScene.ClickOk"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "TutorialScene", 20));
+        Assert.Null(EngineHost.Command("call TutorialScene.OnClickFinishexit"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene" && ServerManager.Instance.PlayerData != null
+            && ServerManager.Instance.MasterServer.IsConnected, 20));
+        lock (server.State.Lock) return server.State.ById(ServerManager.Instance.PlayerID);
+    }
+
+    [Fact]
+    public void NewUserReachesTheMainMenuWithTheStandInsData()
+    {
+        var me = ReachMainMenu();
+
+        Assert.NotNull(me);
+        Assert.Equal(me.Token, PlayerPrefs.GetString("CapsaSaveData"));
+        Assert.True(me.Online);
+        Assert.Equal(me.Nick, ServerManager.Instance.PlayerData.Nickname);
+        Assert.Equal(me.Coins, ServerManager.Instance.PlayerData.InHandMoney);
+        Assert.True(EngineHost.RunUntil(() => EngineHost.Screen().Contains("InHandMoney \"100,000\""), 5));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ANicknameAlreadyTakenIsRefusedInTheActiveLanguage()
+    {
+        var me = ReachMainMenu();
+        string before = me.Nick;
+
+        ServerManager.Instance.ChangeNickname("Budi");
+
+        Assert.True(EngineHost.RunUntil(() => EngineHost.Screen().Contains("This nickname is already taken."), 10));
+        Assert.Equal(before, me.Nick);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+}
