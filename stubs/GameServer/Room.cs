@@ -166,8 +166,9 @@ namespace GameServerStandIn
                     else if (Seats.Count(s => s != null) < 2) Broadcast("WaitForOtherUser", new P());
                     break;
                 case Phase.Countdown:
+                    // Time 10 down to 1: the client shows one less, and its last tick at 0.
                     Broadcast("CountdownStartGame", new P().I("Time", T));
-                    if (--T < 0) Deal();
+                    if (--T < 1) Deal();
                     break;
                 case Phase.Play:
                     Broadcast("CountdownPlayGameWeb", new P().I("Time", Math.Max(0, T)));
