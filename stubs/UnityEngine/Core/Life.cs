@@ -24,7 +24,9 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            foreach (GameObject g in objects.ToArray()) if (g.transform.parentT == null) DestroyNow(g);
+            // A teardown may make new objects (an OnDestroy asking a singleton's Instance): repeat until none is left.
+            for (int pass = 0; pass < 5 && objects.Count > 0; pass++)
+                foreach (GameObject g in objects.ToArray()) if (g.transform.parentT == null) DestroyNow(g);
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
