@@ -40,10 +40,10 @@ namespace GameServerStandIn
         public State()
         {
             // A few people who are already here, to find, befriend and play beside.
-            foreach (var (nick, g) in new[] { ("Budi", 0), ("Sari", 1), ("Ming", 0), ("Dewi", 1) })
+            foreach (var (nick, g) in new[] { ("Budi", 0), ("Sari", 1), ("Ming", 0), ("Dewi", 1), ("Agus", 0), ("Lina", 1), ("Wei", 0), ("Putri", 1) })
             {
                 var p = NewPlayer("Guest");
-                p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Coins = 5000000;
+                p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Exp = WebApi.ExpFor(p.Level); p.Coins = 5000000;
             }
         }
 
