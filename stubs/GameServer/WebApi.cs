@@ -83,13 +83,17 @@ namespace GameServerStandIn
                     new JProperty("rewardCoin", 10000L), new JProperty("referralCodeReward", 10000L))),
                 ["CalimReferralRewardSaving"] = (r, p) => { long v = p.ReferralClaimed ? 0 : 10000; p.ReferralClaimed = true; p.Coins += v;
                     return new JObject(new JProperty("RewardValue", v), new JProperty("Message", Msg("Reward received.", "Hadiah diterima.", "已领取奖励。"))); },
-                ["InputReferralCode"] = InputReferralCode, ["SaveReferralCode"] = InputReferralCode,
+                ["InputReferralCode"] = InputReferralCode,
+                ["SaveReferralCode"] = (r, p) => { var o = InputReferralCode(r, p); if (o["ErrorCode"] == null) o["resultMsg"] = "The referral code is saved."; return o; },
                 ["GetAyamBankStatus"] = (r, p) => Shape("GetAyamBankStatusData", new JObject(new JProperty("PlayerID", p.Id),
                     new JProperty("AyamGrade", 1), new JProperty("Minimum", 10000L), new JProperty("Maximum", 1000000L), new JProperty("PriceCurrency", "IDR"),
                     new JProperty("Price", 15000.0), new JProperty("StoreCode", "ayam_bank_1"), new JProperty("productName", "Ayam Bank"), new JProperty("ProductKey", 900))),
                 ["ResetAyamBank"] = (r, p) => Ok(p),
                 // Diamonds are sold for money (the billing stand-ins leave them unpaid); coins for diamonds.
-                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("dia_", i, i * 10L, "IDR", i * 15000L)))))),
+                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("dia_", i, i * 10L, "IDR", i * 15000L)))),
+                    new JProperty("InHandMoney", p.Coins), new JProperty("coinShop", new JObject(new JProperty("openYN", "Y"), new JProperty("openMessage", ""))),
+                    new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade), new JProperty("max", 1000L))))),
+                ["getDiaAmount"] = (r, p) => new JObject(new JProperty("totDia", p.Diamonds)),
                 ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("coin_", i, CoinPack(i), "DIA", i * 10L)))))),
                 ["getDiaItem"] = (r, p) => Shape("GetDiaItemData", new JObject(new JProperty("items", Item("dia_", 1, 10L, "IDR", 15000L)))),
                 ["getPayMethodList"] = (r, p) => Shape("GetPayMethodListData", null),
@@ -149,7 +153,8 @@ namespace GameServerStandIn
                 ["UploadProfilePicture"] = (r, p) => Ok(p),
                 ["SendFacebookInviteData"] = (r, p) => Ok(p), ["InviteFacebookFriends_v15"] = (r, p) => Ok(p), ["SendMysteriousBox"] = (r, p) => Ok(p),
                 ["UseCoupon"] = (r, p) => Err("E301", "This coupon is not valid.", "Kupon ini tidak berlaku.", "此优惠券无效。"),
-                ["ReceiveWelcombackBonus"] = (r, p) => Ok(p), ["ReceiveVipPayBackInfo"] = (r, p) => Ok(p),
+                ["ReceiveWelcombackBonus"] = (r, p) => new JObject(new JProperty("inHandMoney", new JObject(new JProperty("from", p.Coins), new JProperty("to", p.Coins)))),
+                ["ReceiveVipPayBackInfo"] = (r, p) => Shape("ReceiveVipPayBackInfoData", null),
                 // Payments: the stand-in takes none.
                 ["GooglePaymentRequest"] = Unpaid, ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
                 ["Ready4XimPay"] = Unpaid, ["Ready4WeltaNix"] = Unpaid, ["RequestPaymentWeltaNix"] = Unpaid,
@@ -366,15 +371,29 @@ namespace GameServerStandIn
                 new JProperty("Message", "Exchanged " + dia + " diamonds."), new JProperty("IsSucess", true));
         }
 
+        /// <summary>The daily spin's prizes: the coin values of the game's first prize list.</summary>
+        static readonly long[] Prizes = LoadPrizes();
+
+        static long[] LoadPrizes()
+        {
+            try
+            {
+                var file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "JSON Data", "PreData", "PrizeList01.json");
+                return JArray.Parse(System.IO.File.ReadAllText(file)).OrderBy(x => (int)x["number"]).Select(x => (long)x["value"]).ToArray();
+            }
+            catch (Exception) { return new long[] { 500, 1000, 2000, 5000 }; }
+        }
+
         JObject Spin(JObject r, Player p)
         {
             bool premium = ((string)r["Action"]).Contains("Premium") || !FreeSpin(p);
             if (premium) { if (p.Diamonds < 5) return NotEnough("diamonds", "berlian", "钻石"); p.Diamonds -= 5; }
             else { p.NextFreeSpin = DateTime.UtcNow.AddDays(1); p.SpinStreak++; }
-            int slot = st.Rng.Next(8); long reward = 1000L * (slot + 1);
+            int slot = st.Rng.Next(Prizes.Length); long reward = Prizes[slot];
             p.Coins += reward;
-            return Shape("GetSpinResultData", new JObject(new JProperty("PlayerID", p.Id), new JProperty("Slot", slot), new JProperty("Index", slot),
-                new JProperty("RewardType", 0), new JProperty("RewardValue", reward), new JProperty("InHandMoney", p.Coins), new JProperty("TotalDiamond", p.Diamonds)));
+            return Shape("GetSpinResultData", new JObject(new JProperty("ResultValue", slot), new JProperty("BaseReward", (float)reward),
+                new JProperty("Multiplier", 1), new JProperty("TotalReward", reward), new JProperty("NewBalance", p.Coins),
+                new JProperty("NextSpinSeconds", (int)Math.Max(0, (p.NextFreeSpin - DateTime.UtcNow).TotalSeconds))));
         }
 
         JObject InputReferralCode(JObject r, Player p)
