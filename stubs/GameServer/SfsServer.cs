@@ -131,12 +131,6 @@ namespace GameServerStandIn
         /// <summary>The lobby connection of a player, if signed in.</summary>
         Conn Lobby(Player p) => conns.LastOrDefault(c => c.Player == p && c.Room == null) ?? conns.LastOrDefault(c => c.Player == p);
 
-        /// <summary>Sends a server announcement to everyone in the lobby.</summary>
-        public void Announce(string text)
-        {
-            lock (st.Lock) foreach (var c in conns.Where(c => c.Player != null)) c.Ext("ServerAnnouncement", new P().S("msg", text));
-        }
-
         void Handle(Conn c, JObject m)
         {
             string t = (string)m["t"];
@@ -197,11 +191,10 @@ namespace GameServerStandIn
             if (!c.IsLobby)
             {
                 // A second lobby sign-in of the same player pushes the older one out; it is told not
-                // to reconnect.
+                // to reconnect (MasterServerResponse "StopReconnect").
                 c.IsLobby = true;
                 foreach (var old in conns.Where(o => o != c && o.Player == p && o.IsLobby).ToList())
                 {
-                    old.Ext("DuplicateLogin", new P().I("user_id", p.Id));
                     old.Ext("StopReconnect", new P());
                     try { old.Tcp.Close(); } catch { }
                 }
