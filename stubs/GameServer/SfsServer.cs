@@ -42,7 +42,7 @@ namespace GameServerStandIn
 
     public class Conn
     {
-        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby;
+        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby, Finding;
         public void Send(JObject m)
         {
             try { lock (this) { W.Write(m.ToString(Formatting.None) + "\n"); W.Flush(); } } catch { }
@@ -267,9 +267,10 @@ namespace GameServerStandIn
                         var list = rooms.Values.Where(r => r.BaseBet == bet && !r.Tournament && !r.Vip
                             && (mission < 0 || r.Mission == (mission == 1)) && (speed < 0 || r.Fast == (speed == 1))).Select(TableInfo).ToList();
                         c.Ext("FindRoom", new P().A("RoomList", list));
+                        c.Finding = true;
                         break;
                     }
-                case "ExitFindRoom": break;
+                case "ExitFindRoom": c.Finding = false; break;
                 case "CheckIsInGameRoom":
                     {
                         var room = rooms.Values.FirstOrDefault(r => r.Seats.Any(s => s?.Player == p));
@@ -428,7 +429,7 @@ namespace GameServerStandIn
                 return;
             }
             if (c.Room != null && c.Room != room) Leave(c, c.Room);
-            c.Room = room;
+            c.Room = room; c.Finding = false;
             c.Send(new JObject(new JProperty("t", "roomJoin"), new JProperty("room", new JObject(new JProperty("id", room.Id), new JProperty("name", room.Id.ToString())))));
             bool again = room.SeatOf(c.Player) != null;
             room.Sit(c.Player, c, this);
@@ -440,7 +441,7 @@ namespace GameServerStandIn
             c.Room = null;
             room.Stand(c.Player, this);
             if (!room.HasHumans && room.Phase != Phase.Wait) room.Phase = Phase.Wait;
-            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) rooms.Remove(room.Id);
+            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) Closed(room);
         }
 
         /// <summary>Commands sent inside a room; false when the lobby should take it.</summary>
@@ -512,7 +513,16 @@ namespace GameServerStandIn
             }
         }
 
-        internal void Closed(Room r) => rooms.Remove(r.Id);
+        internal void Closed(Room r) { rooms.Remove(r.Id); Changed(r, true); }
+
+        /// <summary>Tells the players looking at the table list (FindRoom) that a table changed.</summary>
+        internal void Changed(Room r, bool deleted = false)
+        {
+            if (r.Vip || r.Tournament) return;
+            var o = new P().I("RoomKey", r.Id).B("IsRoomDeleted", deleted);
+            if (!deleted) o.Obj("RoomInfo", TableInfo(r).B("IsRoomPlaying", r.Phase != Phase.Wait));
+            foreach (var c in conns.Where(c => c.Finding && c.Room == null)) c.Ext("RoomInfoChanged", o);
+        }
         internal Conn ConnOf(Player p, Room r) => conns.FirstOrDefault(c => c.Player == p && c.Room == r);
         internal IEnumerable<Conn> ConnsIn(Room r) => conns.Where(c => c.Room == r);
     }
