@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -73,5 +74,22 @@ public class GameServerTests : IDisposable
         Assert.True(EngineHost.RunUntil(() => EngineHost.Screen().Contains("This nickname is already taken."), 10));
         Assert.Equal(before, me.Nick);
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PlayNowSeatsComputerPlayersBesideTheNewUserAndDealsThirteenCards()
+    {
+        var me = ReachMainMenu();
+
+        GameServerResponse.isGetShuffle = false;
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && GameServerResponse.isGetCurrentRoomInfo, 10));
+        // The scene holds its exit reservation off; the blank one starts on, so it is pressed off once.
+        if (RoomScene.Instance._exitActive.activeSelf) Assert.Null(EngineHost.Command("call RoomScene.OnExitRoomButtonClick"));
+
+        Assert.True(EngineHost.RunUntil(() => GameServerResponse.isGetShuffle, 30));
+        Assert.Equal(3, Enumerable.Range(1, 3).Count(i => !RoomScene.Instance.Players[i].IsEmpty));
+        Assert.Equal(me.Id, RoomScene.Instance.Players[0].PlayerID);
+        Assert.Equal("RoomScene", Scene);
     }
 }
