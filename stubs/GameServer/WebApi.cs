@@ -213,7 +213,7 @@ namespace GameServerStandIn
                 new JProperty("Version", "0.0.0"), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
                 new JProperty("MaintenanceStatus", 0), new JProperty("MaintenanceMessage", Msg("", "", "")),
                 new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
-                new JProperty("SignupBonus", new JObject(new JProperty("N", 100000), new JProperty("F", 200000), new JProperty("G", 150000))),
+                new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", 200000), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
                     new JProperty("webApi", Info("http", host.HttpPort, "/")),
                     new JProperty("fileUpload", Info("http", host.HttpPort, "/upload/")),
@@ -266,7 +266,9 @@ namespace GameServerStandIn
             string id = Str(r, 0, "LoginID"), pass = Str(r, 1, "Password"), email = Str(r, 3, "Email");
             if (st.Players.Values.Any(o => o.LoginId == id && o.LoginType != "Guest"))
                 return Err("E201", "This ID is already in use.", "ID ini sudah digunakan.", "此账号已被使用。");
+            // A guest who signs up keeps the account and gets the sign-up bonus that GetVersion names.
             var p = st.ByToken((string)r["Token"]) ?? st.NewPlayer("Email");
+            if (p.LoginType == "Guest") p.Coins += SignupBonus;
             p.LoginType = "Email"; p.LoginId = id; p.Password = pass; p.Email = email; p.Gender = Int(r, 2, "Gender");
             return Login(p, r);
         }
@@ -285,6 +287,8 @@ namespace GameServerStandIn
                 new JProperty("vipGradeTitle", "VIP " + o.VipGrade), new JProperty("NextLevelReward", 1000L * (o.Level + 1)),
                 new JProperty("TotalDiamond", o.Diamonds)));
         }
+
+        const long SignupBonus = 100000;
 
         public static long ExpFor(int level) => 100L * (level - 1) * level;
 
