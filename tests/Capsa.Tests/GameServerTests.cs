@@ -92,4 +92,19 @@ public class GameServerTests : IDisposable
         Assert.Equal(me.Id, RoomScene.Instance.Players[0].PlayerID);
         Assert.Equal("RoomScene", Scene);
     }
+
+    [Fact]
+    public void ABlockedAccountIsStoppedAtLoadingWithTheServersMessage()
+    {
+        var me = ReachMainMenu();
+        lock (server.State.Lock) me.Blocked = true;
+
+        EngineHost.Reset();
+        ServerManager.RemoveGameObject();
+        PlayerStart.Start();
+
+        Assert.True(EngineHost.RunUntil(() => EngineHost.Screen().Contains("This account is blocked."), 15));
+        Assert.Equal("LoadingScene", Scene);
+        Assert.False(ServerManager.Instance.MasterServer.IsConnected);
+    }
 }
