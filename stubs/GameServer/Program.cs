@@ -1,5 +1,7 @@
 // Stand-in for the game's servers (web API, lobby and game SmartFox servers) on 127.0.0.1.
 // Usage: GameServer [--http PORT] [--sfs PORT]   (0 or absent = a free port)
+// Environment: CAPSA_SERVER_VERSION (the newest client version GetVersion names, default 0.0.0),
+// CAPSA_MAINTENANCE=1 (GetVersion answers that the servers are under maintenance).
 // Prints one line "READY http=<port> sfs=<port>" once listening; runs until stdin closes or it is
 // killed.
 using System;
@@ -16,6 +18,8 @@ public static class Program
             else if (args[i] == "--sfs") sfs = int.Parse(args[++i]);
         }
         var host = new GameServerHost();
+        host.State.Version = Environment.GetEnvironmentVariable("CAPSA_SERVER_VERSION") ?? host.State.Version;
+        host.State.Maintenance = Environment.GetEnvironmentVariable("CAPSA_MAINTENANCE") == "1";
         var ports = host.Start(http, sfs);
         Console.WriteLine($"READY http={ports.http} sfs={ports.sfs}");
         Console.Out.Flush();

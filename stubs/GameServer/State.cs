@@ -36,6 +36,9 @@ namespace GameServerStandIn
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
         public readonly Random Rng = new Random();
         int nextId = 10001, nextMsg = 1;
+        // What GetVersion answers: the newest client version and whether the servers are in maintenance.
+        public string Version = "0.0.0";
+        public bool Maintenance;
 
         public State()
         {

@@ -205,8 +205,9 @@ namespace GameServerStandIn
             JObject Info(string proto, int port, string extra = "") => new JObject(new JProperty("protocol", proto),
                 new JProperty("address", "127.0.0.1"), new JProperty("port", port), new JProperty("extrainfo", extra));
             return new JObject(
-                new JProperty("Version", "0.0.0"), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
-                new JProperty("MaintenanceStatus", 0), new JProperty("MaintenanceMessage", Msg("", "", "")),
+                new JProperty("Version", st.Version), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
+                new JProperty("MaintenanceStatus", st.Maintenance ? 1 : 0), new JProperty("MaintenanceMessage", st.Maintenance
+                    ? Msg("The servers are under maintenance.", "Server sedang dalam pemeliharaan.", "服务器维护中。") : Msg("", "", "")),
                 new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
                 new JProperty("SignupBonus", new JObject(new JProperty("N", 100000), new JProperty("F", 200000), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
