@@ -801,7 +801,8 @@ public class ServerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A dropped lobby connection is opened again unless the server asked not to.
+    /// A dropped lobby connection is opened again unless the server asked not to (the player
+    /// signed in on another device): then the duplicate login notice shows.
     /// </summary>
     private void OnMasterServerConnectionLost(BaseEvent evt)
     {
@@ -809,6 +810,10 @@ public class ServerManager : MonoBehaviour
         if (!_stopReconnect)
         {
             RestartMasterServer();
+        }
+        else
+        {
+            PopupManager.Instance.ShowPopup("LoggedOnAnotherDevicePopup");
         }
     }
 

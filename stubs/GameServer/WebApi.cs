@@ -241,7 +241,7 @@ namespace GameServerStandIn
         JObject LoginFacebook(JObject r, Player _)
         {
             string fb = (string)r["FacebookID"] ?? Str(r, 0);
-            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? st.ByToken((string)r["GuestToken"]) ?? st.NewPlayer("Facebook");
+            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? Guest(r) ?? st.NewPlayer("Facebook");
             p.FacebookId = fb; p.LoginType = "Facebook"; p.LoginId = fb;
             string first = (string)r["FirstName"] ?? Str(r, 1);
             if (p.Nick.StartsWith("Guest") && !string.IsNullOrEmpty(first) && st.ByNick(first) == null) p.Nick = first;
@@ -262,9 +262,17 @@ namespace GameServerStandIn
             string id = Str(r, 0, "LoginID"), pass = Str(r, 1, "Password"), email = Str(r, 3, "Email");
             if (st.Players.Values.Any(o => o.LoginId == id && o.LoginType != "Guest"))
                 return Err("E201", "This ID is already in use.", "ID ini sudah digunakan.", "此账号已被使用。");
-            var p = st.ByToken((string)r["Token"]) ?? st.NewPlayer("Email");
+            var p = Guest(r) ?? st.NewPlayer("Email");
             p.LoginType = "Email"; p.LoginId = id; p.Password = pass; p.Email = email; p.Gender = Int(r, 2, "Gender");
             return Login(p, r);
+        }
+
+        // The signed-in guest a sign-up links (LoginUserWithFacebook names its token GuestToken, the
+        // ServerManager's calls Token); an account that is not a guest's is never taken over.
+        Player Guest(JObject r)
+        {
+            var p = st.ByToken((string)r["GuestToken"] ?? (string)r["Token"]);
+            return p != null && p.LoginType == "Guest" ? p : null;
         }
 
         JObject Profile(Player o, Player me)
