@@ -3,37 +3,42 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-// The sign-in chain that LoadingScene drives through ServerManager, against the server stand-in
-// started in-process on free ports.
-[Collection("Engine")]
-public class ServerManagerTests : IDisposable
+// Shared by the tests that run the game against the server stand-in, started in-process on free
+// ports (CAPSA_SERVER_URL points the game at it).
+public abstract class StandInTest : IDisposable
 {
-    readonly GameServerHost host = new GameServerHost();
+    protected readonly GameServerHost host = new GameServerHost();
     readonly string serverUrl = Environment.GetEnvironmentVariable("CAPSA_SERVER_URL");
 
-    public ServerManagerTests()
+    protected StandInTest()
     {
         var ports = host.Start();
         Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + ports.http + "/");
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         EngineHost.Reset();
         host.Stop();
         Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", serverUrl);
     }
 
-    static void StartLoadingScene(bool firstStart)
+    protected static void StartLoadingScene(bool firstStart)
     {
         EngineHost.Reset(clearPrefs: firstStart);
         EngineHost.LoadFirstScene("LoadingScene");
     }
 
-    static bool LeftLoadingScene()
+    protected static bool LeftLoadingScene()
     {
         return EngineHost.ActiveScene == "TutorialScene" || EngineHost.ActiveScene == "MainMenuScene";
     }
+}
+
+// The sign-in chain that LoadingScene drives through ServerManager.
+[Collection("Engine")]
+public class ServerManagerTests : StandInTest
+{
 
     // First start: GetVersion, RegisterUser, master server login, GetUserData, league, next scene.
     // A later start signs the same player in again with the saved token (LoginUserWithAuthToken).
