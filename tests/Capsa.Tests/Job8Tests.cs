@@ -152,7 +152,7 @@ public class Job8Tests : StandInTest
     }
 
     // A guest asked to sign in (daily spin) signs up with Facebook: the guest's account becomes the
-    // Facebook one, and the spin opens.
+    // Facebook one, and the spin opens; the next start signs in to it again.
     [Fact]
     public void GuestSignsUpWithFacebook()
     {
@@ -169,6 +169,11 @@ public class Job8Tests : StandInTest
         Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.PlayerData.LoginType == "Facebook", 10));
         Do("call MainMenuScene.DailySpin_Click");
         Assert.True(Shown("SpinPopup"));
+
+        StartLoadingScene(firstStart: false);
+        Assert.Equal(AccountType.Facebook, ServerManager.Instance.accountType);
+        WaitFor("MainMenuScene");
+        Assert.Equal(guest, ServerManager.Instance.PlayerID);
     }
 
     // The same player signs in to the lobby from another device: this one is told and quits after
