@@ -211,9 +211,9 @@ public class TutorialScene : Scene
 
 				if (StringDataManager.ActiveLanguages == Languages.EN && _imgvs.GetComponentInChildren<Image>().sprite.name != "img_vs_eng")
 					_imgvs.GetComponentInChildren<Image>().sprite = _sprImgVS;
-				else if (StringDataManager.ActiveLanguages == Languages.ID && _img01.GetComponentInChildren<Image>().sprite.name != "img_vs_ind")
+				else if (StringDataManager.ActiveLanguages == Languages.ID && _imgvs.GetComponentInChildren<Image>().sprite.name != "img_vs_ind")
 					_imgvs.GetComponentInChildren<Image>().sprite = _sprImgVS_ind;
-                else if (StringDataManager.ActiveLanguages == Languages.CN && _img01.GetComponentInChildren<Image>().sprite.name != "img_vs_cn")
+                else if (StringDataManager.ActiveLanguages == Languages.CN && _imgvs.GetComponentInChildren<Image>().sprite.name != "img_vs_cn")
                     _imgvs.GetComponentInChildren<Image>().sprite = _sprImgVS_cn;
 
                 _imgvs.GetComponentInChildren<Image>().SetNativeSize();
@@ -252,12 +252,12 @@ public class TutorialScene : Scene
                 _img01_1.GetComponentInChildren<Text>().text = _tutorialTexts[7];
 
                 if ((StringDataManager.ActiveLanguages == Languages.EN || StringDataManager.ActiveLanguages == Languages.ID)
-                    && _img01.GetComponentInChildren<Image>().sprite.name != "img01_1")
+                    && _img01_1.GetComponentInChildren<Image>().sprite.name != "img01_1")
                 {
 					_img01_1.GetComponentInChildren<Image>().sprite = _sprImg01;
 				}
                 else if(StringDataManager.ActiveLanguages == Languages.CN
-                    && _img01.GetComponentInChildren<Image>().sprite.name != "img01_1_cn")
+                    && _img01_1.GetComponentInChildren<Image>().sprite.name != "img01_1_cn")
                 {
                     _img01_1.GetComponentInChildren<Image>().sprite = _sprImg01_cn;
                 }

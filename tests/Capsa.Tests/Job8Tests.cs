@@ -247,31 +247,33 @@ public class Job8Tests : StandInTest
         Assert.True(EngineHost.QuitRequested);
     }
 
-    // First start runs the tutorial: pages forward and back (also the back key), topics, then
-    // leaving early asks first; finishing is remembered, so the next start opens the main menu.
+    // First start runs the tutorial (here in Chinese, whose pictures differ): every page forward,
+    // back (also the back key), topics, then leaving early asks first; finishing is remembered,
+    // so the next start opens the main menu.
     [Fact]
     public void TutorialPagesTopicsAndFinish()
     {
         StartLoadingScene(firstStart: true);
+        PlayerPrefs.SetInt("GameLanguage", (int)Languages.CN);
         WaitFor("TutorialScene");
         var t = Find<TutorialScene>();
         Text message = t._message.GetComponentInChildren<Text>();
         Assert.Equal("Each player gets 13 cards.", message.text);
-        Do("call TutorialScene.OnClickNext");
-        Do("call TutorialScene.OnClickNext");
-        Assert.Equal("The front hand has 3 cards.", message.text);
+        for (int page = 2; page <= 14; page++)
+        {
+            Do("call TutorialScene.OnClickNext");
+            Assert.Equal(page, TutorialScene._curTutorialPage);
+        }
+        Assert.Empty(EngineHost.Exceptions);
+        Assert.True(t._finishexitButton.activeSelf && !t._nextButton.activeSelf);
+        Assert.Equal("You are ready to play!", message.text);
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Step();
-        Assert.Equal(2, TutorialScene._curTutorialPage);
+        Assert.True(t._instantWin.activeSelf && !t._message.activeSelf);
+        Do("call TutorialScene.OnClickPrev");
+        Assert.Equal(12, TutorialScene._curTutorialPage);
         Do("call TutorialScene.OnClickHandRank");
         Assert.Equal(10, TutorialScene._curTutorialPage);
-        Do("call TutorialScene.OnClickInstantWin");
-        Do("call TutorialScene.OnClickNext");
-        Assert.True(t._instantWin.activeSelf && !t._message.activeSelf);
-        Do("call TutorialScene.OnClickNext");
-        Do("call TutorialScene.OnClickNext");
-        Assert.Equal(14, TutorialScene._curTutorialPage);
-        Assert.True(t._finishexitButton.activeSelf && !t._nextButton.activeSelf);
         Do("call TutorialScene.OnClickPlayRule");
         Assert.False(t._prevButton.activeSelf);
 
