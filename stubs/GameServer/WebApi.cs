@@ -210,8 +210,9 @@ namespace GameServerStandIn
             JObject Info(string proto, int port, string extra = "") => new JObject(new JProperty("protocol", proto),
                 new JProperty("address", "127.0.0.1"), new JProperty("port", port), new JProperty("extrainfo", extra));
             return new JObject(
-                new JProperty("Version", "0.0.0"), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
-                new JProperty("MaintenanceStatus", 0), new JProperty("MaintenanceMessage", Msg("", "", "")),
+                new JProperty("Version", st.Version), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
+                new JProperty("MaintenanceStatus", st.Maintenance ? 1 : 0), new JProperty("MaintenanceMessage", st.Maintenance
+                    ? Msg("The servers are under maintenance.", "Server sedang dalam pemeliharaan.", "服务器维护中。") : Msg("", "", "")),
                 new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
                 new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", 200000), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
@@ -245,7 +246,7 @@ namespace GameServerStandIn
         JObject LoginFacebook(JObject r, Player _)
         {
             string fb = (string)r["FacebookID"] ?? Str(r, 0);
-            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? st.ByToken((string)r["GuestToken"]) ?? st.NewPlayer("Facebook");
+            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? Guest(r) ?? st.NewPlayer("Facebook");
             p.FacebookId = fb; p.LoginType = "Facebook"; p.LoginId = fb;
             string first = (string)r["FirstName"] ?? Str(r, 1);
             if (p.Nick.StartsWith("Guest") && !string.IsNullOrEmpty(first) && st.ByNick(first) == null) p.Nick = first;
@@ -267,10 +268,18 @@ namespace GameServerStandIn
             if (st.Players.Values.Any(o => o.LoginId == id && o.LoginType != "Guest"))
                 return Err("E201", "This ID is already in use.", "ID ini sudah digunakan.", "此账号已被使用。");
             // A guest who signs up keeps the account and gets the sign-up bonus that GetVersion names.
-            var p = st.ByToken((string)r["Token"]) ?? st.NewPlayer("Email");
+            var p = Guest(r) ?? st.NewPlayer("Email");
             if (p.LoginType == "Guest") p.Coins += SignupBonus;
             p.LoginType = "Email"; p.LoginId = id; p.Password = pass; p.Email = email; p.Gender = Int(r, 2, "Gender");
             return Login(p, r);
+        }
+
+        // The signed-in guest a sign-up links (LoginUserWithFacebook names its token GuestToken, the
+        // ServerManager's calls Token); an account that is not a guest's is never taken over.
+        Player Guest(JObject r)
+        {
+            var p = st.ByToken((string)r["GuestToken"] ?? (string)r["Token"]);
+            return p != null && p.LoginType == "Guest" ? p : null;
         }
 
         JObject Profile(Player o, Player me)
