@@ -208,8 +208,8 @@ namespace GameServerStandIn
                     break;
                 case "GetAllRoomParams":
                     {
-                        // The recommended room is an index into the three lists joined (RoomTypeManager.Data):
-                        // the highest stake the player's coins are above.
+                        // RecomandedRoom is the client's index into the rooms listed in order
+                        // (RoomTypeManager.Data), which counts a room when MinHandCoin < coins.
                         int id = 0, recommended = 0;
                         var lists = Bets.Select(level => level.Select(bet =>
                         {
