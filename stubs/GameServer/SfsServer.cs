@@ -131,6 +131,12 @@ namespace GameServerStandIn
         /// <summary>The lobby connection of a player, if signed in.</summary>
         Conn Lobby(Player p) => conns.LastOrDefault(c => c.Player == p && c.Room == null) ?? conns.LastOrDefault(c => c.Player == p);
 
+        /// <summary>Sends a server announcement to everyone in the lobby.</summary>
+        public void Announce(string text)
+        {
+            lock (st.Lock) foreach (var c in conns.Where(c => c.Player != null)) c.Ext("ServerAnnouncement", new P().S("msg", text));
+        }
+
         void Handle(Conn c, JObject m)
         {
             string t = (string)m["t"];
