@@ -75,8 +75,8 @@ namespace GameServerStandIn
             to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Type = type, Value = value });
         }
 
-        /// <summary>League grade 1..5 from the points; division 1..3 inside a grade.</summary>
-        public static int Grade(Player p) => Math.Min(5, 1 + (int)(p.LeaguePoint / 1000));
+        /// <summary>League grade 10..50 (the client's LeagueGrade) from the points; division 1..3 inside a grade.</summary>
+        public static int Grade(Player p) => 10 * Math.Min(5, 1 + (int)(p.LeaguePoint / 1000));
         public static int Division(Player p) => 3 - (int)(p.LeaguePoint % 1000 / 334);
 
         public int LeagueRank(Player p) =>
