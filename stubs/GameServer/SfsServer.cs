@@ -215,11 +215,11 @@ namespace GameServerStandIn
                     break;
                 case "GetAllRoomParams":
                     {
-                        int id = 0, recommended = 1;
+                        int id = 0, recommended = 0; // the client indexes its room list with it
                         var lists = Bets.Select(level => level.Select(bet =>
                         {
                             id++;
-                            if (p.Coins >= MinHand(bet)) recommended = id;
+                            if (p.Coins >= MinHand(bet)) recommended = id - 1;
                             return new P().I("Id", id).L("BaseBet", bet).L("MinHandCoin", MinHand(bet));
                         }).ToList()).ToList();
                         c.Ext("GetAllRoomParams", new P().A("BeginnerRoom", lists[0]).A("ExpertRoom", lists[1]).A("MasterRoom", lists[2]).I("RecomandedRoom", recommended));
