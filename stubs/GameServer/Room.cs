@@ -105,6 +105,7 @@ namespace GameServerStandIn
                 o.Obj(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
                     .L("TableCoins", s?.TableCoins ?? 0).S("nick", q?.Nick ?? "").I("Gender", q?.Gender ?? 0).I("Lvl", q?.Level ?? 0)
                     .L("Exp", q?.Exp ?? 0).I("DecoID", q == null || q.Decorations.Count == 0 ? 0 : q.Decorations.Last())
+                    .L("Exp", q?.Exp ?? 0).I("DecoID", q?.Decorations.LastOrDefault() ?? 0)
                     .B("CanInvitePlayer", !Tournament && Free > 0).I("VipGrade", q?.VipGrade ?? 0));
             }
             return o;
@@ -166,8 +167,9 @@ namespace GameServerStandIn
                     else if (Seats.Count(s => s != null) < 2) Broadcast("WaitForOtherUser", new P());
                     break;
                 case Phase.Countdown:
+                    // Time 10 down to 1: the client shows one less, and its last tick at 0.
                     Broadcast("CountdownStartGame", new P().I("Time", T));
-                    if (--T < 0) Deal();
+                    if (--T < 1) Deal();
                     break;
                 case Phase.Play:
                     Broadcast("CountdownPlayGameWeb", new P().I("Time", Math.Max(0, T)));

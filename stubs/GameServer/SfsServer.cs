@@ -216,8 +216,12 @@ namespace GameServerStandIn
                 case "GetAllRoomParams":
                     {
                         int id = 0, recommended = 0; // the client indexes its room list with it
+                        // The recommended room is an index into the three lists joined (RoomTypeManager.Data):
+                        // the highest stake the player's coins are above.
+                        int id = 0, recommended = 0;
                         var lists = Bets.Select(level => level.Select(bet =>
                         {
+                            if (p.Coins > MinHand(bet)) recommended = id;
                             id++;
                             if (p.Coins >= MinHand(bet)) recommended = id - 1;
                             return new P().I("Id", id).L("BaseBet", bet).L("MinHandCoin", MinHand(bet));
