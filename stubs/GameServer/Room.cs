@@ -59,7 +59,7 @@ namespace GameServerStandIn
                 int i = Array.IndexOf(Seats, null);
                 seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
                 if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
-                if (srv != null) Broadcast("UserEnterRoom", EnterInfo(seat, i), p);
+                if (srv != null) { Broadcast("UserEnterRoom", EnterInfo(seat, i), p); srv.RoomChanged(this, false); }
             }
             if (c != null && BotsToAdd > 0)
             {
@@ -83,6 +83,7 @@ namespace GameServerStandIn
             if (i < 0) return;
             Seats[i] = null;
             Broadcast("UserLeaveRoom", new P().I("user_id", p.Id).B("IsTournament", Tournament).L("TournamentAddPot", 0));
+            srv?.RoomChanged(this, false);
             if (!HasHumans) Phase = Phase.Wait;
         }
 

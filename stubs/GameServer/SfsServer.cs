@@ -42,7 +42,7 @@ namespace GameServerStandIn
 
     public class Conn
     {
-        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby;
+        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby; public long FindBet = -1;
         public void Send(JObject m)
         {
             try { lock (this) { W.Write(m.ToString(Formatting.None) + "\n"); W.Flush(); } } catch { }
@@ -276,9 +276,10 @@ namespace GameServerStandIn
                         var list = rooms.Values.Where(r => r.BaseBet == bet && !r.Tournament && !r.Vip
                             && (mission < 0 || r.Mission == (mission == 1)) && (speed < 0 || r.Fast == (speed == 1))).Select(TableInfo).ToList();
                         c.Ext("FindRoom", new P().A("RoomList", list));
+                        c.FindBet = bet;
                         break;
                     }
-                case "ExitFindRoom": break;
+                case "ExitFindRoom": c.FindBet = -1; break;
                 case "CheckIsInGameRoom":
                     {
                         var room = rooms.Values.FirstOrDefault(r => r.Seats.Any(s => s?.Player == p));
@@ -403,7 +404,7 @@ namespace GameServerStandIn
         P TableInfo(Room r)
         {
             var o = new P().S("GameServerAddress", Address).I("RoomKey", r.Id).L("BaseBet", r.BaseBet).B("HasMission", r.Mission)
-                .B("FastRoom", r.Fast).B("IsPlayingGame", r.Phase != Phase.Wait).B("IsVip", r.Vip);
+                .B("FastRoom", r.Fast).B("IsPlayingGame", r.Phase != Phase.Wait).B("IsRoomPlaying", r.Phase != Phase.Wait).B("IsVip", r.Vip);
             for (int i = 0; i < 4; i++)
             {
                 var q = r.Seats[i]?.Player; string n = (i + 1).ToString();
@@ -449,7 +450,7 @@ namespace GameServerStandIn
             c.Room = null;
             room.Stand(c.Player, this);
             if (!room.HasHumans && room.Phase != Phase.Wait) room.Phase = Phase.Wait;
-            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) rooms.Remove(room.Id);
+            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) { rooms.Remove(room.Id); RoomChanged(room, true); }
         }
 
         /// <summary>Commands sent inside a room; false when the lobby should take it.</summary>
@@ -522,6 +523,14 @@ namespace GameServerStandIn
         }
 
         internal void Closed(Room r) => rooms.Remove(r.Id);
+
+        /// <summary>Live table list: who searches this stake in the lobby hears of a table's change.</summary>
+        internal void RoomChanged(Room r, bool deleted)
+        {
+            if (r.Tournament || r.Vip) return;
+            foreach (var c in conns.Where(c => c.IsLobby && c.FindBet == r.BaseBet))
+                c.Ext("RoomInfoChanged", new P().I("RoomKey", r.Id).B("IsRoomDeleted", deleted).Obj("RoomInfo", TableInfo(r)));
+        }
         internal Conn ConnOf(Player p, Room r) => conns.FirstOrDefault(c => c.Player == p && c.Room == r);
         internal IEnumerable<Conn> ConnsIn(Room r) => conns.Where(c => c.Room == r);
     }

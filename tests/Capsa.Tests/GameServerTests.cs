@@ -5,15 +5,14 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The servers' stand-in as the game meets it: the game's own scenes on the engine stand-in, the
-// stand-in host in this process on free ports.
-[Collection("Engine")]
-public class GameServerTests : IDisposable
+// The game's own scenes on the engine stand-in, the servers' stand-in host in this process on free
+// ports (shared by the tests that play the game from its start).
+public class GameSession : IDisposable
 {
-    readonly GameServerHost server = new GameServerHost();
+    protected readonly GameServerHost server = new GameServerHost();
     readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-server-" + Guid.NewGuid().ToString("N"));
 
-    public GameServerTests()
+    public GameSession()
     {
         var (http, _) = server.Start();
         Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + http + "/");
@@ -32,10 +31,10 @@ public class GameServerTests : IDisposable
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
     }
 
-    static string Scene => SceneManager.GetActiveScene().name;
+    protected static string Scene => SceneManager.GetActiveScene().name;
 
     /// <summary>A new user: language, registration, lobby sign-in, the tutorial left, the main menu.</summary>
-    Player ReachMainMenu()
+    protected Player ReachMainMenu()
     {
         PlayerStart.Start();
         Assert.True(EngineHost.RunUntil(() => Scene == "LanguageScene", 10));
@@ -47,7 +46,12 @@ public class GameServerTests : IDisposable
             && ServerManager.Instance.MasterServer.IsConnected, 20));
         lock (server.State.Lock) return server.State.ById(ServerManager.Instance.PlayerID);
     }
+}
 
+// The servers' stand-in as the game meets it.
+[Collection("Engine")]
+public class GameServerTests : GameSession
+{
     [Fact]
     public void NewUserReachesTheMainMenuWithTheStandInsData()
     {
