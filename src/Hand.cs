@@ -395,8 +395,8 @@ public class Hand {
           }
           value[2] = getSuit(genericIndex);
 
-          // Counts are kept on the real rank, so a pair of index 13 is compared after it is reset
-          // to 0.
+          // Counts are kept on the real rank index (ace 0, jack 10, queen 11, king 12), so a pair of
+          // index 13 is compared after it is reset to 0.
           int jackCount = 0;
           int queenCount = 0;
           int kingCount = 0;
@@ -404,19 +404,19 @@ public class Hand {
 
           for (int i = 0; i < cards.Length; i++) {
             if (cards[i].getRank() == genericIndex) {
-                if(cards[i].getRank() == 11)
+                if(cards[i].getRank() == 10)
                 {
                     jackCount++;
                 }
-                else if (cards[i].getRank() == 12)
+                else if (cards[i].getRank() == 11)
                 {
                     queenCount++;
                 }
-                else if (cards[i].getRank() == 13)
+                else if (cards[i].getRank() == 12)
                 {
                     kingCount++;
                 }
-                else if (cards[i].getRank() == 1)
+                else if (cards[i].getRank() == 0)
                 {
                     aceCount++;
                 }
@@ -445,6 +445,7 @@ public class Hand {
 
         // 트리플
         if (generic == 3 && wing != 2) {
+          missionType = MissionType.Triple;
           value[0] = 4;
           value[1] = genericIndex;
           value[2] = pick[0];

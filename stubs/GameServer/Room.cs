@@ -105,7 +105,6 @@ namespace GameServerStandIn
                 var s = Seats[i]; var q = s?.Player;
                 o.Obj(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
                     .L("TableCoins", s?.TableCoins ?? 0).S("nick", q?.Nick ?? "").I("Gender", q?.Gender ?? 0).I("Lvl", q?.Level ?? 0)
-                    .L("Exp", q?.Exp ?? 0).I("DecoID", q == null || q.Decorations.Count == 0 ? 0 : q.Decorations.Last())
                     .L("Exp", q?.Exp ?? 0).I("DecoID", q?.Decorations.LastOrDefault() ?? 0)
                     .B("CanInvitePlayer", !Tournament && Free > 0).I("VipGrade", q?.VipGrade ?? 0));
             }

@@ -57,6 +57,7 @@ namespace GameServerStandIn
         TcpListener listener;
         readonly List<Conn> conns = new List<Conn>();
         readonly Dictionary<int, Room> rooms = new Dictionary<int, Room>();
+        public IEnumerable<Room> Rooms => rooms.Values;
         int nextRoom = 1;
         volatile bool running;
         public int Port { get; private set; }
@@ -215,7 +216,6 @@ namespace GameServerStandIn
                     break;
                 case "GetAllRoomParams":
                     {
-                        int id = 0, recommended = 0; // the client indexes its room list with it
                         // The recommended room is an index into the three lists joined (RoomTypeManager.Data):
                         // the highest stake the player's coins are above.
                         int id = 0, recommended = 0;
@@ -223,7 +223,6 @@ namespace GameServerStandIn
                         {
                             if (p.Coins > MinHand(bet)) recommended = id;
                             id++;
-                            if (p.Coins >= MinHand(bet)) recommended = id - 1;
                             return new P().I("Id", id).L("BaseBet", bet).L("MinHandCoin", MinHand(bet));
                         }).ToList()).ToList();
                         c.Ext("GetAllRoomParams", new P().A("BeginnerRoom", lists[0]).A("ExpertRoom", lists[1]).A("MasterRoom", lists[2]).I("RecomandedRoom", recommended));

@@ -283,7 +283,6 @@ namespace GameServerStandIn
 
         public static long ExpFor(int level) => 100L * (level - 1) * level;
 
-        static string GradeTitle(int g) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, g / 10))];
         static string GradeTitle(int code) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, code / 10))];
         static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "OPEN"),
             new JProperty("leftSec", (long)(7 * 24 * 3600)));
