@@ -266,8 +266,9 @@ namespace GameServerStandIn
                     {
                         long bet = P.Long(prm, "BaseBet");
                         int mission = P.Int(prm, "MissionType", -1), speed = P.Int(prm, "SearchSpeedType", -1);
-                        // Two tables of computer players are always open at the asked stake.
-                        while (rooms.Values.Count(r => r.BaseBet == bet && !r.Tournament && !r.Vip) < 2)
+                        // Two tables of computer players are always open at the asked stake and filters.
+                        while (rooms.Values.Count(r => r.BaseBet == bet && !r.Tournament && !r.Vip
+                            && (mission < 0 || r.Mission == (mission == 1)) && (speed < 0 || r.Fast == (speed == 1))) < 2)
                         {
                             var r = NewRoom(bet, mission == 1, speed == 1, false, false, 0, null);
                             r.FillWithBots(2, st);
