@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Builds the local player's 13 cards (Prefabs/CardObject) for the arrange screen from the dealt
 /// card codes: the first 3 go to the front row, the next 5 to the middle and the last 5 to the
-/// back, each registered with the ArrangeCard screen under its row index.
+/// back, each registered with the ArrangeCard screen under its row index; the rows are then rated.
 /// </summary>
 public class CardCreatorArrange : MonoBehaviour
 {
@@ -35,5 +35,7 @@ public class CardCreatorArrange : MonoBehaviour
 				arrangeCard.RegisterCard(card);
 			}
 		}
+		// The dealt rows are rated and their order checked at once, as after each swap.
+		arrangeCard.CheckCombo();
 	}
 }

@@ -131,11 +131,12 @@ namespace GameServerStandIn
 
         public P ReadyInfo() => new P().SA("ReadyPlayer", Seats.Select(s => s == null || s.Waiting ? "-1:0" : s.Player.Id + ":" + (s.Done ? 1 : 0)));
 
-        /// <summary>A person's hand: the 13 card ids (back, middle, front rows) and the rows' combination ranks.</summary>
-        public void Submit(Player p, int[] deck, int[] combo, SfsServer srv)
+        /// <summary>A person's hand: the 13 card ids (back, middle, front rows) and the rows' combination ranks;
+        /// false when it comes too late.</summary>
+        public bool Submit(Player p, int[] deck, int[] combo, SfsServer srv)
         {
             var s = SeatOf(p);
-            if (s == null || Phase != Phase.Play || s.Cards == null || s.Waiting) return;
+            if (s == null || Phase != Phase.Play || s.Cards == null || s.Waiting) return false;
             var names = deck.Select(CardName).ToArray();
             bool same = names.Length == 13 && names.All(n => n != null) && names.OrderBy(n => n).SequenceEqual(s.Cards.OrderBy(n => n));
             s.Hand = same ? names : s.Cards;
@@ -143,6 +144,7 @@ namespace GameServerStandIn
             s.Combo = combo.Length == 3 ? combo : new[] { 0, 0, 0 };
             s.Done = true;
             Broadcast("ReadyInfo", ReadyInfo());
+            return true;
         }
 
         /// <summary>A card id of the client's PlayingCards enum as its code ("S6"), or null.</summary>

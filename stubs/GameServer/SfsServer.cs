@@ -461,7 +461,9 @@ namespace GameServerStandIn
             {
                 case "CurrentRoomInfo": room.Ready(c, this); c.Ext("CurrentRoomInfo", room.Info(false), room.Id); return true;
                 case "CurrentGameInfo": c.Ext("CurrentGameInfo", room.GameInfo(p), room.Id); return true;
-                case "GameReady": room.Submit(p, P.Ints(prm, "UserMakeDeck"), P.Ints(prm, "UserDeckCombo"), this); return true;
+                case "GameReady":
+                    c.Ext(room.Submit(p, P.Ints(prm, "UserMakeDeck"), P.Ints(prm, "UserDeckCombo"), this) ? "AcceptResultDone" : "LateResultWarn", new P(), room.Id);
+                    return true;
                 case "ResortDeck":
                     {
                         var s = room.SeatOf(p);
