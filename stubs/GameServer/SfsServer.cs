@@ -42,7 +42,7 @@ namespace GameServerStandIn
 
     public class Conn
     {
-        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby, Finding;
+        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby; public long FindBet = -1;
         public void Send(JObject m)
         {
             try { lock (this) { W.Write(m.ToString(Formatting.None) + "\n"); W.Flush(); } } catch { }
@@ -57,6 +57,7 @@ namespace GameServerStandIn
         TcpListener listener;
         readonly List<Conn> conns = new List<Conn>();
         readonly Dictionary<int, Room> rooms = new Dictionary<int, Room>();
+        public IEnumerable<Room> Rooms => rooms.Values;
         int nextRoom = 1;
         volatile bool running;
         public int Port { get; private set; }
@@ -264,8 +265,9 @@ namespace GameServerStandIn
                     {
                         long bet = P.Long(prm, "BaseBet");
                         int mission = P.Int(prm, "MissionType", -1), speed = P.Int(prm, "SearchSpeedType", -1);
-                        // Two tables of computer players are always open at the asked stake.
-                        while (rooms.Values.Count(r => r.BaseBet == bet && !r.Tournament && !r.Vip) < 2)
+                        // Two tables of computer players are always open at the asked stake and filters.
+                        while (rooms.Values.Count(r => r.BaseBet == bet && !r.Tournament && !r.Vip
+                            && (mission < 0 || r.Mission == (mission == 1)) && (speed < 0 || r.Fast == (speed == 1))) < 2)
                         {
                             var r = NewRoom(bet, mission == 1, speed == 1, false, false, 0, null);
                             r.FillWithBots(2, st);
@@ -273,10 +275,10 @@ namespace GameServerStandIn
                         var list = rooms.Values.Where(r => r.BaseBet == bet && !r.Tournament && !r.Vip
                             && (mission < 0 || r.Mission == (mission == 1)) && (speed < 0 || r.Fast == (speed == 1))).Select(TableInfo).ToList();
                         c.Ext("FindRoom", new P().A("RoomList", list));
-                        c.Finding = true;
+                        c.FindBet = bet;
                         break;
                     }
-                case "ExitFindRoom": c.Finding = false; break;
+                case "ExitFindRoom": c.FindBet = -1; break;
                 case "CheckIsInGameRoom":
                     {
                         var room = rooms.Values.FirstOrDefault(r => r.Seats.Any(s => s?.Player == p));
@@ -401,7 +403,7 @@ namespace GameServerStandIn
         P TableInfo(Room r)
         {
             var o = new P().S("GameServerAddress", Address).I("RoomKey", r.Id).L("BaseBet", r.BaseBet).B("HasMission", r.Mission)
-                .B("FastRoom", r.Fast).B("IsPlayingGame", r.Phase != Phase.Wait).B("IsVip", r.Vip);
+                .B("FastRoom", r.Fast).B("IsPlayingGame", r.Phase != Phase.Wait).B("IsRoomPlaying", r.Phase != Phase.Wait).B("IsVip", r.Vip);
             for (int i = 0; i < 4; i++)
             {
                 var q = r.Seats[i]?.Player; string n = (i + 1).ToString();
@@ -435,7 +437,7 @@ namespace GameServerStandIn
                 return;
             }
             if (c.Room != null && c.Room != room) Leave(c, c.Room);
-            c.Room = room; c.Finding = false;
+            c.Room = room; c.FindBet = -1;
             c.Send(new JObject(new JProperty("t", "roomJoin"), new JProperty("room", new JObject(new JProperty("id", room.Id), new JProperty("name", room.Id.ToString())))));
             bool again = room.SeatOf(c.Player) != null;
             room.Sit(c.Player, c, this);
@@ -447,7 +449,7 @@ namespace GameServerStandIn
             c.Room = null;
             room.Stand(c.Player, this);
             if (!room.HasHumans && room.Phase != Phase.Wait) room.Phase = Phase.Wait;
-            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) Closed(room);
+            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) { rooms.Remove(room.Id); RoomChanged(room, true); }
         }
 
         /// <summary>Commands sent inside a room; false when the lobby should take it.</summary>
@@ -458,7 +460,9 @@ namespace GameServerStandIn
             {
                 case "CurrentRoomInfo": room.Ready(c, this); c.Ext("CurrentRoomInfo", room.Info(false), room.Id); return true;
                 case "CurrentGameInfo": c.Ext("CurrentGameInfo", room.GameInfo(p), room.Id); return true;
-                case "GameReady": room.Submit(p, P.Ints(prm, "UserMakeDeck"), P.Ints(prm, "UserDeckCombo"), this); return true;
+                case "GameReady":
+                    c.Ext(room.Submit(p, P.Ints(prm, "UserMakeDeck"), P.Ints(prm, "UserDeckCombo"), this) ? "AcceptResultDone" : "LateResultWarn", new P(), room.Id);
+                    return true;
                 case "ResortDeck":
                     {
                         var s = room.SeatOf(p);
@@ -519,15 +523,14 @@ namespace GameServerStandIn
             }
         }
 
-        internal void Closed(Room r) { rooms.Remove(r.Id); Changed(r, true); }
+        internal void Closed(Room r) => rooms.Remove(r.Id);
 
-        /// <summary>Tells the players looking at the table list (FindRoom) that a table changed.</summary>
-        internal void Changed(Room r, bool deleted = false)
+        /// <summary>Live table list: who searches this stake in the lobby hears of a table's change.</summary>
+        internal void RoomChanged(Room r, bool deleted)
         {
-            if (r.Vip || r.Tournament) return;
-            var o = new P().I("RoomKey", r.Id).B("IsRoomDeleted", deleted);
-            if (!deleted) o.Obj("RoomInfo", TableInfo(r).B("IsRoomPlaying", r.Phase != Phase.Wait));
-            foreach (var c in conns.Where(c => c.Finding && c.Room == null)) c.Ext("RoomInfoChanged", o);
+            if (r.Tournament || r.Vip) return;
+            foreach (var c in conns.Where(c => c.IsLobby && c.FindBet == r.BaseBet))
+                c.Ext("RoomInfoChanged", new P().I("RoomKey", r.Id).B("IsRoomDeleted", deleted).Obj("RoomInfo", TableInfo(r)));
         }
         internal Conn ConnOf(Player p, Room r) => conns.FirstOrDefault(c => c.Player == p && c.Room == r);
         internal IEnumerable<Conn> ConnsIn(Room r) => conns.Where(c => c.Room == r);
