@@ -74,7 +74,7 @@ namespace GameServerStandIn
 
         P EnterInfo(Seat s, int index) => new P()
             .Obj("UserData", new P().I("user_id", s.Player.Id).L("Coins", s.Player.Coins).S("nick", s.Player.Nick).I("Gender", s.Player.Gender)
-                .I("Lvl", s.Player.Level).I("DecoID", s.Player.Decorations.LastOrDefault() - (s.Player.Decorations.Count == 0 ? 1 : 0)).L("TableCoins", s.TableCoins))
+                .I("Lvl", s.Player.Level).I("DecoID", s.Player.Decorations.LastOrDefault()).L("TableCoins", s.TableCoins))
             .I("SeatIndex", index).B("isWaitNextGame", s.Waiting).B("IsTournament", Tournament).B("CanInvitePlayer", !Tournament && Free > 0);
 
         public void Stand(Player p, SfsServer srv)
@@ -104,7 +104,7 @@ namespace GameServerStandIn
                 var s = Seats[i]; var q = s?.Player;
                 o.Obj(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
                     .L("TableCoins", s?.TableCoins ?? 0).S("nick", q?.Nick ?? "").I("Gender", q?.Gender ?? 0).I("Lvl", q?.Level ?? 0)
-                    .L("Exp", q?.Exp ?? 0).I("DecoID", q == null || q.Decorations.Count == 0 ? -1 : q.Decorations.Last())
+                    .L("Exp", q?.Exp ?? 0).I("DecoID", q?.Decorations.LastOrDefault() ?? 0)
                     .B("CanInvitePlayer", !Tournament && Free > 0).I("VipGrade", q?.VipGrade ?? 0));
             }
             return o;

@@ -215,11 +215,13 @@ namespace GameServerStandIn
                     break;
                 case "GetAllRoomParams":
                     {
-                        int id = 0, recommended = 1;
+                        // The recommended room is an index into the three lists joined (RoomTypeManager.Data):
+                        // the highest stake the player's coins are above.
+                        int id = 0, recommended = 0;
                         var lists = Bets.Select(level => level.Select(bet =>
                         {
+                            if (p.Coins > MinHand(bet)) recommended = id;
                             id++;
-                            if (p.Coins >= MinHand(bet)) recommended = id;
                             return new P().I("Id", id).L("BaseBet", bet).L("MinHandCoin", MinHand(bet));
                         }).ToList()).ToList();
                         c.Ext("GetAllRoomParams", new P().A("BeginnerRoom", lists[0]).A("ExpertRoom", lists[1]).A("MasterRoom", lists[2]).I("RecomandedRoom", recommended));

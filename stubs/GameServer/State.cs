@@ -75,8 +75,8 @@ namespace GameServerStandIn
             to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Type = type, Value = value });
         }
 
-        /// <summary>League grade 1..5 from the points; division 1..3 inside a grade.</summary>
-        public static int Grade(Player p) => Math.Min(5, 1 + (int)(p.LeaguePoint / 1000));
+        /// <summary>League grade code 10, 20 .. 50 from the points (the client counts grades in tens); division 1..3 inside a grade.</summary>
+        public static int Grade(Player p) => 10 * Math.Min(5, 1 + (int)(p.LeaguePoint / 1000));
         public static int Division(Player p) => 3 - (int)(p.LeaguePoint % 1000 / 334);
 
         public int LeagueRank(Player p) =>

@@ -46,7 +46,7 @@ namespace GameServerStandIn
                 ["GetLeagueLounge"] = (r, p) => Shape("GetLeagueLoungeData", new JObject(
                     new JProperty("myRank", League(p)), new JProperty("season", Season()),
                     new JProperty("leagueInfos", new JArray(Enumerable.Range(1, 5).Select(g => new JObject(
-                        new JProperty("grade", g), new JProperty("gradeTitle", GradeTitle(g)), new JProperty("rewardRatio", g * 10))))))),
+                        new JProperty("grade", g * 10), new JProperty("gradeTitle", GradeTitle(g * 10)), new JProperty("rewardRatio", g * 10))))))),
                 ["GetSpecialEventNumbers"] = SpecialEvents,
                 ["ChangeUserNickname"] = ChangeNickname,
                 ["ChangeNickname"] = ChangeNickname,
@@ -283,7 +283,7 @@ namespace GameServerStandIn
 
         public static long ExpFor(int level) => 100L * (level - 1) * level;
 
-        static string GradeTitle(int g) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, g))];
+        static string GradeTitle(int code) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, code / 10))];
         static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "OPEN"),
             new JProperty("leftSec", (long)(7 * 24 * 3600)));
 
