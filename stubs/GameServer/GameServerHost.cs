@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: the web API (HTTP), the lobby ("master") SmartFox server and the
 // game SmartFox server, all on 127.0.0.1. The HTTP side takes the form field `Data` (the request
 // JSON, encrypted by the project's own Encrypt) and answers the same way; it also serves blank
-// pictures under /content/. The SmartFox side is one TCP port for both lobby and game (SfsServer).
+// pictures under /content/ (and the Facebook stand-in's /fb/picture/). The SmartFox side is one TCP port for both lobby and game (SfsServer).
 using System;
 using System.IO;
 using System.Net;
@@ -91,7 +91,7 @@ namespace GameServerStandIn
             if (q >= 0) { query = path.Substring(q + 1); path = path.Substring(0, q); }
 
             byte[] reply; string replyType = "text/plain; charset=utf-8"; int status = 200;
-            if (path.StartsWith("/content/"))
+            if (path.StartsWith("/content/") || path.StartsWith("/fb/picture/"))
             {
                 reply = BlankPng; replyType = "image/png";
             }

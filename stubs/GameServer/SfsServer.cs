@@ -295,6 +295,13 @@ namespace GameServerStandIn
                     {
                         var f = st.ByNick(P.Str(prm, "nick") ?? "");
                         c.Ext("SearchUser", new P().I("user_id", f?.Id ?? -1).S("nick", f?.Nick).B("IsOnline", f != null && (f.Online || f.Bot)).B("IsPlayingGame", f != null && InRoom(f)));
+                        // No screen of the client asks anyone to be friends; a computer player found by a
+                        // search asks the searcher instead, so friend requests and friends come about.
+                        if (f != null && f.Bot && !p.Friends.Contains(f.Id) && !p.FriendRequests.Contains(f.Id))
+                        {
+                            p.FriendRequests.Add(f.Id);
+                            c.Ext("GetFriendRequest", new P().I("user_id", f.Id).S("nick", f.Nick));
+                        }
                         break;
                     }
                 case "AddFriendRequest":

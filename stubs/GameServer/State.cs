@@ -21,7 +21,19 @@ namespace GameServerStandIn
         public List<Gift> Gifts = new List<Gift>();
         public List<CardPack> CardPacks = new List<CardPack>();
         public HashSet<int> MissionsClaimed = new HashSet<int>();
-        public string ReferralCode => "CS" + Id;
+        public int ReferredBy;
+        // Facebook ids this player invited (daily invite mission) and sent a mystery box to.
+        public List<string> FbInvited = new List<string>(), FbGifted = new List<string>();
+        // The code the client shows as the player's own (CapsaUtilities.playerReferralCode): the
+        // registration month's letter pair around the digits of the id plus 123455.
+        public string ReferralCode
+        {
+            get
+            {
+                string n = (Id + 123455).ToString(), m = new[] { "AZ", "BX", "CP", "DT", "EW", "FP", "GK", "HU", "IT", "JE", "KS", "LF" }[Registered.Month - 1];
+                return m[0] + n.Substring(0, 3) + m[1] + n.Substring(3);
+            }
+        }
         public int TournamentGrade = -1;
     }
 

@@ -75,15 +75,18 @@ namespace GameServerStandIn
                     return new JObject(new JProperty("PlayerID", p.Id), new JProperty("InHandMoney", p.Coins), new JProperty("BaseHelp", 10000L),
                         new JProperty("VipBonus", 0L), new JProperty("LeagueBonus", 0L), new JProperty("TotalAmount", 10000L));
                 },
-                ["GetFacebookFriendByMe"] = (r, p) => new JObject(new JProperty("fbids", new JArray())),
-                ["GetSentGiftFacebookFriend"] = (r, p) => new JObject(new JProperty("fbids", new JArray())),
+                ["GetFacebookFriendByMe"] = (r, p) => new JObject(new JProperty("fbids", new JArray(p.FbInvited))),
+                ["GetSentGiftFacebookFriend"] = (r, p) => new JObject(new JProperty("fbids", new JArray(p.FbGifted))),
                 ["GetFacebookFriendSavingReward"] = (r, p) => new JObject(new JProperty("RewardValue", 0)),
-                ["GetFacebookFriendsInfo"] = (r, p) => Shape("NewFaceBookInviteData", new JObject(new JProperty("total", 10000L), new JProperty("each", 1000L), new JProperty("max", 10), new JProperty("invite", 0))),
+                ["GetFacebookFriendsInfo"] = (r, p) => Shape("NewFaceBookInviteData", new JObject(new JProperty("total", 10000L), new JProperty("each", 1000L), new JProperty("max", InviteMax), new JProperty("invite", Math.Min(p.FbInvited.Count, InviteMax)))),
                 ["GetReferralFriendsInfo"] = (r, p) => Shape("GetReferralData", new JObject(new JProperty("referralCode", p.ReferralCode),
                     new JProperty("rewardCoin", 10000L), new JProperty("referralCodeReward", 10000L))),
                 ["CalimReferralRewardSaving"] = (r, p) => { long v = p.ReferralClaimed ? 0 : 10000; p.ReferralClaimed = true; p.Coins += v;
                     return new JObject(new JProperty("RewardValue", v), new JProperty("Message", Msg("Reward received.", "Hadiah diterima.", "已领取奖励。"))); },
-                ["InputReferralCode"] = InputReferralCode, ["SaveReferralCode"] = InputReferralCode,
+                ["InputReferralCode"] = InputReferralCode,
+                // RedeemCodePopup shows the reply's resultMsg alone, whether the code was taken or not.
+                ["SaveReferralCode"] = (r, p) => { var o = InputReferralCode(r, p);
+                    return new JObject(new JProperty("resultMsg", o["ErrorMessage"]?[0] ?? "The referral code was accepted: 10,000 coins.")); },
                 ["GetAyamBankStatus"] = (r, p) => Shape("GetAyamBankStatusData", new JObject(new JProperty("PlayerID", p.Id),
                     new JProperty("AyamGrade", 1), new JProperty("Minimum", 10000L), new JProperty("Maximum", 1000000L), new JProperty("PriceCurrency", "IDR"),
                     new JProperty("Price", 15000.0), new JProperty("StoreCode", "ayam_bank_1"), new JProperty("productName", "Ayam Bank"), new JProperty("ProductKey", 900))),
@@ -147,7 +150,8 @@ namespace GameServerStandIn
                 ["ClaimDailyMission"] = ClaimMission,
                 ["GetDailyLoginCount"] = (r, p) => new JObject(new JProperty("DailyLoginGiftDay", p.DailyLoginDay), new JProperty("Reward", 1000L * p.DailyLoginDay)),
                 ["UploadProfilePicture"] = (r, p) => Ok(p),
-                ["SendFacebookInviteData"] = (r, p) => Ok(p), ["InviteFacebookFriends_v15"] = (r, p) => Ok(p), ["SendMysteriousBox"] = (r, p) => Ok(p),
+                ["SendFacebookInviteData"] = InviteFacebookFriends, ["InviteFacebookFriends_v15"] = InviteFacebookFriends,
+                ["SendMysteriousBox"] = (r, p) => { p.FbGifted.AddRange(FbIds(r).Except(p.FbGifted)); return Ok(p); },
                 ["UseCoupon"] = (r, p) => Err("E301", "This coupon is not valid.", "Kupon ini tidak berlaku.", "此优惠券无效。"),
                 ["ReceiveWelcombackBonus"] = (r, p) => Ok(p), ["ReceiveVipPayBackInfo"] = (r, p) => Ok(p),
                 // Payments: the stand-in takes none.
@@ -377,13 +381,38 @@ namespace GameServerStandIn
                 new JProperty("RewardType", 0), new JProperty("RewardValue", reward), new JProperty("InHandMoney", p.Coins), new JProperty("TotalDiamond", p.Diamonds)));
         }
 
+        // ReferralPopup shows the E5xx errors of this reply in its own text.
         JObject InputReferralCode(JObject r, Player p)
         {
-            string code = Str(r, 0, "ReferralCode");
-            var o = st.Players.Values.FirstOrDefault(x => x.ReferralCode == code);
-            if (o == null || o == p) return Err("E301", "This referral code is not valid.", "Kode referensi ini tidak berlaku.", "此推荐码无效。");
-            p.Coins += 10000;
+            string code = Str(r, 0, "ReferralCode")?.Trim().ToUpperInvariant();
+            var o = st.Players.Values.FirstOrDefault(x => !x.Bot && x.ReferralCode == code);
+            if (o == null || o == p) return Err("E501", "This referral code is not valid.", "Kode referensi ini tidak berlaku.", "此推荐码无效。");
+            if (p.ReferredBy != 0) return Err("E502", "You have already entered a referral code.", "Anda sudah memasukkan kode referensi.", "你已经输入过推荐码。");
+            p.ReferredBy = o.Id; p.Coins += 10000; o.Coins += 10000;
             return Ok(p);
+        }
+
+        const int InviteMax = 10;
+        const long InviteEach = 1000;
+
+        static IEnumerable<string> FbIds(JObject r) =>
+            ((r["ToIDs"] ?? r["ids"]) as JArray ?? new JArray()).Select(x => (string)x).Where(x => !string.IsNullOrEmpty(x));
+
+        // The daily invite mission: each newly invited Facebook friend is worth InviteEach coins, up
+        // to InviteMax friends.
+        JObject InviteFacebookFriends(JObject r, Player p)
+        {
+            var fresh = FbIds(r).Distinct().Except(p.FbInvited).ToList();
+            if (!FbIds(r).Any()) return Err("E503", "Choose the friends to invite.", "Pilih teman yang akan diundang.", "请选择要邀请的好友。");
+            if (fresh.Count == 0) return Err("E503", "These friends were already invited.", "Teman-teman ini sudah diundang.", "这些好友已经邀请过了。");
+            int before = p.FbInvited.Count;
+            p.FbInvited.AddRange(fresh);
+            long reward = InviteEach * Math.Max(0, Math.Min(p.FbInvited.Count, InviteMax) - before);
+            p.Coins += reward;
+            var o = Ok(p);
+            o["InvitedCnt"] = Math.Min(p.FbInvited.Count, InviteMax);
+            o["Message"] = Msg("Invitations sent. Reward: " + reward + " coins.", "Undangan terkirim. Hadiah: " + reward + " koin.", "邀请已发送。奖励：" + reward + " 金币。");
+            return o;
         }
 
         JObject ActivateCardPack(JObject r, Player p)

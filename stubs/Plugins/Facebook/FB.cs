@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): no Facebook service is reached. It
-// signs in one stand-in user and answers the Graph calls for that user ("/me") and its friends
-// ("/me/friends") from what it holds; friends' picture addresses point at the server stand-in
-// (CAPSA_SERVER_URL). App requests (invites, gifts) succeed with a new request id; ShareLink succeeds.
+// signs in one stand-in user and answers the Graph calls for that user ("/me", with the friends who
+// do not play as its "invitable_friends") and its friends ("/me/friends") from what it holds;
+// friends' picture addresses point at the server stand-in (CAPSA_SERVER_URL). App requests (invites, gifts) succeed with a new request id; ShareLink succeeds.
 // Callbacks are called at once.
 using System;
 using System.Collections.Generic;
@@ -56,6 +56,13 @@ namespace Facebook.Unity
 			new[] { "1000000000000003", "Budi", "Santoso", "male" },
 			new[] { "1000000000000004", "Citra", "Wijaya", "female" },
 		};
+		// Friends who do not play yet, whom the game may invite ("invitable_friends" of "/me").
+		static readonly string[][] invitable =
+		{
+			new[] { "1000000000000005", "Dian", "Pratama", "female" },
+			new[] { "1000000000000006", "Eko", "Saputra", "male" },
+			new[] { "1000000000000007", "Fitri", "Handayani", "female" },
+		};
 		static int requestCount;
 
 		public static bool IsInitialized { get; private set; }
@@ -97,6 +104,7 @@ namespace Facebook.Unity
 				{
 					{ "id", me[0] }, { "first_name", me[1] }, { "last_name", me[2] }, { "gender", me[3] },
 					{ "email", "standin.user@example.com" }, { "token_for_business", "standin-business-" + me[0] },
+					{ "invitable_friends", new Dictionary<string, object> { { "data", invitable.Select(Friend).ToList<object>() } } },
 				});
 			else if (path == "me/friends")
 				Call(callback, null, new Dictionary<string, object>

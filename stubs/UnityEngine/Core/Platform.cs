@@ -143,7 +143,9 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
         public static bool Button(Rect position, string text, GUIStyle style) => false;
     }
-    public class GUIUtility { }
+    /// <summary>The clipboard, kept in memory: CapsaUtilities.clipboard reaches its internal
+    /// systemCopyBuffer by reflection, as it is in the engine.</summary>
+    public class GUIUtility { internal static string systemCopyBuffer { get; set; } = ""; }
 
     /// <summary>The device's Java classes: a phone without the game's own plugins. Every call is a
     /// no-op and reads give defaults; only the engine's own com.unity3d.player.UnityPlayer gives
