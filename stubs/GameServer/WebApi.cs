@@ -385,7 +385,7 @@ namespace GameServerStandIn
         JObject InputReferralCode(JObject r, Player p)
         {
             string code = Str(r, 0, "ReferralCode")?.Trim().ToUpperInvariant();
-            var o = st.Players.Values.FirstOrDefault(x => !x.Bot && x.ReferralCode == code);
+            var o = st.Players.Values.FirstOrDefault(x => x.ReferralCode == code);
             if (o == null || o == p) return Err("E501", "This referral code is not valid.", "Kode referensi ini tidak berlaku.", "此推荐码无效。");
             if (p.ReferredBy != 0) return Err("E502", "You have already entered a referral code.", "Anda sudah memasukkan kode referensi.", "你已经输入过推荐码。");
             p.ReferredBy = o.Id; p.Coins += 10000; o.Coins += 10000;
@@ -437,7 +437,8 @@ namespace GameServerStandIn
             var ids = Ids(r);
             foreach (var g in p.Gifts.Where(g => ids.Contains(g.Id) || ids.Count == 0).ToList())
             {
-                if (g.Type == 1) p.Diamonds += g.Value; else p.Coins += g.Value;
+                if (g.Type == (int)GiftType.Property) p.Properties.Add((int)g.Value);
+                else if (g.Type == 1) p.Diamonds += g.Value; else p.Coins += g.Value;
                 p.Gifts.Remove(g);
             }
             return Ok(p);
@@ -448,6 +449,13 @@ namespace GameServerStandIn
             var to = st.ById(Int(r, 0));
             int type = Int(r, 1, "GiftType"); long value = Int(r, 2, "Value");
             if (to == null) return Err("E301", "No such player.", "Pemain tidak ada.", "没有此玩家。");
+            if (type == (int)GiftType.Property)
+            {
+                // A property (its id as the value) leaves my properties for the friend's gift box.
+                if (!p.Properties.Remove((int)value)) return Err("E301", "You do not own this.", "Anda tidak memilikinya.", "你没有这个物品。");
+                st.GiveGift(to, p, type, value);
+                return Ok(p);
+            }
             if (value <= 0) value = type == 1 ? 1 : 1000;
             if ((type == 1 ? p.Diamonds : p.Coins) < value) return type == 1 ? NotEnough("diamonds", "berlian", "钻石") : NotEnough("coins", "koin", "金币");
             if (type == 1) p.Diamonds -= value; else p.Coins -= value;
