@@ -1,5 +1,8 @@
 using System.Linq;
 using Facebook.Unity;
+using Sfs2X;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
 using UnityEngine;
 using Xunit;
 using StandInPlayer = GameServerStandIn.Player;
@@ -34,8 +37,12 @@ public class Job12Tests : StandInTest
         ServerManager.RemoveGameObject();
         PlayerPrefs.SetInt("LanguageSelect", 999);
         PlayerPrefs.SetInt("TutorialPage", 999);
+        // The saved invitations and gifts live in a plain singleton, as long as the process.
+        SaveDataManager.Instance.InviteSaveDic.Clear();
+        SaveDataManager.Instance.GiftBoxSaveDataDic.Clear();
         PlayerStart.Start();
         Wait(() => EngineHost.ActiveScene == "MainMenuScene" && ServerManager.Instance.MasterServer.IsConnected, "no main menu");
+        Do("open SpecialEventView");
     }
 
     static void OpenFriendsScene()
@@ -102,19 +109,17 @@ public class Job12Tests : StandInTest
         Wait(() => Scene.SearchErrorMessage.text == "No player found.", "no not-found notice");
         Assert.False(Scene.SearchFriendStatus.gameObject.activeSelf);
 
-        foreach (var nick in new[] { "budi", "Sari", "Ming" })
+        foreach (var nick in new[] { "Sari", "Ming", "budi" })
         {
             Search(nick);
             Wait(() => Scene.SearchFriendStatus.gameObject.activeSelf && Scene.SearchFriendStatus.nickname.ToLower() == nick.ToLower()
                 && Shown("GetFriendRequestPopup") && Popup<GetFriendRequestPopup>("GetFriendRequestPopup").Nickname.text.ToLower() == nick.ToLower(), "no result for " + nick);
             if (nick == "budi") Do("call GetFriendRequestPopup.Accept_Click");
             else Do("call GetFriendRequestPopup.CloseButton_Click");
-            EngineHost.RunFor(0.5f);
         }
-        Assert.Contains(Bot("Budi").Id, Me.Friends);
-
-        Scene.ShowFriendRequestWindow(true);
+        // Accepting refreshes the requests tab.
         Wait(() => Rows(Scene.FriendRequestListGrid).Contains("Ming") && Rows(Scene.FriendRequestListGrid).Contains("Sari"), "no request rows");
+        Assert.Contains(Bot("Budi").Id, Me.Friends);
         Assert.Equal("Friend requests: 2", Scene.FriendRequestCount.text);
         Assert.Equal(2, SpecialEventController.Instance.specialEventData.TotalFriendRequest);
         var sari = Scene.FriendRequestListGrid.GetComponentsInChildren<FriendStatus>().First(f => f.nickname == "Sari");
@@ -171,6 +176,54 @@ public class Job12Tests : StandInTest
         Wait(() => Me.FbGifted.Count == 1 && !rows[1].SelectToggle.enabled, "no mystery box");
         Assert.Equal(rows[1].data.id, Me.FbGifted[0]);
         Assert.True(SaveDataManager.Instance.GiftBoxSaveDataDic.ContainsKey(rows[1].data.id));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Job: another player accepts my friend request while I am in the lobby: RequestAcceptedPopup
+    // names them, and they are my friend.
+    [Fact]
+    public void AcceptedRequestIsAnnounced()
+    {
+        StartInMainMenu();
+        StandInPlayer rina;
+        lock (host.State.Lock) { rina = host.State.NewPlayer("Guest"); rina.Nick = "Rina"; rina.FriendRequests.Add(Me.Id); }
+        var other = new SmartFox();
+        other.Connect("127.0.0.1", host.SfsPort);
+        Wait(() => other.IsConnected, "no second connection");
+        other.Send(new LoginRequest(rina.Id.ToString(), rina.Token, "Capsa", new SFSObject()));
+        var answer = new SFSObject();
+        answer.PutInt("user_id", Me.Id);
+        answer.PutBool("IsApproved", true);
+        other.Send(new ExtensionRequest("ResultFriendRequest", answer));
+        Wait(() => Shown("RequestAcceptedPopup"), "no notice");
+        other.Disconnect();
+        Assert.Equal("Rina", Popup<RequestAcceptedPopup>("RequestAcceptedPopup").Nickname.text);
+        Assert.Contains(rina.Id, Me.Friends);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Job: the older invite popup (prefab "FaceBookInvitePopup") signs in to Facebook, lists the
+    // friends to invite all chosen, and reports the invitations through SendFacebookInviteData.
+    [Fact]
+    public void OlderInvitePopupInvitesEveryoneChosen()
+    {
+        StartInMainMenu();
+        Do("open ETCMenuListView");
+        Do("call ETCMenuListView.OnInvitePopup");
+        var popup = Popup<FacebookInvitePopup>("FaceBookInvitePopup");
+        Wait(() => popup.IsShow, "no invite popup");
+        Do("call FacebookInvitePopup.OnFacebookLoginButtonClick");
+        Wait(() => FB.IsLoggedIn && Me.LoginType == "Facebook" && !popup.circleObj.activeSelf, "no Facebook sign-in");
+        Do("call FacebookInvitePopup.OnClose");
+        Do("call ETCMenuListView.OnInvitePopup");
+        Wait(() => popup.Grid.GetComponentsInChildren<FBFriendItem>().Count(f => f.Checkbox.isOn) == 3, "no friends chosen");
+        long coins = Me.Coins;
+        Do("call FacebookInvitePopup.OnInviteBtn");
+        Wait(() => ServerManager.Instance.totalInvite == 3, "invitations not counted");
+        Assert.Equal(3, Me.FbInvited.Count);
+        Assert.Equal(coins + 3000, Me.Coins);
+        EngineHost.Step();
+        Assert.Equal(0, popup.Grid.childCount);
         Assert.Empty(EngineHost.Exceptions);
     }
 
