@@ -47,7 +47,7 @@ namespace GameServerStandIn
 
         public void FillWithBots(int upTo, State st)
         {
-            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).Take(Math.Max(0, upTo - Seats.Count(s => s != null))))
+            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).OrderBy(_ => rng.Next()).Take(Math.Max(0, upTo - Seats.Count(s => s != null))).ToList())
                 Sit(b, null, null);
         }
 
@@ -59,13 +59,13 @@ namespace GameServerStandIn
                 int i = Array.IndexOf(Seats, null);
                 seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
                 if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
-                if (srv != null) Broadcast("UserEnterRoom", EnterInfo(seat, i), p);
+                if (srv != null) { Broadcast("UserEnterRoom", EnterInfo(seat, i), p); srv.Changed(this); }
             }
             if (c != null && BotsToAdd > 0)
             {
                 // The stand-in seats computer players beside the first person, so a game can start
                 // (that person sees them in RoomInfo).
-                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
+                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).OrderBy(_ => rng.Next()).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
                 BotsToAdd = 0;
             }
             seat.Conn = c;
@@ -83,6 +83,7 @@ namespace GameServerStandIn
             if (i < 0) return;
             Seats[i] = null;
             Broadcast("UserLeaveRoom", new P().I("user_id", p.Id).B("IsTournament", Tournament).L("TournamentAddPot", 0));
+            srv?.Changed(this);
             if (!HasHumans) Phase = Phase.Wait;
         }
 

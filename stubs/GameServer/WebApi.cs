@@ -92,7 +92,10 @@ namespace GameServerStandIn
                     new JProperty("Price", 15000.0), new JProperty("StoreCode", "ayam_bank_1"), new JProperty("productName", "Ayam Bank"), new JProperty("ProductKey", 900))),
                 ["ResetAyamBank"] = (r, p) => Ok(p),
                 // Diamonds are sold for money (the billing stand-ins leave them unpaid); coins for diamonds.
-                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("dia_", i, i * 10L, "IDR", i * 15000L)))))),
+                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("dia_", i, i * 10L, "IDR", i * 15000L)))),
+                    new JProperty("InHandMoney", p.Coins), new JProperty("coinShop", new JObject(new JProperty("openYN", "Y"), new JProperty("openMessage", ""))),
+                    new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade), new JProperty("max", 1000L))))),
+                ["getDiaAmount"] = (r, p) => new JObject(new JProperty("totDia", p.Diamonds)),
                 ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("coin_", i, CoinPack(i), "DIA", i * 10L)))))),
                 ["getDiaItem"] = (r, p) => Shape("GetDiaItemData", new JObject(new JProperty("items", Item("dia_", 1, 10L, "IDR", 15000L)))),
                 ["getPayMethodList"] = (r, p) => Shape("GetPayMethodListData", null),
@@ -153,7 +156,8 @@ namespace GameServerStandIn
                 ["SendFacebookInviteData"] = InviteFacebookFriends, ["InviteFacebookFriends_v15"] = InviteFacebookFriends,
                 ["SendMysteriousBox"] = (r, p) => { p.FbGifted.AddRange(FbIds(r).Except(p.FbGifted)); return Ok(p); },
                 ["UseCoupon"] = (r, p) => Err("E301", "This coupon is not valid.", "Kupon ini tidak berlaku.", "此优惠券无效。"),
-                ["ReceiveWelcombackBonus"] = (r, p) => Ok(p), ["ReceiveVipPayBackInfo"] = (r, p) => Ok(p),
+                ["ReceiveWelcombackBonus"] = (r, p) => new JObject(new JProperty("inHandMoney", new JObject(new JProperty("from", p.Coins), new JProperty("to", p.Coins)))),
+                ["ReceiveVipPayBackInfo"] = (r, p) => Shape("ReceiveVipPayBackInfoData", null),
                 // Payments: the stand-in takes none.
                 ["GooglePaymentRequest"] = Unpaid, ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
                 ["Ready4XimPay"] = Unpaid, ["Ready4WeltaNix"] = Unpaid, ["RequestPaymentWeltaNix"] = Unpaid,
@@ -213,7 +217,7 @@ namespace GameServerStandIn
                 new JProperty("MaintenanceStatus", st.Maintenance ? 1 : 0), new JProperty("MaintenanceMessage", st.Maintenance
                     ? Msg("The servers are under maintenance.", "Server sedang dalam pemeliharaan.", "服务器维护中。") : Msg("", "", "")),
                 new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
-                new JProperty("SignupBonus", new JObject(new JProperty("N", 100000), new JProperty("F", 200000), new JProperty("G", 150000))),
+                new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", 200000), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
                     new JProperty("webApi", Info("http", host.HttpPort, "/")),
                     new JProperty("fileUpload", Info("http", host.HttpPort, "/upload/")),
@@ -266,7 +270,9 @@ namespace GameServerStandIn
             string id = Str(r, 0, "LoginID"), pass = Str(r, 1, "Password"), email = Str(r, 3, "Email");
             if (st.Players.Values.Any(o => o.LoginId == id && o.LoginType != "Guest"))
                 return Err("E201", "This ID is already in use.", "ID ini sudah digunakan.", "此账号已被使用。");
+            // A guest who signs up keeps the account and gets the sign-up bonus that GetVersion names.
             var p = Guest(r) ?? st.NewPlayer("Email");
+            if (p.LoginType == "Guest") p.Coins += SignupBonus;
             p.LoginType = "Email"; p.LoginId = id; p.Password = pass; p.Email = email; p.Gender = Int(r, 2, "Gender");
             return Login(p, r);
         }
@@ -293,6 +299,8 @@ namespace GameServerStandIn
                 new JProperty("vipGradeTitle", "VIP " + o.VipGrade), new JProperty("NextLevelReward", 1000L * (o.Level + 1)),
                 new JProperty("TotalDiamond", o.Diamonds)));
         }
+
+        const long SignupBonus = 100000;
 
         public static long ExpFor(int level) => 100L * (level - 1) * level;
 
@@ -379,15 +387,29 @@ namespace GameServerStandIn
                 new JProperty("Message", "Exchanged " + dia + " diamonds."), new JProperty("IsSucess", true));
         }
 
+        /// <summary>The daily spin's prizes: the coin values of the game's first prize list.</summary>
+        static readonly long[] Prizes = LoadPrizes();
+
+        static long[] LoadPrizes()
+        {
+            try
+            {
+                var file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "JSON Data", "PreData", "PrizeList01.json");
+                return JArray.Parse(System.IO.File.ReadAllText(file)).OrderBy(x => (int)x["number"]).Select(x => (long)x["value"]).ToArray();
+            }
+            catch (Exception) { return new long[] { 500, 1000, 2000, 5000 }; }
+        }
+
         JObject Spin(JObject r, Player p)
         {
             bool premium = ((string)r["Action"]).Contains("Premium") || !FreeSpin(p);
             if (premium) { if (p.Diamonds < 5) return NotEnough("diamonds", "berlian", "钻石"); p.Diamonds -= 5; }
             else { p.NextFreeSpin = DateTime.UtcNow.AddDays(1); p.SpinStreak++; }
-            int slot = st.Rng.Next(8); long reward = 1000L * (slot + 1);
+            int slot = st.Rng.Next(Prizes.Length); long reward = Prizes[slot];
             p.Coins += reward;
-            return Shape("GetSpinResultData", new JObject(new JProperty("PlayerID", p.Id), new JProperty("Slot", slot), new JProperty("Index", slot),
-                new JProperty("RewardType", 0), new JProperty("RewardValue", reward), new JProperty("InHandMoney", p.Coins), new JProperty("TotalDiamond", p.Diamonds)));
+            return Shape("GetSpinResultData", new JObject(new JProperty("ResultValue", slot), new JProperty("BaseReward", (float)reward),
+                new JProperty("Multiplier", 1), new JProperty("TotalReward", reward), new JProperty("NewBalance", p.Coins),
+                new JProperty("NextSpinSeconds", (int)Math.Max(0, (p.NextFreeSpin - DateTime.UtcNow).TotalSeconds))));
         }
 
         // ReferralPopup shows the E5xx errors of this reply in its own text.
