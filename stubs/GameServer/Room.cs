@@ -259,6 +259,7 @@ namespace GameServerStandIn
                 long after = Math.Max(0, before + money);
                 money = after - before;
                 if (Tournament) s.TableCoins = after; else p.Coins = after;
+                if (!Tournament && money < 0) p.AyamBalance = Math.Min(1000000, p.AyamBalance - money / 10); // the Ayam bank saves a tenth of a loss
                 p.Played++; p.Exp += money > 0 ? 20 : 10; if (money > 0) { p.Wins++; p.MostWin = Math.Max(p.MostWin, money); }
                 p.LeaguePoint += Math.Max(0, units[s]) * 10;
                 bool up = false;

@@ -23,11 +23,15 @@ namespace GameServerStandIn
         public HashSet<int> MissionsClaimed = new HashSet<int>();
         public string ReferralCode => "CS" + Id;
         public int TournamentGrade = -1;
+        public int AyamGrade, ActiveCardPack;
+        public long VipPoint, Payback, AyamBalance;
+        public bool OfferBought;
+        public HashSet<string> Orders = new HashSet<string>();
     }
 
     public class Message { public int Id, SenderId; public string Sender, Text; public bool Read; public DateTime Time = DateTime.UtcNow; }
     public class Gift { public int Id, SenderId, Type; public long Value; public string Sender; public DateTime Time = DateTime.UtcNow; }
-    public class CardPack { public int ProductKey; public bool Used; public DateTime Expires = DateTime.UtcNow.AddDays(7); }
+    public class CardPack { public int ProductKey; public DateTime Expires = DateTime.UtcNow.AddDays(30); }
 
     /// <summary>All the stand-in's data; every member is used under its lock.</summary>
     public class State

@@ -13,7 +13,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServerStandIn
 {
-    public class WebApi
+    public partial class WebApi
     {
         readonly State st;
         readonly GameServerHost host;
@@ -84,23 +84,10 @@ namespace GameServerStandIn
                 ["CalimReferralRewardSaving"] = (r, p) => { long v = p.ReferralClaimed ? 0 : 10000; p.ReferralClaimed = true; p.Coins += v;
                     return new JObject(new JProperty("RewardValue", v), new JProperty("Message", Msg("Reward received.", "Hadiah diterima.", "已领取奖励。"))); },
                 ["InputReferralCode"] = InputReferralCode, ["SaveReferralCode"] = InputReferralCode,
-                ["GetAyamBankStatus"] = (r, p) => Shape("GetAyamBankStatusData", new JObject(new JProperty("PlayerID", p.Id),
-                    new JProperty("AyamGrade", 1), new JProperty("Minimum", 10000L), new JProperty("Maximum", 1000000L), new JProperty("PriceCurrency", "IDR"),
-                    new JProperty("Price", 15000.0), new JProperty("StoreCode", "ayam_bank_1"), new JProperty("productName", "Ayam Bank"), new JProperty("ProductKey", 900))),
-                ["ResetAyamBank"] = (r, p) => Ok(p),
                 // Diamonds are sold for money (the billing stand-ins leave them unpaid); coins for diamonds.
-                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("dia_", i, i * 10L, "IDR", i * 15000L)))))),
-                ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("coin_", i, CoinPack(i), "DIA", i * 10L)))))),
+                ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Reverse().Select(i => Item("coin_", i, CoinPack(i), "DIA", i * 10L)))))),
                 ["getDiaItem"] = (r, p) => Shape("GetDiaItemData", new JObject(new JProperty("items", Item("dia_", 1, 10L, "IDR", 15000L)))),
-                ["getPayMethodList"] = (r, p) => Shape("GetPayMethodListData", null),
                 ["getPromotionInfo"] = (r, p) => new JObject(),
-                ["getLimitedOfferInfo"] = (r, p) => Shape("GetLimitedOfferInfoData", null),
-                ["GetVipLounge"] = (r, p) => Shape("GetVipLoungeData", null),
-                ["GetUserCardPack"] = (r, p) => Shape("GetUserCardPackData", new JObject(new JProperty("Total", p.CardPacks.Count),
-                    new JProperty("Data", new JArray(p.CardPacks.Select(c => Shape("CardPackData", new JObject(new JProperty("productKey", c.ProductKey),
-                        new JProperty("productName", "Card pack " + c.ProductKey), new JProperty("IsUsed", c.Used ? 1 : 0),
-                        new JProperty("SecondsLeft", (long)(c.Expires - DateTime.UtcNow).TotalSeconds)))))))),
-                ["ActivateCardPack"] = ActivateCardPack,
                 ["GetCSInfo"] = (r, p) => Shape("GetCSInfoData", new JObject(new JProperty("csInfo", new JObject(
                     new JProperty("Website", "http://127.0.0.1/"), new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
@@ -149,13 +136,14 @@ namespace GameServerStandIn
                 ["UploadProfilePicture"] = (r, p) => Ok(p),
                 ["SendFacebookInviteData"] = (r, p) => Ok(p), ["InviteFacebookFriends_v15"] = (r, p) => Ok(p), ["SendMysteriousBox"] = (r, p) => Ok(p),
                 ["UseCoupon"] = (r, p) => Err("E301", "This coupon is not valid.", "Kupon ini tidak berlaku.", "此优惠券无效。"),
-                ["ReceiveWelcombackBonus"] = (r, p) => Ok(p), ["ReceiveVipPayBackInfo"] = (r, p) => Ok(p),
+                ["ReceiveWelcombackBonus"] = (r, p) => Ok(p),
                 // Payments: the stand-in takes none.
-                ["GooglePaymentRequest"] = Unpaid, ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
-                ["Ready4XimPay"] = Unpaid, ["Ready4WeltaNix"] = Unpaid, ["RequestPaymentWeltaNix"] = Unpaid,
+                ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
+                ["RequestPaymentWeltaNix"] = Unpaid,
                 ["addClientPaymentErrorLog"] = (r, p) => new JObject(), ["addGoogleCPGLog"] = (r, p) => new JObject(),
                 ["GetFacebookInvite"] = (r, p) => new JObject(),
             };
+            AddStore();
         }
 
         /// <summary>Answers one decrypted request JSON with the reply JSON.</summary>
@@ -321,13 +309,13 @@ namespace GameServerStandIn
                 new JProperty("CanClaim2", p.Played >= 2 && !p.MissionsClaimed.Contains(2)), new JProperty("CanClaim3", p.Played >= 3 && !p.MissionsClaimed.Contains(3)))),
             new JProperty("Freecoin", new JObject(new JProperty("isAvailable", p.AdWatched ? "N" : "Y"), new JProperty("leftSec", 0L))),
             new JProperty("TotalGift", p.Gifts.Count), new JProperty("TotalFriendRequest", p.FriendRequests.Count),
-            new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.CardPacks.Count(c => !c.Used)),
+            new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.ActiveCardPack),
             new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
-            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade), new JProperty("max", 1000L), new JProperty("point", 0L))))),
+            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade / 10), new JProperty("max", 100L), new JProperty("point", p.VipPoint % 100))))),
             new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", "N"))), new JProperty("vip", "N"),
                 new JProperty("levelup", new JObject(new JProperty("status", "N"))), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
                 new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
-            new JProperty("ayam", new JObject(new JProperty("aevent", "N"), new JProperty("canReset", "N"), new JProperty("isFull", "N"), new JProperty("max", 1000000L))),
+            new JProperty("ayam", Ayam(p)),
             new JProperty("special_event", new JObject(new JProperty("has", "N"), new JProperty("leftSec", -1L)))));
 
         JObject FreeCoinInfo(JObject r, Player p) => Shape("GetFreeCoinInfoData", new JObject(
@@ -384,15 +372,6 @@ namespace GameServerStandIn
             if (o == null || o == p) return Err("E301", "This referral code is not valid.", "Kode referensi ini tidak berlaku.", "此推荐码无效。");
             p.Coins += 10000;
             return Ok(p);
-        }
-
-        JObject ActivateCardPack(JObject r, Player p)
-        {
-            int key = Int(r, 0, "ProductKey");
-            var c = p.CardPacks.FirstOrDefault(x => x.ProductKey == key && !x.Used);
-            if (c == null) return Err("E301", "No such card pack.", "Paket kartu tidak ada.", "没有此卡包。");
-            c.Used = true; p.Coins += 10000;
-            return Shape("ActivateCardPackData", new JObject(new JProperty("InHandMoney", p.Coins)));
         }
 
         JObject ComposeMessage(JObject r, Player p)
