@@ -188,6 +188,12 @@ public class ServerManager : MonoBehaviour
 
         MasterServer = new SmartFox();
         GameServer = new SmartFox();
+
+        // Google billing is set up once at start, so purchases and unfinished orders reach BillingManager.
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            BillingManager.instance.init();
+        }
     }
 
     private void Update()
