@@ -3,7 +3,8 @@
 //
 // R1 Fields. When the stand-in builds a scene's root component, loads a prefab, or makes a blank
 //    component, every serialized field (public or [SerializeField], not [NonSerialized]) that is
-//    null gets a blank (a child already named after the field, from a prefab file, is used first):
+//    null gets a blank (a child already named after the field, from a prefab file, is used first; the
+//    nearest such descendant when no direct child has the name):
 //    - GameObject: a child object named after the field; Transform/RectTransform: that child's transform;
 //    - a component type of the game: the one on the same object or its nearest parent carrying that
 //      type (a child that points back at its scene), else a child named after the field carrying it;
@@ -174,7 +175,7 @@ namespace UnityEngine
                 Fill(pc);
                 return pc;
             }
-            Transform named = owner.transform.children.FirstOrDefault(ch => !ch.destroyed && ch.go.objName == name);
+            Transform named = Named(owner.transform, name);
             if (named != null)
             {
                 if (t == typeof(GameObject)) return named.go;
@@ -192,6 +193,19 @@ namespace UnityEngine
                     if (near != null) return near;
                 }
             return Child(owner.transform, name, t).GetComponentRaw(t);
+        }
+
+        /// <summary>The child named so, else the nearest deeper one (a prefab file may nest it in a row).</summary>
+        static Transform Named(Transform root, string name)
+        {
+            var level = root.children.Where(ch => !ch.destroyed).ToList();
+            while (level.Count > 0)
+            {
+                Transform hit = level.FirstOrDefault(ch => ch.go.objName == name);
+                if (hit != null) return hit;
+                level = level.SelectMany(ch => ch.children).Where(ch => !ch.destroyed).ToList();
+            }
+            return null;
         }
 
         /// <summary>R2: GetComponent of a type a placeholder lacks.</summary>

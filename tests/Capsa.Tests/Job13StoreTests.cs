@@ -1,0 +1,202 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+// Issue 13: the store, money purchases (unpaid unless the test pays), card packs, the limited
+// offer, the VIP lounge and payback and the Ayam bank, through the game's scenes and popups as the
+// Player drives them, against the server stand-in.
+[Collection("Engine")]
+public class Job13StoreTests : IDisposable
+{
+    readonly GameServerHost host = new GameServerHost();
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-job13-" + Guid.NewGuid().ToString("N"));
+
+    public Job13StoreTests()
+    {
+        var (http, _) = host.Start();
+        Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + http + "/");
+        Environment.SetEnvironmentVariable("CAPSA_DATA_DIR", dataDir);
+        EngineHost.Reset(clearPrefs: true);
+        // Billing is set up once a process; each test starts it afresh on its new objects.
+        typeof(BillingManager).GetField("ListnersAdded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        PlayerPrefs.SetInt("TutorialPage", 999);
+        PlayerPrefs.SetInt("LanguageSelect", 999);
+        PlayerStart.Start();
+        Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "MainMenuScene", 20));
+        EngineHost.Open("SpecialEventView");
+        Assert.True(EngineHost.RunUntil(() => SpecialEventController.Instance.specialEventData.StoreAllOpen, 5));
+    }
+
+    public void Dispose()
+    {
+        AndroidInAppPurchaseManager.TestPaid = false;
+        EngineHost.Reset();
+        host.Stop();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    GameServerStandIn.Player Me => host.State.ById(ServerManager.Instance.PlayerID);
+
+    static void Do(string command) => Assert.Null(EngineHost.Command(command));
+
+    static T Popup<T>(string name) where T : global::Popup
+    {
+        Assert.True(EngineHost.RunUntil(() => PopupManager.Instance.IsShowPopups(name), 5), name + " not shown");
+        return (T)PopupManager.Instance.GetPopup(name);
+    }
+
+    static void Run(float seconds = 1f) => EngineHost.RunFor(seconds, 0.1f);
+
+    static string Notice() => Popup<NotificationPopup>("NotificationPopup").NotificationText.text;
+
+    static void Until(Func<bool> condition) => Assert.True(EngineHost.RunUntil(condition, 10));
+
+    // Goes on past the guest warning, as a guest who chooses to continue does.
+    static void AsGuest(string command)
+    {
+        Do(command);
+        Popup<GuestAccountPopup>("GuestAccountPopup");
+        Do("call GuestAccountPopup.OnContinueClick");
+    }
+
+    StoreScene OpenStore()
+    {
+        Do("call MainMenuScene.GoToStoreScene");
+        Until(() => UnityEngine.Object.FindObjectOfType<StoreScene>() is StoreScene s && s.coinItemRoot.childCount == 4 && s.diamondDisplay._text.text == "30");
+        return UnityEngine.Object.FindObjectOfType<StoreScene>();
+    }
+
+    // Coins bought with diamonds: confirmed, paid from the diamonds, shown at once; converting
+    // diamonds needs a hundred, and the server's refusal is shown.
+    [Fact]
+    public void CoinsAreBoughtWithDiamondsAndConvertingTooFewIsRefused()
+    {
+        StoreScene store = OpenStore();
+        AsGuest("call CoinItemNew.ClickBuyCoin");
+        Popup<QuestionPopup>("QuestionPopup");
+        Do("call QuestionPopup.Yes_Click");
+        Until(() => store.diamondDisplay._text.text == "20");
+        Assert.Equal("200K", store.coinText.text);
+        Assert.Equal((200000L, 20L), (Me.Coins, Me.Diamonds));
+
+        Assert.False(store.convertButton.interactable);
+        Do("call StoreScene.ConvertCoinClick");
+        Until(() => store.convertCoinPopup.consumeDiaText.text == "100");
+        Do("call ConvertCoinPopup.ConvertClick");
+        Assert.Equal("You do not have enough diamonds.", Notice());
+        Assert.Equal(20L, Me.Diamonds);
+    }
+
+    // Diamonds for money: the payment methods are listed; the app store's billing answers unpaid
+    // and nothing is credited; once the test pays, the order reaches the server, is credited once
+    // and the balance is shown.
+    [Fact]
+    public void DiamondsForMoneyAreCreditedOnlyWhenPaid()
+    {
+        StoreScene store = OpenStore();
+        Do("call StoreScene.BuyDiamondClick");
+        Popup<BuyDiamondPopup>("BuyDiamondPopup");
+        Do("call BuyDiamondPopup.BuyClick");
+        Until(() => store.thirdPartyListView.itemRoot.childCount == 3);
+        Assert.Equal(new[] { "Google", "Telkomsel", "GudangVoucher" },
+            store.thirdPartyListView.itemRoot.GetComponentsInChildren<ThirdPartyItem>().Select(i => i.nameText.text));
+        ThirdPartyItem google = store.thirdPartyListView.itemRoot.GetChild(0).GetComponent<ThirdPartyItem>();
+
+        google.OnItemClick();
+        Assert.Equal("Billing service unavailable on device.", Notice());
+        Assert.False(store.loadingScreen.activeSelf);
+        Assert.Equal(30L, Me.Diamonds);
+
+        PopupManager.Instance.HideAllPopups();
+        AndroidInAppPurchaseManager.TestPaid = true;
+        google.OnItemClick();
+        Until(() => store.diamondDisplay._text.text == "40");
+        Assert.Equal((40L, 10), (Me.Diamonds, Me.VipGrade));
+        Assert.Equal(TempleteType.Consumed, AndroidInAppPurchaseManager.instance.inventory.consume.Single().type);
+    }
+
+    // The limited offer is shown, unpaid first, then bought; bought, it is gone. The purchase made
+    // the player a VIP with payback to open once in the lounge.
+    [Fact]
+    public void LimitedOfferBoughtMakesAVipWhoOpensThePaybackOnce()
+    {
+        Do("call MainMenuScene.OnLimitedOfferClick");
+        LimitedOfferPopup offer = Popup<LimitedOfferPopup>("LimitedOfferPopup");
+        Assert.Equal("Buy for IDR 30,000", offer.priceText.text);
+        AsGuest("call LimitedOfferPopup.OnBuyClick");
+        Assert.Equal("Billing service unavailable on device.", Notice());
+
+        AndroidInAppPurchaseManager.TestPaid = true;
+        AsGuest("call LimitedOfferPopup.OnBuyClick");
+        Until(() => Me.Coins == 700000 && ServerManager.Instance.PlayerData.InHandMoney == 700000);
+        Do("call MainMenuScene.OnLimitedOfferClick");
+        Assert.Equal("There is no available limited offer now.", Popup<FadeMessagePopup>("FadeMessagePopup").GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+        Do("call MainMenuScene.OnVIPLoungeClick");
+        VIPLounge lounge = Popup<VIPLounge>("VIPLounge");
+        Assert.True(lounge.openNowTabTip.activeSelf);
+        Do("call VIPLounge.OnClickTab VIP_Payback");
+        Assert.True(lounge.vipPayback.openNowButton.activeSelf);
+        Do("call VIPPayback.OnGetPaybackClick");
+        Until(() => lounge.vipPayback.paybackResultPopup.coinsText.text != "");
+        Assert.Equal("3,000 Coins", lounge.vipPayback.paybackResultPopup.coinsText.text);
+        Assert.Equal(703000L, Me.Coins);
+        Assert.False(lounge.vipPayback.openNowButton.activeSelf);
+    }
+
+    // Card packs: a pack not owned opens its preview; bought, it is owned for 30 days and
+    // selecting it makes it the active pack.
+    [Fact]
+    public void CardPackIsPreviewedBoughtAndActivated()
+    {
+        Do("call MainMenuScene.OnClickCardPack");
+        CardPackPopup popup = Popup<CardPackPopup>("CardPackPopup");
+        Until(() => popup.itemList[3].titleText.text == "FANTASY");
+        CardPackItem animal = popup.itemList[1];
+        animal.OnSelectItem();
+        Assert.True(popup.preview.activeSelf);
+        Assert.Equal(("ANIMAL", "IDR 15,000"), (popup.cardPackName.text, popup.priceText.text));
+
+        AndroidInAppPurchaseManager.TestPaid = true;
+        AsGuest("call CardPackPopup.BuyPurchase");
+        Until(() => animal.buyText.text == "Buy again");
+        Assert.False(popup.preview.activeSelf);
+        animal.OnSelectItem();
+        Until(() => Me.ActiveCardPack == 236);
+        Assert.Equal(150000L, Me.Coins);
+    }
+
+    // The Ayam bank shows its level; a reset at the first level is refused; breaking it open with
+    // a paid purchase pays out its savings and raises its level, which can then be reset.
+    [Fact]
+    public void AyamBankPaysOutItsSavingsAndResets()
+    {
+        Me.AyamBalance = 50000;
+        Do("call MainMenuScene.OnAyamClick");
+        AyamBankPopup bank = Popup<AyamBankPopup>("AyamBankPopup");
+        Until(() => bank.curBalance.text == "50K");
+        Assert.Equal("LV.1", bank.curLevel.text);
+        Assert.False(bank.resetInfo.activeSelf);
+        Do("call AyamBankPopup.OnResetYesClick");
+        Assert.Equal("The Ayam bank is at its first level.", Notice());
+
+        PopupManager.Instance.HideAllPopups();
+        Do("call MainMenuScene.OnAyamClick");
+        Until(() => bank.curBalance.text == "50K");
+        AndroidInAppPurchaseManager.TestPaid = true;
+        AsGuest("call AyamBankPopup.buyCoinClick");
+        Assert.Equal("You got 50000 coins!", Notice());
+        Assert.Equal((1, 0L, 150000L), (Me.AyamGrade, Me.AyamBalance, Me.Coins));
+        Do("call NotificationPopup.OnClick");
+        Assert.False(bank.IsShow);
+
+        Do("call MainMenuScene.OnAyamClick");
+        Until(() => bank.curLevel.text == "LV.2" && bank.resetInfo.activeSelf);
+        Do("call AyamBankPopup.OnResetYesClick");
+        Until(() => bank.curLevel.text == "LV.1");
+        Assert.Equal(0, Me.AyamGrade);
+    }
+}
