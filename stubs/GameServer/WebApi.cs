@@ -83,7 +83,8 @@ namespace GameServerStandIn
                     new JProperty("rewardCoin", 10000L), new JProperty("referralCodeReward", 10000L))),
                 ["CalimReferralRewardSaving"] = (r, p) => { long v = p.ReferralClaimed ? 0 : 10000; p.ReferralClaimed = true; p.Coins += v;
                     return new JObject(new JProperty("RewardValue", v), new JProperty("Message", Msg("Reward received.", "Hadiah diterima.", "已领取奖励。"))); },
-                ["InputReferralCode"] = InputReferralCode, ["SaveReferralCode"] = InputReferralCode,
+                ["InputReferralCode"] = InputReferralCode,
+                ["SaveReferralCode"] = (r, p) => { var o = InputReferralCode(r, p); if (o["ErrorCode"] == null) o["resultMsg"] = "The referral code is saved."; return o; },
                 // Diamonds are sold for money (the billing stand-ins leave them unpaid); coins for diamonds.
                 ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Reverse().Select(i => Item("coin_", i, CoinPack(i), "DIA", i * 10L)))))),
                 ["getDiaItem"] = (r, p) => Shape("GetDiaItemData", new JObject(new JProperty("items", Item("dia_", 1, 10L, "IDR", 15000L)))),
@@ -136,7 +137,7 @@ namespace GameServerStandIn
                 ["UploadProfilePicture"] = (r, p) => Ok(p),
                 ["SendFacebookInviteData"] = (r, p) => Ok(p), ["InviteFacebookFriends_v15"] = (r, p) => Ok(p), ["SendMysteriousBox"] = (r, p) => Ok(p),
                 ["UseCoupon"] = (r, p) => Err("E301", "This coupon is not valid.", "Kupon ini tidak berlaku.", "此优惠券无效。"),
-                ["ReceiveWelcombackBonus"] = (r, p) => Ok(p),
+                ["ReceiveWelcombackBonus"] = (r, p) => new JObject(new JProperty("inHandMoney", new JObject(new JProperty("from", p.Coins), new JProperty("to", p.Coins)))),
                 // Payments: the stand-in takes none.
                 ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
                 ["RequestPaymentWeltaNix"] = Unpaid,
@@ -193,10 +194,11 @@ namespace GameServerStandIn
             JObject Info(string proto, int port, string extra = "") => new JObject(new JProperty("protocol", proto),
                 new JProperty("address", "127.0.0.1"), new JProperty("port", port), new JProperty("extrainfo", extra));
             return new JObject(
-                new JProperty("Version", "0.0.0"), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
-                new JProperty("MaintenanceStatus", 0), new JProperty("MaintenanceMessage", Msg("", "", "")),
+                new JProperty("Version", st.Version), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
+                new JProperty("MaintenanceStatus", st.Maintenance ? 1 : 0), new JProperty("MaintenanceMessage", st.Maintenance
+                    ? Msg("The servers are under maintenance.", "Server sedang dalam pemeliharaan.", "服务器维护中。") : Msg("", "", "")),
                 new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
-                new JProperty("SignupBonus", new JObject(new JProperty("N", 100000), new JProperty("F", 200000), new JProperty("G", 150000))),
+                new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", 200000), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
                     new JProperty("webApi", Info("http", host.HttpPort, "/")),
                     new JProperty("fileUpload", Info("http", host.HttpPort, "/upload/")),
@@ -228,7 +230,7 @@ namespace GameServerStandIn
         JObject LoginFacebook(JObject r, Player _)
         {
             string fb = (string)r["FacebookID"] ?? Str(r, 0);
-            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? st.ByToken((string)r["GuestToken"]) ?? st.NewPlayer("Facebook");
+            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? Guest(r) ?? st.NewPlayer("Facebook");
             p.FacebookId = fb; p.LoginType = "Facebook"; p.LoginId = fb;
             string first = (string)r["FirstName"] ?? Str(r, 1);
             if (p.Nick.StartsWith("Guest") && !string.IsNullOrEmpty(first) && st.ByNick(first) == null) p.Nick = first;
@@ -249,9 +251,19 @@ namespace GameServerStandIn
             string id = Str(r, 0, "LoginID"), pass = Str(r, 1, "Password"), email = Str(r, 3, "Email");
             if (st.Players.Values.Any(o => o.LoginId == id && o.LoginType != "Guest"))
                 return Err("E201", "This ID is already in use.", "ID ini sudah digunakan.", "此账号已被使用。");
-            var p = st.ByToken((string)r["Token"]) ?? st.NewPlayer("Email");
+            // A guest who signs up keeps the account and gets the sign-up bonus that GetVersion names.
+            var p = Guest(r) ?? st.NewPlayer("Email");
+            if (p.LoginType == "Guest") p.Coins += SignupBonus;
             p.LoginType = "Email"; p.LoginId = id; p.Password = pass; p.Email = email; p.Gender = Int(r, 2, "Gender");
             return Login(p, r);
+        }
+
+        // The signed-in guest a sign-up links (LoginUserWithFacebook names its token GuestToken, the
+        // ServerManager's calls Token); an account that is not a guest's is never taken over.
+        Player Guest(JObject r)
+        {
+            var p = st.ByToken((string)r["GuestToken"] ?? (string)r["Token"]);
+            return p != null && p.LoginType == "Guest" ? p : null;
         }
 
         JObject Profile(Player o, Player me)
@@ -268,6 +280,8 @@ namespace GameServerStandIn
                 new JProperty("vipGradeTitle", "VIP " + o.VipGrade), new JProperty("NextLevelReward", 1000L * (o.Level + 1)),
                 new JProperty("TotalDiamond", o.Diamonds)));
         }
+
+        const long SignupBonus = 100000;
 
         public static long ExpFor(int level) => 100L * (level - 1) * level;
 
@@ -354,15 +368,29 @@ namespace GameServerStandIn
                 new JProperty("Message", "Exchanged " + dia + " diamonds."), new JProperty("IsSucess", true));
         }
 
+        /// <summary>The daily spin's prizes: the coin values of the game's first prize list.</summary>
+        static readonly long[] Prizes = LoadPrizes();
+
+        static long[] LoadPrizes()
+        {
+            try
+            {
+                var file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "JSON Data", "PreData", "PrizeList01.json");
+                return JArray.Parse(System.IO.File.ReadAllText(file)).OrderBy(x => (int)x["number"]).Select(x => (long)x["value"]).ToArray();
+            }
+            catch (Exception) { return new long[] { 500, 1000, 2000, 5000 }; }
+        }
+
         JObject Spin(JObject r, Player p)
         {
             bool premium = ((string)r["Action"]).Contains("Premium") || !FreeSpin(p);
             if (premium) { if (p.Diamonds < 5) return NotEnough("diamonds", "berlian", "钻石"); p.Diamonds -= 5; }
             else { p.NextFreeSpin = DateTime.UtcNow.AddDays(1); p.SpinStreak++; }
-            int slot = st.Rng.Next(8); long reward = 1000L * (slot + 1);
+            int slot = st.Rng.Next(Prizes.Length); long reward = Prizes[slot];
             p.Coins += reward;
-            return Shape("GetSpinResultData", new JObject(new JProperty("PlayerID", p.Id), new JProperty("Slot", slot), new JProperty("Index", slot),
-                new JProperty("RewardType", 0), new JProperty("RewardValue", reward), new JProperty("InHandMoney", p.Coins), new JProperty("TotalDiamond", p.Diamonds)));
+            return Shape("GetSpinResultData", new JObject(new JProperty("ResultValue", slot), new JProperty("BaseReward", (float)reward),
+                new JProperty("Multiplier", 1), new JProperty("TotalReward", reward), new JProperty("NewBalance", p.Coins),
+                new JProperty("NextSpinSeconds", (int)Math.Max(0, (p.NextFreeSpin - DateTime.UtcNow).TotalSeconds))));
         }
 
         JObject InputReferralCode(JObject r, Player p)
