@@ -211,7 +211,8 @@ namespace GameServerStandIn
                 case "KeepAlive": c.Ext("KeepAlive", new P().L("Time", Now)); break;
                 case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now)); break;
                 case "getHotTime":
-                    c.Ext("getHotTime", new P().B("isHotTime", false).I("HotTimeRewardTimes", 0).I("HotTimeTaxReduce", 0).I("HotTimeCurrent", 0).L("HotTimeTimeleft", 0));
+                    c.Ext("getHotTime", new P().B("isHotTime", st.HotTime).I("HotTimeRewardTimes", State.HotTimeTarget).I("HotTimeTaxReduce", State.HotTimeTax)
+                        .I("HotTimeCurrent", c.Player?.HotTimePlays ?? 0).L("HotTimeTimeleft", Math.Max(0L, (long)(st.HotTimeEnd - DateTime.UtcNow).TotalSeconds)));
                     break;
                 case "GetAllRoomParams":
                     {

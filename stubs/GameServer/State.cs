@@ -13,7 +13,10 @@ namespace GameServerStandIn
         public string PersonalMessage = "";
         public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak;
         public long Coins = 100000, Diamonds = 30, Exp, LeaguePoint, MostWin;
-        public bool Bot, Blocked, Online, ReferralClaimed, AdWatched;
+        public bool Bot, Blocked, Online, ReferralClaimed, LeveledUp;
+        public int AdViews, BankruptHelps, HotTimePlays;
+        public long WelcomeBack;
+        public HashSet<string> CouponsUsed = new HashSet<string>();
         public DateTime Registered = DateTime.UtcNow, LastLogin = DateTime.UtcNow, NextFreeSpin = DateTime.MinValue;
         public List<int> Friends = new List<int>(), FriendRequests = new List<int>(), BlockList = new List<int>();
         public List<int> Properties = new List<int>(), Decorations = new List<int>(), Achievements = new List<int>();
@@ -36,6 +39,12 @@ namespace GameServerStandIn
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
         public readonly Random Rng = new Random();
         int nextId = 10001, nextMsg = 1;
+        // The hot-time event runs for two hours from the stand-in's start: every HotTimeTarget hands
+        // played in it bring a hot-time box (a property) to the gift box.
+        public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2);
+        public const int HotTimeTarget = 5, HotTimeTax = 10, HotTimeProperty = 4;
+        public bool HotTime => DateTime.UtcNow < HotTimeEnd;
+        public readonly Dictionary<string, long> Coupons = new Dictionary<string, long> { ["CAPSA10K"] = 10000, ["SUSUN5K"] = 5000 };
 
         public State()
         {
@@ -70,9 +79,9 @@ namespace GameServerStandIn
             to.Inbox.Add(new Message { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Text = text });
         }
 
-        public void GiveGift(Player to, Player from, int type, long value)
+        public void GiveGift(Player to, Player from, int type, long value, string note = null)
         {
-            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Type = type, Value = value });
+            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from?.Id ?? 0, Sender = from?.Nick ?? note, Type = type, Value = value });
         }
 
         /// <summary>League grade code 10, 20 .. 50 from the points (the client counts grades in tens); division 1..3 inside a grade.</summary>

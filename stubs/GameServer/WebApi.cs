@@ -62,7 +62,11 @@ namespace GameServerStandIn
                     p.Diamonds -= i * 10L; p.Coins += CoinPack(i);
                     return Ok(p);
                 },
-                ["GetAdVideoReward"] = (r, p) => { p.Coins += 500; return new JObject(new JProperty("reward", 500L)); },
+                ["GetAdVideoReward"] = (r, p) =>
+                {
+                    if (p.AdViews >= AdViewsADay) return Err("E301", "No more videos today.", "Tidak ada video lagi hari ini.", "今天没有更多视频了。");
+                    p.AdViews++; p.Coins += 500; return new JObject(new JProperty("reward", 500L));
+                },
                 ["GetSpinInfo"] = (r, p) => Shape("GetSpinInfoData", new JObject(new JProperty("PlayerID", p.Id),
                     new JProperty("FreeStatus", FreeSpin(p) ? 1 : 0), new JProperty("DiaUsage", 5), new JProperty("DailyStreak", p.SpinStreak),
                     new JProperty("NextSpinSeconds", Math.Max(0L, (long)(p.NextFreeSpin - DateTime.UtcNow).TotalSeconds)))),
@@ -71,7 +75,8 @@ namespace GameServerStandIn
                 ["GetBankruptRecoveryCoin"] = (r, p) =>
                 {
                     if (p.Coins >= 5000) return Err("E301", "You can get help only when you are out of coins.", "Bantuan hanya saat koin Anda habis.", "金币用完时才能领取救济。");
-                    p.Coins += 10000;
+                    if (p.BankruptHelps >= BankruptHelpsADay) return Err("E301", "No more help today.", "Tidak ada bantuan lagi hari ini.", "今天没有更多救济了。");
+                    p.Coins += 10000; p.BankruptHelps++;
                     return new JObject(new JProperty("PlayerID", p.Id), new JProperty("InHandMoney", p.Coins), new JProperty("BaseHelp", 10000L),
                         new JProperty("VipBonus", 0L), new JProperty("LeagueBonus", 0L), new JProperty("TotalAmount", 10000L));
                 },
@@ -124,7 +129,10 @@ namespace GameServerStandIn
                 ["ComposeMessageByNickname"] = ComposeMessage,
                 ["ListMyGift"] = (r, p) => List(p.Gifts.Select(g => new JObject(new JProperty("GiftID", g.Id), new JProperty("SenderID", g.SenderId),
                     new JProperty("Nickname", g.Sender), new JProperty("Gender", st.ById(g.SenderId)?.Gender ?? 0), new JProperty("GiftType", g.Type),
-                    new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time)), new JProperty("CanShareFacebook", false)))),
+                    new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time)), new JProperty("CanShareFacebook", false),
+                    // Gifts from the game itself (sender 0) say what they are: 7 a hot-time box, 1 a message.
+                    new JProperty("ExtraMessage", g.SenderId != 0 ? null : new JObject(new JProperty("Type", g.Type == 4 ? 7 : 1),
+                        new JProperty("ID", 0), new JProperty("Message", g.Sender)))))),
                 ["AcceptGift"] = AcceptGift,
                 ["SendGiftToFriend"] = SendGift,
                 ["SendShare"] = (r, p) => { p.Coins += 1000; var o = Ok(p); o["BonusCoin"] = 1000L; return o; },
@@ -141,15 +149,20 @@ namespace GameServerStandIn
                 ["SellProperty"] = (r, p) => { int id = Int(r, 0); if (!p.Properties.Remove(id)) return Err("E301", "You do not own this.", "Anda tidak memilikinya.", "你没有这个物品。"); p.Coins += 10000; return Ok(p); },
                 ["GetPlayerAchievement"] = (r, p) => { var o = st.ById(Int(r, 0)) ?? p; return List(o.Achievements.Select(a => new JObject(
                     new JProperty("AchievementID", a), new JProperty("CompletionTime", Time(o.Registered))))); },
-                ["GetDailyMission"] = (r, p) => new JArray(Enumerable.Range(1, 3).Select(i => new JObject(new JProperty("MissonID", (long)i),
-                    new JProperty("Status", p.MissionsClaimed.Contains(i) ? 2L : (p.Played >= i ? 1L : 0L)), new JProperty("Target", (long)i),
-                    new JProperty("Current", (long)Math.Min(p.Played, i)), new JProperty("RewardType", 0L), new JProperty("RewardValue", 1000L * i)))),
+                // Status 0 is not yet claimed, 1 claimed; the client shows the claim button once Current reaches Target.
+                ["GetDailyMission"] = (r, p) => new JArray(Enumerable.Range(1, 3).Select(i => new JObject(new JProperty("MissonID", (long)Missions[i - 1].type),
+                    new JProperty("Status", p.MissionsClaimed.Contains(i) ? 1L : 0L), new JProperty("Target", (long)Missions[i - 1].target),
+                    new JProperty("Current", Math.Min(Missions[i - 1].current(p), Missions[i - 1].target)), new JProperty("RewardType", 0L), new JProperty("RewardValue", 1000L * i)))),
                 ["ClaimDailyMission"] = ClaimMission,
                 ["GetDailyLoginCount"] = (r, p) => new JObject(new JProperty("DailyLoginGiftDay", p.DailyLoginDay), new JProperty("Reward", 1000L * p.DailyLoginDay)),
                 ["UploadProfilePicture"] = (r, p) => Ok(p),
                 ["SendFacebookInviteData"] = (r, p) => Ok(p), ["InviteFacebookFriends_v15"] = (r, p) => Ok(p), ["SendMysteriousBox"] = (r, p) => Ok(p),
-                ["UseCoupon"] = (r, p) => Err("E301", "This coupon is not valid.", "Kupon ini tidak berlaku.", "此优惠券无效。"),
-                ["ReceiveWelcombackBonus"] = (r, p) => Ok(p), ["ReceiveVipPayBackInfo"] = (r, p) => Ok(p),
+                ["UseCoupon"] = UseCoupon,
+                ["ReceiveWelcombackBonus"] = (r, p) =>
+                {
+                    long from = p.Coins; p.Coins += p.WelcomeBack; p.WelcomeBack = 0;
+                    return new JObject(new JProperty("inHandMoney", new JObject(new JProperty("from", from), new JProperty("to", p.Coins))));
+                }, ["ReceiveVipPayBackInfo"] = (r, p) => Ok(p),
                 // Payments: the stand-in takes none.
                 ["GooglePaymentRequest"] = Unpaid, ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
                 ["Ready4XimPay"] = Unpaid, ["Ready4WeltaNix"] = Unpaid, ["RequestPaymentWeltaNix"] = Unpaid,
@@ -221,6 +234,9 @@ namespace GameServerStandIn
         JObject Login(Player p, JObject r)
         {
             if (p.Blocked) return Blocked();
+            // Back after a week away: a welcome-back bonus. A login on the next day moves the daily login stamp on.
+            if (DateTime.UtcNow - p.LastLogin > TimeSpan.FromDays(7)) p.WelcomeBack = 50000;
+            if (p.LastLogin.Date < DateTime.UtcNow.Date) p.DailyLoginDay = p.LastLogin.Date == DateTime.UtcNow.Date.AddDays(-1) ? p.DailyLoginDay % 7 + 1 : 1;
             p.LastLogin = DateTime.UtcNow;
             string device = (string)r["DeviceID"];
             if (!string.IsNullOrEmpty(device) && string.IsNullOrEmpty(p.LoginId) && p.LoginType == "Guest") p.LoginId = device;
@@ -263,6 +279,7 @@ namespace GameServerStandIn
                 return Err("E201", "This ID is already in use.", "ID ini sudah digunakan.", "此账号已被使用。");
             var p = st.ByToken((string)r["Token"]) ?? st.NewPlayer("Email");
             p.LoginType = "Email"; p.LoginId = id; p.Password = pass; p.Email = email; p.Gender = Int(r, 2, "Gender");
+            st.GiveGift(p, null, 0, 100000, "Sign-up bonus");   // the sign-up bonus (GetVersion's SignupBonus.N), from the game to the gift box
             return Login(p, r);
         }
 
@@ -317,24 +334,23 @@ namespace GameServerStandIn
         JObject SpecialEvents(JObject r, Player p) => Shape("SpecialEventData", new JObject(
             new JProperty("season", new JObject(new JProperty("week", "1"), new JProperty("status", "OPEN"), new JProperty("store", "Y"), new JProperty("leftSec", 604800L), new JProperty("userGrade", State.Grade(p)))),
             new JProperty("DailySpin", new JObject(new JProperty("hasFreeSpin", FreeSpin(p)), new JProperty("hasEvent", false))),
-            new JProperty("mission", new JObject(new JProperty("CanClaim1", p.Played >= 1 && !p.MissionsClaimed.Contains(1)),
-                new JProperty("CanClaim2", p.Played >= 2 && !p.MissionsClaimed.Contains(2)), new JProperty("CanClaim3", p.Played >= 3 && !p.MissionsClaimed.Contains(3)))),
-            new JProperty("Freecoin", new JObject(new JProperty("isAvailable", p.AdWatched ? "N" : "Y"), new JProperty("leftSec", 0L))),
+            new JProperty("mission", new JObject(new JProperty("CanClaim1", CanClaim(p, 1)), new JProperty("CanClaim2", CanClaim(p, 2)), new JProperty("CanClaim3", CanClaim(p, 3)))),
+            new JProperty("Freecoin", new JObject(new JProperty("isAvailable", p.AdViews < AdViewsADay ? "Y" : "N"), new JProperty("leftSec", 0L))),
             new JProperty("TotalGift", p.Gifts.Count), new JProperty("TotalFriendRequest", p.FriendRequests.Count),
             new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.CardPacks.Count(c => !c.Used)),
             new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
             new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade), new JProperty("max", 1000L), new JProperty("point", 0L))))),
-            new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", "N"))), new JProperty("vip", "N"),
-                new JProperty("levelup", new JObject(new JProperty("status", "N"))), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
+            new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", p.WelcomeBack > 0 ? "Y" : "N"), new JProperty("reward", p.WelcomeBack))), new JProperty("vip", "N"),
+                new JProperty("levelup", LevelUp(p)), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
                 new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
             new JProperty("ayam", new JObject(new JProperty("aevent", "N"), new JProperty("canReset", "N"), new JProperty("isFull", "N"), new JProperty("max", 1000000L))),
             new JProperty("special_event", new JObject(new JProperty("has", "N"), new JProperty("leftSec", -1L)))));
 
         JObject FreeCoinInfo(JObject r, Player p) => Shape("GetFreeCoinInfoData", new JObject(
-            new JProperty("unityAd", new JObject(new JProperty("viewCount", p.AdWatched ? 1 : 0), new JProperty("maxReward", 500L), new JProperty("display", true))),
+            new JProperty("unityAd", new JObject(new JProperty("viewCount", AdViewsADay - p.AdViews), new JProperty("maxReward", 500L), new JProperty("display", true))),
             new JProperty("fbDailyMission", new JObject(new JProperty("max", 10), new JProperty("rewardInfo", new JObject(new JProperty("total", 10000), new JProperty("each", 1000))))),
             new JProperty("bankruptHelper", new JObject(new JProperty("status", p.Coins < 5000), new JProperty("recoveryCoin", new JObject(
-                new JProperty("leftHelpCount", 3), new JProperty("amount", 10000L), new JProperty("vipBonusRate", "0%"), new JProperty("vipGradeTitle", "VIP " + p.VipGrade), new JProperty("leagueBonusRate", "0%"))))),
+                new JProperty("leftHelpCount", BankruptHelpsADay - p.BankruptHelps), new JProperty("amount", 10000L), new JProperty("vipBonusRate", "0%"), new JProperty("vipGradeTitle", "VIP " + p.VipGrade), new JProperty("leagueBonusRate", "0%"))))),
             new JProperty("referralCodeReward", 10000L)));
 
         JObject ChangeNickname(JObject r, Player p)
@@ -366,15 +382,19 @@ namespace GameServerStandIn
                 new JProperty("Message", "Exchanged " + dia + " diamonds."), new JProperty("IsSucess", true));
         }
 
+        // The wheel's slots 0..7: slot 0 is the blank, the others pay 1000 each step; a free spin's
+        // streak adds 5% a day (up to 7 days).
         JObject Spin(JObject r, Player p)
         {
-            bool premium = ((string)r["Action"]).Contains("Premium") || !FreeSpin(p);
+            bool premium = ((string)r["Action"]).Contains("Premium");
+            if (!premium && !FreeSpin(p)) return Err("E301", "Your free spin is not ready yet.", "Putaran gratis Anda belum siap.", "免费转盘尚未就绪。");
             if (premium) { if (p.Diamonds < 5) return NotEnough("diamonds", "berlian", "钻石"); p.Diamonds -= 5; }
-            else { p.NextFreeSpin = DateTime.UtcNow.AddDays(1); p.SpinStreak++; }
-            int slot = st.Rng.Next(8); long reward = 1000L * (slot + 1);
-            p.Coins += reward;
-            return Shape("GetSpinResultData", new JObject(new JProperty("PlayerID", p.Id), new JProperty("Slot", slot), new JProperty("Index", slot),
-                new JProperty("RewardType", 0), new JProperty("RewardValue", reward), new JProperty("InHandMoney", p.Coins), new JProperty("TotalDiamond", p.Diamonds)));
+            else { p.NextFreeSpin = DateTime.UtcNow.AddDays(1); p.SpinStreak = Math.Min(7, p.SpinStreak + 1); }
+            int slot = st.Rng.Next(8); long reward = 1000L * slot, streak = premium ? 0 : reward * 5 * p.SpinStreak / 100;
+            p.Coins += reward + streak;
+            return Shape("GetSpinResultData", new JObject(new JProperty("ResultValue", slot), new JProperty("BaseReward", reward),
+                new JProperty("StreakBonus", streak), new JProperty("TotalReward", reward + streak), new JProperty("NewBalance", p.Coins),
+                new JProperty("NextSpinSeconds", Math.Max(0L, (long)(p.NextFreeSpin - DateTime.UtcNow).TotalSeconds))));
         }
 
         JObject InputReferralCode(JObject r, Player p)
@@ -408,7 +428,7 @@ namespace GameServerStandIn
             var ids = Ids(r);
             foreach (var g in p.Gifts.Where(g => ids.Contains(g.Id) || ids.Count == 0).ToList())
             {
-                if (g.Type == 1) p.Diamonds += g.Value; else p.Coins += g.Value;
+                if (g.Type == 0) p.Coins += g.Value; else if (g.Type == 1) p.Diamonds += g.Value; else p.Properties.Add((int)g.Value);
                 p.Gifts.Remove(g);
             }
             return Ok(p);
@@ -435,10 +455,36 @@ namespace GameServerStandIn
             return Ok(p);
         }
 
+        // The three daily missions: play 1 hand, play 3 hands, win 1 hand (the client's mission types 1 and 2).
+        static readonly (int type, int target, Func<Player, long> current)[] Missions = { (1, 1, p => p.Played), (1, 3, p => p.Played), (2, 1, p => p.Wins) };
+        const int AdViewsADay = 5, BankruptHelpsADay = 3;
+
+        static bool CanClaim(Player p, int slot) => Missions[slot - 1].current(p) >= Missions[slot - 1].target && !p.MissionsClaimed.Contains(slot);
+
+        // A level-up (its reward went to the gift box at the table) is told once.
+        static JObject LevelUp(Player p)
+        {
+            if (!p.LeveledUp) return new JObject(new JProperty("status", "N"));
+            p.LeveledUp = false;
+            return new JObject(new JProperty("status", "Y"), new JProperty("info", new JObject(new JProperty("level", p.Level),
+                new JProperty("reward", new JObject(new JProperty("value", 1000L * p.Level), new JProperty("vipBonus", 0L))))));
+        }
+
+        JObject UseCoupon(JObject r, Player p)
+        {
+            string code = (Str(r, 0, "Code") ?? "").Trim().ToUpperInvariant();
+            if (!st.Coupons.TryGetValue(code, out long amount))
+                return new JObject(new JProperty("Message", "This coupon is not valid."), new JProperty("RwdType", ""), new JProperty("RwdAmount", 0L));
+            if (!p.CouponsUsed.Add(code))
+                return new JObject(new JProperty("Message", "You have already used this coupon."), new JProperty("RwdType", ""), new JProperty("RwdAmount", 0L));
+            p.Coins += amount;
+            return new JObject(new JProperty("Message", "Coupon used: " + amount + " coins."), new JProperty("RwdType", "coin"), new JProperty("RwdAmount", amount));
+        }
+
         JObject ClaimMission(JObject r, Player p)
         {
             int id = Int(r, 0);
-            if (p.Played < id || !p.MissionsClaimed.Add(id))
+            if (id < 1 || id > 3 || !CanClaim(p, id) || !p.MissionsClaimed.Add(id))
                 return Err("E301", "This mission cannot be claimed.", "Misi ini tidak bisa diklaim.", "此任务无法领取。");
             p.Coins += 1000L * id;
             return Ok(p);
