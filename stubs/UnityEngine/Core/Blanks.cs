@@ -15,7 +15,9 @@
 //    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
 //    (a Toggle's group, a target graphic): those are wiring the scene would make.
 //    A field whose name contains "prefab" (any case) holds a prefab: its blank is not a child but a
-//    prefab asset (no messages, not on screen) that Instantiate copies into the scene.
+//    prefab asset (no messages, not on screen) that Instantiate copies into the scene; the search
+//    for a game component "on the nearest parent" goes on from a blank prefab to the object holding
+//    it (an item template pointing back at its list, as a template kept in the scene does).
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null.
 //    Data fields are left as Unity's loading of a scene leaves them: a null string is "", a null
 //    array ArrayCount (14) default elements, a null List an empty one, a null [Serializable] class
@@ -167,7 +169,7 @@ namespace UnityEngine
             if (IsAsset(t)) return Asset(t, name);
             if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
             {
-                var p = new GameObject(name) { placeholder = true, assetFlag = true, blankDepth = owner.go.blankDepth + 1 };
+                var p = new GameObject(name) { placeholder = true, assetFlag = true, blankDepth = owner.go.blankDepth + 1, heldBy = owner.go };
                 if (t == typeof(GameObject)) return p;
                 if (t == typeof(Transform) || t == typeof(RectTransform)) return p.transform;
                 Component pc = p.AddInternal(t);
@@ -186,7 +188,7 @@ namespace UnityEngine
             if (t == typeof(GameObject)) return Child(owner.transform, name, null);
             if (t == typeof(Transform) || t == typeof(RectTransform)) return Child(owner.transform, name, null).transform;
             if (single && !IsEngine(t))
-                for (Transform p = owner.transform; p != null; p = p.parentT)
+                for (Transform p = owner.transform; p != null; p = p.parentT ?? p.go.heldBy?.transform)
                 {
                     Component near = p.go.GetComponentRaw(t);
                     if (near != null) return near;

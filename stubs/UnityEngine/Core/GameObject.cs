@@ -17,6 +17,7 @@ namespace UnityEngine
         /// it make blanks when asked (see Blanks).</summary>
         [NonSerialized] internal bool placeholder;
         [NonSerialized] internal int blankDepth;
+        [NonSerialized] internal GameObject heldBy;   // a blank prefab: the object whose field holds it
         [NonSerialized] internal long order;          // creation order (message order)
         public string tag = "Untagged";
         public int layer;
