@@ -67,7 +67,7 @@ public class UIResizeHandle : MonoBehaviour, IDragHandler, IEndDragHandler
 
                 if (size.y + delta.y < minHeight)
                 {
-                    delta.y = minHeight - (size.y + delta.y);
+                    delta.y = minHeight - size.y;
                 }
 
                 position.y += delta.y * 0.5f;
@@ -94,9 +94,9 @@ public class UIResizeHandle : MonoBehaviour, IDragHandler, IEndDragHandler
                     }
                 }
 
-                if (size.y + delta.y < minHeight)
+                if (size.y - delta.y < minHeight)
                 {
-                    delta.y = (size.y + delta.y) - minHeight;
+                    delta.y = size.y - minHeight;
                 }
 
                 position.y += delta.y * 0.5f;
@@ -121,9 +121,9 @@ public class UIResizeHandle : MonoBehaviour, IDragHandler, IEndDragHandler
                     }
                 }
 
-                if (size.x + delta.x < minWidth)
+                if (size.x - delta.x < minWidth)
                 {
-                    delta.x = (size.x + delta.x) - minWidth;
+                    delta.x = size.x - minWidth;
                 }
 
                 position.x += delta.x * 0.5f;
@@ -148,7 +148,7 @@ public class UIResizeHandle : MonoBehaviour, IDragHandler, IEndDragHandler
 
                 if (size.x + delta.x <  minWidth)
                 {
-                    delta.x = minWidth - size.x + delta.x;
+                    delta.x = minWidth - size.x;
                 }
 
                 position.x += delta.x * 0.5f;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -69,6 +70,88 @@ public class Job15Tests : IDisposable
         Assert.Equal(Path.Combine(root, "pics"), browser.path);
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    // Screenshot: a shot that appears in the data folder is moved to the pictures folder, and a
+    // later one to its documents subfolder, numbered after the files seen so far.
+    [Fact]
+    public void ScreenshotMovesShotsToThePicturesAndDocumentsFolders()
+    {
+        var shot = EngineHost.Open("Screenshot").GetComponent<Screenshot>();
+        EngineHost.Step();
+        Assert.StartsWith("/storage/", shot.screenshotFolder);
+        shot.screenshotFolder = Path.Combine(dataDir, "..", Path.GetFileName(dataDir) + "-pictures");
+        string data = Application.persistentDataPath;
+        try
+        {
+            File.WriteAllBytes(Path.Combine(data, "shot1.png"), Png);
+            shot.TakeScreenshot();
+            Assert.True(Directory.Exists(Path.Combine(data, "Screenshot")));
+            Assert.False(shot.screenCaptured);
+            Assert.True(File.Exists(Path.Combine(shot.screenshotFolder, "shot1.png")));
+            Assert.False(File.Exists(Path.Combine(data, "shot1.png")));
+
+            Directory.CreateDirectory(Path.Combine(shot.screenshotFolder, "Test"));
+            File.WriteAllBytes(Path.Combine(data, "shot2.png"), Png);
+            shot.MoveScreenshotToDocs();
+            Assert.True(File.Exists(Path.Combine(shot.screenshotFolder, "Test", "0shot2.png")));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+        finally { Directory.Delete(shot.screenshotFolder, true); }
+    }
+
+    // A window's handles: the drag handle moves it inside its limits and tells the anchored badge
+    // (a drag event the scene wires), which then sits on the window's corner; the resize handle
+    // grows an edge and stops at the minimum size when shrunk past it.
+    [Fact]
+    public void WindowHandlesDragResizeAndAnchor()
+    {
+        var drag = EngineHost.Open("UIDragHandle").GetComponent<UIDragHandle>();
+        var anchor = EngineHost.Open("UIAnchor").GetComponent<UIAnchor>();
+        var window = (RectTransform)drag.transform;
+        drag.limitRect.sizeDelta = new Vector2(300, 300);
+        Wire(anchor, "_target", window);
+        Wire(anchor, "_side", UIAnchor.Pivot.TopRight);
+        var events = (UIEventCallback[])Field(drag, "_dragEvents");
+        events[0].target = anchor.gameObject;
+        events[0].message = "UpdatePosition";
+
+        drag.OnDrag(Pointer(new Vector2(50, 20)));
+        Assert.Equal(new Vector3(50, 20, 0), window.localPosition);
+        Assert.Equal(new Vector3(100, 70, 0), anchor.transform.localPosition);
+        drag.OnEndDrag(Pointer(new Vector2(500, -500)));
+        Assert.Equal(new Vector3(100, -100, 0), window.localPosition);
+        Assert.Equal(new Vector3(150, -50, 0), anchor.transform.localPosition);
+
+        var resize = EngineHost.Open("UIResizeHandle").GetComponent<UIResizeHandle>();
+        var target = (RectTransform)resize.transform.Find("_target");
+        ((RectTransform)resize.transform.Find("_limits")).sizeDelta = new Vector2(1000, 1000);
+        resize.OnDrag(Pointer(new Vector2(0, 40)));          // top edge up
+        Assert.Equal(new Vector2(100, 140), target.sizeDelta);
+        Assert.Equal(20f, target.localPosition.y);
+        resize.OnEndDrag(Pointer(new Vector2(0, -100)));     // past the minimum height
+        Assert.Equal(new Vector2(100, 100), target.sizeDelta);
+        Assert.Equal(0f, target.localPosition.y);
+        foreach (var (side, grow, shrink) in new[] {
+            (UIResizeHandle.Pivot.Bottom, new Vector2(0, -30), new Vector2(0, 100)),
+            (UIResizeHandle.Pivot.Left, new Vector2(-30, 0), new Vector2(100, 0)),
+            (UIResizeHandle.Pivot.Right, new Vector2(30, 0), new Vector2(-100, 0)) })
+        {
+            Wire(resize, "_side", side);
+            resize.OnDrag(Pointer(grow));
+            Assert.Equal(130f, side == UIResizeHandle.Pivot.Bottom ? target.sizeDelta.y : target.sizeDelta.x);
+            resize.OnDrag(Pointer(shrink));
+            Assert.Equal(new Vector2(100, 100), target.sizeDelta);
+            Assert.Equal(Vector3.zero, target.localPosition);
+        }
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    static UnityEngine.EventSystems.PointerEventData Pointer(Vector2 delta) => new UnityEngine.EventSystems.PointerEventData(null) { delta = delta };
+
+    static FieldInfo FieldInfoOf(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+    static object Field(object o, string name) => FieldInfoOf(o, name).GetValue(o);
+    /// <summary>Sets a serialized field as the scene's data would.</summary>
+    static void Wire(object o, string name, object value) => FieldInfoOf(o, name).SetValue(o, value);
 
     // A 1x1 PNG.
     static readonly byte[] Png = Convert.FromBase64String(
