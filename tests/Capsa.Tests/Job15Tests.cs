@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Components that only a scene, a prefab or an animation places (issue 15): each is put into the
@@ -143,6 +145,61 @@ public class Job15Tests : IDisposable
             Assert.Equal(new Vector2(100, 100), target.sizeDelta);
             Assert.Equal(Vector3.zero, target.localPosition);
         }
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // DragMe and DropMe on the card pack preview's cards (CardPackPopup reaches them with
+    // GetComponent): a dragged card floats above the others, a slot lights up while it hovers,
+    // and the drop swaps the two cards' places and groups and gives the popup a new message; a
+    // card dropped on itself stays where it is.
+    [Fact]
+    public void CardDraggedOntoAnotherSlotSwapsPlaces()
+    {
+        var popup = (CardPackPopup)PopupManager.Instance.GetPopup("CardPackPopup");
+        popup.messages = new[] { "Drag the cards around" };
+        var rows = new[] { new GameObject("row0").transform, new GameObject("row1").transform };
+        CardObject Card(int row, int group)
+        {
+            var card = EngineHost.Open("CardObject").GetComponent<CardObject>();
+            card.transform.SetParent(rows[row]);
+            card.GroupIndex = group;
+            card.GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Images/InRoom/CardImages/Standard")[row];
+            return card;
+        }
+        CardObject a = Card(0, 0), b = Card(0, 0), c = Card(1, 1);
+        EngineHost.Step();
+        DragMe drag = a.GetComponent<DragMe>();
+        bool HasIcon() => Enumerable.Range(0, a.transform.childCount).Any(i => a.transform.GetChild(i).name == "icon");
+        DropMe slot = c.GetComponent<DropMe>();
+        var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerDrag = a.gameObject, position = new Vector2(5, 5) };
+
+        drag.OnBeginDrag(data);
+        drag.OnDrag(data);
+        Assert.True(HasIcon());
+        Assert.Equal(67, a.GetComponent<Canvas>().sortingOrder);
+        Assert.False(drag.frontImage.enabled);
+        slot.OnPointerEnter(data);
+        Assert.NotEqual(Color.white, slot.containerImage.color);
+        Assert.Contains("upDown", c.GetComponent<Animator>().triggers);
+        slot.OnDrop(data);
+        drag.OnEndDrag(data);
+        slot.OnPointerExit(data);
+        EngineHost.Step();
+
+        Assert.Same(rows[1], a.transform.parent);
+        Assert.Same(rows[0], c.transform.parent);
+        Assert.Equal(0, c.RowIndex);
+        Assert.Equal((1, 0), (a.GroupIndex, c.GroupIndex));
+        Assert.Equal("Drag the cards around", popup.previewMessage.text);
+        Assert.Equal(Color.white, slot.containerImage.color);
+        Assert.True(drag.frontImage.enabled);
+        Assert.Equal(62, a.GetComponent<Canvas>().sortingOrder);
+        Assert.False(HasIcon());
+
+        popup.previewMessage.text = "";
+        b.GetComponent<DropMe>().OnDrop(new UnityEngine.EventSystems.PointerEventData(null) { pointerDrag = b.gameObject });
+        Assert.Same(rows[0], b.transform.parent);
+        Assert.Equal("", popup.previewMessage.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
