@@ -203,6 +203,52 @@ public class Job15Tests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // Tooltip shows and hides as the pointer enters and leaves (scene-wired to ShowTooltip) until
+    // the player opts out, which is kept; TooltipImage shows for 2 s, fading in the last half
+    // second; the finger hint loops its animation once told; a panel follows its object.
+    [Fact]
+    public void TooltipsAndHintsShowAndHide()
+    {
+        var tooltip = EngineHost.Open("Tooltip").GetComponent<Tooltip>();
+        GameObject tip = tooltip.transform.Find("_tooltip").gameObject;
+        Wire(tooltip, "_dontShowAgainSaveKey", "TipSeen");
+        EngineHost.Step();
+        Assert.False(tip.activeSelf);
+        Assert.Null(EngineHost.Command("call Tooltip.ShowTooltip true"));
+        Assert.True(tip.activeSelf);
+        tooltip.ShowTooltip(false);
+        Assert.False(tip.activeSelf);
+        tooltip.dontShowAgain = true;
+        tooltip.ShowTooltip(true);
+        Assert.False(tip.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("TipSeen"));
+
+        var image = EngineHost.Open("TooltipImage").GetComponent<TooltipImage>();
+        EngineHost.RunFor(1.4f, 0.1f);
+        Assert.Equal(1f, image.group.alpha);
+        EngineHost.RunFor(0.3f, 0.1f);
+        Assert.InRange(image.group.alpha, 0.1f, 0.9f);
+        Assert.True(image.gameObject.activeSelf);
+        EngineHost.RunFor(0.4f, 0.1f);
+        Assert.False(image.gameObject.activeSelf);
+        image.gameObject.SetActive(true);
+        Assert.Equal(1f, image.group.alpha);
+
+        var finger = EngineHost.Open("Finger").GetComponent<Finger>();
+        EngineHost.Step();
+        Assert.False(finger.GetComponent<Animator>().GetBool("Ani"));
+        Assert.Null(EngineHost.Command("call Finger.OnFinishFinger"));
+        EngineHost.Step();
+        Assert.True(finger.GetComponent<Animator>().GetBool("Ani"));
+
+        var panel = EngineHost.Open("FollowPanel").GetComponent<FollowPanel>();
+        panel.FollowedObject = finger.transform;
+        finger.transform.position = new Vector3(30, -40, 5);
+        EngineHost.Step();
+        Assert.Equal(new Vector3(30, -40, 0), panel.transform.position);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     static UnityEngine.EventSystems.PointerEventData Pointer(Vector2 delta) => new UnityEngine.EventSystems.PointerEventData(null) { delta = delta };
 
     static FieldInfo FieldInfoOf(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
