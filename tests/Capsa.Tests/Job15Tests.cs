@@ -249,6 +249,56 @@ public class Job15Tests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // The scene's music and effect players go through SoundManager's channels: the music loops on
+    // BGM until stopped, an effect plays once on SFX, the volume is kept and reaches every channel.
+    [Fact]
+    public void ScenePlayersPlayMusicAndEffectsOnTheirChannels()
+    {
+        EngineHost.Open("SoundManagerActivator");
+        var music = EngineHost.Open("BGMPlayer").GetComponent<BGMPlayer>();
+        var effects = EngineHost.Open("SoundEffectsPlayer").GetComponent<SoundEffectsPlayer>();
+        EngineHost.Step();
+        AudioSource[] channels = SoundManager.instance.GetComponents<AudioSource>();
+        AudioSource bgm = channels[(int)SoundManager.Channel.BGM], sfx = channels[(int)SoundManager.Channel.SFX];
+        Assert.True(bgm.isPlaying && bgm.loop);
+        Assert.Same(music.bgm, bgm.clip);
+
+        Assert.Null(EngineHost.Command("call SoundEffectsPlayer.playSoundEffect"));
+        Assert.Same(effects.sfx, sfx.lastOneShot);
+        Assert.True(bgm.isPlaying);
+        SoundManager.instance.Play(SoundManager.Channel.SFX, "");
+        Assert.Same(effects.sfx, sfx.lastOneShot);
+
+        SoundManager.instance.volume = 0.5f;
+        Assert.All(channels, c => Assert.Equal(0.5f, c.volume));
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("GameVolume"));
+        music.stopBGM();
+        Assert.False(bgm.isPlaying);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Android's back key (AndroidKeyFunction) on a screen that reads it: the tutorial goes back a
+    // page, and on its first page asks whether to leave.
+    [Fact]
+    public void BackKeyGoesBackAPageThenAsksToLeave()
+    {
+        EngineHost.LoadFirstScene("TutorialScene");
+        EngineHost.Step();
+        var tutorial = UnityEngine.Object.FindObjectOfType<TutorialScene>();
+        tutorial.OnClickNext();
+        EngineHost.Step();
+        Text message = tutorial.transform.Find("_message").GetComponentInChildren<Text>();
+        string second = message.text;
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step();
+        Assert.NotEqual(second, message.text);
+        Assert.False(PopupManager.Instance.IsShowPopups("QuestionPopup"));
+        EngineHost.PressKey(KeyCode.Backspace);
+        EngineHost.Step();
+        Assert.True(PopupManager.Instance.IsShowPopups("QuestionPopup"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     static UnityEngine.EventSystems.PointerEventData Pointer(Vector2 delta) => new UnityEngine.EventSystems.PointerEventData(null) { delta = delta };
 
     static FieldInfo FieldInfoOf(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
