@@ -299,6 +299,119 @@ public class Job15Tests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // The table's coin animations: six coins fly from one seat to another a tenth of a second
+    // apart, each turning into its effect (at half the game volume) on arrival and then hiding.
+    [Fact]
+    public void CoinsFlyBetweenSeatsAndBurstOnArrival()
+    {
+        var rolling = EngineHost.Open("RollingCoinAnimation").GetComponent<RollingCoinAnimation>();
+        var pot = EngineHost.Open("PotCoinAnimation").GetComponent<PotCoinAnimation>();
+        rolling.targetPosArr[2].position = new Vector3(200, 100, 0);
+        pot.transform.position = new Vector3(-50, 0, 0);
+        pot.endPostion.position = new Vector3(0, 300, 0);
+        SoundManager.instance.volume = 0.8f;
+        EngineHost.Step();
+
+        Assert.Null(EngineHost.Command("call RollingCoinAnimation.PlayGiftAnimation 2"));
+        pot.PlayGetAnimation(1);
+        Transform first = rolling.coins[0], last = rolling.coins[5];
+        Assert.True(first.gameObject.activeSelf);
+        EngineHost.RunFor(1.6f, 0.05f);
+        Assert.Equal(new Vector3(200, 100, 0), first.position);
+        Assert.True(first.Find("Effect").gameObject.activeSelf);
+        Assert.False(first.Find("Coin").gameObject.activeSelf);
+        Assert.Equal(0.4f, first.Find("Effect").GetComponent<AudioSource>().volume, 3);
+        Assert.True(last.Find("Coin").gameObject.activeSelf);
+        Assert.Equal(new Vector3(0, 300, 0), pot.coins[5].position);
+        EngineHost.RunFor(0.8f, 0.05f);
+        Assert.Equal(new Vector3(200, 100, 0), last.position);
+        Assert.False(last.Find("Effect").gameObject.activeSelf);
+        Assert.False(pot.coins[5].Find("Effect").gameObject.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Animation events and effects: the round banner shows the round and stake once per round
+    // with its effect then its voice; the result fireworks burst until stopped; a comparing row's
+    // events raise its canvas, play the pick sound for the first three cards of the front row and
+    // show the combo for a second.
+    [Fact]
+    public void AnimationEventsPlayBannersFireworksAndComboes()
+    {
+        var banner = EngineHost.Open("RoundCountAnimation").GetComponent<RoundCountAnimation>();
+        EngineHost.Step();
+        AudioSource[] channels = SoundManager.instance.GetComponents<AudioSource>();
+        banner.PlayAnimation(3, 1500000);
+        Assert.Equal("3", banner.roundText.text);
+        Assert.Equal(CapsaUtilities.ConvertDisplayNumber(1500000), banner.betCoinText.text);
+        Assert.Equal("next_round_effect", channels[(int)SoundManager.Channel.SFX].lastOneShot.name);
+        banner.PlayAnimation(4, 10);
+        Assert.Equal("3", banner.roundText.text);
+        EngineHost.RunFor(0.8f, 0.1f);
+        Assert.Equal("next_round_voice", channels[(int)SoundManager.Channel.VOICE].lastOneShot.name);
+        banner.Hide();
+        Assert.False(banner.gameObject.activeSelf);
+
+        var effect = EngineHost.Open("ResultPopupEffect").GetComponent<ResultPopupEffect>();
+        Assert.Null(EngineHost.Command("call ResultPopupEffect.PlayAnimation"));
+        EngineHost.RunFor(2f, 0.1f);
+        int bursts = effect.transform.childCount;
+        Assert.True(bursts >= 3);
+        Assert.StartsWith("Firework_Explode_", channels[(int)SoundManager.Channel.SFX3].lastOneShot.name);
+        effect.StopAnimation();
+        EngineHost.RunFor(1f, 0.1f);
+        Assert.Equal(bursts, effect.transform.childCount);
+
+        var row = new GameObject("row").transform;
+        var comparing = EngineHost.Open("Comparing").GetComponent<Comparing>();
+        comparing.transform.SetParent(row);
+        for (int i = 0; i < 2; i++) new GameObject("slot" + i).transform.SetParent(row);
+        GameObject combo = new GameObject("combo");
+        combo.transform.SetParent(row);
+        combo.SetActive(false);
+        comparing.GetComponent<Canvas>().sortingOrder = 10;
+        comparing.SendMessage("ChangeThis");
+        Assert.Equal(13, comparing.GetComponent<Canvas>().sortingOrder);
+        AudioSource sfx = channels[(int)SoundManager.Channel.SFX];
+        for (int i = 0; i < 4; i++)
+        {
+            sfx.Stop();
+            typeof(AudioSource).GetProperty("lastOneShot").SetValue(sfx, null);
+            comparing.SendMessage("PlaySound");
+            Assert.Equal(i < 3, sfx.lastOneShot != null);
+        }
+        comparing.SendMessage("ShowCombo");
+        Assert.True(combo.activeSelf);
+        EngineHost.RunFor(1.1f, 0.1f);
+        Assert.False(combo.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // The DOTween examples and AniTest tween their objects from Start; MoneyUtility shortens amounts.
+    [Fact]
+    public void TweenExamplesMoveTheirObjectsAndMoneyIsShortened()
+    {
+        var seq = EngineHost.Open("Sequences").GetComponent<Sequences>();
+        var basics = EngineHost.Open("Basics").GetComponent<Basics>();
+        var ani = EngineHost.Open("AniTest");
+        EngineHost.RunFor(1f, 0.05f);
+        Assert.Equal(new Vector3(2, 2, 2), ani.transform.localScale);
+        Assert.Equal(2f, seq.target.position.y, 2);
+        Assert.InRange(seq.target.position.x, 1f, 3.5f);
+        Assert.Equal(135f, seq.target.eulerAngles.y, 1);
+        Assert.Equal(-2f, basics.cubeA.position.x, 2);
+        Assert.Equal(2f, basics.cubeB.position.y, 2);
+        EngineHost.RunFor(0.9f, 0.05f);
+        Assert.Equal(0.2f, seq.target.localScale.y, 1);
+        Assert.Equal(4f, seq.target.position.x, 1);
+        Assert.InRange(basics.cubeA.position.x, -1.9f, -0.1f);
+        Assert.Empty(EngineHost.Exceptions);
+
+        Assert.Equal("999", MoneyUtility.MoneyToString(999));
+        Assert.Equal("2K", MoneyUtility.MoneyToString(2000));
+        Assert.Equal("1.5M", MoneyUtility.MoneyToString(1500000));
+        Assert.Equal("3B", MoneyUtility.MoneyToString(3000000000));
+    }
+
     static UnityEngine.EventSystems.PointerEventData Pointer(Vector2 delta) => new UnityEngine.EventSystems.PointerEventData(null) { delta = delta };
 
     static FieldInfo FieldInfoOf(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
