@@ -412,6 +412,124 @@ public class Job15Tests : IDisposable
         Assert.Equal("3B", MoneyUtility.MoneyToString(3000000000));
     }
 
+    // The list helpers: after a drag the lists settle on the item nearest their centre marker
+    // (ScrollRectSnap tells its owner which, as the play-now stake list uses it; CenterOnItem
+    // eases there; CenterOnChild lands the grid on a whole cell); the arrow buttons move a list by
+    // a step, and the arrows dim at the ends or when everything fits.
+    [Fact]
+    public void ListsSettleOnTheItemAtTheirCentre()
+    {
+        var snap = EngineHost.Open("ScrollRectSnap").GetComponent<ScrollRectSnap>();
+        for (int i = 0; i < snap.itemList.Count; i++) snap.itemList[i].position = new Vector3(0, -100 * i, 0);
+        snap.center.position = new Vector3(0, -290, 0);
+        int snapped = -1;
+        snap.snapAction = i => snapped = i;
+        EngineHost.Step();
+        ScrollRect list = snap.GetComponent<ScrollRect>();
+        list.velocity = new Vector2(0, 50);
+        snap.OnEndDrag(null);
+        EngineHost.Step();
+        Assert.Equal(-1, snapped);
+        list.velocity = Vector2.zero;
+        EngineHost.Step();
+        Assert.Equal(3, snapped);
+        Assert.Equal(1 - 3f / (snap.itemList.Count - 1), list.verticalNormalizedPosition, 4);
+
+        var center = EngineHost.Open("CenterOnItem").GetComponent<CenterOnItem>();
+        for (int i = 0; i < center.itemList.Count; i++) center.itemList[i].position = new Vector3(100 * i, 0, 0);
+        center.centerCollider.position = new Vector3(720, 0, 0);
+        center.OnEndDrag();
+        EngineHost.RunFor(0.6f, 0.1f);
+        Assert.Equal(new Vector2(7f / center.itemList.Count, 0), center.scrollRect.normalizedPosition);
+
+        var grid = EngineHost.Open("CenterOnChild").GetComponent<CenterOnChild>();
+        grid.GridGroup.cellSize = new Vector2(120, 80);
+        grid.GridGroup.transform.localPosition = new Vector3(-290, 15, 0);
+        grid.OnEndDrag(null);
+        Assert.Equal(new Vector3(-240, 0, 0), grid.GridGroup.transform.localPosition);
+
+        var mover = EngineHost.Open("MoveScrollRect").GetComponent<MoveScrollRect>();
+        mover.distance = 50;
+        EngineHost.Step();
+        Assert.Null(EngineHost.Command("call MoveScrollRect.MoveUp"));
+        mover.MoveRight();
+        mover.MoveRight();
+        mover.MoveDown();
+        mover.MoveDown();
+        mover.MoveLeft();
+        Assert.Equal(new Vector2(50, -50), ((RectTransform)mover.transform).anchoredPosition);
+
+        var arrows = EngineHost.Open("ScrollRectArrowManager").GetComponent<ScrollRectArrowManager>();
+        arrows.TargetPanel.sizeDelta = new Vector2(50, 100);
+        EngineHost.Step();
+        Assert.Equal((40 / 255f, 40 / 255f), (arrows.LeftArrow.color.a, arrows.RightArrow.color.a));
+        arrows.TargetPanel.sizeDelta = new Vector2(800, 100);
+        arrows.ScrollPanel.horizontalNormalizedPosition = 0;
+        EngineHost.Step();
+        Assert.Equal((100 / 255f, 40 / 255f), (arrows.LeftArrow.color.a, arrows.RightArrow.color.a));
+        arrows.ScrollPanel.horizontalNormalizedPosition = 0.5f;
+        EngineHost.Step();
+        Assert.Equal((100 / 255f, 100 / 255f), (arrows.LeftArrow.color.a, arrows.RightArrow.color.a));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // The jackpot counter: a raise rolls every digit reel (ScrollRectEnsureVisibleJackpot, held
+    // by JackpotNumberNormalizer) round its loops to the end position; the scroller keeps its
+    // list moving up or down. The reels are built as the scene holds them: two box colliders
+    // (centre marker, scaling zone) and the digits under the scrolled area.
+    [Fact]
+    public void JackpotRaiseRollsEveryDigitReel()
+    {
+        var reels = new System.Collections.Generic.List<ScrollRectEnsureVisibleJackpot>();
+        var normalizer = new GameObject("jackpot").AddComponent<JackpotNumberNormalizer>();
+        for (int r = 0; r < 2; r++)
+        {
+            var g = new GameObject("reel" + r);
+            g.SetActive(false);
+            g.transform.SetParent(normalizer.transform);
+            g.AddComponent<BoxCollider2D>();
+            g.AddComponent<BoxCollider2D>();
+            var area = (RectTransform)new GameObject("digits").transform;
+            area.SetParent(g.transform);
+            var digits = new RectTransform[10];
+            for (int d = 0; d < 10; d++)
+            {
+                var digit = new GameObject(d.ToString());
+                digit.AddComponent<BoxCollider2D>();
+                digits[d] = (RectTransform)digit.transform;
+                digits[d].SetParent(area);
+                digits[d].localPosition = new Vector3(0, -100 * d, 0);
+            }
+            var reel = g.AddComponent<ScrollRectEnsureVisibleJackpot>();
+            reel.GetComponent<ScrollRect>().content = area;
+            reel.TargetList = digits;
+            reel.MaskTransform = (RectTransform)g.transform;
+            reel.scrollArea = area;
+            reel.endAnimationPos = new Vector2(0, 900);
+            reel.loops = 3;
+            reel.loopTime = 0.2f;
+            reels.Add(reel);
+        }
+        normalizer.allJackpotNumber = reels;
+        reels.ForEach(reel => reel.gameObject.SetActive(true));
+        EngineHost.Step();
+        Assert.Same(reels[0].TargetList[0], reels[0].CenteredObject);
+
+        normalizer.JackpotIncrease();
+        EngineHost.RunFor(0.3f, 0.05f);
+        Assert.InRange(reels[1].scrollArea.anchoredPosition.y, 1f, 899f);
+        EngineHost.RunFor(0.4f, 0.05f);
+        Assert.All(reels, reel => Assert.Equal(new Vector2(0, 900), reel.scrollArea.anchoredPosition));
+
+        var scroller = EngineHost.Open("JackpotScroller").GetComponent<JackpotScroller>();
+        EngineHost.Step();
+        Assert.Equal(new Vector2(-1, -1), scroller.thisScrollRect.velocity);
+        scroller.isUp = true;
+        EngineHost.Step();
+        Assert.Equal(new Vector2(1, 1), scroller.thisScrollRect.velocity);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     static UnityEngine.EventSystems.PointerEventData Pointer(Vector2 delta) => new UnityEngine.EventSystems.PointerEventData(null) { delta = delta };
 
     static FieldInfo FieldInfoOf(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
