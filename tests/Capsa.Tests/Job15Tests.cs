@@ -459,6 +459,16 @@ public class Job15Tests : IDisposable
         mover.MoveLeft();
         Assert.Equal(new Vector2(50, -50), ((RectTransform)mover.transform).anchoredPosition);
 
+        var cells = EngineHost.Open("gridsnap").GetComponent<gridsnap>();
+        Transform cell = cells.transform.GetChild(4);
+        EngineHost.Step();
+        Assert.Equal((cells.transform.childCount + 2) * 100f, ((RectTransform)cells.transform).sizeDelta.x);
+        cells.transform.localPosition = new Vector3(-30, 0, 0);
+        cells.touchUp();
+        EngineHost.RunFor(1f, 0.1f);
+        Assert.Equal(Vector3.zero, cells.transform.localPosition);
+        Assert.Equal(1.5f, cell.localScale.x, 2);
+
         var arrows = EngineHost.Open("ScrollRectArrowManager").GetComponent<ScrollRectArrowManager>();
         arrows.TargetPanel.sizeDelta = new Vector2(50, 100);
         EngineHost.Step();
@@ -527,6 +537,81 @@ public class Job15Tests : IDisposable
         scroller.isUp = true;
         EngineHost.Step();
         Assert.Equal(new Vector2(1, 1), scroller.thisScrollRect.velocity);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // Small scene helpers: a label's background grows with it (BGAutoScale, TextBGStretch); an
+    // overlay keeps its target's place and size; effects draw on the particle layer; an input
+    // field takes its text in the chosen language; the toggle slider lights the chosen label; the
+    // daily reward list enlarges today's item and then the one picked; a kept object outlives
+    // the scene.
+    [Fact]
+    public void SceneHelpersFollowTheirTargets()
+    {
+        var bg = new GameObject("bg");
+        bg.AddComponent<Image>();
+        var label = EngineHost.Open("BGAutoScale");
+        label.transform.SetParent(bg.transform);
+        var labelSize = (RectTransform)label.transform;
+        labelSize.sizeDelta = new Vector2(240, 30);
+        var stretch = EngineHost.Open("TextBGStretch").GetComponent<TextBGStretch>();
+        stretch.text.sizeDelta = new Vector2(250, 30);
+        var overlay = EngineHost.Open("KeepTargetPositionAndSize");
+        Wire(overlay.GetComponent<KeepTargetPositionAndSize>(), "_target", labelSize);
+        labelSize.position = new Vector3(10, 20, 0);
+        var effect = EngineHost.Open("SetEffectLayer");
+        var field = EngineHost.Open("Localize");
+        Wire(field.GetComponent<Localize>(), "_category", "OTHER");
+        Wire(field.GetComponent<Localize>(), "_key", "FREE");
+        var kept = EngineHost.Open("SelfDontDestroyOnLoad");
+        EngineHost.Step();
+
+        Assert.Equal(255f, ((RectTransform)bg.transform).sizeDelta.x);
+        Assert.Equal(new Vector2(350, 100), ((RectTransform)stretch.transform).sizeDelta);
+        stretch.text.sizeDelta = new Vector2(150, 30);
+        labelSize.sizeDelta = new Vector2(10, 30);
+        EngineHost.Step();
+        Assert.Equal(new Vector2(100, 100), ((RectTransform)stretch.transform).sizeDelta);
+        Assert.Equal(255f, ((RectTransform)bg.transform).sizeDelta.x);
+        Assert.Equal(new Vector3(10, 20, 0), overlay.transform.position);
+        Assert.Equal(new Vector2(10, 30), ((RectTransform)overlay.transform).sizeDelta);
+        Assert.Equal("particle", effect.GetComponent<Renderer>().sortingLayerName);
+        Assert.Equal(StringDataManager.GetString("OTHER", "FREE"), field.GetComponent<InputField>().text);
+        Assert.NotEqual("", field.GetComponent<InputField>().text);
+
+        var slider = EngineHost.Open("ToggleSlider").GetComponent<ToggleSlider>();
+        slider.toggler.value = 1;
+        slider.ToggleOnOff();
+        Assert.Equal((Color.yellow, Color.gray), (slider.off.color, slider.on.color));
+        slider.toggler.value = 0;
+        Assert.Null(EngineHost.Command("call ToggleSlider.ToggleOnOff"));
+        Assert.Equal((Color.yellow, Color.gray), (slider.on.color, slider.off.color));
+
+        ServerManager.Instance.PlayerData = new UserProfileData { DailyLoginGiftDay = 3 };
+        var rewards = EngineHost.Open("CenterItemResize").GetComponent<CenterItemResize>();
+        rewards.Init();
+        LayoutElement today = rewards.ItemList[2], picked = rewards.ItemList[5];
+        Assert.Equal((180f, 240f), (today.preferredWidth, today.preferredHeight));
+        Assert.True(today.GetComponent<Toggle>().isOn);
+        rewards.SetCenterResize(5);
+        Assert.Equal((150f, 200f), (today.preferredWidth, today.preferredHeight));
+        Assert.Equal((180f, 240f), (picked.preferredWidth, picked.preferredHeight));
+        Assert.True(picked.GetComponent<Toggle>().isOn);
+
+        // The settings' language list: opened, a language picked, shown with its pointer.
+        var language = EngineHost.Open("LanguageControl").GetComponent<LanguageControl>();
+        language.Setup();
+        Assert.Equal(StringDataManager.ActiveLanguages, language.cachedOption);
+        Assert.Null(EngineHost.Command("call LanguageControl.OpenItemList"));
+        Assert.True(language.ItemListObject.activeSelf);
+        Assert.Null(EngineHost.Command("call LanguageControl.SwitchLanguage 2"));
+        Assert.Equal(("中文", Languages.CN), (language.CurrentSelection.text, language.cachedOption));
+        Assert.Equal(new[] { false, false, true }, language.Pointers.Take(3).Select(p => p.gameObject.activeSelf));
+        Assert.False(language.ItemListObject.activeSelf);
+
+        EngineHost.LoadFirstScene("LanguageScene");
+        Assert.True(kept != null);
+        Assert.True(stretch == null);
         Assert.Empty(EngineHost.Exceptions);
     }
 
