@@ -47,7 +47,7 @@ namespace GameServerStandIn
 
         public void FillWithBots(int upTo, State st)
         {
-            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).Take(Math.Max(0, upTo - Seats.Count(s => s != null))))
+            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).OrderBy(_ => rng.Next()).Take(Math.Max(0, upTo - Seats.Count(s => s != null))).ToList())
                 Sit(b, null, null);
         }
 
@@ -59,13 +59,13 @@ namespace GameServerStandIn
                 int i = Array.IndexOf(Seats, null);
                 seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
                 if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
-                if (srv != null) Broadcast("UserEnterRoom", EnterInfo(seat, i), p);
+                if (srv != null) { Broadcast("UserEnterRoom", EnterInfo(seat, i), p); srv.RoomChanged(this, false); }
             }
             if (c != null && BotsToAdd > 0)
             {
                 // The stand-in seats computer players beside the first person, so a game can start
                 // (that person sees them in RoomInfo).
-                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
+                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).OrderBy(_ => rng.Next()).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
                 BotsToAdd = 0;
             }
             seat.Conn = c;
@@ -83,6 +83,7 @@ namespace GameServerStandIn
             if (i < 0) return;
             Seats[i] = null;
             Broadcast("UserLeaveRoom", new P().I("user_id", p.Id).B("IsTournament", Tournament).L("TournamentAddPot", 0));
+            srv?.RoomChanged(this, false);
             if (!HasHumans) Phase = Phase.Wait;
         }
 
@@ -130,11 +131,12 @@ namespace GameServerStandIn
 
         public P ReadyInfo() => new P().SA("ReadyPlayer", Seats.Select(s => s == null || s.Waiting ? "-1:0" : s.Player.Id + ":" + (s.Done ? 1 : 0)));
 
-        /// <summary>A person's hand: the 13 card ids (back, middle, front rows) and the rows' combination ranks.</summary>
-        public void Submit(Player p, int[] deck, int[] combo, SfsServer srv)
+        /// <summary>A person's hand: the 13 card ids (back, middle, front rows) and the rows' combination ranks;
+        /// false when it comes too late.</summary>
+        public bool Submit(Player p, int[] deck, int[] combo, SfsServer srv)
         {
             var s = SeatOf(p);
-            if (s == null || Phase != Phase.Play || s.Cards == null || s.Waiting) return;
+            if (s == null || Phase != Phase.Play || s.Cards == null || s.Waiting) return false;
             var names = deck.Select(CardName).ToArray();
             bool same = names.Length == 13 && names.All(n => n != null) && names.OrderBy(n => n).SequenceEqual(s.Cards.OrderBy(n => n));
             s.Hand = same ? names : s.Cards;
@@ -142,6 +144,7 @@ namespace GameServerStandIn
             s.Combo = combo.Length == 3 ? combo : new[] { 0, 0, 0 };
             s.Done = true;
             Broadcast("ReadyInfo", ReadyInfo());
+            return true;
         }
 
         /// <summary>A card id of the client's PlayingCards enum as its code ("S6"), or null.</summary>

@@ -21,7 +21,19 @@ namespace GameServerStandIn
         public List<Gift> Gifts = new List<Gift>();
         public List<CardPack> CardPacks = new List<CardPack>();
         public HashSet<int> MissionsClaimed = new HashSet<int>();
-        public string ReferralCode => "CS" + Id;
+        public int ReferredBy;
+        // Facebook ids this player invited (daily invite mission) and sent a mystery box to.
+        public List<string> FbInvited = new List<string>(), FbGifted = new List<string>();
+        // The code the client shows as the player's own (CapsaUtilities.playerReferralCode): the
+        // registration month's letter pair around the digits of the id plus 123455.
+        public string ReferralCode
+        {
+            get
+            {
+                string n = (Id + 123455).ToString(), m = new[] { "AZ", "BX", "CP", "DT", "EW", "FP", "GK", "HU", "IT", "JE", "KS", "LF" }[Registered.Month - 1];
+                return m[0] + n.Substring(0, 3) + m[1] + n.Substring(3);
+            }
+        }
         public int TournamentGrade = -1;
     }
 
@@ -36,14 +48,17 @@ namespace GameServerStandIn
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
         public readonly Random Rng = new Random();
         int nextId = 10001, nextMsg = 1;
+        // What GetVersion answers: the newest client version and whether the servers are in maintenance.
+        public string Version = "0.0.0";
+        public bool Maintenance;
 
         public State()
         {
             // A few people who are already here, to find, befriend and play beside.
-            foreach (var (nick, g) in new[] { ("Budi", 0), ("Sari", 1), ("Ming", 0), ("Dewi", 1) })
+            foreach (var (nick, g) in new[] { ("Budi", 0), ("Sari", 1), ("Ming", 0), ("Dewi", 1), ("Agus", 0), ("Lina", 1), ("Wei", 0), ("Putri", 1) })
             {
                 var p = NewPlayer("Guest");
-                p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Coins = 5000000;
+                p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Exp = WebApi.ExpFor(p.Level); p.Coins = 5000000;
             }
         }
 
