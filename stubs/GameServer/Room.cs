@@ -47,7 +47,7 @@ namespace GameServerStandIn
 
         public void FillWithBots(int upTo, State st)
         {
-            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).Take(Math.Max(0, upTo - Seats.Count(s => s != null))))
+            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).OrderBy(_ => rng.Next()).Take(Math.Max(0, upTo - Seats.Count(s => s != null))).ToList())
                 Sit(b, null, null);
         }
 
@@ -59,13 +59,13 @@ namespace GameServerStandIn
                 int i = Array.IndexOf(Seats, null);
                 seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
                 if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
-                if (srv != null) Broadcast("UserEnterRoom", EnterInfo(seat, i), p);
+                if (srv != null) { Broadcast("UserEnterRoom", EnterInfo(seat, i), p); srv.RoomChanged(this, false); }
             }
             if (c != null && BotsToAdd > 0)
             {
                 // The stand-in seats computer players beside the first person, so a game can start
                 // (that person sees them in RoomInfo).
-                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
+                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).OrderBy(_ => rng.Next()).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
                 BotsToAdd = 0;
             }
             seat.Conn = c;
@@ -74,7 +74,7 @@ namespace GameServerStandIn
 
         P EnterInfo(Seat s, int index) => new P()
             .Obj("UserData", new P().I("user_id", s.Player.Id).L("Coins", s.Player.Coins).S("nick", s.Player.Nick).I("Gender", s.Player.Gender)
-                .I("Lvl", s.Player.Level).I("DecoID", s.Player.Decorations.LastOrDefault() - (s.Player.Decorations.Count == 0 ? 1 : 0)).L("TableCoins", s.TableCoins))
+                .I("Lvl", s.Player.Level).I("DecoID", s.Player.Decorations.LastOrDefault()).L("TableCoins", s.TableCoins))
             .I("SeatIndex", index).B("isWaitNextGame", s.Waiting).B("IsTournament", Tournament).B("CanInvitePlayer", !Tournament && Free > 0);
 
         public void Stand(Player p, SfsServer srv)
@@ -83,6 +83,7 @@ namespace GameServerStandIn
             if (i < 0) return;
             Seats[i] = null;
             Broadcast("UserLeaveRoom", new P().I("user_id", p.Id).B("IsTournament", Tournament).L("TournamentAddPot", 0));
+            srv?.RoomChanged(this, false);
             if (!HasHumans) Phase = Phase.Wait;
         }
 
@@ -104,7 +105,7 @@ namespace GameServerStandIn
                 var s = Seats[i]; var q = s?.Player;
                 o.Obj(i.ToString(), new P().I("user_id", q?.Id ?? -1).B("isWaitNextGame", s?.Waiting ?? false).L("Coins", q?.Coins ?? 0)
                     .L("TableCoins", s?.TableCoins ?? 0).S("nick", q?.Nick ?? "").I("Gender", q?.Gender ?? 0).I("Lvl", q?.Level ?? 0)
-                    .L("Exp", q?.Exp ?? 0).I("DecoID", q == null || q.Decorations.Count == 0 ? -1 : q.Decorations.Last())
+                    .L("Exp", q?.Exp ?? 0).I("DecoID", q?.Decorations.LastOrDefault() ?? 0)
                     .B("CanInvitePlayer", !Tournament && Free > 0).I("VipGrade", q?.VipGrade ?? 0));
             }
             return o;
@@ -130,11 +131,12 @@ namespace GameServerStandIn
 
         public P ReadyInfo() => new P().SA("ReadyPlayer", Seats.Select(s => s == null || s.Waiting ? "-1:0" : s.Player.Id + ":" + (s.Done ? 1 : 0)));
 
-        /// <summary>A person's hand: the 13 card ids (back, middle, front rows) and the rows' combination ranks.</summary>
-        public void Submit(Player p, int[] deck, int[] combo, SfsServer srv)
+        /// <summary>A person's hand: the 13 card ids (back, middle, front rows) and the rows' combination ranks;
+        /// false when it comes too late.</summary>
+        public bool Submit(Player p, int[] deck, int[] combo, SfsServer srv)
         {
             var s = SeatOf(p);
-            if (s == null || Phase != Phase.Play || s.Cards == null || s.Waiting) return;
+            if (s == null || Phase != Phase.Play || s.Cards == null || s.Waiting) return false;
             var names = deck.Select(CardName).ToArray();
             bool same = names.Length == 13 && names.All(n => n != null) && names.OrderBy(n => n).SequenceEqual(s.Cards.OrderBy(n => n));
             s.Hand = same ? names : s.Cards;
@@ -142,6 +144,7 @@ namespace GameServerStandIn
             s.Combo = combo.Length == 3 ? combo : new[] { 0, 0, 0 };
             s.Done = true;
             Broadcast("ReadyInfo", ReadyInfo());
+            return true;
         }
 
         /// <summary>A card id of the client's PlayingCards enum as its code ("S6"), or null.</summary>
@@ -166,8 +169,9 @@ namespace GameServerStandIn
                     else if (Seats.Count(s => s != null) < 2) Broadcast("WaitForOtherUser", new P());
                     break;
                 case Phase.Countdown:
+                    // Time 10 down to 1: the client shows one less, and its last tick at 0.
                     Broadcast("CountdownStartGame", new P().I("Time", T));
-                    if (--T < 0) Deal();
+                    if (--T < 1) Deal();
                     break;
                 case Phase.Play:
                     Broadcast("CountdownPlayGameWeb", new P().I("Time", Math.Max(0, T)));
@@ -259,10 +263,17 @@ namespace GameServerStandIn
                 long after = Math.Max(0, before + money);
                 money = after - before;
                 if (Tournament) s.TableCoins = after; else p.Coins = after;
+                if (!Tournament && money < 0) p.AyamBalance = Math.Min(1000000, p.AyamBalance - money / 10); // the Ayam bank saves a tenth of a loss
                 p.Played++; p.Exp += money > 0 ? 20 : 10; if (money > 0) { p.Wins++; p.MostWin = Math.Max(p.MostWin, money); }
                 p.LeaguePoint += Math.Max(0, units[s]) * 10;
                 bool up = false;
-                while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; }
+                while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; p.LeveledUp = true; srv.State.GiveGift(p, null, 0, 1000L * p.Level, "Level " + p.Level + " reward"); }
+                if (srv.State.HotTime && !Tournament && ++p.HotTimePlays >= State.HotTimeTarget)
+                {
+                    p.HotTimePlays = 0;
+                    srv.State.GiveGift(p, null, 4, State.HotTimeProperty, "Hot time box");
+                }
+                s.Conn?.Ext("GameHotTime", new P().I("HotTimeCurrent", p.HotTimePlays).I("HotTimeTarget", State.HotTimeTarget), Id);
                 total[i] = string.Join(":", p.Id, money, s.Salah ? 1 : 0, -1, after, 0, up ? 1 : 0, p.Level, Math.Max(0, units[s]) * 10);
             }
             lastTotal = total;

@@ -42,7 +42,7 @@ namespace GameServerStandIn
 
     public class Conn
     {
-        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby;
+        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby; public long FindBet = -1;
         public void Send(JObject m)
         {
             try { lock (this) { W.Write(m.ToString(Formatting.None) + "\n"); W.Flush(); } } catch { }
@@ -57,6 +57,7 @@ namespace GameServerStandIn
         TcpListener listener;
         readonly List<Conn> conns = new List<Conn>();
         readonly Dictionary<int, Room> rooms = new Dictionary<int, Room>();
+        public IEnumerable<Room> Rooms => rooms.Values;
         int nextRoom = 1;
         volatile bool running;
         public int Port { get; private set; }
@@ -197,11 +198,10 @@ namespace GameServerStandIn
             if (!c.IsLobby)
             {
                 // A second lobby sign-in of the same player pushes the older one out; it is told not
-                // to reconnect.
+                // to reconnect (MasterServerResponse "StopReconnect").
                 c.IsLobby = true;
                 foreach (var old in conns.Where(o => o != c && o.Player == p && o.IsLobby).ToList())
                 {
-                    old.Ext("DuplicateLogin", new P().I("user_id", p.Id));
                     old.Ext("StopReconnect", new P());
                     try { old.Tcp.Close(); } catch { }
                 }
@@ -211,7 +211,8 @@ namespace GameServerStandIn
                 case "KeepAlive": c.Ext("KeepAlive", new P().L("Time", Now)); break;
                 case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now)); break;
                 case "getHotTime":
-                    c.Ext("getHotTime", new P().B("isHotTime", false).I("HotTimeRewardTimes", 0).I("HotTimeTaxReduce", 0).I("HotTimeCurrent", 0).L("HotTimeTimeleft", 0));
+                    c.Ext("getHotTime", new P().B("isHotTime", st.HotTime).I("HotTimeRewardTimes", State.HotTimeTarget).I("HotTimeTaxReduce", State.HotTimeTax)
+                        .I("HotTimeCurrent", c.Player?.HotTimePlays ?? 0).L("HotTimeTimeleft", Math.Max(0L, (long)(st.HotTimeEnd - DateTime.UtcNow).TotalSeconds)));
                     break;
                 case "GetAllRoomParams":
                     {
@@ -265,8 +266,9 @@ namespace GameServerStandIn
                     {
                         long bet = P.Long(prm, "BaseBet");
                         int mission = P.Int(prm, "MissionType", -1), speed = P.Int(prm, "SearchSpeedType", -1);
-                        // Two tables of computer players are always open at the asked stake.
-                        while (rooms.Values.Count(r => r.BaseBet == bet && !r.Tournament && !r.Vip) < 2)
+                        // Two tables of computer players are always open at the asked stake and filters.
+                        while (rooms.Values.Count(r => r.BaseBet == bet && !r.Tournament && !r.Vip
+                            && (mission < 0 || r.Mission == (mission == 1)) && (speed < 0 || r.Fast == (speed == 1))) < 2)
                         {
                             var r = NewRoom(bet, mission == 1, speed == 1, false, false, 0, null);
                             r.FillWithBots(2, st);
@@ -274,9 +276,10 @@ namespace GameServerStandIn
                         var list = rooms.Values.Where(r => r.BaseBet == bet && !r.Tournament && !r.Vip
                             && (mission < 0 || r.Mission == (mission == 1)) && (speed < 0 || r.Fast == (speed == 1))).Select(TableInfo).ToList();
                         c.Ext("FindRoom", new P().A("RoomList", list));
+                        c.FindBet = bet;
                         break;
                     }
-                case "ExitFindRoom": break;
+                case "ExitFindRoom": c.FindBet = -1; break;
                 case "CheckIsInGameRoom":
                     {
                         var room = rooms.Values.FirstOrDefault(r => r.Seats.Any(s => s?.Player == p));
@@ -295,6 +298,13 @@ namespace GameServerStandIn
                     {
                         var f = st.ByNick(P.Str(prm, "nick") ?? "");
                         c.Ext("SearchUser", new P().I("user_id", f?.Id ?? -1).S("nick", f?.Nick).B("IsOnline", f != null && (f.Online || f.Bot)).B("IsPlayingGame", f != null && InRoom(f)));
+                        // No screen of the client asks anyone to be friends; a computer player found by a
+                        // search asks the searcher instead, so friend requests and friends come about.
+                        if (f != null && f.Bot && !p.Friends.Contains(f.Id) && !p.FriendRequests.Contains(f.Id))
+                        {
+                            p.FriendRequests.Add(f.Id);
+                            c.Ext("GetFriendRequest", new P().I("user_id", f.Id).S("nick", f.Nick));
+                        }
                         break;
                     }
                 case "AddFriendRequest":
@@ -401,7 +411,7 @@ namespace GameServerStandIn
         P TableInfo(Room r)
         {
             var o = new P().S("GameServerAddress", Address).I("RoomKey", r.Id).L("BaseBet", r.BaseBet).B("HasMission", r.Mission)
-                .B("FastRoom", r.Fast).B("IsPlayingGame", r.Phase != Phase.Wait).B("IsVip", r.Vip);
+                .B("FastRoom", r.Fast).B("IsPlayingGame", r.Phase != Phase.Wait).B("IsRoomPlaying", r.Phase != Phase.Wait).B("IsVip", r.Vip);
             for (int i = 0; i < 4; i++)
             {
                 var q = r.Seats[i]?.Player; string n = (i + 1).ToString();
@@ -435,7 +445,7 @@ namespace GameServerStandIn
                 return;
             }
             if (c.Room != null && c.Room != room) Leave(c, c.Room);
-            c.Room = room;
+            c.Room = room; c.FindBet = -1;
             c.Send(new JObject(new JProperty("t", "roomJoin"), new JProperty("room", new JObject(new JProperty("id", room.Id), new JProperty("name", room.Id.ToString())))));
             bool again = room.SeatOf(c.Player) != null;
             room.Sit(c.Player, c, this);
@@ -447,7 +457,7 @@ namespace GameServerStandIn
             c.Room = null;
             room.Stand(c.Player, this);
             if (!room.HasHumans && room.Phase != Phase.Wait) room.Phase = Phase.Wait;
-            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) rooms.Remove(room.Id);
+            if (!room.HasHumans && room.Seats.All(s => s == null || s.Player.Bot) && room.Creator != null) { rooms.Remove(room.Id); RoomChanged(room, true); }
         }
 
         /// <summary>Commands sent inside a room; false when the lobby should take it.</summary>
@@ -458,7 +468,9 @@ namespace GameServerStandIn
             {
                 case "CurrentRoomInfo": room.Ready(c, this); c.Ext("CurrentRoomInfo", room.Info(false), room.Id); return true;
                 case "CurrentGameInfo": c.Ext("CurrentGameInfo", room.GameInfo(p), room.Id); return true;
-                case "GameReady": room.Submit(p, P.Ints(prm, "UserMakeDeck"), P.Ints(prm, "UserDeckCombo"), this); return true;
+                case "GameReady":
+                    c.Ext(room.Submit(p, P.Ints(prm, "UserMakeDeck"), P.Ints(prm, "UserDeckCombo"), this) ? "AcceptResultDone" : "LateResultWarn", new P(), room.Id);
+                    return true;
                 case "ResortDeck":
                     {
                         var s = room.SeatOf(p);
@@ -520,6 +532,14 @@ namespace GameServerStandIn
         }
 
         internal void Closed(Room r) => rooms.Remove(r.Id);
+
+        /// <summary>Live table list: who searches this stake in the lobby hears of a table's change.</summary>
+        internal void RoomChanged(Room r, bool deleted)
+        {
+            if (r.Tournament || r.Vip) return;
+            foreach (var c in conns.Where(c => c.IsLobby && c.FindBet == r.BaseBet))
+                c.Ext("RoomInfoChanged", new P().I("RoomKey", r.Id).B("IsRoomDeleted", deleted).Obj("RoomInfo", TableInfo(r)));
+        }
         internal Conn ConnOf(Player p, Room r) => conns.FirstOrDefault(c => c.Player == p && c.Room == r);
         internal IEnumerable<Conn> ConnsIn(Room r) => conns.Where(c => c.Room == r);
     }

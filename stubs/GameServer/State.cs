@@ -13,7 +13,10 @@ namespace GameServerStandIn
         public string PersonalMessage = "";
         public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak;
         public long Coins = 100000, Diamonds = 30, Exp, LeaguePoint, MostWin;
-        public bool Bot, Blocked, Online, ReferralClaimed, AdWatched;
+        public bool Bot, Blocked, Online, ReferralClaimed, LeveledUp;
+        public int AdViews, BankruptHelps, HotTimePlays;
+        public long WelcomeBack;
+        public HashSet<string> CouponsUsed = new HashSet<string>();
         public DateTime Registered = DateTime.UtcNow, LastLogin = DateTime.UtcNow, NextFreeSpin = DateTime.MinValue;
         public List<int> Friends = new List<int>(), FriendRequests = new List<int>(), BlockList = new List<int>();
         public List<int> Properties = new List<int>(), Decorations = new List<int>(), Achievements = new List<int>();
@@ -21,13 +24,29 @@ namespace GameServerStandIn
         public List<Gift> Gifts = new List<Gift>();
         public List<CardPack> CardPacks = new List<CardPack>();
         public HashSet<int> MissionsClaimed = new HashSet<int>();
-        public string ReferralCode => "CS" + Id;
+        public int ReferredBy;
+        // Facebook ids this player invited (daily invite mission) and sent a mystery box to.
+        public List<string> FbInvited = new List<string>(), FbGifted = new List<string>();
+        // The code the client shows as the player's own (CapsaUtilities.playerReferralCode): the
+        // registration month's letter pair around the digits of the id plus 123455.
+        public string ReferralCode
+        {
+            get
+            {
+                string n = (Id + 123455).ToString(), m = new[] { "AZ", "BX", "CP", "DT", "EW", "FP", "GK", "HU", "IT", "JE", "KS", "LF" }[Registered.Month - 1];
+                return m[0] + n.Substring(0, 3) + m[1] + n.Substring(3);
+            }
+        }
         public int TournamentGrade = -1;
+        public int AyamGrade, ActiveCardPack;
+        public long VipPoint, Payback, AyamBalance;
+        public bool OfferBought;
+        public HashSet<string> Orders = new HashSet<string>();
     }
 
     public class Message { public int Id, SenderId; public string Sender, Text; public bool Read; public DateTime Time = DateTime.UtcNow; }
     public class Gift { public int Id, SenderId, Type; public long Value; public string Sender; public DateTime Time = DateTime.UtcNow; }
-    public class CardPack { public int ProductKey; public bool Used; public DateTime Expires = DateTime.UtcNow.AddDays(7); }
+    public class CardPack { public int ProductKey; public DateTime Expires = DateTime.UtcNow.AddDays(30); }
 
     /// <summary>All the stand-in's data; every member is used under its lock.</summary>
     public class State
@@ -36,14 +55,23 @@ namespace GameServerStandIn
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
         public readonly Random Rng = new Random();
         int nextId = 10001, nextMsg = 1;
+        // What GetVersion answers: the newest client version and whether the servers are in maintenance.
+        public string Version = "0.0.0";
+        public bool Maintenance;
+        // The hot-time event runs for two hours from the stand-in's start: every HotTimeTarget hands
+        // played in it bring a hot-time box (a property) to the gift box.
+        public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2);
+        public const int HotTimeTarget = 5, HotTimeTax = 10, HotTimeProperty = 4;
+        public bool HotTime => DateTime.UtcNow < HotTimeEnd;
+        public readonly Dictionary<string, long> Coupons = new Dictionary<string, long> { ["CAPSA10K"] = 10000, ["SUSUN5K"] = 5000 };
 
         public State()
         {
             // A few people who are already here, to find, befriend and play beside.
-            foreach (var (nick, g) in new[] { ("Budi", 0), ("Sari", 1), ("Ming", 0), ("Dewi", 1) })
+            foreach (var (nick, g) in new[] { ("Budi", 0), ("Sari", 1), ("Ming", 0), ("Dewi", 1), ("Agus", 0), ("Lina", 1), ("Wei", 0), ("Putri", 1) })
             {
                 var p = NewPlayer("Guest");
-                p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Coins = 5000000;
+                p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Exp = WebApi.ExpFor(p.Level); p.Coins = 5000000;
             }
         }
 
@@ -70,12 +98,12 @@ namespace GameServerStandIn
             to.Inbox.Add(new Message { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Text = text });
         }
 
-        public void GiveGift(Player to, Player from, int type, long value)
+        public void GiveGift(Player to, Player from, int type, long value, string note = null)
         {
-            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Type = type, Value = value });
+            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from?.Id ?? 0, Sender = from?.Nick ?? note, Type = type, Value = value });
         }
 
-        /// <summary>League grade code 10..50 (the client's LeagueGrade) from the points; division 1..3 inside a grade.</summary>
+        /// <summary>League grade code 10, 20 .. 50 from the points (the client counts grades in tens); division 1..3 inside a grade.</summary>
         public static int Grade(Player p) => 10 * Math.Min(5, 1 + (int)(p.LeaguePoint / 1000));
         public static int Division(Player p) => 3 - (int)(p.LeaguePoint % 1000 / 334);
 

@@ -71,8 +71,8 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static bool isPlaying => true;
         public static bool HasProLicense() => true;
-        /// <summary>Opening a page is only logged (no browser here); the last address is kept.</summary>
-        public static void OpenURL(string url) { LastOpenedURL = url; Debug.Log("OpenURL " + url); }
+        /// <summary>No browser here: the address is printed (as the phone would show the page) and kept.</summary>
+        public static void OpenURL(string url) { LastOpenedURL = url; Console.WriteLine("[OpenURL] " + url); }
         public static string LastOpenedURL { get; private set; }
         public static void Quit() { EngineHost.QuitRequested = true; }
     }
@@ -143,7 +143,9 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
         public static bool Button(Rect position, string text, GUIStyle style) => false;
     }
-    public class GUIUtility { }
+    /// <summary>The clipboard, kept in memory: CapsaUtilities.clipboard reaches its internal
+    /// systemCopyBuffer by reflection, as it is in the engine.</summary>
+    public class GUIUtility { internal static string systemCopyBuffer { get; set; } = ""; }
 
     /// <summary>The device's Java classes: a phone without the game's own plugins. Every call is a
     /// no-op and reads give defaults; only the engine's own com.unity3d.player.UnityPlayer gives
