@@ -78,6 +78,15 @@ public class Job9Tests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // The notices after sign-in: a guest out of coins is offered the sign-up.
+    [Fact]
+    public void LobbyOffersABankruptGuestTheSignUp()
+    {
+        Lobby(p => p.Coins = 1000);
+        Assert.True(IsShown("FacebookSignUpPopup"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     [Fact]
     public void ProfileNicknameChecksLengthTakenNameAndChargesAfterTheFreeChange()
     {
@@ -141,6 +150,40 @@ public class Job9Tests : IDisposable
         Assert.True(EngineHost.RunUntil(() => !popup.IsShow, 5));
         Assert.Equal("Hello, I like capsa.", profile.PersonalMessage.text);
         Assert.Equal("Hello, I like capsa.", me.PersonalMessage);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // My properties: the tab lists them with their count; selling one pays its coins and lowers
+    // the count, and the last one sold leaves the grid.
+    [Fact]
+    public void ProfilePropertiesViewAndSell()
+    {
+        Lobby(p => p.Properties.AddRange(new[] { 2, 2, 3 }));
+        SceneManager.LoadScene("ProfileScene");
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ProfileScene>() != null, 5));
+        var profile = Object.FindObjectOfType<ProfileScene>();
+        // The first grid ("Default") sits in the property panel of the property tab, as the scene
+        // holds them (the item's tooltip goes four levels up).
+        profile.FirstPropertyGrid.name = "Default";
+        profile.FirstPropertyGrid.transform.SetParent(profile.PropertyPanel);
+        profile.PropertyPanel.SetParent(profile.PropertyContent.transform);
+        EngineHost.Step();
+        profile.PropertyTab_Click();
+        Assert.True(EngineHost.RunUntil(() => profile.FirstPropertyGrid.GetComponentsInChildren<ProfilePropertyItem>().Length == 2, 5));
+        var items = profile.FirstPropertyGrid.GetComponentsInChildren<ProfilePropertyItem>();
+        Assert.Equal(new[] { (2, 2), (3, 1) }, items.Select(i => (i.ID, i.Quantity)));
+        Assert.False(profile.notification.gameObject.activeSelf);
+
+        foreach (var item in items)
+        {
+            item.Property_Click();
+            item.OnSellButtonClick();
+            Assert.True(EngineHost.RunUntil(() => !IsShown("LoadingTransactionPopup"), 5));
+        }
+        Assert.Equal(new[] { 1, 0 }, items.Select(i => i.Quantity));
+        Assert.False(items[1].gameObject.activeSelf);
+        lock (host.State.Lock) Assert.Equal(new[] { 2 }, me.Properties);
+        Assert.Equal(string.Format("{0:n0}", me.Coins), profile.CurrentCoins.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
