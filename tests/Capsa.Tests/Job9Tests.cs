@@ -78,12 +78,21 @@ public class Job9Tests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // The notices after sign-in: a guest out of coins is offered the sign-up.
+    // A guest out of coins is offered the sign-up after sign-in, and the store on play now.
     [Fact]
-    public void LobbyOffersABankruptGuestTheSignUp()
+    public void LobbyOffersABankruptGuestTheSignUpAndTheStore()
     {
         Lobby(p => p.Coins = 1000);
         Assert.True(IsShown("FacebookSignUpPopup"));
+
+        // Play now with too few coins asks to visit the store instead.
+        ServerManager.Instance.GetUserData();
+        Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.PlayerData.InHandMoney == 1000, 5));
+        MainMenuScene.Instance.GoToPlayScene();
+        var question = Shown<QuestionPopup>("QuestionPopup");
+        Assert.Equal(StringDataManager.GetString("NOTIFICATION", "ROOM_NO_COIN"), question.NotificationText.text);
+        question.Yes_Click();
+        Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "StoreScene", 5));
         Assert.Empty(EngineHost.Exceptions);
     }
 
