@@ -64,7 +64,7 @@ public class Job9Tests : IDisposable
     }
 
     [Fact]
-    public void LobbyShowsCoinsLeagueBadgeAndUnreadMessages()
+    public void LobbyShowsCoinsLeagueBadgeUnreadMessagesAndHotTime()
     {
         var view = Lobby(p => { var budi = host.State.ByNick("Budi"); host.State.Send(p, budi, "Hi there"); });
         var scene = MainMenuScene.Instance;
@@ -75,6 +75,22 @@ public class Job9Tests : IDisposable
         Assert.True(view.messageCountBG.activeSelf);
         Assert.Equal("1", view.messageCountText.text);
         Assert.True(scene.guestSignupPanel.activeSelf);
+        // The hot time's button counts hours and minutes; its last minute still shows "1m".
+        void HotTime(int seconds)
+        {
+            lock (host.State.Lock) host.State.HotTimeEnd = DateTime.UtcNow.AddSeconds(seconds);
+            scene.GetHotTime();
+            string before = scene.hotTimeBtnText.text;
+            EngineHost.RunUntil(() => scene.hotTimeBtnText.text != before || !scene.hotTimeObject.activeSelf, 5);
+        }
+        HotTime(3725);
+        Assert.True(scene.hotTimeObject.activeSelf);
+        Assert.Equal("1h 2m", scene.hotTimeBtnText.text);
+        Assert.Equal("1h 2m left", scene.hotTimeToolText[1].text);
+        HotTime(30);
+        Assert.Equal("1m", scene.hotTimeBtnText.text);
+        HotTime(-10);
+        Assert.False(scene.hotTimeObject.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -225,25 +241,33 @@ public class Job9Tests : IDisposable
         inbox.DeleteButton_Click();
         Assert.True(EngineHost.RunUntil(() => !inbox.IsShow, 5));
         EngineHost.Step();
-        Assert.Single(list.Grid.GetComponentsInChildren<MessageItem>());
-        Assert.Single(me.Inbox);
+        var last = list.Grid.GetComponentsInChildren<MessageItem>().Single();
+        last.Checkbox.isOn = true;
+        last.Checkbox_Click();
+        Assert.True(list.DeleteButton.activeSelf);
+        list.DeleteButton_Click();
+        Assert.True(EngineHost.RunUntil(() => list.NoMessageNotification.gameObject.activeSelf, 5));
+        Assert.False(list.DeleteButton.activeSelf);
+        lock (host.State.Lock) Assert.Empty(me.Inbox);
 
         // Compose: a short text and an unknown nickname send nothing; two good ones both arrive.
         var budi = host.State.ByNick("Budi");
-        bool Send(string to, string text)
+        ComposeMessagePopup Send(string to, string text)
         {
             list.ComposeButton_Click();
             var c = Shown<ComposeMessagePopup>("ComposeMessagePopup");
             c.receiver = to; c.OnEditRecChange(to);
             c.content = text; c.RemoveReturnCharacter(text);
             c.OnSend();
-            return EngineHost.RunUntil(() => !c.IsShow, 5);
+            return c;
         }
-        Assert.False(Send("Budi", "Hi"));
+        Assert.True(Send("Budi", "Hi").IsShow);
         Assert.Equal(StringDataManager.GetString("NOTIFICATION", "MESSAGE_MINIMUM_CHAR"), Shown<NotificationPopup>("NotificationPopup").NotificationText.text);
-        Assert.True(Send("NoSuchPlayer", "Anyone there?"));
-        Assert.True(Send("Budi", "Good game!"));
-        Assert.True(Send("Budi", "Another round?"));
+        foreach (var (to, text) in new[] { ("NoSuchPlayer", "Anyone there?"), ("Budi", "Good game!"), ("Budi", "Another round?") })
+        {
+            var c = Send(to, text);
+            Assert.True(EngineHost.RunUntil(() => !c.IsShow, 5), to);
+        }
         lock (host.State.Lock) Assert.Equal(new[] { "Good game!", "Another round?" }, budi.Inbox.Select(m => m.Text));
         Assert.Empty(EngineHost.Exceptions);
     }
