@@ -89,6 +89,13 @@ public class Job12Tests : StandInTest
         Do("call FriendStatus.On_Click");   // the last row made: Alice
         Wait(() => Popup<PlayerProfilePopup>("PlayerProfilePopup").Nickname.text == "Alice", "no profile");
         Do("call PlayerProfilePopup.OnCloseClick");
+        // The list's own filter: any part of the nickname, in any case; no match says so.
+        window.SearchField.text = "LIC";
+        window.OnSearchChangeValue("LIC");
+        Assert.Equal(new[] { "Alice" }, window.FriendListGrid.GetComponentsInChildren<FriendStatus>().Where(f => f.gameObject.activeSelf).Select(f => f.nickname));
+        window.SearchField.text = "zz";
+        window.OnSearchChangeValue("zz");
+        Assert.True(window.EmptyFriendList.gameObject.activeSelf);
         Do("call FriendsScene.GoToMainMenuScene");
         Wait(() => EngineHost.ActiveScene == "MainMenuScene", "stayed in friends");
         Assert.Empty(EngineHost.Exceptions);
