@@ -25,7 +25,7 @@ public class GameSession : IDisposable
         ServerManager.RemoveGameObject();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         EngineHost.Reset();
         server.Stop();

@@ -3,25 +3,10 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-// Shared by the tests that run the game against the server stand-in, started in-process on free
-// ports (CAPSA_SERVER_URL points the game at it).
-public abstract class StandInTest : IDisposable
+// GameSession (GameServerTests.cs) with the loading scene's start, for the tests that begin there.
+public abstract class StandInTest : GameSession
 {
-    protected readonly GameServerHost host = new GameServerHost();
-    readonly string serverUrl = Environment.GetEnvironmentVariable("CAPSA_SERVER_URL");
-
-    protected StandInTest()
-    {
-        var ports = host.Start();
-        Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + ports.http + "/");
-    }
-
-    public virtual void Dispose()
-    {
-        EngineHost.Reset();
-        host.Stop();
-        Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", serverUrl);
-    }
+    protected GameServerHost host => server;
 
     protected static void StartLoadingScene(bool firstStart)
     {
