@@ -114,7 +114,7 @@ namespace UnityEngine
                     {
                         if (v == null || ((Array)v).Length == 0)
                         {
-                            int n = IsAsset(et) ? AssetCount : ArrayCount;
+                            int n = Count(c, et, f.Name);
                             Array a = Array.CreateInstance(et, n);
                             for (int i = 0; i < n; i++) a.SetValue(Make(c, et, f.Name + "_" + i, false), i);
                             f.SetValue(c, a);
@@ -125,7 +125,7 @@ namespace UnityEngine
                         if (v == null || ((IList)v).Count == 0)
                         {
                             var list = (IList)(v ?? Activator.CreateInstance(ft));
-                            int n = IsAsset(et) ? AssetCount : ArrayCount;
+                            int n = Count(c, et, f.Name);
                             for (int i = 0; i < n; i++) list.Add(Make(c, et, f.Name + "_" + i, false));
                             f.SetValue(c, list);
                         }
@@ -195,6 +195,15 @@ namespace UnityEngine
                     if (near != null) return near;
                 }
             return Child(owner.transform, name, t).GetComponentRaw(t);
+        }
+
+        /// <summary>How many elements a blank array or list gets: as many as a prefab file names
+        /// (children field_0, field_1, ...), else AssetCount or ArrayCount.</summary>
+        static int Count(Component owner, Type et, string field)
+        {
+            int n = 0;
+            while (Named(owner.transform, field + "_" + n) != null) n++;
+            return n > 0 ? n : IsAsset(et) ? AssetCount : ArrayCount;
         }
 
         /// <summary>The child named so, else the nearest deeper one (a prefab file may nest it in a row).</summary>

@@ -4,10 +4,13 @@
 // loaded once per path (as in Unity, the same asset each time) and never receives messages; only its
 // copies (Instantiate) live in the scene:
 // - from a file `Resources/<path>.prefab.json` when there is one, in this format (every key optional):
-//       { "name": "X", "active": true, "components": ["TypeName", ...], "children": [ <same shape>, ... ] }
+//       { "name": "X", "active": true, "components": ["TypeName", ...], "fields": { "Field": value, ... },
+//         "children": [ <same shape>, ... ] }
 //   "name" defaults to the file name (children: "Child<i>"); component types are found by name
-//   (the game's first, then the engine's); a child named after a component's field is what that
-//   field points to (R1 fills the rest); only the structure the code reads is written;
+//   (the game's first, then the engine's); "fields" sets data fields of the node's components that
+//   the scene would have set; a child named after a component's field is what that field points to,
+//   children field_0, field_1, ... are the elements of an array or list field (R1 fills the rest);
+//   only the structure the code reads is written;
 // - else a placeholder object named after the file carrying the game's component of that name when
 //   one exists (Popups/X, Prefabs/.../X), else a blank object.
 // Blanks (R1) fill every component of a prefab.
@@ -108,7 +111,12 @@ namespace UnityEngine
             int i = 0;
             foreach (JObject child in node["children"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
                 Build(child, g.transform, "Child" + i++);
-            foreach (Component c in added) Blanks.Fill(c);
+            foreach (Component c in added)
+            {
+                foreach (JProperty f in node["fields"]?.Children<JProperty>() ?? Enumerable.Empty<JProperty>())
+                    c.GetType().GetField(f.Name)?.SetValue(c, f.Value.ToObject(c.GetType().GetField(f.Name).FieldType));
+                Blanks.Fill(c);
+            }
             return g;
         }
     }
