@@ -175,9 +175,6 @@ namespace GameServerStandIn
                 .L("Exp", p.Exp).L("TotalDiamond", p.Diamonds).I("TotalFriends", p.Friends.Count).B("IsGuest", p.LoginType == "Guest")
                 .S("ServerTime", DateTime.UtcNow.ToString("o"));
             c.Send(new JObject(new JProperty("t", "login"), new JProperty("user", p.Nick), new JProperty("id", p.Id), new JProperty("params", Wire.Write(info.O))));
-            // Pending friend requests are pushed on sign-in, as they would be when they arrive.
-            foreach (var from in p.FriendRequests.Select(st.ById).Where(o => o != null))
-                c.Ext("GetFriendRequest", new P().I("user_id", from.Id).S("nick", from.Nick));
         }
 
         // ---------------- lobby ----------------

@@ -45,13 +45,24 @@ namespace GameServerStandIn
                 var p = NewPlayer("Guest");
                 p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Exp = WebApi.ExpFor(p.Level); p.Coins = 5000000;
             }
+            ready = true;
         }
+
+        bool ready;
 
         public Player NewPlayer(string loginType)
         {
             var p = new Player { Id = nextId++, Token = Guid.NewGuid().ToString("N"), LoginType = loginType };
             p.Nick = "Guest" + p.Id;
             Players[p.Id] = p;
+            if (ready)
+            {
+                // A newcomer finds a friend request, a message and a gift from the people already here.
+                var bots = Bots.ToList();
+                p.FriendRequests.Add(bots[0].Id);
+                Send(p, bots[1], "Welcome to the tables! Good luck.");
+                GiveGift(p, bots[2], 0, 1000);
+            }
             return p;
         }
 
