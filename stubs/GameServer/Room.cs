@@ -263,6 +263,8 @@ namespace GameServerStandIn
                 if (Tournament) s.TableCoins = after; else p.Coins = after;
                 p.Played++; p.Exp += money > 0 ? 20 : 10; if (money > 0) { p.Wins++; p.MostWin = Math.Max(p.MostWin, money); }
                 p.LeaguePoint += Math.Max(0, units[s]) * 10;
+                // The first achievement of the game's data (one game played) and its coins.
+                if (!p.Bot && !p.Achievements.Contains(0)) { p.Achievements.Add(0); p.Coins += 1000; }
                 bool up = false;
                 while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; }
                 total[i] = string.Join(":", p.Id, money, s.Salah ? 1 : 0, -1, after, 0, up ? 1 : 0, p.Level, Math.Max(0, units[s]) * 10);

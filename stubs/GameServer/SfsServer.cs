@@ -42,7 +42,7 @@ namespace GameServerStandIn
 
     public class Conn
     {
-        public TcpClient Tcp; public StreamWriter W; public Player Player; public string Zone = ""; public Room Room; public bool IsLobby, Finding;
+        public TcpClient Tcp; public StreamWriter W; public Player Player; public Room Room; public bool IsLobby, Finding;
         public void Send(JObject m)
         {
             try { lock (this) { W.Write(m.ToString(Formatting.None) + "\n"); W.Flush(); } } catch { }
@@ -137,7 +137,7 @@ namespace GameServerStandIn
             var prm = Wire.Read(m["params"] as JObject);
             switch (t)
             {
-                case "login": Login(c, (string)m["zone"], (string)m["user"], (string)m["pass"], prm); break;
+                case "login": Login(c, (string)m["user"], (string)m["pass"], prm); break;
                 case "logout":
                     if (c.Room != null) Leave(c, c.Room);
                     c.Send(new JObject(new JProperty("t", "logout")));
@@ -153,7 +153,7 @@ namespace GameServerStandIn
             }
         }
 
-        void Login(Conn c, string zone, string user, string pass, SFSObject prm)
+        void Login(Conn c, string user, string pass, SFSObject prm)
         {
             // The player is found by the web token (in the params, the password or the user name),
             // else by the player id as user name.
@@ -170,7 +170,7 @@ namespace GameServerStandIn
                 c.Send(new JObject(new JProperty("t", "loginError"), new JProperty("code", 207), new JProperty("message", "This account is blocked.")));
                 return;
             }
-            c.Player = p; c.Zone = zone ?? ""; p.Online = true;
+            c.Player = p; p.Online = true;
             var info = new P().I("user_id", p.Id).S("nick", p.Nick).L("Coins", p.Coins).I("Gender", p.Gender).I("Lvl", p.Level)
                 .L("Exp", p.Exp).L("TotalDiamond", p.Diamonds).I("TotalFriends", p.Friends.Count).B("IsGuest", p.LoginType == "Guest")
                 .S("ServerTime", DateTime.UtcNow.ToString("o"));

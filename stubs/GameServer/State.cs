@@ -22,7 +22,6 @@ namespace GameServerStandIn
         public List<CardPack> CardPacks = new List<CardPack>();
         public HashSet<int> MissionsClaimed = new HashSet<int>();
         public string ReferralCode => "CS" + Id;
-        public int TournamentGrade = -1;
     }
 
     public class Message { public int Id, SenderId; public string Sender, Text; public bool Read; public DateTime Time = DateTime.UtcNow; }
@@ -57,11 +56,12 @@ namespace GameServerStandIn
             Players[p.Id] = p;
             if (ready)
             {
-                // A newcomer finds a friend request, a message and a gift from the people already here.
+                // A newcomer finds a friend request, a message and a gift from the people already here, and a card pack.
                 var bots = Bots.ToList();
                 p.FriendRequests.Add(bots[0].Id);
                 Send(p, bots[1], "Welcome to the tables! Good luck.");
                 GiveGift(p, bots[2], 0, 1000);
+                p.CardPacks.Add(new CardPack { ProductKey = 301 });
             }
             return p;
         }

@@ -62,7 +62,7 @@ namespace GameServerStandIn
                     p.Diamonds -= i * 10L; p.Coins += CoinPack(i);
                     return Ok(p);
                 },
-                ["GetAdVideoReward"] = (r, p) => { p.Coins += 500; return new JObject(new JProperty("reward", 500L)); },
+                ["GetAdVideoReward"] = (r, p) => { p.Coins += 500; p.AdWatched = true; return new JObject(new JProperty("reward", 500L)); },
                 ["GetSpinInfo"] = (r, p) => Shape("GetSpinInfoData", new JObject(new JProperty("PlayerID", p.Id),
                     new JProperty("FreeStatus", FreeSpin(p) ? 1 : 0), new JProperty("DiaUsage", 5), new JProperty("DailyStreak", p.SpinStreak),
                     new JProperty("NextSpinSeconds", Math.Max(0L, (long)(p.NextFreeSpin - DateTime.UtcNow).TotalSeconds)))),
