@@ -159,7 +159,7 @@ namespace GameServerStandIn
             // else by the player id as user name.
             string token = P.Str(prm, "Token") ?? P.Str(prm, "token");
             var p = st.ByToken(token) ?? st.ByToken(pass) ?? st.ByToken(user)
-                ?? (int.TryParse(user, out var id) ? st.ById(id) : null);
+                ?? (string.IsNullOrEmpty(pass) && int.TryParse(user, out var id) ? st.ById(id) : null);
             if (p == null || p.Bot)
             {
                 c.Send(new JObject(new JProperty("t", "loginError"), new JProperty("code", 2), new JProperty("message", "Unknown player")));
@@ -185,7 +185,7 @@ namespace GameServerStandIn
         void LobbyCommand(Conn c, string cmd, SFSObject prm)
         {
             var p = c.Player;
-            if (!c.IsLobby)
+            if (!c.IsLobby && cmd != "KeepAlive" && cmd != "GetTimeStamp")
             {
                 // A second lobby sign-in of the same player pushes the older one out; it is told not
                 // to reconnect (MasterServerResponse "StopReconnect").
