@@ -185,7 +185,7 @@ namespace GameServerStandIn
         void LobbyCommand(Conn c, string cmd, SFSObject prm)
         {
             var p = c.Player;
-            if (!c.IsLobby && cmd != "KeepAlive" && cmd != "GetTimeStamp")
+            if (!c.IsLobby && cmd != "KeepAlive")
             {
                 // A second lobby sign-in of the same player pushes the older one out; it is told not
                 // to reconnect (MasterServerResponse "StopReconnect").
@@ -199,7 +199,6 @@ namespace GameServerStandIn
             switch (cmd)
             {
                 case "KeepAlive": c.Ext("KeepAlive", new P().L("Time", Now)); break;
-                case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now)); break;
                 case "getHotTime":
                     c.Ext("getHotTime", new P().B("isHotTime", false).I("HotTimeRewardTimes", 0).I("HotTimeTaxReduce", 0).I("HotTimeCurrent", 0).L("HotTimeTimeleft", 0));
                     break;
@@ -288,21 +287,6 @@ namespace GameServerStandIn
                         c.Ext("SearchUser", new P().I("user_id", f?.Id ?? -1).S("nick", f?.Nick).B("IsOnline", f != null && (f.Online || f.Bot)).B("IsPlayingGame", f != null && InRoom(f)));
                         break;
                     }
-                case "AddFriendRequest":
-                    {
-                        var f = st.ById(P.Int(prm, "user_id", P.Int(prm, "TargetID")));
-                        if (f != null && f != p && !p.Friends.Contains(f.Id) && !f.BlockList.Contains(p.Id))
-                        {
-                            if (f.Bot) { MakeFriends(p, f); c.Ext("ApprovedFriendRequest", FriendInfo(f)); }
-                            else if (!f.FriendRequests.Contains(p.Id))
-                            {
-                                f.FriendRequests.Add(p.Id);
-                                if (f.Online) Lobby(f)?.Ext("GetFriendRequest", new P().I("user_id", p.Id).S("nick", p.Nick));
-                            }
-                        }
-                        c.Ext("AddFriendRequest", new P().I("user_id", f?.Id ?? -1).B("IsSuccess", f != null));
-                        break;
-                    }
                 case "ResultFriendRequest":
                 case "AcceptAllFriendRequest":
                     {
@@ -316,13 +300,6 @@ namespace GameServerStandIn
                             if (f.Online) Lobby(f)?.Ext("ApprovedFriendRequest", FriendInfo(p));
                         }
                         c.Ext(cmd, new P().B("IsApproved", approved).I("TotalFriends", p.Friends.Count));
-                        break;
-                    }
-                case "DeleteFriend":
-                    {
-                        var f = st.ById(P.Int(prm, "user_id", P.Int(prm, "TargetID")));
-                        if (f != null) { p.Friends.Remove(f.Id); f.Friends.Remove(p.Id); }
-                        c.Ext("DeleteFriend", new P().I("user_id", f?.Id ?? -1).I("TotalFriends", p.Friends.Count));
                         break;
                     }
                 case "InviteGetUsers":
@@ -347,7 +324,8 @@ namespace GameServerStandIn
                         break;
                     }
                 case "ClientCSServiceStatus":
-                    c.Ext(cmd, new P().I("cs_service_stage", 1).S("cs_service_message", "Customer service is open.").L("last_case_number", p.Id).B("has_record", cs.ContainsKey(p.Id)));
+                    c.Ext(cmd, new P().S("cs_service_stage", "on").S("cs_service_message", "Customer service is open. How can we help?")
+                        .S("empty_history_message", "No messages yet.").S("created_at", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss")));
                     break;
                 case "ClientCSHistory":
                     c.Ext(cmd, new P().A("msgs", Cs(p)));
@@ -485,7 +463,6 @@ namespace GameServerStandIn
                         return true;
                     }
                 case "KeepAlive": c.Ext("TestTick", new P().L("Time", Now), room.Id); return true;
-                case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now), room.Id); return true;
             }
             return false;
         }
