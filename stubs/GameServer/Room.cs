@@ -58,7 +58,7 @@ namespace GameServerStandIn
             {
                 int i = Array.IndexOf(Seats, null);
                 seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
-                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
+                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; p.Tournaments++; }
                 if (srv != null) { Broadcast("UserEnterRoom", EnterInfo(seat, i), p); srv.Changed(this); }
             }
             if (c != null && BotsToAdd > 0)
@@ -310,7 +310,7 @@ namespace GameServerStandIn
                 var best = Seats.Where(s => s != null).OrderByDescending(s => s.TableCoins).First();
                 foreach (var s in Seats.Where(s => s?.Conn != null).ToList())
                 {
-                    if (s == best) { s.Player.Coins += s.TableCoins; s.Player.LeaguePoint += 100; s.Conn.Ext("TournamentWin", new P().L("TournamentTotalWin", s.TableCoins).L("TournamentRankPoint", 100), Id); }
+                    if (s == best) { s.Player.Coins += s.TableCoins; s.Player.TournamentWins++; s.Player.LeaguePoint += 100; s.Conn.Ext("TournamentWin", new P().L("TournamentTotalWin", s.TableCoins).L("TournamentRankPoint", 100), Id); }
                     else s.Conn.Ext("TournamentFailLeave", new P(), Id);
                 }
                 for (int i = 0; i < 4; i++) Seats[i] = null;

@@ -11,7 +11,7 @@ namespace GameServerStandIn
         public int Id;
         public string Token, Nick, LoginType = "Guest", LoginId = "", Password = "", Email = "", FacebookId = "";
         public string PersonalMessage = "";
-        public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak;
+        public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak, Tournaments, TournamentWins;
         public long Coins = 100000, Diamonds = 30, Exp, LeaguePoint, MostWin;
         public bool Bot, Blocked, Online, ReferralClaimed, AdWatched;
         public DateTime Registered = DateTime.UtcNow, LastLogin = DateTime.UtcNow, NextFreeSpin = DateTime.MinValue;

@@ -280,7 +280,7 @@ namespace GameServerStandIn
                 new JProperty("League", League(o)), new JProperty("Nickname", o.Nick), new JProperty("PersonalMessage", o.PersonalMessage),
                 new JProperty("InHandMoney", o.Coins), new JProperty("PlayerEXP", o.Exp), new JProperty("PlayerLevel", o.Level),
                 new JProperty("MaxExp", max), new JProperty("MinExp", min), new JProperty("WinCount", o.Wins), new JProperty("TotalMatchPlayed", o.Played),
-                new JProperty("MostWinCoin", o.MostWin), new JProperty("LoginID", o.LoginId), new JProperty("LoginType", o.LoginType),
+                new JProperty("MostWinCoin", o.MostWin), new JProperty("TotalTournamentPlay", o.Tournaments), new JProperty("TournamentWinCount", o.TournamentWins), new JProperty("LoginID", o.LoginId), new JProperty("LoginType", o.LoginType),
                 new JProperty("RegistrationTime", Time(o.Registered)), new JProperty("LastLogin", Time(o.LastLogin)), new JProperty("PlayerID", o.Id),
                 new JProperty("Gender", o.Gender), new JProperty("IsFriend", me.Friends.Contains(o.Id) ? 1 : 0), new JProperty("TotalFriend", o.Friends.Count),
                 new JProperty("FreeNickname", o.FreeNickname), new JProperty("DailyLoginGiftDay", o.DailyLoginDay), new JProperty("vipGrade", o.VipGrade),
