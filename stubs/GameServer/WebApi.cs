@@ -108,10 +108,14 @@ namespace GameServerStandIn
                 ["GetCSInfo"] = (r, p) => Shape("GetCSInfoData", new JObject(new JProperty("csInfo", new JObject(
                     new JProperty("Website", "http://127.0.0.1/"), new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
-                ["GetRankListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
-                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"))),
-                ["GetRewardsListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
-                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800))),
+                ["GetRankListCoroutine"] = (r, p) => Shape("RankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
+                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"),
+                    new JProperty("items", new JArray(st.Players.Values.OrderByDescending(o => o.LeaguePoint).Take(20).Select(o => new JObject(
+                        new JProperty("playerID", o.Id), new JProperty("nickName", o.Nick), new JProperty("rankPoint", (int)o.LeaguePoint))))))),
+                ["GetRewardsListCoroutine"] = (r, p) => Shape("RankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
+                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800),
+                    new JProperty("items", new JArray(new[] { ("1st", 100000), ("2nd - 3rd", 50000), ("4th - 10th", 10000) }.Select(t => new JObject(
+                        new JProperty("tierName", t.Item1), new JProperty("tierRewardType", "Coin"), new JProperty("tierRewardAmount", t.Item2))))))),
                 ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", "On"),
                     new JProperty("tournamentTitle", "Tournament"), new JProperty("start", Time(DateTime.UtcNow.Date)), new JProperty("end", Time(DateTime.UtcNow.Date.AddDays(1))),
                     new JProperty("timeleft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
