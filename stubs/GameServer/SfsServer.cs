@@ -192,7 +192,7 @@ namespace GameServerStandIn
         void LobbyCommand(Conn c, string cmd, SFSObject prm)
         {
             var p = c.Player;
-            if (!c.IsLobby && cmd != "KeepAlive")
+            if (!c.IsLobby)
             {
                 // A second lobby sign-in of the same player pushes the older one out; it is told not
                 // to reconnect (MasterServerResponse "StopReconnect").

@@ -72,9 +72,8 @@ namespace GameServerStandIn
             Players[p.Id] = p;
             if (ready)
             {
-                // A newcomer finds a friend request, a message and a gift from the people already here, and a card pack.
+                // A newcomer finds a message and a gift from the people already here, and a card pack.
                 var bots = Bots.ToList();
-                p.FriendRequests.Add(bots[0].Id);
                 Send(p, bots[1], "Welcome to the tables! Good luck.");
                 GiveGift(p, bots[2], 0, 1000);
                 p.CardPacks.Add(new CardPack { ProductKey = 301 });
