@@ -263,12 +263,19 @@ namespace GameServerStandIn
                 long after = Math.Max(0, before + money);
                 money = after - before;
                 if (Tournament) s.TableCoins = after; else p.Coins = after;
+                if (!Tournament && money < 0) p.AyamBalance = Math.Min(1000000, p.AyamBalance - money / 10); // the Ayam bank saves a tenth of a loss
                 p.Played++; p.Exp += money > 0 ? 20 : 10; if (money > 0) { p.Wins++; p.MostWin = Math.Max(p.MostWin, money); }
                 p.LeaguePoint += Math.Max(0, units[s]) * 10;
                 // The first achievement of the game's data (one game played) and its coins.
                 if (!p.Bot && !p.Achievements.Contains(0)) { p.Achievements.Add(0); p.Coins += 1000; }
                 bool up = false;
-                while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; }
+                while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; p.LeveledUp = true; srv.State.GiveGift(p, null, 0, 1000L * p.Level, "Level " + p.Level + " reward"); }
+                if (srv.State.HotTime && !Tournament && ++p.HotTimePlays >= State.HotTimeTarget)
+                {
+                    p.HotTimePlays = 0;
+                    srv.State.GiveGift(p, null, 4, State.HotTimeProperty, "Hot time box");
+                }
+                s.Conn?.Ext("GameHotTime", new P().I("HotTimeCurrent", p.HotTimePlays).I("HotTimeTarget", State.HotTimeTarget), Id);
                 total[i] = string.Join(":", p.Id, money, s.Salah ? 1 : 0, -1, after, 0, up ? 1 : 0, p.Level, Math.Max(0, units[s]) * 10);
             }
             lastTotal = total;

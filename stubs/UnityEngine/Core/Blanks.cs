@@ -3,7 +3,8 @@
 //
 // R1 Fields. When the stand-in builds a scene's root component, loads a prefab, or makes a blank
 //    component, every serialized field (public or [SerializeField], not [NonSerialized]) that is
-//    null gets a blank (a child already named after the field, from a prefab file, is used first):
+//    null gets a blank (a child already named after the field, from a prefab file, is used first; the
+//    nearest such descendant when no direct child has the name):
 //    - GameObject: a child object named after the field; Transform/RectTransform: that child's transform;
 //    - a component type of the game: the one on the same object or its nearest parent carrying that
 //      type (a child that points back at its scene), else a child named after the field carrying it;
@@ -15,7 +16,9 @@
 //    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
 //    (a Toggle's group, a target graphic): those are wiring the scene would make.
 //    A field whose name contains "prefab" (any case) holds a prefab: its blank is not a child but a
-//    prefab asset (no messages, not on screen) that Instantiate copies into the scene.
+//    prefab asset (no messages, not on screen) that Instantiate copies into the scene; the search
+//    for a game component "on the nearest parent" goes on from a blank prefab to the object holding
+//    it (an item template pointing back at its list, as a template kept in the scene does).
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null.
 //    Data fields are left as Unity's loading of a scene leaves them: a null string is "", a null
 //    array ArrayCount (14) default elements, a null List an empty one, a null [Serializable] class
@@ -167,14 +170,14 @@ namespace UnityEngine
             if (IsAsset(t)) return Asset(t, name);
             if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
             {
-                var p = new GameObject(name) { placeholder = true, assetFlag = true, blankDepth = owner.go.blankDepth + 1 };
+                var p = new GameObject(name) { placeholder = true, assetFlag = true, blankDepth = owner.go.blankDepth + 1, heldBy = owner.go };
                 if (t == typeof(GameObject)) return p;
                 if (t == typeof(Transform) || t == typeof(RectTransform)) return p.transform;
                 Component pc = p.AddInternal(t);
                 Fill(pc);
                 return pc;
             }
-            Transform named = owner.transform.children.FirstOrDefault(ch => !ch.destroyed && ch.go.objName == name);
+            Transform named = Named(owner.transform, name);
             if (named != null)
             {
                 if (t == typeof(GameObject)) return named.go;
@@ -186,12 +189,25 @@ namespace UnityEngine
             if (t == typeof(GameObject)) return Child(owner.transform, name, null);
             if (t == typeof(Transform) || t == typeof(RectTransform)) return Child(owner.transform, name, null).transform;
             if (single && !IsEngine(t))
-                for (Transform p = owner.transform; p != null; p = p.parentT)
+                for (Transform p = owner.transform; p != null; p = p.parentT ?? p.go.heldBy?.transform)
                 {
                     Component near = p.go.GetComponentRaw(t);
                     if (near != null) return near;
                 }
             return Child(owner.transform, name, t).GetComponentRaw(t);
+        }
+
+        /// <summary>The child named so, else the nearest deeper one (a prefab file may nest it in a row).</summary>
+        static Transform Named(Transform root, string name)
+        {
+            var level = root.children.Where(ch => !ch.destroyed).ToList();
+            while (level.Count > 0)
+            {
+                Transform hit = level.FirstOrDefault(ch => ch.go.objName == name);
+                if (hit != null) return hit;
+                level = level.SelectMany(ch => ch.children).Where(ch => !ch.destroyed).ToList();
+            }
+            return null;
         }
 
         /// <summary>R2: GetComponent of a type a placeholder lacks.</summary>
