@@ -47,7 +47,7 @@ namespace GameServerStandIn
 
         public void FillWithBots(int upTo, State st)
         {
-            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).Take(Math.Max(0, upTo - Seats.Count(s => s != null))).ToList())
+            foreach (var b in st.Bots.Where(b => SeatOf(b) == null).OrderBy(_ => rng.Next()).Take(Math.Max(0, upTo - Seats.Count(s => s != null))).ToList())
                 Sit(b, null, null);
         }
 
@@ -65,7 +65,7 @@ namespace GameServerStandIn
             {
                 // The stand-in seats computer players beside the first person, so a game can start
                 // (that person sees them in RoomInfo).
-                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
+                foreach (var b in srv.State.Bots.Where(b => SeatOf(b) == null).OrderBy(_ => rng.Next()).Take(Math.Min(BotsToAdd, Free)).ToList()) Sit(b, null, srv);
                 BotsToAdd = 0;
             }
             seat.Conn = c;
