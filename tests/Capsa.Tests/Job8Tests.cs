@@ -292,6 +292,28 @@ public class Job8Tests : StandInTest
         WaitFor("MainMenuScene");
     }
 
+    // TutorialPopup: the arrows turn the pages one at a time, each with its title; the last page
+    // stops the right arrow.
+    [Fact]
+    public void TutorialPopupTurnsPages()
+    {
+        StartInMainMenu();
+        Do("call PopupManager.ShowPopup TutorialPopup");
+        var p = Find<TutorialPopup>();
+        Assert.Equal("Front hand: 3 cards, the weakest.", p.Pages[3].TutorialLabel.text);
+        string[] titles = { "How to play", "Hand rankings", "Scoring", "Special hands", "Special hands" };
+        for (int i = 1; i <= 5; i++)
+        {
+            Do("call TutorialPopup.RightButton_Click");
+            EngineHost.RunFor(0.6f);
+            Assert.Equal(titles[i - 1], p.Title.text);
+        }
+        Assert.Equal(4, p.CurrentPage.PageNumber);
+        Do("call TutorialPopup.LeftButton_Click");
+        EngineHost.RunFor(0.6f);
+        Assert.Equal("Scoring", p.Title.text);
+    }
+
     // Settings: sound, vibration and the two blocks are kept and shown again; cancel rolls them
     // back; a new language is saved and the game reloads in it; the tutorial opens from here.
     [Fact]
