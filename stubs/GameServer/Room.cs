@@ -58,7 +58,7 @@ namespace GameServerStandIn
             {
                 int i = Array.IndexOf(Seats, null);
                 seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
-                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
+                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; p.Tournaments++; }
                 if (srv != null) { Broadcast("UserEnterRoom", EnterInfo(seat, i), p); srv.RoomChanged(this, false); }
             }
             if (c != null && BotsToAdd > 0)
@@ -266,6 +266,8 @@ namespace GameServerStandIn
                 if (!Tournament && money < 0) p.AyamBalance = Math.Min(1000000, p.AyamBalance - money / 10); // the Ayam bank saves a tenth of a loss
                 p.Played++; p.Exp += money > 0 ? 20 : 10; if (money > 0) { p.Wins++; p.MostWin = Math.Max(p.MostWin, money); }
                 p.LeaguePoint += Math.Max(0, units[s]) * 10;
+                // The first achievement of the game's data (one game played) and its coins.
+                if (!p.Bot && !p.Achievements.Contains(0)) { p.Achievements.Add(0); p.Coins += 1000; }
                 bool up = false;
                 while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; p.LeveledUp = true; srv.State.GiveGift(p, null, 0, 1000L * p.Level, "Level " + p.Level + " reward"); }
                 if (srv.State.HotTime && !Tournament && ++p.HotTimePlays >= State.HotTimeTarget)
@@ -317,7 +319,7 @@ namespace GameServerStandIn
                 var best = Seats.Where(s => s != null).OrderByDescending(s => s.TableCoins).First();
                 foreach (var s in Seats.Where(s => s?.Conn != null).ToList())
                 {
-                    if (s == best) { s.Player.Coins += s.TableCoins; s.Player.LeaguePoint += 100; s.Conn.Ext("TournamentWin", new P().L("TournamentTotalWin", s.TableCoins).L("TournamentRankPoint", 100), Id); }
+                    if (s == best) { s.Player.Coins += s.TableCoins; s.Player.TournamentWins++; s.Player.LeaguePoint += 100; s.Conn.Ext("TournamentWin", new P().L("TournamentTotalWin", s.TableCoins).L("TournamentRankPoint", 100), Id); }
                     else s.Conn.Ext("TournamentFailLeave", new P(), Id);
                 }
                 for (int i = 0; i < 4; i++) Seats[i] = null;
