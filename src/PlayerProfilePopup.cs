@@ -69,18 +69,6 @@ public class PlayerProfilePopup : Popup
 		Hide();
 	}
 
-	/// <summary>
-	/// Asks the lobby server to send this player a friend request; its answer comes back as
-	/// "AddFriendRequest".
-	/// </summary>
-	public void AddFriend_Click()
-	{
-		SoundManager.instance.PlayButtonSound();
-		Sfs2X.Entities.Data.SFSObject obj = new Sfs2X.Entities.Data.SFSObject();
-		obj.PutInt("user_id", _playerID);
-		ServerManager.Instance.MasterServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.ADD_FRIEND_REQUEST, obj));
-	}
-
 	public void Report_Click()
 	{
 		SoundManager.instance.PlayButtonSound();

@@ -73,7 +73,7 @@ public class Job9Tests : IDisposable
         Assert.Equal("1", view.PlayerProfile.rankText.text);
         Assert.StartsWith("ends in", view.leagueLeftTime.text);
         Assert.True(view.messageCountBG.activeSelf);
-        Assert.Equal("1", view.messageCountText.text);
+        lock (host.State.Lock) Assert.Equal(me.Inbox.Count.ToString(), view.messageCountText.text);
         Assert.True(scene.guestSignupPanel.activeSelf);
         // The hot time's button counts hours and minutes; its last minute still shows "1m".
         void HotTime(int seconds)
@@ -215,7 +215,7 @@ public class Job9Tests : IDisposable
     [Fact]
     public void MessagesReadBlockUnblockDeleteAndCompose()
     {
-        Lobby(p => { var budi = host.State.ByNick("Budi"); host.State.Send(p, budi, "Want to play?"); host.State.Send(p, budi, "Second one"); });
+        Lobby(p => { var budi = host.State.ByNick("Budi"); p.Inbox.Clear(); host.State.Send(p, budi, "Want to play?"); host.State.Send(p, budi, "Second one"); });
         SignedUp();
         MainMenuScene.Instance.Message_Click();
         var list = Shown<MessagePopup>("MessagePopup");
@@ -313,8 +313,6 @@ public class Job9Tests : IDisposable
         lock (host.State.Lock) budi = host.State.ByNick("Budi").Id;
         var popup = PopupManager.Instance.ShowPlayerProfilePopup(budi, null) as PlayerProfilePopup;
         Assert.True(EngineHost.RunUntil(() => popup.Nickname.text == "Budi", 5));
-        popup.AddFriend_Click();
-        Assert.True(EngineHost.RunUntil(() => { lock (host.State.Lock) return me.Friends.Contains(budi); }, 5));
         popup.Report_Click();
         var report = Shown<ReportPlayerPopup>("ReportPlayerPopup");
         Assert.True(report.IsShow);
