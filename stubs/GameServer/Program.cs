@@ -1,7 +1,8 @@
 // Stand-in for the game's servers (web API, lobby and game SmartFox servers) on 127.0.0.1.
 // Usage: GameServer [--http PORT] [--sfs PORT]   (0 or absent = a free port)
 // Environment: CAPSA_SERVER_VERSION (the newest client version GetVersion names, default 0.0.0),
-// CAPSA_MAINTENANCE=1 (GetVersion answers that the servers are under maintenance).
+// CAPSA_MAINTENANCE=1 (GetVersion answers that the servers are under maintenance), CAPSA_NEWS=1
+// (GetVersion asks the lobby to open the news page by itself).
 // Prints one line "READY http=<port> sfs=<port>" once listening; runs until stdin closes or it is
 // killed. A line "announce TEXT" on stdin sends TEXT to the lobby as a server announcement.
 using System;
@@ -20,6 +21,7 @@ public static class Program
         var host = new GameServerHost();
         host.State.Version = Environment.GetEnvironmentVariable("CAPSA_SERVER_VERSION") ?? host.State.Version;
         host.State.Maintenance = Environment.GetEnvironmentVariable("CAPSA_MAINTENANCE") == "1";
+        host.State.News = Environment.GetEnvironmentVariable("CAPSA_NEWS") == "1";
         var ports = host.Start(http, sfs);
         Console.WriteLine($"READY http={ports.http} sfs={ports.sfs}");
         Console.Out.Flush();

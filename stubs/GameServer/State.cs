@@ -55,9 +55,10 @@ namespace GameServerStandIn
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
         public readonly Random Rng = new Random();
         int nextId = 10001, nextMsg = 1;
-        // What GetVersion answers: the newest client version and whether the servers are in maintenance.
+        // What GetVersion answers: the newest client version, whether the servers are in maintenance
+        // and whether the lobby opens the news page by itself.
         public string Version = "0.0.0";
-        public bool Maintenance;
+        public bool Maintenance, News;
         // The hot-time event runs for two hours from the stand-in's start: every HotTimeTarget hands
         // played in it bring a hot-time box (a property) to the gift box.
         public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2);

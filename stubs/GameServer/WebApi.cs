@@ -220,7 +220,7 @@ namespace GameServerStandIn
                 new JProperty("Version", st.Version), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
                 new JProperty("MaintenanceStatus", st.Maintenance ? 1 : 0), new JProperty("MaintenanceMessage", st.Maintenance
                     ? Msg("The servers are under maintenance.", "Server sedang dalam pemeliharaan.", "服务器维护中。") : Msg("", "", "")),
-                new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
+                new JProperty("ShowNews", 0), new JProperty("ForceShowNews", st.News ? 1 : 0), new JProperty("CrashLog", 0),
                 new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", 200000), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
                     new JProperty("webApi", Info("http", host.HttpPort, "/")),

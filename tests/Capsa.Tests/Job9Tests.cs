@@ -94,6 +94,26 @@ public class Job9Tests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // When the servers say so, the lobby opens the news page by itself, until the page's "not today".
+    [Fact]
+    public void LobbyOpensTheNewsUntilNotToday()
+    {
+        host.State.News = true;
+        Lobby();
+        Assert.True(IsShown("WebViewPopup"));
+        var page = Object.FindObjectOfType<UniWebView>();
+        Assert.Contains("news/gonews.php", page.currentUrl);
+        page.ReceiveMessageFromPage("uniwebview://todayshow");
+        Assert.False(IsShown("WebViewPopup"));
+        Assert.Equal(DateTime.Now.Month * 100 + DateTime.Now.Day, PlayerPrefs.GetInt("WEBVIEWSHOW"));
+
+        SceneManager.LoadScene("MainMenuScene");
+        Assert.True(EngineHost.RunUntil(() => MainMenuScene.Instance != null && MainMenuScene.Instance.gameObject.activeInHierarchy, 5));
+        EngineHost.Step();
+        Assert.False(IsShown("WebViewPopup"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     // A guest out of coins is offered the sign-up after sign-in, and the store on play now.
     [Fact]
     public void LobbyOffersABankruptGuestTheSignUpAndTheStore()
