@@ -314,11 +314,13 @@ public class Job9Tests : IDisposable
         Assert.True(EngineHost.RunUntil(() => IsShown("LoggedOnAnotherDevicePopup"), 5));
         Assert.False(ServerManager.Instance.MasterServer.IsConnected);
         Assert.True(EngineHost.RunUntil(() => EngineHost.QuitRequested, 8));
+        Shown<LoggedOnAnotherDevicePopup>("LoggedOnAnotherDevicePopup").IOSPause();
+        Assert.Equal(StringDataManager.GetString("POPUPS", "IOS_DISCONNECT_POPUP"), Shown<iOSConnectPopup>("iOSConnectPopup").info.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
-    public void NewsPageBridgeAndAnotherPlayersProfile()
+    public void NewsPageBridgeContactUsAndAnotherPlayersProfile()
     {
         Lobby();
         var etc = EngineHost.Open("ETCMenuListView").GetComponent<ETCMenuListView>();
@@ -328,6 +330,11 @@ public class Job9Tests : IDisposable
         Object.FindObjectOfType<WebViewObject>().CallFromJS("msgbox");
         Assert.False(IsShown("NewWebViewPopup"));
         Assert.True(IsShown("MessagePopup"));
+
+        etc.OnContactUs();
+        var contact = Shown<ContactUsPopup>("ContactUsPopup");
+        Assert.True(EngineHost.RunUntil(() => contact.mailText.text == "support@localhost", 5));
+        Assert.Equal("127.0.0.1:" + host.HttpPort, contact.webText.text);
 
         int budi;
         lock (host.State.Lock) budi = host.State.ByNick("Budi").Id;
