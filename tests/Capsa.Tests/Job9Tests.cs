@@ -316,6 +316,12 @@ public class Job9Tests : IDisposable
         Assert.True(EngineHost.RunUntil(() => EngineHost.QuitRequested, 8));
         Shown<LoggedOnAnotherDevicePopup>("LoggedOnAnotherDevicePopup").IOSPause();
         Assert.Equal(StringDataManager.GetString("POPUPS", "IOS_DISCONNECT_POPUP"), Shown<iOSConnectPopup>("iOSConnectPopup").info.text);
+
+        // Coming back to the app without a lobby connection starts the loading again, which signs in anew.
+        EngineHost.SendApplicationMessage("OnApplicationFocus", true);
+        Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "LoadingScene", 5));
+        Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "MainMenuScene", 20));
+        Assert.True(ServerManager.Instance.MasterServer.IsConnected);
         Assert.Empty(EngineHost.Exceptions);
     }
 
