@@ -494,26 +494,10 @@ public class Job15Tests : IDisposable
         var normalizer = new GameObject("jackpot").AddComponent<JackpotNumberNormalizer>();
         for (int r = 0; r < 2; r++)
         {
-            var g = new GameObject("reel" + r);
-            g.SetActive(false);
-            g.transform.SetParent(normalizer.transform);
-            g.AddComponent<BoxCollider2D>();
-            g.AddComponent<BoxCollider2D>();
-            var area = (RectTransform)new GameObject("digits").transform;
-            area.SetParent(g.transform);
-            var digits = new RectTransform[10];
-            for (int d = 0; d < 10; d++)
-            {
-                var digit = new GameObject(d.ToString());
-                digit.AddComponent<BoxCollider2D>();
-                digits[d] = (RectTransform)digit.transform;
-                digits[d].SetParent(area);
-                digits[d].localPosition = new Vector3(0, -100 * d, 0);
-            }
-            var reel = g.AddComponent<ScrollRectEnsureVisibleJackpot>();
-            reel.GetComponent<ScrollRect>().content = area;
+            var reel = Reel<ScrollRectEnsureVisibleJackpot>(normalizer.transform, out RectTransform area, out RectTransform[] digits);
+            for (int d = 0; d < digits.Length; d++) digits[d].localPosition = new Vector3(0, -100 * d, 0);
             reel.TargetList = digits;
-            reel.MaskTransform = (RectTransform)g.transform;
+            reel.MaskTransform = (RectTransform)reel.transform;
             reel.scrollArea = area;
             reel.endAnimationPos = new Vector2(0, 900);
             reel.loops = 3;
@@ -612,6 +596,63 @@ public class Job15Tests : IDisposable
         EngineHost.LoadFirstScene("LanguageScene");
         Assert.True(kept != null);
         Assert.True(stretch == null);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    /// <summary>A scrolled list as the scene holds it (inactive until the caller has wired it):
+    /// two box colliders on the view (centre marker, scaling zone), ten items with colliders
+    /// under the content, the component T, under a parent.</summary>
+    static T Reel<T>(Transform parent, out RectTransform content, out RectTransform[] items) where T : Component
+    {
+        var g = new GameObject(typeof(T).Name);
+        g.SetActive(false);
+        g.transform.SetParent(parent);
+        g.AddComponent<BoxCollider2D>();
+        g.AddComponent<BoxCollider2D>();
+        content = (RectTransform)new GameObject("content").transform;
+        content.SetParent(g.transform);
+        items = new RectTransform[10];
+        for (int i = 0; i < items.Length; i++)
+        {
+            var item = new GameObject(i.ToString());
+            item.AddComponent<BoxCollider2D>();
+            item.AddComponent<Text>();
+            items[i] = (RectTransform)item.transform;
+            items[i].SetParent(content);
+        }
+        T reel = g.AddComponent<T>();
+        reel.GetComponent<ScrollRect>().content = content;
+        return reel;
+    }
+
+    // The stake wheel (ScrollRectCenterOnChild): the item under the centre marker is scrolled
+    // to the middle, and at the end of a drag it is shown large and the others small.
+    [Fact]
+    public void WheelCentresTheItemUnderItsMarker()
+    {
+        var wheel = Reel<ScrollRectCenterOnChild>(new GameObject("canvas").transform, out RectTransform content, out RectTransform[] items);
+        content.sizeDelta = new Vector2(1000, 100);
+        for (int i = 0; i < items.Length; i++) items[i].localPosition = new Vector3(100 * i - 230, 0, 0);
+        wheel.TargetList = items;
+        wheel.MaskTransform = (RectTransform)wheel.transform;
+        wheel.Snap = true;
+        wheel.scaleMinimal = 0.6f;
+        wheel.gameObject.SetActive(true);
+        EngineHost.Step();
+        ScrollRect list = wheel.GetComponent<ScrollRect>();
+        list.normalizedPosition = new Vector2(0.5f, 0);
+
+        wheel.OnDrags();
+        wheel.CenterOnItem();
+        Assert.Same(items[2], wheel.CenteredObject);
+        Assert.Equal(0.5f - 30f / 900, list.normalizedPosition.x, 4);   // content moves right by 30 of its 900
+        wheel.IncreaseFontSizeEndDrag();
+        wheel.IncreaseScaleSizeEndDrag();
+        Assert.Equal(25, items[2].GetComponent<Text>().fontSize);
+        Assert.Equal(20, items[3].GetComponent<Text>().fontSize);
+        Assert.Equal(Vector3.one, items[2].localScale);
+        Assert.Equal(0.6f, items[3].localScale.x, 4);
+        wheel.EndDrags();
         Assert.Empty(EngineHost.Exceptions);
     }
 
