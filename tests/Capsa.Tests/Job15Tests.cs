@@ -527,8 +527,8 @@ public class Job15Tests : IDisposable
     // Small scene helpers: a label's background grows with it (BGAutoScale, TextBGStretch); an
     // overlay keeps its target's place and size; effects draw on the particle layer; an input
     // field takes its text in the chosen language; the toggle slider lights the chosen label; the
-    // daily reward list enlarges today's item and then the one picked; a kept object outlives
-    // the scene.
+    // daily reward list enlarges today's item and then the one picked; the scene's singleton is
+    // the one found; a kept object outlives the scene.
     [Fact]
     public void SceneHelpersFollowTheirTargets()
     {
@@ -548,7 +548,9 @@ public class Job15Tests : IDisposable
         Wire(field.GetComponent<Localize>(), "_category", "OTHER");
         Wire(field.GetComponent<Localize>(), "_key", "FREE");
         var kept = EngineHost.Open("SelfDontDestroyOnLoad");
+        var single = EngineHost.Open("TempSingleton");
         EngineHost.Step();
+        Assert.Same(single.GetComponent<TempSingleton>(), TempSingleton.Instance);
 
         Assert.Equal(255f, ((RectTransform)bg.transform).sizeDelta.x);
         Assert.Equal(new Vector2(350, 100), ((RectTransform)stretch.transform).sizeDelta);
