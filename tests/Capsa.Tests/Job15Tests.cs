@@ -627,8 +627,8 @@ public class Job15Tests : IDisposable
         return reel;
     }
 
-    // The stake wheel (ScrollRectCenterOnChild): the item under the centre marker is scrolled
-    // to the middle, and at the end of a drag it is shown large and the others small.
+    // The wheels (ScrollRectCenterOnChild, BasicCenterOnChild): the item under the centre marker
+    // is scrolled to the middle, and at the end of a drag it is shown large and the others small.
     [Fact]
     public void WheelCentresTheItemUnderItsMarker()
     {
@@ -655,6 +655,19 @@ public class Job15Tests : IDisposable
         Assert.Equal(Vector3.one, items[2].localScale);
         Assert.Equal(0.6f, items[3].localScale.x, 4);
         wheel.EndDrags();
+
+        // The plain version (BasicCenterOnChild) centres the same way.
+        var basic = Reel<BasicCenterOnChild>(wheel.transform.parent, out content, out items);
+        content.sizeDelta = new Vector2(1000, 100);
+        for (int i = 0; i < items.Length; i++) items[i].localPosition = new Vector3(100 * i - 420, 0, 0);
+        basic.TargetList = items;
+        basic.MaskTransform = (RectTransform)basic.transform;
+        basic.Snap = true;
+        basic.gameObject.SetActive(true);
+        basic.GetComponent<ScrollRect>().normalizedPosition = new Vector2(0.5f, 0);
+        basic.CenterOnItem();
+        Assert.Same(items[4], basic.CenteredObject);
+        Assert.Equal(0.5f - 20f / 900, basic.GetComponent<ScrollRect>().normalizedPosition.x, 4);
         Assert.Empty(EngineHost.Exceptions);
     }
 
