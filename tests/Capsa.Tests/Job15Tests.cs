@@ -682,3 +682,44 @@ public class Job15Tests : IDisposable
     static readonly byte[] Png = Convert.FromBase64String(
         "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC");
 }
+
+// SwitchRow, which the card table holds beside its arranging panel: the switch button swaps the
+// middle and back rows of the arranged hand (cards, names, scores) with its animation, and the
+// rows' order comes back when the panel shows again after an "up" switch.
+[Collection("Engine")]
+public class Job15RoomTests : GameSession
+{
+    [Fact]
+    public void SwitchButtonSwapsTheMiddleAndBackRows()
+    {
+        ReachMainMenu();
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
+        var room = RoomScene.Instance;
+        // The scene's own state: its leave mark off, the state machine beside the card animation,
+        // the arranging panel and its card rows wired.
+        room._exitActive.SetActive(false);
+        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        ArrangeCard arrange = room.arrangeCard = room.roomAnimation.arrangeCard;
+        room.roomAnimation._cardCreatorArrange.cardRoot = (Transform[])typeof(ArrangeCard)
+            .GetField("_cardRoot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(arrange);
+        Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13 && arrange.gameObject.activeInHierarchy, 30));
+
+        CardObject[] middle = arrange._cardGroup[1].ToArray(), back = arrange._cardGroup[2].ToArray();
+        SwitchRow row = arrange.switchRow;
+        Canvas card = back[0].GetComponent<Canvas>();
+        int order = card.sortingOrder;
+        row.Switch(back[0].transform.parent.parent);   // the dealt cards' root
+        Assert.Equal(back, arrange._cardGroup[1]);
+        Assert.Equal(middle, arrange._cardGroup[2]);
+        Assert.All(back, c => Assert.Equal(1, c.GroupIndex));
+        Assert.All(middle, c => Assert.Equal(2, c.GroupIndex));
+        Assert.Contains("up", row.GetComponent<Animator>().triggers);
+        Assert.Equal(order + 1, card.sortingOrder);
+
+        arrange.gameObject.SetActive(false);    // the next hand's panel
+        arrange.gameObject.SetActive(true);
+        Assert.False(row.GetComponent<Animator>().enabled);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+}
