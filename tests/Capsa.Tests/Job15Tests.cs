@@ -335,7 +335,7 @@ public class Job15Tests : IDisposable
     // events raise its canvas, play the pick sound for the first three cards of the front row and
     // show the combo for a second.
     [Fact]
-    public void AnimationEventsPlayBannersFireworksAndComboes()
+    public void AnimationEventsPlayBannersFireworksAndCombos()
     {
         var banner = EngineHost.Open("RoundCountAnimation").GetComponent<RoundCountAnimation>();
         EngineHost.Step();
