@@ -697,7 +697,8 @@ public class ServerManager : MonoBehaviour
     #region Payments
     /// <summary>
     /// Sends a purchase that Google billing reported; the reply raises the Google and Ayam bank
-    /// success or failure callbacks.
+    /// success or failure callbacks. An accepted order leaves the unfinished ones; a refused one
+    /// stays for UnfinishedPurchasePopup to send again.
     /// </summary>
     public void GooglePaymentRequest(BillingResult result, bool sendEvent, string sku, float price)
     {
@@ -706,6 +707,8 @@ public class ServerManager : MonoBehaviour
             delegate (string json)
             {
                 UpdateInHandMoney(json);
+                // The server has the order: its consume record is done with.
+                AndroidInAppPurchaseManager.instance.inventory.removeConsume(purchase.orderId);
                 if (GooglePaymentRequestSuccess != null)
                 {
                     GooglePaymentRequestSuccess(result, json);

@@ -23,7 +23,7 @@ namespace GameServerStandIn
         public HashSet<int> MissionsClaimed = new HashSet<int>();
         public string ReferralCode => "CS" + Id;
         public int TournamentGrade = -1;
-        public int AyamGrade, ActiveCardPack;
+        public int AyamGrade, ActiveCardPack, VipShown;
         public long VipPoint, Payback, AyamBalance;
         public bool OfferBought;
         public HashSet<string> Orders = new HashSet<string>();

@@ -23,7 +23,7 @@ namespace GameServerStandIn
             actions["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(
                 new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => { var o = Item("dia_", i, i * 10L, "IDR", i * 15000L); o["vipPoint"] = i * 15; return o; }))),
                 new JProperty("InHandMoney", p.Coins), new JProperty("coinShop", new JObject(new JProperty("openYN", "Y"), new JProperty("openMessage", ""))),
-                new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade / 10), new JProperty("max", 100), new JProperty("point", p.VipPoint % 100))),
+                new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)), new JProperty("max", 100), new JProperty("point", p.VipPoint % 100))),
                 new JProperty("ayam", Ayam(p))));
             // The store's own diamond products may be paid through the carriers too; the rest go to the app store.
             actions["getPayMethodList"] = (r, p) =>
@@ -63,12 +63,12 @@ namespace GameServerStandIn
                 new JProperty("sale", new JObject(new JProperty("status", "N"), new JProperty("store", ""), new JProperty("reward", new JObject(new JProperty("type", "COIN"), new JProperty("value", 0)))))));
             actions["GetVipLounge"] = (r, p) => Shape("GetVipLoungeData", new JObject(
                 new JProperty("user", new JObject(
-                    new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade / 10),
-                        new JProperty("nextGradeTitle", "VIP " + Math.Min(5, p.VipGrade / 10 + 1)), new JProperty("max", 100L), new JProperty("point", p.VipPoint % 100))),
+                    new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)),
+                        new JProperty("nextGradeTitle", VipTitle(Math.Min(50, p.VipGrade + 10))), new JProperty("max", 100L), new JProperty("point", p.VipPoint % 100))),
                     new JProperty("recommendProduct", new JObject(new JProperty("productCode", "dia_4"), new JProperty("productKey", 104), new JProperty("productName", "40 diamonds"))),
                     new JProperty("payBack", new JObject(new JProperty("canTake", p.VipGrade > 0 && p.Payback > 0 ? 1 : 0), new JProperty("max", PaybackMax),
                         new JProperty("balance", p.Payback), new JProperty("leftSec", 0))))),
-                new JProperty("vipGradeInfo", new JArray(Enumerable.Range(1, 5).Select(g => new JObject(new JProperty("grade", g * 10), new JProperty("title", "VIP " + g),
+                new JProperty("vipGradeInfo", new JArray(Enumerable.Range(1, 5).Select(g => new JObject(new JProperty("grade", g * 10), new JProperty("title", VipTitle(g * 10)),
                     new JProperty("displayMark", 1), new JProperty("expBonus", g * 5), new JProperty("privateRoom", g >= 2 ? 1 : 0), new JProperty("wellcomeBackBonus", g * 10000),
                     new JProperty("buyCoinAddBonus", g * 5), new JProperty("freeCoinAddBonus", g * 5), new JProperty("maxVipPayBack", PaybackMax), new JProperty("vipCS", g >= 3 ? 1 : 0)))))));
             actions["ReceiveVipPayBackInfo"] = (r, p) =>
@@ -76,6 +76,14 @@ namespace GameServerStandIn
                 if (p.VipGrade == 0 || p.Payback == 0) return Err("E301", "There is no payback to receive.", "Tidak ada payback untuk diterima.", "没有可领取的返利。");
                 long got = p.Payback; p.Coins += got; p.Payback = 0;
                 return new JObject(new JProperty("payBack", new JObject(new JProperty("canTake", 0), new JProperty("max", PaybackMax), new JProperty("payBackBalance", got))));
+            };
+            // The lobby's notices tell of a new VIP grade once.
+            var events = actions["GetSpecialEventNumbers"];
+            actions["GetSpecialEventNumbers"] = (r, p) =>
+            {
+                var o = (JObject)events(r, p);
+                if (p.VipGrade > p.VipShown) { o["popup"]["vip"] = "Y"; p.VipShown = p.VipGrade; }
+                return o;
             };
             actions["GetAyamBankStatus"] = (r, p) => Shape("GetAyamBankStatusData", AyamStatus(p));
             actions["ResetAyamBank"] = (r, p) =>
@@ -85,6 +93,8 @@ namespace GameServerStandIn
                 return new JObject();
             };
         }
+
+        public static string VipTitle(int grade) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[grade / 10];
 
         static long PackLeft(Player p, int key) =>
             Math.Max(0L, (long)((p.CardPacks.Where(c => c.ProductKey == key).Select(c => c.Expires).DefaultIfEmpty(DateTime.UtcNow).Max() - DateTime.UtcNow).TotalSeconds));

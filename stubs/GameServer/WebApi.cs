@@ -277,7 +277,7 @@ namespace GameServerStandIn
                 new JProperty("RegistrationTime", Time(o.Registered)), new JProperty("LastLogin", Time(o.LastLogin)), new JProperty("PlayerID", o.Id),
                 new JProperty("Gender", o.Gender), new JProperty("IsFriend", me.Friends.Contains(o.Id) ? 1 : 0), new JProperty("TotalFriend", o.Friends.Count),
                 new JProperty("FreeNickname", o.FreeNickname), new JProperty("DailyLoginGiftDay", o.DailyLoginDay), new JProperty("vipGrade", o.VipGrade),
-                new JProperty("vipGradeTitle", "VIP " + o.VipGrade), new JProperty("NextLevelReward", 1000L * (o.Level + 1)),
+                new JProperty("vipGradeTitle", VipTitle(o.VipGrade)), new JProperty("NextLevelReward", 1000L * (o.Level + 1)),
                 new JProperty("TotalDiamond", o.Diamonds)));
         }
 
@@ -325,7 +325,7 @@ namespace GameServerStandIn
             new JProperty("TotalGift", p.Gifts.Count), new JProperty("TotalFriendRequest", p.FriendRequests.Count),
             new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.ActiveCardPack),
             new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
-            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade / 10), new JProperty("max", 100L), new JProperty("point", p.VipPoint % 100))))),
+            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)), new JProperty("max", 100L), new JProperty("point", p.VipPoint % 100))))),
             new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", "N"))), new JProperty("vip", "N"),
                 new JProperty("levelup", new JObject(new JProperty("status", "N"))), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
                 new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
@@ -336,7 +336,7 @@ namespace GameServerStandIn
             new JProperty("unityAd", new JObject(new JProperty("viewCount", p.AdWatched ? 1 : 0), new JProperty("maxReward", 500L), new JProperty("display", true))),
             new JProperty("fbDailyMission", new JObject(new JProperty("max", 10), new JProperty("rewardInfo", new JObject(new JProperty("total", 10000), new JProperty("each", 1000))))),
             new JProperty("bankruptHelper", new JObject(new JProperty("status", p.Coins < 5000), new JProperty("recoveryCoin", new JObject(
-                new JProperty("leftHelpCount", 3), new JProperty("amount", 10000L), new JProperty("vipBonusRate", "0%"), new JProperty("vipGradeTitle", "VIP " + p.VipGrade), new JProperty("leagueBonusRate", "0%"))))),
+                new JProperty("leftHelpCount", 3), new JProperty("amount", 10000L), new JProperty("vipBonusRate", "0%"), new JProperty("vipGradeTitle", VipTitle(p.VipGrade)), new JProperty("leagueBonusRate", "0%"))))),
             new JProperty("referralCodeReward", 10000L)));
 
         JObject ChangeNickname(JObject r, Player p)

@@ -115,7 +115,56 @@ public class Job13StoreTests : IDisposable
         google.OnItemClick();
         Until(() => store.diamondDisplay._text.text == "40");
         Assert.Equal((40L, 10), (Me.Diamonds, Me.VipGrade));
+        Assert.Equal(0, AndroidInAppPurchaseManager.instance.inventory.GetConsumeCount());
+
+        // Back in the lobby, the new VIP grade is told once.
+        Do("call StoreScene.GoToMainMenuScene");
+        Until(() => EngineHost.ActiveScene == "MainMenuScene");
+        EngineHost.Open("SpecialEventView");
+        Assert.Equal("You've achieved VIP Bronze", Popup<VIPLevelUpPopup>("VIPLevelUpPopup").infoText.text);
+        Assert.False(PopupManager.Instance.IsShowPopups("UnfinishedPurchasePopup"));
+    }
+
+    // A paid order the server refuses stays on the device; the lobby offers to send it again, and
+    // a second refusal drops it and reports it.
+    [Fact]
+    public void RefusedPaidOrderIsOfferedAgainInTheLobby()
+    {
+        AndroidInAppPurchaseManager.TestPaid = true;
+        PurchaseManager.Instance.BuyPurchase(new PurchaseData { productCode = "dia_9", productKey = 109 });
+        Assert.Equal("Purchase failed.", Notice());
         Assert.Equal(TempleteType.Consumed, AndroidInAppPurchaseManager.instance.inventory.consume.Single().type);
+
+        Do("call MainMenuScene.GoToStoreScene");
+        Until(() => EngineHost.ActiveScene == "StoreScene");
+        Do("call StoreScene.GoToMainMenuScene");
+        Popup<UnfinishedPurchasePopup>("UnfinishedPurchasePopup");
+        Do("call UnfinishedPurchasePopup.OnButtonClick");
+        Until(() => !PopupManager.Instance.IsShowPopups("UnfinishedPurchasePopup"));
+        Assert.Equal(0, AndroidInAppPurchaseManager.instance.inventory.GetConsumeCount());
+        Assert.Equal(30L, Me.Diamonds);
+    }
+
+    // A property from the store's shelf (its id set as the scene sets it) is bought with diamonds
+    // for oneself; a guest is sent to sign in to gift one.
+    [Fact]
+    public void PropertyIsBoughtWithDiamondsAndGuestsCannotGiftIt()
+    {
+        StoreScene store = OpenStore();
+        PropertyInStoreObject shelf = EngineHost.Open("PropertyInStoreObject").GetComponent<PropertyInStoreObject>();
+        shelf.propertyId = 1;
+        shelf.ShowPropertyPopup();
+        PropertyPopup popup = Popup<PropertyPopup>("PropertyPopup");
+        Assert.Equal(("Watch", "10"), (popup.txtName.text, popup.txtPrice.text));
+        AsGuest("call PropertyPopup.BuyProperty");
+        Popup<QuestionPopup>("QuestionPopup");
+        Do("call QuestionPopup.Yes_Click");
+        Until(() => Me.Properties.Contains(1) && store.diamondDisplay._text.text == "20");
+
+        shelf.ShowPropertyPopup();
+        Do("call PropertyPopup.GiftPropertyToFriends");
+        Popup<NeedSignInPanel>("NeedSignInPanel");
+        Assert.False(popup.IsShow);
     }
 
     // The limited offer is shown, unpaid first, then bought; bought, it is gone. The purchase made
