@@ -467,7 +467,8 @@ namespace GameServerStandIn
                     return true;
                 case "BuyDeco":
                     {
-                        var to = P.Ints(prm, "UserList"); long price = 1000L * Math.Max(1, to.Length);
+                        // A decoration costs what DecorationData lists: 100 coins for 101, 200 for 102, ...
+                        var to = P.Ints(prm, "UserList"); long price = 100L * Math.Max(1, P.Int(prm, "DecoID") - 100) * Math.Max(1, to.Length);
                         if (p.Coins < price)
                         {
                             c.Ext("BuyDeco", new P().Err("E301", "You do not have enough coins.", "Koin Anda tidak cukup.", "你的金币不足。"), room.Id);

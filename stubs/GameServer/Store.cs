@@ -23,7 +23,7 @@ namespace GameServerStandIn
             actions["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(
                 new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => { var o = Item("dia_", i, i * 10L, "IDR", i * 15000L); o["vipPoint"] = i * 15; return o; }))),
                 new JProperty("InHandMoney", p.Coins), new JProperty("coinShop", new JObject(new JProperty("openYN", "Y"), new JProperty("openMessage", ""))),
-                new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)), new JProperty("max", 100), new JProperty("point", p.VipPoint % 100))),
+                new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)), new JProperty("max", VipNext(p)), new JProperty("point", p.VipPoint))),
                 new JProperty("ayam", Ayam(p))));
             // The store's own diamond products may be paid through the carriers too; the rest go to the app store.
             actions["getPayMethodList"] = (r, p) =>
@@ -64,7 +64,7 @@ namespace GameServerStandIn
             actions["GetVipLounge"] = (r, p) => Shape("GetVipLoungeData", new JObject(
                 new JProperty("user", new JObject(
                     new JProperty("vip", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)),
-                        new JProperty("nextGradeTitle", VipTitle(Math.Min(50, p.VipGrade + 10))), new JProperty("max", 100L), new JProperty("point", p.VipPoint % 100))),
+                        new JProperty("nextGradeTitle", VipTitle(Math.Min(50, p.VipGrade + 10))), new JProperty("max", VipNext(p)), new JProperty("point", p.VipPoint))),
                     new JProperty("recommendProduct", new JObject(new JProperty("productCode", "dia_4"), new JProperty("productKey", 104), new JProperty("productName", "40 diamonds"))),
                     new JProperty("payBack", new JObject(new JProperty("canTake", p.VipGrade > 0 && p.Payback > 0 ? 1 : 0), new JProperty("max", PaybackMax),
                         new JProperty("balance", p.Payback), new JProperty("leftSec", 0))))),
@@ -93,6 +93,9 @@ namespace GameServerStandIn
                 return new JObject();
             };
         }
+
+        // VIP grade n (10, 20, .. 50) takes 10·n² points (n = grade / 10): 10, 40, 90, 160, 250.
+        public static long VipNext(Player p) { long n = Math.Min(5, p.VipGrade / 10 + 1); return 10 * n * n; }
 
         public static string VipTitle(int grade) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[grade / 10];
 
@@ -124,7 +127,7 @@ namespace GameServerStandIn
             else { gain = p.AyamBalance; p.AyamBalance = 0; p.AyamGrade = Math.Min(4, p.AyamGrade + 1); }
             p.Coins += gain;
             p.VipPoint += m.price / 1000;
-            p.VipGrade = p.VipPoint < 10 ? 0 : 10 * (int)Math.Min(5, 1 + p.VipPoint / 100);
+            while (p.VipGrade < 50 && p.VipPoint >= VipNext(p)) p.VipGrade += 10;
             p.Payback = Math.Min(PaybackMax, p.Payback + m.price / 10);
             var o = Ok(p);
             o.Merge(AyamStatus(p));
