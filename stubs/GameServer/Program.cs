@@ -3,7 +3,7 @@
 // Environment: CAPSA_SERVER_VERSION (the newest client version GetVersion names, default 0.0.0),
 // CAPSA_MAINTENANCE=1 (GetVersion answers that the servers are under maintenance).
 // Prints one line "READY http=<port> sfs=<port>" once listening; runs until stdin closes or it is
-// killed.
+// killed. A line "announce TEXT" on stdin sends TEXT to the lobby as a server announcement.
 using System;
 using GameServerStandIn;
 
@@ -23,7 +23,9 @@ public static class Program
         var ports = host.Start(http, sfs);
         Console.WriteLine($"READY http={ports.http} sfs={ports.sfs}");
         Console.Out.Flush();
-        while (Console.In.ReadLine() != null) { }
+        string line;
+        while ((line = Console.In.ReadLine()) != null)
+            if (line.StartsWith("announce ")) host.Sfs.Announce(line.Substring(9));
         host.Stop();
     }
 }

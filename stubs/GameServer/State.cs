@@ -13,7 +13,10 @@ namespace GameServerStandIn
         public string PersonalMessage = "";
         public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak;
         public long Coins = 100000, Diamonds = 30, Exp, LeaguePoint, MostWin;
-        public bool Bot, Blocked, Online, ReferralClaimed, AdWatched;
+        public bool Bot, Blocked, Online, ReferralClaimed, LeveledUp;
+        public int AdViews, BankruptHelps, HotTimePlays;
+        public long WelcomeBack;
+        public HashSet<string> CouponsUsed = new HashSet<string>();
         public DateTime Registered = DateTime.UtcNow, LastLogin = DateTime.UtcNow, NextFreeSpin = DateTime.MinValue;
         public List<int> Friends = new List<int>(), FriendRequests = new List<int>(), BlockList = new List<int>();
         public List<int> Properties = new List<int>(), Decorations = new List<int>(), Achievements = new List<int>();
@@ -21,7 +24,19 @@ namespace GameServerStandIn
         public List<Gift> Gifts = new List<Gift>();
         public List<CardPack> CardPacks = new List<CardPack>();
         public HashSet<int> MissionsClaimed = new HashSet<int>();
-        public string ReferralCode => "CS" + Id;
+        public int ReferredBy;
+        // Facebook ids this player invited (daily invite mission) and sent a mystery box to.
+        public List<string> FbInvited = new List<string>(), FbGifted = new List<string>();
+        // The code the client shows as the player's own (CapsaUtilities.playerReferralCode): the
+        // registration month's letter pair around the digits of the id plus 123455.
+        public string ReferralCode
+        {
+            get
+            {
+                string n = (Id + 123455).ToString(), m = new[] { "AZ", "BX", "CP", "DT", "EW", "FP", "GK", "HU", "IT", "JE", "KS", "LF" }[Registered.Month - 1];
+                return m[0] + n.Substring(0, 3) + m[1] + n.Substring(3);
+            }
+        }
         public int TournamentGrade = -1;
         public int AyamGrade, ActiveCardPack, VipShown;
         public long VipPoint, Payback, AyamBalance;
@@ -43,6 +58,12 @@ namespace GameServerStandIn
         // What GetVersion answers: the newest client version and whether the servers are in maintenance.
         public string Version = "0.0.0";
         public bool Maintenance;
+        // The hot-time event runs for two hours from the stand-in's start: every HotTimeTarget hands
+        // played in it bring a hot-time box (a property) to the gift box.
+        public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2);
+        public const int HotTimeTarget = 5, HotTimeTax = 10, HotTimeProperty = 4;
+        public bool HotTime => DateTime.UtcNow < HotTimeEnd;
+        public readonly Dictionary<string, long> Coupons = new Dictionary<string, long> { ["CAPSA10K"] = 10000, ["SUSUN5K"] = 5000 };
 
         public State()
         {
@@ -77,9 +98,9 @@ namespace GameServerStandIn
             to.Inbox.Add(new Message { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Text = text });
         }
 
-        public void GiveGift(Player to, Player from, int type, long value)
+        public void GiveGift(Player to, Player from, int type, long value, string note = null)
         {
-            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Type = type, Value = value });
+            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from?.Id ?? 0, Sender = from?.Nick ?? note, Type = type, Value = value });
         }
 
         /// <summary>League grade code 10, 20 .. 50 from the points (the client counts grades in tens); division 1..3 inside a grade.</summary>
