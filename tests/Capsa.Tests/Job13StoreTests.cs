@@ -152,9 +152,9 @@ public class Job13StoreTests : IDisposable
     }
 
     // A property from the store's shelf (its id set as the scene sets it) is bought with diamonds
-    // for oneself; a guest is sent to sign in to gift one.
+    // for oneself; a guest is sent to sign in to gift one, a signed-in player buys one for a friend.
     [Fact]
-    public void PropertyIsBoughtWithDiamondsAndGuestsCannotGiftIt()
+    public void PropertyIsBoughtWithDiamondsForMeOrAFriend()
     {
         StoreScene store = OpenStore();
         PropertyInStoreObject shelf = EngineHost.Open("PropertyInStoreObject").GetComponent<PropertyInStoreObject>();
@@ -171,6 +171,29 @@ public class Job13StoreTests : IDisposable
         Do("call PropertyPopup.GiftPropertyToFriends");
         Popup<NeedSignInPanel>("NeedSignInPanel");
         Assert.False(popup.IsShow);
+
+        // Signed in, with a friend: no friend picked is refused; the picked friend gets it.
+        var friend = host.State.Bots.First();
+        Me.Friends.Add(friend.Id);
+        Me.LoginType = "Email";
+        ServerManager.Instance.GetUserData();
+        Until(() => ServerManager.Instance.PlayerData.LoginType == "Email");
+        PopupManager.Instance.HideAllPopups();
+        shelf.ShowPropertyPopup();
+        Do("call PropertyPopup.GiftPropertyToFriends");
+        GiftToFriendPopup gift = Popup<GiftToFriendPopup>("GiftToFriendPopup");
+        Do("call GiftToFriendPopup.BuyToFriend_Click");
+        Assert.Equal("Please choose a friend.", Notice());
+        PopupManager.Instance.HidePopups("NotificationPopup");
+        Until(() => gift.GetComponentInChildren<GiftFriendObject>() != null);
+        GiftFriendObject row = gift.GetComponentInChildren<GiftFriendObject>();
+        Assert.Equal(friend.Nick, row.friendsName.text);
+        row.giftCheckMark.isOn = true;
+        row.SelectFriends();
+        Do("call GiftToFriendPopup.BuyToFriend_Click");
+        Do("call QuestionPopup.Yes_Click");
+        Until(() => friend.Properties.Contains(1));
+        Assert.Equal(10L, Me.Diamonds);
     }
 
     // The limited offer is shown, unpaid first, then bought; bought, it is gone. The purchase made
