@@ -4,7 +4,8 @@
 // R1 Fields. When the stand-in builds a scene's root component, loads a prefab, or makes a blank
 //    component, every serialized field (public or [SerializeField], not [NonSerialized]) that is
 //    null gets a blank (a child already named after the field, from a prefab file, is used first; the
-//    nearest such descendant when no direct child has the name):
+//    nearest such descendant when no direct child has the name, not looking inside children that
+//    carry a game component):
 //    - GameObject: a child object named after the field; Transform/RectTransform: that child's transform;
 //    - a component type of the game: the one on the same object or its nearest parent carrying that
 //      type (a child that points back at its scene), else a child named after the field carrying it;
@@ -206,7 +207,8 @@ namespace UnityEngine
             return n > 0 ? n : IsAsset(et) ? AssetCount : ArrayCount;
         }
 
-        /// <summary>The child named so, else the nearest deeper one (a prefab file may nest it in a row).</summary>
+        /// <summary>The child named so, else the nearest deeper one (a prefab file may nest it in a row),
+        /// never inside a child carrying a game component (that one's children are its own fields').</summary>
         static Transform Named(Transform root, string name)
         {
             var level = root.children.Where(ch => !ch.destroyed).ToList();
@@ -214,7 +216,7 @@ namespace UnityEngine
             {
                 Transform hit = level.FirstOrDefault(ch => ch.go.objName == name);
                 if (hit != null) return hit;
-                level = level.SelectMany(ch => ch.children).Where(ch => !ch.destroyed).ToList();
+                level = level.Where(ch => ch.go.components.All(c => IsEngine(c.GetType()))).SelectMany(ch => ch.children).Where(ch => !ch.destroyed).ToList();
             }
             return null;
         }
