@@ -4,7 +4,8 @@
 // R1 Fields. When the stand-in builds a scene's root component, loads a prefab, or makes a blank
 //    component, every serialized field (public or [SerializeField], not [NonSerialized]) that is
 //    null gets a blank (a child already named after the field, from a prefab file, is used first; the
-//    nearest such descendant when no direct child has the name):
+//    nearest such descendant when no direct child has the name, not looking inside children that
+//    carry a game component):
 //    - GameObject: a child object named after the field; Transform/RectTransform: that child's transform;
 //    - a component type of the game: the one on the same object or its nearest parent carrying that
 //      type (a child that points back at its scene), else a child named after the field carrying it;
@@ -114,7 +115,7 @@ namespace UnityEngine
                     {
                         if (v == null || ((Array)v).Length == 0)
                         {
-                            int n = IsAsset(et) ? AssetCount : ArrayCount;
+                            int n = Count(c, et, f.Name);
                             Array a = Array.CreateInstance(et, n);
                             for (int i = 0; i < n; i++) a.SetValue(Make(c, et, f.Name + "_" + i, false), i);
                             f.SetValue(c, a);
@@ -125,7 +126,7 @@ namespace UnityEngine
                         if (v == null || ((IList)v).Count == 0)
                         {
                             var list = (IList)(v ?? Activator.CreateInstance(ft));
-                            int n = IsAsset(et) ? AssetCount : ArrayCount;
+                            int n = Count(c, et, f.Name);
                             for (int i = 0; i < n; i++) list.Add(Make(c, et, f.Name + "_" + i, false));
                             f.SetValue(c, list);
                         }
@@ -197,7 +198,17 @@ namespace UnityEngine
             return Child(owner.transform, name, t).GetComponentRaw(t);
         }
 
-        /// <summary>The child named so, else the nearest deeper one (a prefab file may nest it in a row).</summary>
+        /// <summary>How many elements a blank array or list gets: as many as a prefab file names
+        /// (children field_0, field_1, ...), else AssetCount or ArrayCount.</summary>
+        static int Count(Component owner, Type et, string field)
+        {
+            int n = 0;
+            while (Named(owner.transform, field + "_" + n) != null) n++;
+            return n > 0 ? n : IsAsset(et) ? AssetCount : ArrayCount;
+        }
+
+        /// <summary>The child named so, else the nearest deeper one (a prefab file may nest it in a row),
+        /// never inside a child carrying a game component (that one's children are its own fields').</summary>
         static Transform Named(Transform root, string name)
         {
             var level = root.children.Where(ch => !ch.destroyed).ToList();
@@ -205,7 +216,7 @@ namespace UnityEngine
             {
                 Transform hit = level.FirstOrDefault(ch => ch.go.objName == name);
                 if (hit != null) return hit;
-                level = level.SelectMany(ch => ch.children).Where(ch => !ch.destroyed).ToList();
+                level = level.Where(ch => ch.go.components.All(c => IsEngine(c.GetType()))).SelectMany(ch => ch.children).Where(ch => !ch.destroyed).ToList();
             }
             return null;
         }
