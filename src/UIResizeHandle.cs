@@ -55,9 +55,9 @@ public class UIResizeHandle : MonoBehaviour, IDragHandler, IEndDragHandler
                 if (_limits != null)
                 {
                     // Top edge after the drag. If it passes the limits' top, delta shrinks so the
-                    // edge lands on it. With y 0, height 200 and delta 30 the edge is at 115, and
-                    // a limit top at 110 cuts delta to 25.
-                    float topLimit = position.y + (size.y + delta.y) * 0.5f;
+                    // edge lands on it. With y 0, height 200 and delta 30 the edge is at 130, and
+                    // a limit top at 110 cuts delta to 10.
+                    float topLimit = position.y + delta.y * 0.5f + (size.y + delta.y) * 0.5f;
                     float topEnd = _limits.localPosition.y + _limits.sizeDelta.y * 0.5f;
                     if (topLimit > topEnd)
                     {
@@ -90,7 +90,7 @@ public class UIResizeHandle : MonoBehaviour, IDragHandler, IEndDragHandler
                     float bottomEnd = _limits.localPosition.y - _limits.sizeDelta.y * 0.5f;
                     if (bottomLimit < bottomEnd)
                     {
-                        delta.y = (bottomLimit - bottomEnd);
+                        delta.y -= (bottomLimit - bottomEnd);
                     }
                 }
 
@@ -138,8 +138,8 @@ public class UIResizeHandle : MonoBehaviour, IDragHandler, IEndDragHandler
       
                 if (_limits != null)
                 {
-                    float rightLimit = position.x + (size.x + delta.x) * 0.5f;
-                    float rightEnd = _limits.position.x + _limits.sizeDelta.x * 0.5f;
+                    float rightLimit = position.x + delta.x * 0.5f + (size.x + delta.x) * 0.5f;
+                    float rightEnd = _limits.localPosition.x + _limits.sizeDelta.x * 0.5f;
                     if (rightLimit > rightEnd)
                     {
                         delta.x -=  (rightLimit - rightEnd);

@@ -103,7 +103,7 @@ public class Job15Tests : IDisposable
 
     // A window's handles: the drag handle moves it inside its limits and tells the anchored badge
     // (a drag event the scene wires), which then sits on the window's corner; the resize handle
-    // grows an edge and stops at the minimum size when shrunk past it.
+    // grows an edge up to the limits and shrinks it down to the minimum size.
     [Fact]
     public void WindowHandlesDragResizeAndAnchor()
     {
@@ -124,24 +124,24 @@ public class Job15Tests : IDisposable
         Assert.Equal(new Vector3(100, -100, 0), window.localPosition);
         Assert.Equal(new Vector3(150, -50, 0), anchor.transform.localPosition);
 
+        // Each edge, dragged out twice, stops at the limits (however the window's parent is
+        // placed); dragged back in past the minimum it stops at the minimum size.
         var resize = EngineHost.Open("UIResizeHandle").GetComponent<UIResizeHandle>();
         var target = (RectTransform)resize.transform.Find("_target");
-        ((RectTransform)resize.transform.Find("_limits")).sizeDelta = new Vector2(1000, 1000);
-        resize.OnDrag(Pointer(new Vector2(0, 40)));          // top edge up
-        Assert.Equal(new Vector2(100, 140), target.sizeDelta);
-        Assert.Equal(20f, target.localPosition.y);
-        resize.OnEndDrag(Pointer(new Vector2(0, -100)));     // past the minimum height
-        Assert.Equal(new Vector2(100, 100), target.sizeDelta);
-        Assert.Equal(0f, target.localPosition.y);
-        foreach (var (side, grow, shrink) in new[] {
-            (UIResizeHandle.Pivot.Bottom, new Vector2(0, -30), new Vector2(0, 100)),
-            (UIResizeHandle.Pivot.Left, new Vector2(-30, 0), new Vector2(100, 0)),
-            (UIResizeHandle.Pivot.Right, new Vector2(30, 0), new Vector2(-100, 0)) })
+        ((RectTransform)resize.transform.Find("_limits")).sizeDelta = new Vector2(160, 160);
+        resize.transform.position = new Vector3(500, 0, 0);
+        foreach (var (side, outward) in new[] {
+            (UIResizeHandle.Pivot.Top, new Vector2(0, 1)), (UIResizeHandle.Pivot.Bottom, new Vector2(0, -1)),
+            (UIResizeHandle.Pivot.Left, new Vector2(-1, 0)), (UIResizeHandle.Pivot.Right, new Vector2(1, 0)) })
         {
             Wire(resize, "_side", side);
-            resize.OnDrag(Pointer(grow));
-            Assert.Equal(130f, side == UIResizeHandle.Pivot.Bottom ? target.sizeDelta.y : target.sizeDelta.x);
-            resize.OnDrag(Pointer(shrink));
+            target.localPosition = Vector3.zero;
+            target.sizeDelta = new Vector2(100, 100);
+            resize.OnDrag(Pointer(outward * 50));
+            resize.OnDrag(Pointer(outward * 50));
+            Assert.Equal(new Vector2(100, 100) + 30 * new Vector2(Mathf.Abs(outward.x), Mathf.Abs(outward.y)), target.sizeDelta);
+            Assert.Equal((Vector3)(outward * 15), target.localPosition);
+            resize.OnEndDrag(Pointer(outward * -100));
             Assert.Equal(new Vector2(100, 100), target.sizeDelta);
             Assert.Equal(Vector3.zero, target.localPosition);
         }
