@@ -683,14 +683,14 @@ public class Job15Tests : IDisposable
         "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC");
 }
 
-// SwitchRow, which the card table holds beside its arranging panel: the switch button swaps the
-// middle and back rows of the arranged hand (cards, names, scores) with its animation, and the
-// rows' order comes back when the panel shows again after an "up" switch.
+// The card table's arranging panel: a card dragged onto another (DragMe, DropMe) trades places;
+// SwitchRow's button swaps the middle and back rows with its animation, and the rows' order comes
+// back when the panel shows again after an "up" switch.
 [Collection("Engine")]
 public class Job15RoomTests : GameSession
 {
     [Fact]
-    public void SwitchButtonSwapsTheMiddleAndBackRows()
+    public void ArrangingPanelCardsDragAndRowsSwitch()
     {
         ReachMainMenu();
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
@@ -704,6 +704,15 @@ public class Job15RoomTests : GameSession
         room.roomAnimation._cardCreatorArrange.cardRoot = (Transform[])typeof(ArrangeCard)
             .GetField("_cardRoot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(arrange);
         Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13 && arrange.gameObject.activeInHierarchy, 30));
+
+        // A front card dragged onto a back card (DragMe, DropMe on the table's cards) trades rows.
+        CardObject front = arrange._cardGroup[0][0], last = arrange._cardGroup[2][4];
+        var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerDrag = front.gameObject };
+        front.GetComponent<DragMe>().OnBeginDrag(data);
+        last.GetComponent<DropMe>().OnDrop(data);
+        front.GetComponent<DragMe>().OnEndDrag(data);
+        Assert.Contains(last, arrange._cardGroup[0]);
+        Assert.Contains(front, arrange._cardGroup[2]);
 
         CardObject[] middle = arrange._cardGroup[1].ToArray(), back = arrange._cardGroup[2].ToArray();
         SwitchRow row = arrange.switchRow;
