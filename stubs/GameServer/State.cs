@@ -38,7 +38,7 @@ namespace GameServerStandIn
             }
         }
         public int TournamentGrade = -1;
-        public int AyamGrade, ActiveCardPack;
+        public int AyamGrade, ActiveCardPack, VipShown;
         public long VipPoint, Payback, AyamBalance;
         public bool OfferBought;
         public HashSet<string> Orders = new HashSet<string>();
