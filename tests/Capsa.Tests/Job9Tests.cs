@@ -75,6 +75,7 @@ public class Job9Tests : IDisposable
         Assert.True(view.messageCountBG.activeSelf);
         lock (host.State.Lock) Assert.Equal(me.Inbox.Count.ToString(), view.messageCountText.text);
         Assert.True(scene.guestSignupPanel.activeSelf);
+
         // The hot time's button counts hours and minutes; its last minute still shows "1m".
         void HotTime(int seconds)
         {
