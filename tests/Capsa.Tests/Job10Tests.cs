@@ -68,7 +68,7 @@ public class Job10Tests : GameSession
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
         var room = RoomScene.Instance;
-        System.IO.File.WriteAllText("/tmp/j10scratch/room1.txt", EngineHost.Screen());
+        Assert.Equal(new[] { "500", "Fast", "Mission" }, new[] { room.roomBetText.text, room.speedText.text, room.missionText.text });
         // The scene's own wiring that blank placeholders lack: the state machine beside the card
         // animation, and the leave mark off.
         room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
@@ -93,16 +93,17 @@ public class Job10Tests : GameSession
         bool ordered = rows[2].compareTo(rows[1]) == 1 && rows[1].compareTo(rows[0]) == 1;
         Assert.Equal(!ordered, Field<Image>(arrange, "_badArrangeText").gameObject.activeSelf);
 
-        string[] shown = arrange.GetIdCard();
         arrange.Done();
         Assert.True(EngineHost.RunUntil(() => !arrange.gameObject.activeSelf && !PopupManager.Instance.IsShowPopups("SendingPopup"), 10));
-        System.IO.File.WriteAllText("/tmp/j10scratch/room3.txt", EngineHost.Screen() + string.Join("\n", EngineHost.Exceptions));
-        lock (server.State.Lock) Assert.False(server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me).Salah);
-        Assert.True(EngineHost.RunUntil(() => me.Played == 1, 40));
-        EngineHost.RunFor(2);
-        System.IO.File.WriteAllText("/tmp/j10scratch/room4.txt", EngineHost.Screen());
-        EngineHost.RunUntil(() => false, 9);
-        System.IO.File.WriteAllText("/tmp/j10scratch/room5.txt", EngineHost.Screen() + string.Join("\n", EngineHost.Exceptions));
+        lock (server.State.Lock)
+        {
+            Seat mine = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me);
+            Assert.False(mine.Salah);
+            // Sent back row first: the rows the player made.
+            Assert.Equal(arrange._cardGroup[2].Select(c => c.CardCode).OrderBy(c => c), mine.Hand.Take(5).OrderBy(c => c));
+            Assert.Equal(arrange._cardGroup[0].Select(c => c.CardCode).OrderBy(c => c), mine.Hand.Skip(10).OrderBy(c => c));
+        }
+        Assert.True(EngineHost.RunUntil(() => me.Played == 1 && room.resultPopup.Nickname[0].text == me.Nick, 40));
         Assert.Empty(EngineHost.Exceptions);
     }
 }
