@@ -198,11 +198,10 @@ namespace GameServerStandIn
             if (!c.IsLobby)
             {
                 // A second lobby sign-in of the same player pushes the older one out; it is told not
-                // to reconnect.
+                // to reconnect (MasterServerResponse "StopReconnect").
                 c.IsLobby = true;
                 foreach (var old in conns.Where(o => o != c && o.Player == p && o.IsLobby).ToList())
                 {
-                    old.Ext("DuplicateLogin", new P().I("user_id", p.Id));
                     old.Ext("StopReconnect", new P());
                     try { old.Tcp.Close(); } catch { }
                 }
@@ -212,12 +211,13 @@ namespace GameServerStandIn
                 case "KeepAlive": c.Ext("KeepAlive", new P().L("Time", Now)); break;
                 case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now)); break;
                 case "getHotTime":
-                    c.Ext("getHotTime", new P().B("isHotTime", false).I("HotTimeRewardTimes", 0).I("HotTimeTaxReduce", 0).I("HotTimeCurrent", 0).L("HotTimeTimeleft", 0));
+                    c.Ext("getHotTime", new P().B("isHotTime", st.HotTime).I("HotTimeRewardTimes", State.HotTimeTarget).I("HotTimeTaxReduce", State.HotTimeTax)
+                        .I("HotTimeCurrent", c.Player?.HotTimePlays ?? 0).L("HotTimeTimeleft", Math.Max(0L, (long)(st.HotTimeEnd - DateTime.UtcNow).TotalSeconds)));
                     break;
                 case "GetAllRoomParams":
                     {
-                        // The recommended room is an index into the three lists joined (RoomTypeManager.Data):
-                        // the highest stake the player's coins are above.
+                        // RecomandedRoom is the client's index into the rooms listed in order
+                        // (RoomTypeManager.Data), which counts a room when MinHandCoin < coins.
                         int id = 0, recommended = 0;
                         var lists = Bets.Select(level => level.Select(bet =>
                         {
@@ -298,6 +298,13 @@ namespace GameServerStandIn
                     {
                         var f = st.ByNick(P.Str(prm, "nick") ?? "");
                         c.Ext("SearchUser", new P().I("user_id", f?.Id ?? -1).S("nick", f?.Nick).B("IsOnline", f != null && (f.Online || f.Bot)).B("IsPlayingGame", f != null && InRoom(f)));
+                        // No screen of the client asks anyone to be friends; a computer player found by a
+                        // search asks the searcher instead, so friend requests and friends come about.
+                        if (f != null && f.Bot && !p.Friends.Contains(f.Id) && !p.FriendRequests.Contains(f.Id))
+                        {
+                            p.FriendRequests.Add(f.Id);
+                            c.Ext("GetFriendRequest", new P().I("user_id", f.Id).S("nick", f.Nick));
+                        }
                         break;
                     }
                 case "AddFriendRequest":
@@ -438,7 +445,7 @@ namespace GameServerStandIn
                 return;
             }
             if (c.Room != null && c.Room != room) Leave(c, c.Room);
-            c.Room = room;
+            c.Room = room; c.FindBet = -1;
             c.Send(new JObject(new JProperty("t", "roomJoin"), new JProperty("room", new JObject(new JProperty("id", room.Id), new JProperty("name", room.Id.ToString())))));
             bool again = room.SeatOf(c.Player) != null;
             room.Sit(c.Player, c, this);
