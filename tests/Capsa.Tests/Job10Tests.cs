@@ -24,7 +24,7 @@ public class Job10Tests : GameSession
         // computer players.
         Assert.Equal(2000, FindRoomScene.Instance.controllPanelView.controllBar.selectedRoom.BaseBet);
         Assert.All(Listed, t => Assert.Equal(2000, t.betGrade));
-        Assert.Contains("Budi", Listed[0].nickname);
+        lock (server.State.Lock) Assert.Contains(server.State.Bots.First(b => b.Id == Listed[0].seat[0]).Nick, Listed[0].nickname);
 
         Assert.Null(EngineHost.Command("call ControllPanelView.OnMissionOnButtonClick"));
         Assert.True(EngineHost.RunUntil(() => Listed.Length >= 2 && Listed.All(t => t.hasMission), 10));
