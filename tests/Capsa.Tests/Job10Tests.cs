@@ -11,13 +11,21 @@ public class Job10Tests : GameSession
     static System.Collections.Generic.List<TableObject> Tables => FindRoomScene.Instance.tableScrollView.tableObjects;
     static TableObject[] Listed => Tables.Where(t => t != null && t.roomKey > 0).ToArray();
     static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+    /// <summary>The main menu with its stakes loaded (the play-now stake shown).</summary>
+    Player ReachLobby()
+    {
+        var me = ReachMainMenu();
+        Assert.True(EngineHost.RunUntil(() => RoomTypeManager.Data != null && RoomTypeManager.Data.Count > 0, 10));
+        return me;
+    }
+
     static string Notice => (PopupManager.Instance.GetPopup("NotificationPopup") as NotificationPopup).NotificationText.text;
 
     // FindRoomScene: the stake ladder, a filter, a table's live change, the coin check, joining.
     [Fact]
     public void FindingATableListsFiltersFollowsAndJoinsIt()
     {
-        var me = ReachMainMenu();
+        var me = ReachLobby();
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
         Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
         // The ladder starts at the stake the lobby recommends (2K for 100,000 coins); its tables seat
@@ -57,7 +65,7 @@ public class Job10Tests : GameSession
     [Fact]
     public void PlayNowSeatsMeAndAHandIsArrangedSentAndScored()
     {
-        var me = ReachMainMenu();
+        var me = ReachLobby();
         Assert.Null(EngineHost.Command("call MainMenuScene.OnEditButtonClick"));
         var panel = Object.FindObjectOfType<EditPlayNowPanel>();
         Assert.True(EngineHost.RunUntil(() => panel.betTextList.Count == 4, 10));
@@ -104,6 +112,53 @@ public class Job10Tests : GameSession
             Assert.Equal(arrange._cardGroup[0].Select(c => c.CardCode).OrderBy(c => c), mine.Hand.Skip(10).OrderBy(c => c));
         }
         Assert.True(EngineHost.RunUntil(() => me.Played == 1 && room.resultPopup.Nickname[0].text == me.Nick, 40));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // A room made with CreateRoomPopup; at the table: chat, a decoration given (and refused for
+    // too few coins), leaving back to the lobby.
+    [Fact]
+    public void ACreatedRoomChatsGivesDecorationsAndIsLeft()
+    {
+        var me = ReachLobby();
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
+        Assert.Null(EngineHost.Command("call FindRoomScene.ShowCreateRoomPopup"));
+        EngineHost.RunFor(1);
+        Assert.Null(EngineHost.Command("call CreateRoomPopup.CreateButton_Click"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).Count(p => p.PlayerID >= 0) == 2, 15));
+        var room = RoomScene.Instance;
+        room._exitActive.SetActive(false);
+        lock (server.State.Lock) Assert.Same(me, server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).Creator);
+
+        Assert.Null(EngineHost.Command("call RoomScene.Chat_Click"));
+        var chat = PopupManager.Instance.GetPopup("ChatPopup") as ChatPopup;
+        chat.AChatText.text = "halo semua";
+        Assert.Null(EngineHost.Command("call ChatPopup.Send_Click"));
+        Assert.True(EngineHost.RunUntil(() => chat.Grid.GetComponentsInChildren<ChatItem>().Any(c => c.Message.text == "halo semua"), 10));
+
+        int seat = Enumerable.Range(1, 3).First(i => room.Players[i].PlayerID >= 0);
+        Player other;
+        lock (server.State.Lock) other = server.State.ById(room.Players[seat].PlayerID);
+        long coins = ServerManager.Instance.PlayerData.InHandMoney;
+        room.Players[seat].Decoration_Click(seat);
+        var deco = PopupManager.Instance.GetPopup("DecorationPopup") as DecorationPopup;
+        deco.SelectItem(101);
+        ServerManager.Instance.PlayerData.InHandMoney = 50;
+        Assert.Null(EngineHost.Command("call DecorationPopup.Give_Click"));
+        Assert.Equal(StringDataManager.GetString(StringDataManager.Category.NOTIFICATION, DrasariaUtil.NKEY.NO_COIN_TO_BUY), Notice);
+        ServerManager.Instance.PlayerData.InHandMoney = coins;
+        Assert.Null(EngineHost.Command("call DecorationPopup.Give_Click"));
+        Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.PlayerData.InHandMoney < coins, 10));
+        lock (server.State.Lock)
+        {
+            Assert.Contains(101, other.Decorations);
+            Assert.Equal(me.Coins, ServerManager.Instance.PlayerData.InHandMoney);
+        }
+
+        Assert.Null(EngineHost.Command("call RoomScene.OnExitRoomButtonClick"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
+        lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
