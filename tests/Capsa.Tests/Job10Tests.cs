@@ -111,6 +111,11 @@ public class Job10Tests : GameSession
             Assert.Equal(arrange._cardGroup[2].Select(c => c.CardCode).OrderBy(c => c), mine.Hand.Take(5).OrderBy(c => c));
             Assert.Equal(arrange._cardGroup[0].Select(c => c.CardCode).OrderBy(c => c), mine.Hand.Skip(10).OrderBy(c => c));
         }
+        // Re-sorting opens the arrangement again with the dealt cards; the hand is sent once more.
+        Assert.Null(EngineHost.Command("call RoomScene.Resort"));
+        Assert.True(EngineHost.RunUntil(() => arrange.gameObject.activeSelf && arrange._cardGroup.Sum(g => g.Count) == 13, 10));
+        arrange.Done();
+        Assert.True(EngineHost.RunUntil(() => !arrange.gameObject.activeSelf && !PopupManager.Instance.IsShowPopups("SendingPopup"), 10));
         Assert.True(EngineHost.RunUntil(() => me.Played == 1 && room.resultPopup.Nickname[0].text == me.Nick, 40));
         Assert.Empty(EngineHost.Exceptions);
     }
