@@ -142,6 +142,16 @@ public class Job10Tests : GameSession
         Assert.Null(EngineHost.Command("call ChatPopup.Send_Click"));
         Assert.True(EngineHost.RunUntil(() => chat.Grid.GetComponentsInChildren<ChatItem>().Any(c => c.Message.text == "halo semua"), 10));
 
+        // Inviting from the lobby list: the invited computer player takes a seat.
+        Assert.Null(EngineHost.Command("call RoomScene.Invite_Click"));
+        var invite = PopupManager.Instance.GetPopup("InvitePopup", false) as InvitePopup;
+        Assert.True(EngineHost.RunUntil(() => invite.Grid.GetComponentsInChildren<ProfileInviteObject>().Length > 0, 10));
+        var guest = invite.Grid.GetComponentsInChildren<ProfileInviteObject>()[0];
+        guest.Invite_Click();
+        Assert.Equal(string.Format(StringDataManager.GetString("NOTIFICATION", "SENT_INVITE_MESSAGE"), guest.Nickname.text), invite.NotificationText.text);
+        Assert.True(EngineHost.RunUntil(() => room.Players.Take(4).Any(p => p.PlayerID == guest.PlayerID), 10));
+        invite.OnClose();
+
         int seat = Enumerable.Range(1, 3).First(i => room.Players[i].PlayerID >= 0);
         Player other;
         lock (server.State.Lock) other = server.State.ById(room.Players[seat].PlayerID);
