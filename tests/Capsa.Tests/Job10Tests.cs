@@ -45,6 +45,12 @@ public class Job10Tests : GameSession
         }
         Assert.True(EngineHost.RunUntil(() => table.seat.Count(s => s >= 0) == 3, 10));
 
+        // A seated player's profile.
+        table.ShowProfile_Click(0);
+        var profile = PopupManager.Instance.GetPopup("PlayerProfilePopup", false) as PlayerProfilePopup;
+        Assert.True(EngineHost.RunUntil(() => profile.Nickname.text == table.nickname[0], 10));
+        profile.OnCloseClick();
+
         ServerManager.Instance.PlayerData.InHandMoney = 30000;
         table.JoinRoom_Click();
         Assert.Equal(StringDataManager.GetString("NOTIFICATION", "ROOM_NOT_ENOUGH_COIN"), Notice);
