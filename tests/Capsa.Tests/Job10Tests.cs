@@ -67,7 +67,8 @@ public class Job10Tests : GameSession
     }
 
     // Play now with its preferences, then the table: seats and stake, the countdown, the 13 dealt
-    // cards arranged into rows (a swap, the order check), the hand sent, the result, the next round.
+    // cards arranged into rows (a swap, the order check), the hand sent, re-sorted and sent again, the
+    // result, and a leave reserved during the hand.
     [Fact]
     public void PlayNowSeatsMeAndAHandIsArrangedSentAndScored()
     {
@@ -122,7 +123,13 @@ public class Job10Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => arrange.gameObject.activeSelf && arrange._cardGroup.Sum(g => g.Count) == 13, 10));
         arrange.Done();
         Assert.True(EngineHost.RunUntil(() => !arrange.gameObject.activeSelf && !PopupManager.Instance.IsShowPopups("SendingPopup"), 10));
+        // Leaving during the hand is only reserved; the seat is given up after the round's result.
+        Assert.Null(EngineHost.Command("call RoomScene.OnExitRoomButtonClick"));
+        Assert.True(room._exitActive.activeSelf);
         Assert.True(EngineHost.RunUntil(() => me.Played == 1 && room.resultPopup.Nickname[0].text == me.Nick, 40));
+        Assert.Equal("RoomScene", Scene);
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 20));
+        lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
         Assert.Empty(EngineHost.Exceptions);
     }
 
