@@ -191,13 +191,19 @@ namespace GameServerStandIn
         P RoundInfo() => new P().I("TournamentCurrentRound", Round).L("TournamentCurrentBaseBet", BaseBet)
             .L("TournamentCurrentCardValue", BaseBet).L("PotCoins", Pot);
 
+        /// <summary>The next deal's cards in seat order, 13 a seat (a test's own deck); shuffled when null.</summary>
+        public List<string> NextDeck;
+
         void Deal()
         {
-            var deck = Suits.SelectMany(s => Enumerable.Range(1, 13).Select(r => s + r)).OrderBy(_ => rng.Next()).ToList();
+            var deck = NextDeck ?? Suits.SelectMany(s => Enumerable.Range(1, 13).Select(r => s + r)).OrderBy(_ => rng.Next()).ToList();
+            NextDeck = null;
             int k = 0;
+            foreach (var s in Seats.Where(s => s != null)) s.Cards = deck.Skip(13 * k++).Take(13).ToArray();
+            var dragon = Seats.FirstOrDefault(s => s != null && s.Cards.Select(Value).Distinct().Count() == 13);
             foreach (var s in Seats.Where(s => s != null))
             {
-                s.Cards = deck.Skip(13 * k++).Take(13).ToArray();
+                if (dragon != null) { s.Conn?.Ext("ShuffleCard", new P().SA("Cards", s.Cards), Id); continue; }
                 if (Mission) { s.Mission = 1 + rng.Next(9); s.MissionObtain = 2; }
                 if (s.Conn == null) continue;
                 s.Conn.Ext("ShuffleCard", new P().SA("Cards", s.Cards), Id);
@@ -205,6 +211,26 @@ namespace GameServerStandIn
                 s.Conn.Ext("CountdownPlayGame", new P().L("ServerTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()).I("Time", ArrangeTime), Id);
             }
             Phase = Phase.Play; T = ArrangeTime;
+            if (dragon != null) Dragon(dragon);
+        }
+
+        /// <summary>Thirteen different values (a dragon) win at once: each other player pays 13 stakes.</summary>
+        void Dragon(Seat winner)
+        {
+            const int modifier = 13;
+            var total = Enumerable.Repeat("-1:0:0:0:0:0", 4).ToArray();
+            var playing = Seats.Where(s => s != null && !s.Waiting).OrderBy(s => s == winner ? 0 : 1).ToList();
+            long won = 0;
+            for (int i = playing.Count - 1; i >= 0; i--)
+            {
+                var s = playing[i]; var p = s.Player;
+                long pay = s == winner ? won : Math.Min(p.Coins, BaseBet * modifier);
+                if (s != winner) { won += pay; p.Coins -= pay; } else p.Coins += pay;
+                p.Played++; s.Done = true; s.Hand = s.Cards;
+                total[i] = string.Join(":", p.Id, pay, s == winner ? 1 : p.Coins == 0 ? 2 : 0, p.Coins, 0, p.Level, s == winner ? modifier : 0);
+            }
+            Broadcast("DragonResult", new P().I("DragonModifier", modifier).SA("DragonCards", winner.Cards.OrderBy(Value).ToArray()).SA("TotalResult", total));
+            Phase = Phase.Result; T = 8;
         }
 
         /// <summary>A computer player lays its cards out plainly: highest five at the back, lowest three in front.</summary>

@@ -189,4 +189,35 @@ public class Job10Tests : GameSession
         lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    // A deal of thirteen different values (a dragon) wins at once: the dragon result, no arranging.
+    [Fact]
+    public void ADragonWinsTheRoundAtOnce()
+    {
+        var me = ReachLobby();
+        long before = me.Coins;
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
+        var room = RoomScene.Instance;
+        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        room._exitActive.SetActive(false);
+        lock (server.State.Lock)
+        {
+            Room table = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null);
+            var seats = table.Seats.Where(s => s != null).ToList();
+            var mine = Enumerable.Range(1, 13).Select(r => "DCHS"[r % 4] + r.ToString()).ToList();
+            var rest = "DCHS".SelectMany(c => Enumerable.Range(1, 13).Select(r => c + r.ToString())).Except(mine).ToList();
+            int k = 0;
+            table.NextDeck = seats.SelectMany(s => s.Player == me ? mine : rest.Skip(13 * k++).Take(13)).ToList();
+        }
+        Assert.True(EngineHost.RunUntil(() => room.resultPopup.DrNickname[0].text == me.Nick, 30));
+        Assert.False(room.roomAnimation.arrangeCard.gameObject.activeSelf);
+        Assert.Equal("x13", room.resultPopup.dragonRankText.text);
+        lock (server.State.Lock)
+        {
+            Assert.Equal(before + 3 * 13 * room.baseBet, me.Coins);
+            Assert.Equal("+" + CapsaUtilities.ConvertDisplayNumber(me.Coins - before), room.resultPopup.DrScore[0].text);
+        }
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
