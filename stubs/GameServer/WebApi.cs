@@ -102,10 +102,14 @@ namespace GameServerStandIn
                     new JProperty("Facebook", "http://127.0.0.1:" + host.HttpPort + "/fb"), new JProperty("Facebook_ST", "Capsa Susun"),
                     new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
-                ["GetRankListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
-                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"))),
-                ["GetRewardsListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
-                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800))),
+                ["GetRankListCoroutine"] = (r, p) => Shape("RankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
+                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"),
+                    new JProperty("items", new JArray(st.Players.Values.OrderByDescending(o => o.LeaguePoint).Take(20).Select(o => new JObject(
+                        new JProperty("playerID", o.Id), new JProperty("nickName", o.Nick), new JProperty("rankPoint", (int)o.LeaguePoint))))))),
+                ["GetRewardsListCoroutine"] = (r, p) => Shape("RankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
+                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800),
+                    new JProperty("items", new JArray(new[] { ("1st", 100000), ("2nd - 3rd", 50000), ("4th - 10th", 10000) }.Select(t => new JObject(
+                        new JProperty("tierName", t.Item1), new JProperty("tierRewardType", "Coin"), new JProperty("tierRewardAmount", t.Item2))))))),
                 ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", "On"),
                     new JProperty("tournamentTitle", "Tournament"), new JProperty("start", Time(DateTime.UtcNow.Date)), new JProperty("end", Time(DateTime.UtcNow.Date.AddDays(1))),
                     new JProperty("timeleft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
@@ -295,7 +299,7 @@ namespace GameServerStandIn
                 new JProperty("League", League(o)), new JProperty("Nickname", o.Nick), new JProperty("PersonalMessage", o.PersonalMessage),
                 new JProperty("InHandMoney", o.Coins), new JProperty("PlayerEXP", o.Exp), new JProperty("PlayerLevel", o.Level),
                 new JProperty("MaxExp", max), new JProperty("MinExp", min), new JProperty("WinCount", o.Wins), new JProperty("TotalMatchPlayed", o.Played),
-                new JProperty("MostWinCoin", o.MostWin), new JProperty("LoginID", o.LoginId), new JProperty("LoginType", o.LoginType),
+                new JProperty("MostWinCoin", o.MostWin), new JProperty("TotalTournamentPlay", o.Tournaments), new JProperty("TournamentWinCount", o.TournamentWins), new JProperty("LoginID", o.LoginId), new JProperty("LoginType", o.LoginType),
                 new JProperty("RegistrationTime", Time(o.Registered)), new JProperty("LastLogin", Time(o.LastLogin)), new JProperty("PlayerID", o.Id),
                 new JProperty("Gender", o.Gender), new JProperty("IsFriend", me.Friends.Contains(o.Id) ? 1 : 0), new JProperty("TotalFriend", o.Friends.Count),
                 new JProperty("FreeNickname", o.FreeNickname), new JProperty("DailyLoginGiftDay", o.DailyLoginDay), new JProperty("vipGrade", o.VipGrade),
