@@ -92,6 +92,8 @@ public class ResultSusunPopup : MonoBehaviour
 	public void Hide()
 	{
 		gameObject.SetActive(false);
+		// The round's result is over: the next deal is arranged again (a dragon skips arranging).
+		GlobalVariables.curResultType = GameResultType.Normal;
 	}
 
 	/// <summary>

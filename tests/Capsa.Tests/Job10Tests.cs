@@ -190,7 +190,8 @@ public class Job10Tests : GameSession
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // A deal of thirteen different values (a dragon) wins at once: the dragon result, no arranging.
+    // A deal of thirteen different values (a dragon) wins at once: the dragon result, no arranging;
+    // the next deal is arranged as usual.
     [Fact]
     public void ADragonWinsTheRoundAtOnce()
     {
@@ -218,6 +219,9 @@ public class Job10Tests : GameSession
             Assert.Equal(before + 3 * 13 * room.baseBet, me.Coins);
             Assert.Equal("+" + CapsaUtilities.ConvertDisplayNumber(me.Coins - before), room.resultPopup.DrScore[0].text);
         }
+        // The next deal is arranged again.
+        Assert.True(EngineHost.RunUntil(() => room.roomAnimation.arrangeCard.gameObject.activeSelf
+            && room.roomAnimation.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 40));
         Assert.Empty(EngineHost.Exceptions);
     }
 }
