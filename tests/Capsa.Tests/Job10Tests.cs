@@ -19,6 +19,33 @@ public class Job10Tests : GameSession
         return me;
     }
 
+    /// <summary>Play now from the lobby to a full table, with the scene's own wiring that blank
+    /// placeholders lack: the state machine beside the card animation, one ArrangeCard and its rows,
+    /// and the leave mark off.</summary>
+    static RoomScene PlayNow()
+    {
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
+        var room = RoomScene.Instance;
+        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        room._exitActive.SetActive(false);
+        room.arrangeCard = room.roomAnimation.arrangeCard;
+        room.roomAnimation._cardCreatorArrange.cardRoot = Field<Transform[]>(room.arrangeCard, "_cardRoot");
+        return room;
+    }
+
+    /// <summary>The table's next deal gives me these cards, the others the rest in order.</summary>
+    void DealNext(Player me, System.Collections.Generic.List<string> mine)
+    {
+        lock (server.State.Lock)
+        {
+            Room table = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null);
+            var rest = "DCHS".SelectMany(c => Enumerable.Range(1, 13).Select(r => c + r.ToString())).Except(mine).ToList();
+            int k = 0;
+            table.NextDeck = table.Seats.Where(s => s != null).SelectMany(s => s.Player == me ? mine : rest.Skip(13 * k++).Take(13)).ToList();
+        }
+    }
+
     static string Notice => (PopupManager.Instance.GetPopup("NotificationPopup") as NotificationPopup).NotificationText.text;
 
     // FindRoomScene: the stake ladder, a filter, a table's live change, the coin check, joining.
@@ -80,18 +107,9 @@ public class Job10Tests : GameSession
         panel.OnSpeedScroll(new Vector2(0, 1));
         panel.OnMissionScroll(new Vector2(0, 1));
         Assert.Null(EngineHost.Command("call EditPlayNowPanel.OnDone"));
-        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
-        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
-        var room = RoomScene.Instance;
+        var room = PlayNow();
         Assert.Equal(new[] { "500", "Fast", "Mission" }, new[] { room.roomBetText.text, room.speedText.text, room.missionText.text });
-        // The scene's own wiring that blank placeholders lack: the state machine beside the card
-        // animation, and the leave mark off.
-        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
-        room._exitActive.SetActive(false);
-        var arrange = room.roomAnimation.arrangeCard;
-        room.arrangeCard = arrange;
-        var creator = room.roomAnimation._cardCreatorArrange;
-        creator.cardRoot = Field<Transform[]>(arrange, "_cardRoot");
+        var arrange = room.arrangeCard;
         Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13, 30));
         string[] dealt;
         lock (server.State.Lock) dealt = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me).Cards;
@@ -197,20 +215,8 @@ public class Job10Tests : GameSession
     {
         var me = ReachLobby();
         long before = me.Coins;
-        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
-        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
-        var room = RoomScene.Instance;
-        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
-        room._exitActive.SetActive(false);
-        lock (server.State.Lock)
-        {
-            Room table = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null);
-            var seats = table.Seats.Where(s => s != null).ToList();
-            var mine = Enumerable.Range(1, 13).Select(r => "DCHS"[r % 4] + r.ToString()).ToList();
-            var rest = "DCHS".SelectMany(c => Enumerable.Range(1, 13).Select(r => c + r.ToString())).Except(mine).ToList();
-            int k = 0;
-            table.NextDeck = seats.SelectMany(s => s.Player == me ? mine : rest.Skip(13 * k++).Take(13)).ToList();
-        }
+        var room = PlayNow();
+        DealNext(me, Enumerable.Range(1, 13).Select(r => "DCHS"[r % 4] + r.ToString()).ToList());
         Assert.True(EngineHost.RunUntil(() => room.resultPopup.DrNickname[0].text == me.Nick, 30));
         Assert.False(room.roomAnimation.arrangeCard.gameObject.activeSelf);
         Assert.Equal("x13", room.resultPopup.dragonRankText.text);
@@ -222,6 +228,23 @@ public class Job10Tests : GameSession
         // The next deal is arranged again.
         Assert.True(EngineHost.RunUntil(() => room.roomAnimation.arrangeCard.gameObject.activeSelf
             && room.roomAnimation.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 40));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // A player left without the coins for the stake after a round is sent back to the lobby.
+    [Fact]
+    public void ABankruptPlayerLeavesTheTableAfterTheRound()
+    {
+        var me = ReachLobby();
+        var room = PlayNow();
+        DealNext(me, "DCHS".SelectMany(c => new[] { c + "2", c + "3", c + "4" }).Append("D5").ToList());
+        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
+        lock (server.State.Lock) me.Coins = 0;
+        room.arrangeCard.Done();
+        Assert.True(EngineHost.RunUntil(() => room.isBankrupt, 30));
+        Assert.False(ServerManager.Instance.GameServer.IsConnected);
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
+        lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
