@@ -83,7 +83,8 @@ namespace UnityEngine
             while (!condition())
             {
                 if (DateTime.UtcNow > end && Time.time > clockEnd) return false;
-                Step();
+                // The clock waits for a web reply under way, as a reply is quick next to the game's timers.
+                Step(WWW.pending > 0 ? 0f : 1 / 30f);
                 Thread.Sleep(2);
             }
             return true;

@@ -79,9 +79,13 @@ namespace UnityEngine
         }
 
         public WWW(string url) : this(url, (WWWForm)null) { }
+        /// <summary>Requests under way: EngineHost.RunUntil holds the frame clock while there are any.</summary>
+        internal static int pending;
+
         public WWW(string url, WWWForm form)
         {
             this.url = url;
+            System.Threading.Interlocked.Increment(ref pending);
             task = Task.Run(async () =>
             {
                 try
@@ -98,6 +102,7 @@ namespace UnityEngine
                     if (!r.IsSuccessStatusCode) failure = (int)r.StatusCode + " " + r.ReasonPhrase;
                 }
                 catch (Exception e) { failure = e.GetBaseException().Message; }
+                finally { System.Threading.Interlocked.Decrement(ref pending); }
             });
         }
 
