@@ -19,18 +19,14 @@ public class Job10Tests : GameSession
         return me;
     }
 
-    /// <summary>Play now from the lobby to a full table, with the scene's own wiring that blank
-    /// placeholders lack: the state machine beside the card animation, one ArrangeCard and its rows,
-    /// and the leave mark off.</summary>
+    /// <summary>Play now from the lobby to a full table, with the leave mark off as the scene has it
+    /// (a blank object starts active).</summary>
     static RoomScene PlayNow()
     {
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
         var room = RoomScene.Instance;
-        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
         room._exitActive.SetActive(false);
-        room.arrangeCard = room.roomAnimation.arrangeCard;
-        room.roomAnimation._cardCreatorArrange.cardRoot = Field<Transform[]>(room.arrangeCard, "_cardRoot");
         return room;
     }
 

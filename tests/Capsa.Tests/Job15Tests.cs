@@ -696,13 +696,9 @@ public class Job15RoomTests : GameSession
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
         var room = RoomScene.Instance;
-        // The scene's own state: its leave mark off, the state machine beside the card animation,
-        // the arranging panel and its card rows wired.
+        // The scene's own state: its leave mark off.
         room._exitActive.SetActive(false);
-        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
-        ArrangeCard arrange = room.arrangeCard = room.roomAnimation.arrangeCard;
-        room.roomAnimation._cardCreatorArrange.cardRoot = (Transform[])typeof(ArrangeCard)
-            .GetField("_cardRoot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(arrange);
+        ArrangeCard arrange = room.arrangeCard;
         Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13 && arrange.gameObject.activeInHierarchy, 30));
 
         // A front card dragged onto a back card (DragMe, DropMe on the table's cards) trades rows.

@@ -8,11 +8,18 @@
 //    carry a game component):
 //    - GameObject: a child object named after the field; Transform/RectTransform: that child's transform;
 //    - a component type of the game: the one on the same object or its nearest parent carrying that
-//      type (a child that points back at its scene), else a child named after the field carrying it;
+//      type (a child that points back at its scene), else the shared one (below), else a child named
+//      after the field carrying it;
 //    - an engine component type (Text, Image, Button, ...): a child named after the field carrying it;
 //    - Sprite, Texture/Texture2D, AudioClip, Material: a blank asset named after the field;
-//    - arrays and List<T> of these, null or empty: ArrayCount (14: a hand of 13 cards, the card
-//      pack's 14 previews) elements (children field_0, field_1, ...); of assets: AssetCount (64).
+//    - arrays and List<T> of these, null or empty: the shared one (below), else ArrayCount (14: a hand
+//      of 13 cards, the card pack's 14 previews) elements (children field_0, field_1, ...); of
+//      assets: AssetCount (64).
+//    Shared: a scene wires one object to every script that names it. A game component field, or an
+//    array/list of objects, transforms or game components, that a prefab file does not give takes the
+//    value that a field of the same type and name (as the inspector shows it: a leading "m_" or "_"
+//    dropped, any case) of a component of ANOTHER type already holds in the same tree (scene root or
+//    prefab), when exactly one such value exists (two copies of one script keep their own).
 //    On the stand-in's own engine components (Image, ScrollRect, Toggle, ...) only object, transform
 //    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
 //    (a Toggle's group, a target graphic): those are wiring the scene would make.
@@ -32,8 +39,10 @@
 //    object the code made with `new GameObject`):
 //    - Transform.Find(name or path) makes the missing children (blank, no component);
 //    - GetChild(i) makes blank children up to index i;
-//    - GetComponent of a component type it lacks (engine or game; not abstract) adds it, with its
-//      R1 blanks (a prefab held in a GameObject field is asked for the game's item component);
+//    - GetComponent of a GAME component type it lacks gives the one on its nearest parent carrying
+//      it (R1's mirror: a blank made for a script's field stands for a component the scene puts beside
+//      that script); else, and for engine types, it adds it, with its R1 blanks (a prefab held in a
+//      GameObject field is asked for the game's item component);
 //    - GetComponentInChildren of an ENGINE type that no object of the tree (active or not) carries
 //      adds a child named after the type; GetComponentsInChildren of one makes ArrayCount such
 //      children (Type_0, ...); for the game's types both stay empty (the code lists its items with
@@ -115,6 +124,7 @@ namespace UnityEngine
                     {
                         if (v == null || ((Array)v).Length == 0)
                         {
+                            if (Shared(c, f) is object sa) { f.SetValue(c, sa); continue; }
                             int n = Count(c, et, f.Name);
                             Array a = Array.CreateInstance(et, n);
                             for (int i = 0; i < n; i++) a.SetValue(Make(c, et, f.Name + "_" + i, false), i);
@@ -125,6 +135,7 @@ namespace UnityEngine
                     {
                         if (v == null || ((IList)v).Count == 0)
                         {
+                            if (Shared(c, f) is object sl) { f.SetValue(c, sl); continue; }
                             var list = (IList)(v ?? Activator.CreateInstance(ft));
                             int n = Count(c, et, f.Name);
                             for (int i = 0; i < n; i++) list.Add(Make(c, et, f.Name + "_" + i, false));
@@ -132,7 +143,7 @@ namespace UnityEngine
                         }
                     }
                     else if (v == null || (v is Object o && o == null))
-                        f.SetValue(c, Make(c, ft, f.Name, true));
+                        f.SetValue(c, Make(c, ft, f.Name, true, f));
                 }
         }
 
@@ -166,7 +177,7 @@ namespace UnityEngine
 
         static bool Blankable(Type t) => t == typeof(GameObject) || IsAsset(t) || Makeable(t);
 
-        static object Make(Component owner, Type t, string name, bool single)
+        static object Make(Component owner, Type t, string name, bool single, FieldInfo field = null)
         {
             if (IsAsset(t)) return Asset(t, name);
             if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
@@ -195,7 +206,36 @@ namespace UnityEngine
                     Component near = p.go.GetComponentRaw(t);
                     if (near != null) return near;
                 }
+            if (single && !IsEngine(t) && Shared(owner, field) is Component shared) return shared;
             return Child(owner.transform, name, t).GetComponentRaw(t);
+        }
+
+        static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+        static string Nice(string n) => (n.StartsWith("m_") ? n.Substring(2) : n).TrimStart('_').ToLowerInvariant();
+
+        /// <summary>R1 Shared: the value another script's like-named field of the same type holds in
+        /// the same tree, when exactly one exists.</summary>
+        static object Shared(Component owner, FieldInfo field)
+        {
+            Type ft = field.FieldType, et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType ? ft.GetGenericArguments()[0] : ft;
+            if (et != ft && !(et == typeof(GameObject) || typeof(Transform).IsAssignableFrom(et) || (Makeable(et) && !IsEngine(et)))) return null;
+            if (Named(owner.transform, field.Name) != null || Named(owner.transform, field.Name + "_0") != null) return null;
+            Transform root = owner.transform.root;
+            string nice = Nice(field.Name);
+            var found = new HashSet<object>();
+            var all = new List<Component>();
+            for (var level = new List<Transform> { root }; level.Count > 0; level = level.SelectMany(t => t.children).ToList())
+                all.AddRange(level.Where(t => !t.destroyed).SelectMany(t => t.go.components));
+            foreach (Component c in all)
+            {
+                if (c.GetType() == owner.GetType() || IsEngine(c.GetType())) continue;
+                if (!fieldCache.TryGetValue(c.GetType(), out FieldInfo[] fs))
+                    fieldCache[c.GetType()] = fs = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(Serialized).ToArray();
+                foreach (FieldInfo f in fs)
+                    if (f.FieldType == ft && Nice(f.Name) == nice && f.GetValue(c) is object v && !(v is Object o && o == null) && !(v is ICollection l && l.Count == 0))
+                        found.Add(v);
+            }
+            return found.Count == 1 ? found.First() : null;
         }
 
         /// <summary>How many elements a blank array or list gets: as many as a prefab file names
@@ -225,6 +265,9 @@ namespace UnityEngine
         internal static Component OnDemand(GameObject g, Type t)
         {
             if (!Makeable(t)) return null;
+            if (!IsEngine(t))
+                for (Transform p = g.transform.parentT; p != null; p = p.parentT)
+                    if (p.go.GetComponentRaw(t) is Component near) return near;
             Component c = g.AddInternal(t);
             Fill(c);
             if (g.Live) Life.Activate(c);

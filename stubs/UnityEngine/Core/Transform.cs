@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Transform and RectTransform: parent and children in sibling order,
 // Find by path, and the stored positions, sizes, anchors. No layout maths: world position is the sum
-// of the local positions up the parents; rotation is kept as Euler angles.
+// of the local positions up the parents; rotation is kept as Euler angles (read back in [0, 360), as Unity does).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,9 +26,11 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles
         {
-            get => parentT == null ? localEulerAngles : parentT.eulerAngles + localEulerAngles;
+            get { Vector3 e = parentT == null ? localEulerAngles : parentT.eulerAngles + localEulerAngles; return new Vector3(Wrap(e.x), Wrap(e.y), Wrap(e.z)); }
             set => localEulerAngles = parentT == null ? value : value - parentT.eulerAngles;
         }
+        /// <summary>Unity reads world angles back in [0, 360).</summary>
+        static float Wrap(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
         public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.euler; }
         public Quaternion localRotation { get => Quaternion.Euler(localEulerAngles); set => localEulerAngles = value.euler; }
 
