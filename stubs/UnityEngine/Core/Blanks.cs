@@ -17,9 +17,11 @@
 //      assets: AssetCount (64).
 //    Shared: a scene wires one object to every script that names it. A game component field, or an
 //    array/list of objects, transforms or game components, that a prefab file does not give takes the
-//    value that a field of the same type and name (as the inspector shows it: a leading "m_" or "_"
-//    dropped, any case) of a component of ANOTHER type already holds in the same tree (scene root or
-//    prefab), when exactly one such value exists (two copies of one script keep their own).
+//    value that a field of the same type and name of a component of ANOTHER type already holds in the
+//    same tree (scene root or prefab), when exactly one such value exists (two copies of one script
+//    keep their own). An array/list's name compares as the inspector shows it (a leading "m_" or "_"
+//    dropped, any case: `cardRoot` rows are `_cardRoot` rows); a single one's exactly (a panel's
+//    `_timer` is not the room's `timer`).
 //    On the stand-in's own engine components (Image, ScrollRect, Toggle, ...) only object, transform
 //    and asset fields get blanks (a ScrollRect's content, an Image's sprite), never component fields
 //    (a Toggle's group, a target graphic): those are wiring the scene would make.
@@ -221,7 +223,8 @@ namespace UnityEngine
             if (et != ft && !(et == typeof(GameObject) || typeof(Transform).IsAssignableFrom(et) || (Makeable(et) && !IsEngine(et)))) return null;
             if (Named(owner.transform, field.Name) != null || Named(owner.transform, field.Name + "_0") != null) return null;
             Transform root = owner.transform.root;
-            string nice = Nice(field.Name);
+            Func<string, string> key = et != ft ? Nice : n => n;
+            string nice = key(field.Name);
             var found = new HashSet<object>();
             var all = new List<Component>();
             for (var level = new List<Transform> { root }; level.Count > 0; level = level.SelectMany(t => t.children).ToList())
@@ -232,7 +235,7 @@ namespace UnityEngine
                 if (!fieldCache.TryGetValue(c.GetType(), out FieldInfo[] fs))
                     fieldCache[c.GetType()] = fs = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(Serialized).ToArray();
                 foreach (FieldInfo f in fs)
-                    if (f.FieldType == ft && Nice(f.Name) == nice && f.GetValue(c) is object v && !(v is Object o && o == null) && !(v is ICollection l && l.Count == 0))
+                    if (f.FieldType == ft && key(f.Name) == nice && f.GetValue(c) is object v && !(v is Object o && o == null) && !(v is ICollection l && l.Count == 0))
                         found.Add(v);
             }
             return found.Count == 1 ? found.First() : null;
