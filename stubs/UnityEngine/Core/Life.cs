@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop: keeps every object, sends the messages by reflection in
 // Unity's order (Awake and OnEnable when a component becomes active, Start before its first Update,
-// FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), steps coroutines and Invokes on the frame
+// FixedUpdate every 0.02 s of game time, Update, LateUpdate, OnDisable, OnDestroy), steps coroutines and Invokes on the frame
 // clock, and destroys at the end of the frame. An exception in a message is logged and the frame goes on.
 using System;
 using System.Collections;
@@ -285,8 +285,17 @@ namespace UnityEngine
             MonoBehaviour[] all = LiveBehaviours();
             foreach (MonoBehaviour mb in all)
                 if (!mb.started && mb.enableSent && !mb.destroyed && mb.go.Live) { mb.started = true; Send(mb, "Start", null); }
-            SendAll(all, "FixedUpdate");
-            StepCoroutines(Phase.Fixed);
+            // FixedUpdate every fixed step of game time the frame covers (0, 1 or more, as in Unity).
+            int steps = 0;
+            for (; Time.fixedTime + Time.FixedStep <= Time.time + 1e-4f && steps < Time.MaxFixedSteps; steps++)
+            {
+                Time.fixedTime += Time.FixedStep;
+                Time.inFixed = true;
+                SendAll(all, "FixedUpdate");
+                StepCoroutines(Phase.Fixed);
+                Time.inFixed = false;
+            }
+            if (steps == Time.MaxFixedSteps) Time.fixedTime = Time.time;
             SendAll(all, "Update");
             StepInvokes();
             StepCoroutines(Phase.Update);

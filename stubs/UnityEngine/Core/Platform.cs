@@ -20,9 +20,15 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
+        /// <summary>Inside FixedUpdate, the fixed step (as in Unity); else the frame's.</summary>
+        public static float deltaTime { get => inFixed ? FixedStep : frameDelta; internal set => frameDelta = value; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
+        public static float smoothDeltaTime => frameDelta;
+        /// <summary>Unity's default fixed timestep and its cap of fixed steps a frame (maximumDeltaTime 1/3 s).</summary>
+        internal const float FixedStep = 0.02f;
+        internal const int MaxFixedSteps = 16;
+        internal static float fixedTime, frameDelta;
+        internal static bool inFixed;
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
@@ -36,7 +42,7 @@ namespace UnityEngine
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
-        internal static void Reset() { time = deltaTime = unscaledDeltaTime = unscaledTime = 0; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { time = deltaTime = unscaledDeltaTime = unscaledTime = fixedTime = 0; frameCount = 0; timeScale = 1f; }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }

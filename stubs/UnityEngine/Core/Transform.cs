@@ -85,8 +85,11 @@ namespace UnityEngine
         public void DetachChildren() { foreach (Transform ch in children.ToArray()) ch.SetParent(null, true); }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
-        public void Translate(float x, float y, float z) => localPosition += new Vector3(x, y, z);
-        public void Translate(Vector3 v) => localPosition += v;
+        /// <summary>Translate takes world units; positions here are canvas units. The game's canvas is
+        /// drawn by a camera of Unity's default orthographic size 5 (10 world units over the screen's
+        /// height), so one world unit spans Screen.height / 10 canvas units.</summary>
+        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+        public void Translate(Vector3 v) => localPosition += v * (Screen.height / 10f);
         public void Rotate(Vector3 axis, float angle) => localEulerAngles += axis * angle;
         public void Rotate(Vector3 euler) => localEulerAngles += euler;
         public Vector3 TransformPoint(Vector3 p) => position + p;
