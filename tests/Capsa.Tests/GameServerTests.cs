@@ -13,7 +13,10 @@ public class GameServerTests : IDisposable
     readonly GameServerHost server = new GameServerHost();
     readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-server-" + Guid.NewGuid().ToString("N"));
 
-    public GameServerTests()
+    public GameServerTests() => Start(server, dataDir);
+
+    /// <summary>Starts the stand-in host and points the game and its data folder at it, on a fresh engine (shared with other tests).</summary>
+    public static void Start(GameServerHost server, string dataDir)
     {
         var (http, _) = server.Start();
         Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + http + "/");
@@ -35,7 +38,9 @@ public class GameServerTests : IDisposable
     static string Scene => SceneManager.GetActiveScene().name;
 
     /// <summary>A new user: language, registration, lobby sign-in, the tutorial left, the main menu.</summary>
-    Player ReachMainMenu()
+    Player ReachMainMenu() => ReachMainMenu(server);
+
+    public static Player ReachMainMenu(GameServerHost server)
     {
         PlayerStart.Start();
         Assert.True(EngineHost.RunUntil(() => Scene == "LanguageScene", 10));
