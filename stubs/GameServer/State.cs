@@ -29,7 +29,7 @@ namespace GameServerStandIn
     }
 
     public class Message { public int Id, SenderId; public string Sender, Text; public bool Read; public DateTime Time = DateTime.UtcNow; }
-    public class Gift { public int Id, SenderId, Type; public long Value; public string Sender; public DateTime Time = DateTime.UtcNow; }
+    public class Gift { public int Id, SenderId, Type, Achievement = -1; public long Value; public string Sender; public DateTime Time = DateTime.UtcNow; }
     public class CardPack { public int ProductKey; public bool Used; public DateTime Expires = DateTime.UtcNow.AddDays(7); }
 
     /// <summary>All the stand-in's data; every member is used under its lock.</summary>

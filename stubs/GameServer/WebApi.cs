@@ -129,10 +129,10 @@ namespace GameServerStandIn
                 ["ComposeMessageByNickname"] = ComposeMessage,
                 ["ListMyGift"] = (r, p) => List(p.Gifts.Select(g => new JObject(new JProperty("GiftID", g.Id), new JProperty("SenderID", g.SenderId),
                     new JProperty("Nickname", g.Sender), new JProperty("Gender", st.ById(g.SenderId)?.Gender ?? 0), new JProperty("GiftType", g.Type),
-                    new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time)), new JProperty("CanShareFacebook", false),
-                    // Gifts from the game itself (sender 0) say what they are: 7 a hot-time box, 1 a message.
-                    new JProperty("ExtraMessage", g.SenderId != 0 ? null : new JObject(new JProperty("Type", g.Type == 4 ? 7 : 1),
-                        new JProperty("ID", 0), new JProperty("Message", g.Sender)))))),
+                    new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time)), new JProperty("CanShareFacebook", g.Achievement >= 0),
+                    // Gifts from the game itself (sender 0) say what they are: 0 an achievement's reward (shareable), 7 a hot-time box, 1 a message.
+                    new JProperty("ExtraMessage", g.SenderId != 0 ? null : new JObject(new JProperty("Type", g.Achievement >= 0 ? 0 : g.Type == 4 ? 7 : 1),
+                        new JProperty("ID", Math.Max(0, g.Achievement)), new JProperty("Message", g.Sender)))))),
                 ["AcceptGift"] = AcceptGift,
                 ["SendGiftToFriend"] = SendGift,
                 ["SendShare"] = (r, p) => { p.Coins += 1000; var o = Ok(p); o["BonusCoin"] = 1000L; return o; },

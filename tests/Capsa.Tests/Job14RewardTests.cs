@@ -26,6 +26,7 @@ public class Job14RewardTests : IDisposable
 
     public void Dispose()
     {
+        Facebook.Unity.FB.LogOut();
         EngineHost.Reset();
         server.Stop();
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
@@ -172,6 +173,31 @@ public class Job14RewardTests : IDisposable
         Assert.True(popup.hotTimeRewardBox.gameObject.activeSelf);
         Assert.Equal(StringDataManager.GetString("PROPERTY", "PROP" + State.HotTimeProperty + "_NAME"), popup.hotTimeRewardBox.itemName.text);
         lock (server.State.Lock) Assert.Contains(State.HotTimeProperty, me.Properties);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // An achievement's reward can be shared on Facebook for a bonus: without a Facebook sign-in the
+    // game asks for one first; signed in, the share (stand-in) brings the bonus and the gift.
+    [Fact]
+    public void AnAchievementRewardSharedOnFacebookBringsABonus()
+    {
+        OnServer(p => { server.State.GiveGift(p, null, 0, 3000, "Achievement"); p.Gifts.Last().Achievement = 2; });
+        long coins = Coins;
+        Call("call MainMenuScene.Gift_Click");
+        var popup = Popup<GiftBoxPopup>("GiftBoxPopup");
+        Until(() => popup.Grid.childCount == 1);
+        var item = popup.Grid.GetComponentInChildren<GiftBoxItem>();
+        Assert.True(item.ShareButton.activeSelf);
+        item.OnShareButtonClick();
+        Assert.True(PopupManager.Instance.IsShowPopups("NeedFacebookSignInPopup"));
+        Assert.False(popup.IsShow);
+
+        Facebook.Unity.FB.LogInWithReadPermissions();
+        Call("call MainMenuScene.Gift_Click");
+        Until(() => popup.Grid.childCount == 1 && popup.Grid.GetComponentInChildren<GiftBoxItem>() != item);
+        popup.Grid.GetComponentInChildren<GiftBoxItem>().OnShareButtonClick();
+        Until(() => ServerManager.Instance.PlayerData.InHandMoney == coins + 4000);
+        Assert.Equal(coins + 4000, Coins);
         Assert.Empty(EngineHost.Exceptions);
     }
 
