@@ -41,7 +41,7 @@ namespace GameServerStandIn
         int nextId = 10001, nextMsg = 1;
         // The hot-time event runs for two hours from the stand-in's start: every HotTimeTarget hands
         // played in it bring a hot-time box (a property) to the gift box.
-        public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2);
+        public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2), SpecialEventEnd = DateTime.UtcNow.AddDays(7);
         public const int HotTimeTarget = 5, HotTimeTax = 10, HotTimeProperty = 4;
         public bool HotTime => DateTime.UtcNow < HotTimeEnd;
         public readonly Dictionary<string, long> Coupons = new Dictionary<string, long> { ["CAPSA10K"] = 10000, ["SUSUN5K"] = 5000 };

@@ -344,7 +344,9 @@ namespace GameServerStandIn
                 new JProperty("levelup", LevelUp(p)), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
                 new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
             new JProperty("ayam", new JObject(new JProperty("aevent", "N"), new JProperty("canReset", "N"), new JProperty("isFull", "N"), new JProperty("max", 1000000L))),
-            new JProperty("special_event", new JObject(new JProperty("has", "N"), new JProperty("leftSec", -1L)))));
+            // One special (superball) event, its page on the stand-in, for a week from the stand-in's start.
+            new JProperty("special_event", new JObject(new JProperty("has", "Y"), new JProperty("name", "Superball"), new JProperty("icon", ""),
+                new JProperty("path", "http://127.0.0.1:" + host.HttpPort + "/event/superball"), new JProperty("leftSec", (long)(st.SpecialEventEnd - DateTime.UtcNow).TotalSeconds)))));
 
         JObject FreeCoinInfo(JObject r, Player p) => Shape("GetFreeCoinInfoData", new JObject(
             new JProperty("unityAd", new JObject(new JProperty("viewCount", AdViewsADay - p.AdViews), new JProperty("maxReward", 500L), new JProperty("display", true))),

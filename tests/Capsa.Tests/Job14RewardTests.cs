@@ -137,15 +137,21 @@ public class Job14RewardTests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // The lobby shows the hot time; gifts are received one by one or all at once, but "receive all"
-    // leaves the hot-time box, which opens on its own to show the item won.
+    // The lobby shows the hot time and the special (superball) event, whose page opens in the web
+    // view; gifts are received one by one or all at once, but "receive all" leaves the hot-time
+    // box, which opens on its own to show the item won.
     [Fact]
-    public void HotTimeAndGiftsReceivedOneOrAll()
+    public void LobbyEventsAndGiftsReceivedOneOrAll()
     {
         var lobby = (MainMenuScene)SceneManager.CurrentScene;
         Until(() => lobby.hotTimeBtnText.text != "");
         Assert.Equal("1h 59m", lobby.hotTimeBtnText.text);
         Assert.True(lobby.hotTimeObject.activeSelf);
+        var view = SpecialEventController.Instance.view;
+        Until(() => view.nameText.text == "Superball");
+        Assert.Equal("6 d left", view.superballText.text);
+        Call("call SpecialEventView.ClickSuper");
+        Assert.True(PopupManager.Instance.IsShowPopups("NewWebViewPopup"));
 
         OnServer(p =>
         {
