@@ -188,6 +188,12 @@ public class ServerManager : MonoBehaviour
 
         MasterServer = new SmartFox();
         GameServer = new SmartFox();
+
+        // Google billing is set up once at start, so purchases and unfinished orders reach BillingManager.
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            BillingManager.instance.init();
+        }
     }
 
     private void Update()
@@ -801,7 +807,8 @@ public class ServerManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A dropped lobby connection is opened again unless the server asked not to.
+    /// A dropped lobby connection is opened again unless the server asked not to (the player
+    /// signed in on another device): then the duplicate login notice shows.
     /// </summary>
     private void OnMasterServerConnectionLost(BaseEvent evt)
     {
@@ -809,6 +816,10 @@ public class ServerManager : MonoBehaviour
         if (!_stopReconnect)
         {
             RestartMasterServer();
+        }
+        else
+        {
+            PopupManager.Instance.ShowPopup("LoggedOnAnotherDevicePopup");
         }
     }
 

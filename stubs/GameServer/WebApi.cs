@@ -13,7 +13,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServerStandIn
 {
-    public class WebApi
+    public partial class WebApi
     {
         readonly State st;
         readonly GameServerHost host;
@@ -52,6 +52,7 @@ namespace GameServerStandIn
                 ["ChangeNickname"] = ChangeNickname,
                 ["ChangeUserPersonalMessage"] = (r, p) => { p.PersonalMessage = Str(r, 0, "NewPersonalMessage"); return Ok(p); },
                 ["ChangePersonalMessage"] = (r, p) => { p.PersonalMessage = Str(r, 0, "NewPersonalMessage"); return Ok(p); },
+                ["getDiaAmount"] = (r, p) => new JObject(new JProperty("totDia", p.Diamonds)),
                 ["ExchangeDia2Coin"] = ExchangeDia2Coin,
                 ["BuyCoinUseDiamond"] = (r, p) =>
                 {
@@ -80,34 +81,26 @@ namespace GameServerStandIn
                     return new JObject(new JProperty("PlayerID", p.Id), new JProperty("InHandMoney", p.Coins), new JProperty("BaseHelp", 10000L),
                         new JProperty("VipBonus", 0L), new JProperty("LeagueBonus", 0L), new JProperty("TotalAmount", 10000L));
                 },
-                ["GetFacebookFriendByMe"] = (r, p) => new JObject(new JProperty("fbids", new JArray())),
-                ["GetSentGiftFacebookFriend"] = (r, p) => new JObject(new JProperty("fbids", new JArray())),
+                ["GetFacebookFriendByMe"] = (r, p) => new JObject(new JProperty("fbids", new JArray(p.FbInvited))),
+                ["GetSentGiftFacebookFriend"] = (r, p) => new JObject(new JProperty("fbids", new JArray(p.FbGifted))),
                 ["GetFacebookFriendSavingReward"] = (r, p) => new JObject(new JProperty("RewardValue", 0)),
-                ["GetFacebookFriendsInfo"] = (r, p) => Shape("NewFaceBookInviteData", new JObject(new JProperty("total", 10000L), new JProperty("each", 1000L), new JProperty("max", 10), new JProperty("invite", 0))),
+                ["GetFacebookFriendsInfo"] = (r, p) => Shape("NewFaceBookInviteData", new JObject(new JProperty("total", 10000L), new JProperty("each", 1000L), new JProperty("max", InviteMax), new JProperty("invite", Math.Min(p.FbInvited.Count, InviteMax)))),
                 ["GetReferralFriendsInfo"] = (r, p) => Shape("GetReferralData", new JObject(new JProperty("referralCode", p.ReferralCode),
                     new JProperty("rewardCoin", 10000L), new JProperty("referralCodeReward", 10000L))),
                 ["CalimReferralRewardSaving"] = (r, p) => { long v = p.ReferralClaimed ? 0 : 10000; p.ReferralClaimed = true; p.Coins += v;
                     return new JObject(new JProperty("RewardValue", v), new JProperty("Message", Msg("Reward received.", "Hadiah diterima.", "已领取奖励。"))); },
-                ["InputReferralCode"] = InputReferralCode, ["SaveReferralCode"] = InputReferralCode,
-                ["GetAyamBankStatus"] = (r, p) => Shape("GetAyamBankStatusData", new JObject(new JProperty("PlayerID", p.Id),
-                    new JProperty("AyamGrade", 1), new JProperty("Minimum", 10000L), new JProperty("Maximum", 1000000L), new JProperty("PriceCurrency", "IDR"),
-                    new JProperty("Price", 15000.0), new JProperty("StoreCode", "ayam_bank_1"), new JProperty("productName", "Ayam Bank"), new JProperty("ProductKey", 900))),
-                ["ResetAyamBank"] = (r, p) => Ok(p),
+                ["InputReferralCode"] = InputReferralCode,
+                // RedeemCodePopup shows the reply's resultMsg alone, whether the code was taken or not.
+                ["SaveReferralCode"] = (r, p) => { var o = InputReferralCode(r, p);
+                    return new JObject(new JProperty("resultMsg", o["ErrorMessage"]?[0] ?? "The referral code was accepted: 10,000 coins.")); },
                 // Diamonds are sold for money (the billing stand-ins leave them unpaid); coins for diamonds.
-                ["getStoreInformation"] = (r, p) => Shape("GetStoreInfoData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("dia_", i, i * 10L, "IDR", i * 15000L)))))),
-                ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Select(i => Item("coin_", i, CoinPack(i), "DIA", i * 10L)))))),
+                ["getCoinItemList"] = (r, p) => Shape("GetCoinItemListData", new JObject(new JProperty("items", new JArray(Enumerable.Range(1, 4).Reverse().Select(i => Item("coin_", i, CoinPack(i), "DIA", i * 10L)))))),
                 ["getDiaItem"] = (r, p) => Shape("GetDiaItemData", new JObject(new JProperty("items", Item("dia_", 1, 10L, "IDR", 15000L)))),
-                ["getPayMethodList"] = (r, p) => Shape("GetPayMethodListData", null),
                 ["getPromotionInfo"] = (r, p) => new JObject(),
-                ["getLimitedOfferInfo"] = (r, p) => Shape("GetLimitedOfferInfoData", null),
-                ["GetVipLounge"] = (r, p) => Shape("GetVipLoungeData", null),
-                ["GetUserCardPack"] = (r, p) => Shape("GetUserCardPackData", new JObject(new JProperty("Total", p.CardPacks.Count),
-                    new JProperty("Data", new JArray(p.CardPacks.Select(c => Shape("CardPackData", new JObject(new JProperty("productKey", c.ProductKey),
-                        new JProperty("productName", "Card pack " + c.ProductKey), new JProperty("IsUsed", c.Used ? 1 : 0),
-                        new JProperty("SecondsLeft", (long)(c.Expires - DateTime.UtcNow).TotalSeconds)))))))),
-                ["ActivateCardPack"] = ActivateCardPack,
                 ["GetCSInfo"] = (r, p) => Shape("GetCSInfoData", new JObject(new JProperty("csInfo", new JObject(
-                    new JProperty("Website", "http://127.0.0.1/"), new JProperty("Email", "support@localhost"))))),
+                    new JProperty("Website", "http://127.0.0.1:" + host.HttpPort + "/"), new JProperty("Website_ST", "127.0.0.1:" + host.HttpPort),
+                    new JProperty("Facebook", "http://127.0.0.1:" + host.HttpPort + "/fb"), new JProperty("Facebook_ST", "Capsa Susun"),
+                    new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
                 ["GetRankListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
                     new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"))),
@@ -156,19 +149,21 @@ namespace GameServerStandIn
                 ["ClaimDailyMission"] = ClaimMission,
                 ["GetDailyLoginCount"] = (r, p) => new JObject(new JProperty("DailyLoginGiftDay", p.DailyLoginDay), new JProperty("Reward", 1000L * p.DailyLoginDay)),
                 ["UploadProfilePicture"] = (r, p) => Ok(p),
-                ["SendFacebookInviteData"] = (r, p) => Ok(p), ["InviteFacebookFriends_v15"] = (r, p) => Ok(p), ["SendMysteriousBox"] = (r, p) => Ok(p),
+                ["SendFacebookInviteData"] = InviteFacebookFriends, ["InviteFacebookFriends_v15"] = InviteFacebookFriends,
+                ["SendMysteriousBox"] = (r, p) => { p.FbGifted.AddRange(FbIds(r).Except(p.FbGifted)); return Ok(p); },
                 ["UseCoupon"] = UseCoupon,
                 ["ReceiveWelcombackBonus"] = (r, p) =>
                 {
                     long from = p.Coins; p.Coins += p.WelcomeBack; p.WelcomeBack = 0;
                     return new JObject(new JProperty("inHandMoney", new JObject(new JProperty("from", from), new JProperty("to", p.Coins))));
-                }, ["ReceiveVipPayBackInfo"] = (r, p) => Ok(p),
+                },
                 // Payments: the stand-in takes none.
-                ["GooglePaymentRequest"] = Unpaid, ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
-                ["Ready4XimPay"] = Unpaid, ["Ready4WeltaNix"] = Unpaid, ["RequestPaymentWeltaNix"] = Unpaid,
+                ["IOSInApp"] = Unpaid, ["inAPPCheck"] = (r, p) => new JObject(new JProperty("Total", 0), new JProperty("Data", new JArray())),
+                ["RequestPaymentWeltaNix"] = Unpaid,
                 ["addClientPaymentErrorLog"] = (r, p) => new JObject(), ["addGoogleCPGLog"] = (r, p) => new JObject(),
                 ["GetFacebookInvite"] = (r, p) => new JObject(),
             };
+            AddStore();
         }
 
         /// <summary>Answers one decrypted request JSON with the reply JSON.</summary>
@@ -218,10 +213,11 @@ namespace GameServerStandIn
             JObject Info(string proto, int port, string extra = "") => new JObject(new JProperty("protocol", proto),
                 new JProperty("address", "127.0.0.1"), new JProperty("port", port), new JProperty("extrainfo", extra));
             return new JObject(
-                new JProperty("Version", "0.0.0"), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
-                new JProperty("MaintenanceStatus", 0), new JProperty("MaintenanceMessage", Msg("", "", "")),
+                new JProperty("Version", st.Version), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
+                new JProperty("MaintenanceStatus", st.Maintenance ? 1 : 0), new JProperty("MaintenanceMessage", st.Maintenance
+                    ? Msg("The servers are under maintenance.", "Server sedang dalam pemeliharaan.", "服务器维护中。") : Msg("", "", "")),
                 new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
-                new JProperty("SignupBonus", new JObject(new JProperty("N", 100000), new JProperty("F", 200000), new JProperty("G", 150000))),
+                new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", 200000), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
                     new JProperty("webApi", Info("http", host.HttpPort, "/")),
                     new JProperty("fileUpload", Info("http", host.HttpPort, "/upload/")),
@@ -256,7 +252,7 @@ namespace GameServerStandIn
         JObject LoginFacebook(JObject r, Player _)
         {
             string fb = (string)r["FacebookID"] ?? Str(r, 0);
-            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? st.ByToken((string)r["GuestToken"]) ?? st.NewPlayer("Facebook");
+            var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? Guest(r) ?? st.NewPlayer("Facebook");
             p.FacebookId = fb; p.LoginType = "Facebook"; p.LoginId = fb;
             string first = (string)r["FirstName"] ?? Str(r, 1);
             if (p.Nick.StartsWith("Guest") && !string.IsNullOrEmpty(first) && st.ByNick(first) == null) p.Nick = first;
@@ -277,10 +273,19 @@ namespace GameServerStandIn
             string id = Str(r, 0, "LoginID"), pass = Str(r, 1, "Password"), email = Str(r, 3, "Email");
             if (st.Players.Values.Any(o => o.LoginId == id && o.LoginType != "Guest"))
                 return Err("E201", "This ID is already in use.", "ID ini sudah digunakan.", "此账号已被使用。");
-            var p = st.ByToken((string)r["Token"]) ?? st.NewPlayer("Email");
+            // A guest who signs up keeps the account and gets the sign-up bonus that GetVersion names.
+            var p = Guest(r) ?? st.NewPlayer("Email");
+            if (p.LoginType == "Guest") p.Coins += SignupBonus;
             p.LoginType = "Email"; p.LoginId = id; p.Password = pass; p.Email = email; p.Gender = Int(r, 2, "Gender");
-            st.GiveGift(p, null, 0, 100000, "Sign-up bonus");   // the sign-up bonus (GetVersion's SignupBonus.N), from the game to the gift box
             return Login(p, r);
+        }
+
+        // The signed-in guest a sign-up links (LoginUserWithFacebook names its token GuestToken, the
+        // ServerManager's calls Token); an account that is not a guest's is never taken over.
+        Player Guest(JObject r)
+        {
+            var p = st.ByToken((string)r["GuestToken"] ?? (string)r["Token"]);
+            return p != null && p.LoginType == "Guest" ? p : null;
         }
 
         JObject Profile(Player o, Player me)
@@ -298,10 +303,12 @@ namespace GameServerStandIn
                 new JProperty("TotalDiamond", o.Diamonds)));
         }
 
+        const long SignupBonus = 100000;
+
         public static long ExpFor(int level) => 100L * (level - 1) * level;
 
-        static string GradeTitle(int code) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, code / 10))];
-        static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "OPEN"),
+        static string GradeTitle(int g) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, g / 10))];
+        static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "LSTS0010"),
             new JProperty("leftSec", (long)(7 * 24 * 3600)));
 
         JObject League(Player p) => new JObject(new JProperty("rank", st.LeagueRank(p)), new JProperty("division", State.Division(p)),
@@ -322,7 +329,7 @@ namespace GameServerStandIn
             var o = st.ById(m.SenderId);
             return new JObject(new JProperty("InboxID", m.Id), new JProperty("SenderID", m.SenderId), new JProperty("SentTime", Time(m.Time)),
                 new JProperty("Message", m.Text), new JProperty("IsRead", m.Read ? 1 : 0), new JProperty("IsCTCoupon", 0), new JProperty("Gender", o?.Gender ?? 0),
-                new JProperty("Nickname", m.Sender), new JProperty("LeagueGrade", o == null ? 1 : State.Grade(o)), new JProperty("LeagueDivision", o == null ? 3 : State.Division(o)),
+                new JProperty("Nickname", m.Sender), new JProperty("LeagueGrade", o == null ? 10 : State.Grade(o)), new JProperty("LeagueDivision", o == null ? 3 : State.Division(o)),
                 new JProperty("PersonalMessage", o?.PersonalMessage ?? ""), new JProperty("InHandMoney", o?.Coins ?? 0), new JProperty("PlayerEXP", o?.Exp ?? 0));
         }
 
@@ -332,18 +339,18 @@ namespace GameServerStandIn
         bool FreeSpin(Player p) => DateTime.UtcNow >= p.NextFreeSpin;
 
         JObject SpecialEvents(JObject r, Player p) => Shape("SpecialEventData", new JObject(
-            new JProperty("season", new JObject(new JProperty("week", "1"), new JProperty("status", "OPEN"), new JProperty("store", "Y"), new JProperty("leftSec", 604800L), new JProperty("userGrade", State.Grade(p)))),
+            new JProperty("season", new JObject(new JProperty("week", "1"), new JProperty("status", "LSTS0010"), new JProperty("store", "Y"), new JProperty("leftSec", 604800L), new JProperty("userGrade", State.Grade(p)))),
             new JProperty("DailySpin", new JObject(new JProperty("hasFreeSpin", FreeSpin(p)), new JProperty("hasEvent", false))),
             new JProperty("mission", new JObject(new JProperty("CanClaim1", CanClaim(p, 1)), new JProperty("CanClaim2", CanClaim(p, 2)), new JProperty("CanClaim3", CanClaim(p, 3)))),
             new JProperty("Freecoin", new JObject(new JProperty("isAvailable", p.AdViews < AdViewsADay ? "Y" : "N"), new JProperty("leftSec", 0L))),
             new JProperty("TotalGift", p.Gifts.Count), new JProperty("TotalFriendRequest", p.FriendRequests.Count),
-            new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.CardPacks.Count(c => !c.Used)),
+            new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.ActiveCardPack),
             new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
-            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade), new JProperty("max", 1000L), new JProperty("point", 0L))))),
+            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade / 10), new JProperty("max", 100L), new JProperty("point", p.VipPoint % 100))))),
             new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", p.WelcomeBack > 0 ? "Y" : "N"), new JProperty("reward", p.WelcomeBack))), new JProperty("vip", "N"),
                 new JProperty("levelup", LevelUp(p)), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
                 new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
-            new JProperty("ayam", new JObject(new JProperty("aevent", "N"), new JProperty("canReset", "N"), new JProperty("isFull", "N"), new JProperty("max", 1000000L))),
+            new JProperty("ayam", Ayam(p)),
             // One special (superball) event, its page on the stand-in, for a week from the stand-in's start.
             new JProperty("special_event", new JObject(new JProperty("has", "Y"), new JProperty("name", "Superball"), new JProperty("icon", ""),
                 new JProperty("path", "http://127.0.0.1:" + host.HttpPort + "/event/superball"), new JProperty("leftSec", (long)(st.SpecialEventEnd - DateTime.UtcNow).TotalSeconds)))));
@@ -399,22 +406,38 @@ namespace GameServerStandIn
                 new JProperty("NextSpinSeconds", Math.Max(0L, (long)(p.NextFreeSpin - DateTime.UtcNow).TotalSeconds))));
         }
 
+        // ReferralPopup shows the E5xx errors of this reply in its own text.
         JObject InputReferralCode(JObject r, Player p)
         {
-            string code = Str(r, 0, "ReferralCode");
+            string code = Str(r, 0, "ReferralCode")?.Trim().ToUpperInvariant();
             var o = st.Players.Values.FirstOrDefault(x => x.ReferralCode == code);
-            if (o == null || o == p) return Err("E301", "This referral code is not valid.", "Kode referensi ini tidak berlaku.", "此推荐码无效。");
-            p.Coins += 10000;
+            if (o == null || o == p) return Err("E501", "This referral code is not valid.", "Kode referensi ini tidak berlaku.", "此推荐码无效。");
+            if (p.ReferredBy != 0) return Err("E502", "You have already entered a referral code.", "Anda sudah memasukkan kode referensi.", "你已经输入过推荐码。");
+            p.ReferredBy = o.Id; p.Coins += 10000; o.Coins += 10000;
             return Ok(p);
         }
 
-        JObject ActivateCardPack(JObject r, Player p)
+        const int InviteMax = 10;
+        const long InviteEach = 1000;
+
+        static IEnumerable<string> FbIds(JObject r) =>
+            ((r["ToIDs"] ?? r["ids"]) as JArray ?? new JArray()).Select(x => (string)x).Where(x => !string.IsNullOrEmpty(x));
+
+        // The daily invite mission: each newly invited Facebook friend is worth InviteEach coins, up
+        // to InviteMax friends.
+        JObject InviteFacebookFriends(JObject r, Player p)
         {
-            int key = Int(r, 0, "ProductKey");
-            var c = p.CardPacks.FirstOrDefault(x => x.ProductKey == key && !x.Used);
-            if (c == null) return Err("E301", "No such card pack.", "Paket kartu tidak ada.", "没有此卡包。");
-            c.Used = true; p.Coins += 10000;
-            return Shape("ActivateCardPackData", new JObject(new JProperty("InHandMoney", p.Coins)));
+            var fresh = FbIds(r).Distinct().Except(p.FbInvited).ToList();
+            if (!FbIds(r).Any()) return Err("E503", "Choose the friends to invite.", "Pilih teman yang akan diundang.", "请选择要邀请的好友。");
+            if (fresh.Count == 0) return Err("E503", "These friends were already invited.", "Teman-teman ini sudah diundang.", "这些好友已经邀请过了。");
+            int before = p.FbInvited.Count;
+            p.FbInvited.AddRange(fresh);
+            long reward = InviteEach * Math.Max(0, Math.Min(p.FbInvited.Count, InviteMax) - before);
+            p.Coins += reward;
+            var o = Ok(p);
+            o["InvitedCnt"] = Math.Min(p.FbInvited.Count, InviteMax);
+            o["Message"] = Msg("Invitations sent. Reward: " + reward + " coins.", "Undangan terkirim. Hadiah: " + reward + " koin.", "邀请已发送。奖励：" + reward + " 金币。");
+            return o;
         }
 
         JObject ComposeMessage(JObject r, Player p)
@@ -430,7 +453,8 @@ namespace GameServerStandIn
             var ids = Ids(r);
             foreach (var g in p.Gifts.Where(g => ids.Contains(g.Id) || ids.Count == 0).ToList())
             {
-                if (g.Type == 0) p.Coins += g.Value; else if (g.Type == 1) p.Diamonds += g.Value; else p.Properties.Add((int)g.Value);
+                if (g.Type == (int)GiftType.Property) p.Properties.Add((int)g.Value);
+                else if (g.Type == 1) p.Diamonds += g.Value; else p.Coins += g.Value;
                 p.Gifts.Remove(g);
             }
             return Ok(p);
@@ -441,6 +465,13 @@ namespace GameServerStandIn
             var to = st.ById(Int(r, 0));
             int type = Int(r, 1, "GiftType"); long value = Int(r, 2, "Value");
             if (to == null) return Err("E301", "No such player.", "Pemain tidak ada.", "没有此玩家。");
+            if (type == (int)GiftType.Property)
+            {
+                // A property (its id as the value) leaves my properties for the friend's gift box.
+                if (!p.Properties.Remove((int)value)) return Err("E301", "You do not own this.", "Anda tidak memilikinya.", "你没有这个物品。");
+                st.GiveGift(to, p, type, value);
+                return Ok(p);
+            }
             if (value <= 0) value = type == 1 ? 1 : 1000;
             if ((type == 1 ? p.Diamonds : p.Coins) < value) return type == 1 ? NotEnough("diamonds", "berlian", "钻石") : NotEnough("coins", "koin", "金币");
             if (type == 1) p.Diamonds -= value; else p.Coins -= value;

@@ -12,24 +12,16 @@ using Xunit;
 // level-up, free coins and the rewarded video, hot time, the event badges), through the game's
 // popups, ServerManager and the servers' stand-in, from a new user in the main menu.
 [Collection("Engine")]
-public class Job14RewardTests : IDisposable
+public class Job14RewardTests : GameSession, IDisposable
 {
-    readonly GameServerHost server = new GameServerHost();
-    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-job14-" + Guid.NewGuid().ToString("N"));
     readonly Player me;
 
-    public Job14RewardTests()
-    {
-        GameServerTests.Start(server, dataDir);
-        me = GameServerTests.ReachMainMenu(server);
-    }
+    public Job14RewardTests() { me = ReachMainMenu(); }
 
-    public void Dispose()
+    void IDisposable.Dispose()
     {
         Facebook.Unity.FB.LogOut();
-        EngineHost.Reset();
-        server.Stop();
-        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+        Dispose();
     }
 
     static void Until(Func<bool> condition) => Assert.True(EngineHost.RunUntil(condition, 10));
