@@ -453,7 +453,7 @@ namespace GameServerStandIn
             var ids = Ids(r);
             foreach (var g in p.Gifts.Where(g => ids.Contains(g.Id) || ids.Count == 0).ToList())
             {
-                if (g.Type == (int)GiftType.Property) p.Properties.Add((int)g.Value);
+                if (g.Type >= (int)GiftType.Property) p.Properties.Add((int)g.Value);
                 else if (g.Type == 1) p.Diamonds += g.Value; else p.Coins += g.Value;
                 p.Gifts.Remove(g);
             }
