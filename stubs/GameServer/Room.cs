@@ -268,12 +268,11 @@ namespace GameServerStandIn
                 p.LeaguePoint += Math.Max(0, units[s]) * 10;
                 bool up = false;
                 while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; p.LeveledUp = true; srv.State.GiveGift(p, null, 0, 1000L * p.Level, "Level " + p.Level + " reward"); }
-                if (srv.State.HotTime && !Tournament && ++p.HotTimePlays >= State.HotTimeTarget)
+                if (srv.State.HotTime && !Tournament)
                 {
-                    p.HotTimePlays = 0;
-                    srv.State.GiveGift(p, null, 4, State.HotTimeProperty, "Hot time box");
+                    if (++p.HotTimePlays >= State.HotTimeTarget) { p.HotTimePlays = 0; srv.State.GiveGift(p, null, 4, State.HotTimeProperty, "Hot time box"); }
+                    s.Conn?.Ext("GameHotTime", new P().I("HotTimeCurrent", p.HotTimePlays).I("HotTimeTarget", State.HotTimeTarget), Id);
                 }
-                s.Conn?.Ext("GameHotTime", new P().I("HotTimeCurrent", p.HotTimePlays).I("HotTimeTarget", State.HotTimeTarget), Id);
                 total[i] = string.Join(":", p.Id, money, s.Salah ? 1 : 0, -1, after, 0, up ? 1 : 0, p.Level, Math.Max(0, units[s]) * 10);
             }
             lastTotal = total;
