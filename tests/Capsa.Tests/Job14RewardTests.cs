@@ -251,10 +251,16 @@ public class Job14RewardTests : GameSession, IDisposable
         SignedUp();
         Call("call SpecialEventView.OnFreeCoinClick");
         var free = Popup<FreeCoinsPopup>("FreeCoinsPopup");
-        Until(() => free.videoLeft.text == "LEFT 5");
+        // The popup's Update reads the reply from its first second on, as the reply comes on a
+        // phone: short frames until it is here, so the stepped clock does not outrun it.
+        var end = DateTime.UtcNow.AddSeconds(10);
+        while (free.videoLeft.text != "LEFT 5" && DateTime.UtcNow < end) { EngineHost.Step(0.001f); System.Threading.Thread.Sleep(2); }
+        Assert.Equal("LEFT 5", free.videoLeft.text);
         Assert.False(free.bankruptButton.interactable);
         long coins = Coins;
         Call("call FreeCoinsPopup.OnVideoButtonClick");
+        // A video plays a while (the stand-in's ends on the next frame): the reward request lands first.
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { lock (server.State.Lock) return me.AdViews == 1; }, 5000));
         Until(() => free.videoLeft.text == "LEFT 4");
         Assert.Equal(coins + 500, Coins);
         Assert.Equal(coins + 500, ServerManager.Instance.PlayerData.InHandMoney);
