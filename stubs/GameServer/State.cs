@@ -11,7 +11,7 @@ namespace GameServerStandIn
         public int Id;
         public string Token, Nick, LoginType = "Guest", LoginId = "", Password = "", Email = "", FacebookId = "";
         public string PersonalMessage = "";
-        public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak;
+        public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak, Tournaments, TournamentWins;
         public long Coins = 100000, Diamonds = 30, Exp, LeaguePoint, MostWin;
         public bool Bot, Blocked, Online, ReferralClaimed, LeveledUp;
         public int AdViews, BankruptHelps, HotTimePlays;
@@ -38,7 +38,7 @@ namespace GameServerStandIn
             }
         }
         public int TournamentGrade = -1;
-        public int AyamGrade, ActiveCardPack;
+        public int AyamGrade, ActiveCardPack, VipShown;
         public long VipPoint, Payback, AyamBalance;
         public bool OfferBought;
         public HashSet<string> Orders = new HashSet<string>();
@@ -55,9 +55,10 @@ namespace GameServerStandIn
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
         public readonly Random Rng = new Random();
         int nextId = 10001, nextMsg = 1;
-        // What GetVersion answers: the newest client version and whether the servers are in maintenance.
+        // What GetVersion answers: the newest client version, whether the servers are in maintenance
+        // and whether the lobby opens the news page by itself.
         public string Version = "0.0.0";
-        public bool Maintenance;
+        public bool Maintenance, News;
         // The hot-time event runs for two hours from the stand-in's start: every HotTimeTarget hands
         // played in it bring a hot-time box (a property) to the gift box.
         public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2), SpecialEventEnd = DateTime.UtcNow.AddDays(7);
@@ -73,13 +74,24 @@ namespace GameServerStandIn
                 var p = NewPlayer("Guest");
                 p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Exp = WebApi.ExpFor(p.Level); p.Coins = 5000000;
             }
+            ready = true;
         }
+
+        bool ready;
 
         public Player NewPlayer(string loginType)
         {
             var p = new Player { Id = nextId++, Token = Guid.NewGuid().ToString("N"), LoginType = loginType };
             p.Nick = "Guest" + p.Id;
             Players[p.Id] = p;
+            if (ready)
+            {
+                // A newcomer finds a message and a gift from the people already here, and a card pack.
+                var bots = Bots.ToList();
+                Send(p, bots[1], "Welcome to the tables! Good luck.");
+                GiveGift(p, bots[2], 0, 1000);
+                p.CardPacks.Add(new CardPack { ProductKey = 301 });
+            }
             return p;
         }
 

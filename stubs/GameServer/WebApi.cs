@@ -102,10 +102,14 @@ namespace GameServerStandIn
                     new JProperty("Facebook", "http://127.0.0.1:" + host.HttpPort + "/fb"), new JProperty("Facebook_ST", "Capsa Susun"),
                     new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
-                ["GetRankListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
-                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"))),
-                ["GetRewardsListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
-                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800))),
+                ["GetRankListCoroutine"] = (r, p) => Shape("RankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
+                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"),
+                    new JProperty("items", new JArray(st.Players.Values.OrderByDescending(o => o.LeaguePoint).Take(20).Select(o => new JObject(
+                        new JProperty("playerID", o.Id), new JProperty("nickName", o.Nick), new JProperty("rankPoint", (int)o.LeaguePoint))))))),
+                ["GetRewardsListCoroutine"] = (r, p) => Shape("RankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
+                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800),
+                    new JProperty("items", new JArray(new[] { ("1st", 100000), ("2nd - 3rd", 50000), ("4th - 10th", 10000) }.Select(t => new JObject(
+                        new JProperty("tierName", t.Item1), new JProperty("tierRewardType", "Coin"), new JProperty("tierRewardAmount", t.Item2))))))),
                 ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", "On"),
                     new JProperty("tournamentTitle", "Tournament"), new JProperty("start", Time(DateTime.UtcNow.Date)), new JProperty("end", Time(DateTime.UtcNow.Date.AddDays(1))),
                     new JProperty("timeleft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
@@ -216,7 +220,7 @@ namespace GameServerStandIn
                 new JProperty("Version", st.Version), new JProperty("URL", "http://127.0.0.1:" + host.HttpPort + "/"),
                 new JProperty("MaintenanceStatus", st.Maintenance ? 1 : 0), new JProperty("MaintenanceMessage", st.Maintenance
                     ? Msg("The servers are under maintenance.", "Server sedang dalam pemeliharaan.", "服务器维护中。") : Msg("", "", "")),
-                new JProperty("ShowNews", 0), new JProperty("ForceShowNews", 0), new JProperty("CrashLog", 0),
+                new JProperty("ShowNews", 0), new JProperty("ForceShowNews", st.News ? 1 : 0), new JProperty("CrashLog", 0),
                 new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", 200000), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
                     new JProperty("webApi", Info("http", host.HttpPort, "/")),
@@ -295,11 +299,11 @@ namespace GameServerStandIn
                 new JProperty("League", League(o)), new JProperty("Nickname", o.Nick), new JProperty("PersonalMessage", o.PersonalMessage),
                 new JProperty("InHandMoney", o.Coins), new JProperty("PlayerEXP", o.Exp), new JProperty("PlayerLevel", o.Level),
                 new JProperty("MaxExp", max), new JProperty("MinExp", min), new JProperty("WinCount", o.Wins), new JProperty("TotalMatchPlayed", o.Played),
-                new JProperty("MostWinCoin", o.MostWin), new JProperty("LoginID", o.LoginId), new JProperty("LoginType", o.LoginType),
+                new JProperty("MostWinCoin", o.MostWin), new JProperty("TotalTournamentPlay", o.Tournaments), new JProperty("TournamentWinCount", o.TournamentWins), new JProperty("LoginID", o.LoginId), new JProperty("LoginType", o.LoginType),
                 new JProperty("RegistrationTime", Time(o.Registered)), new JProperty("LastLogin", Time(o.LastLogin)), new JProperty("PlayerID", o.Id),
                 new JProperty("Gender", o.Gender), new JProperty("IsFriend", me.Friends.Contains(o.Id) ? 1 : 0), new JProperty("TotalFriend", o.Friends.Count),
                 new JProperty("FreeNickname", o.FreeNickname), new JProperty("DailyLoginGiftDay", o.DailyLoginDay), new JProperty("vipGrade", o.VipGrade),
-                new JProperty("vipGradeTitle", "VIP " + o.VipGrade), new JProperty("NextLevelReward", 1000L * (o.Level + 1)),
+                new JProperty("vipGradeTitle", VipTitle(o.VipGrade)), new JProperty("NextLevelReward", 1000L * (o.Level + 1)),
                 new JProperty("TotalDiamond", o.Diamonds)));
         }
 
@@ -345,8 +349,8 @@ namespace GameServerStandIn
             new JProperty("Freecoin", new JObject(new JProperty("isAvailable", p.AdViews < AdViewsADay ? "Y" : "N"), new JProperty("leftSec", 0L))),
             new JProperty("TotalGift", p.Gifts.Count), new JProperty("TotalFriendRequest", p.FriendRequests.Count),
             new JProperty("TotalNewMessage", p.Inbox.Count(m => !m.Read)), new JProperty("ActiveCardPack", p.ActiveCardPack),
-            new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
-            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", "VIP " + p.VipGrade / 10), new JProperty("max", 100L), new JProperty("point", p.VipPoint % 100))))),
+            new JProperty("Bankrupt", p.Coins < 5000), new JProperty("DisplayCoupon", true), new JProperty("StoreAllOpen", true), new JProperty("inviteFriendEnable", "N"),
+            new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)), new JProperty("max", VipNext(p)), new JProperty("point", p.VipPoint))))),
             new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", p.WelcomeBack > 0 ? "Y" : "N"), new JProperty("reward", p.WelcomeBack))), new JProperty("vip", "N"),
                 new JProperty("levelup", LevelUp(p)), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
                 new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
@@ -359,7 +363,7 @@ namespace GameServerStandIn
             new JProperty("unityAd", new JObject(new JProperty("viewCount", AdViewsADay - p.AdViews), new JProperty("maxReward", 500L), new JProperty("display", true))),
             new JProperty("fbDailyMission", new JObject(new JProperty("max", 10), new JProperty("rewardInfo", new JObject(new JProperty("total", 10000), new JProperty("each", 1000))))),
             new JProperty("bankruptHelper", new JObject(new JProperty("status", p.Coins < 5000), new JProperty("recoveryCoin", new JObject(
-                new JProperty("leftHelpCount", BankruptHelpsADay - p.BankruptHelps), new JProperty("amount", 10000L), new JProperty("vipBonusRate", "0%"), new JProperty("vipGradeTitle", "VIP " + p.VipGrade), new JProperty("leagueBonusRate", "0%"))))),
+                new JProperty("leftHelpCount", BankruptHelpsADay - p.BankruptHelps), new JProperty("amount", 10000L), new JProperty("vipBonusRate", "0%"), new JProperty("vipGradeTitle", VipTitle(p.VipGrade)), new JProperty("leagueBonusRate", "0%"))))),
             new JProperty("referralCodeReward", 10000L)));
 
         JObject ChangeNickname(JObject r, Player p)

@@ -11,20 +11,55 @@ public class Job10Tests : GameSession
     static System.Collections.Generic.List<TableObject> Tables => FindRoomScene.Instance.tableScrollView.tableObjects;
     static TableObject[] Listed => Tables.Where(t => t != null && t.roomKey > 0).ToArray();
     static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+    /// <summary>The main menu with its stakes loaded (the play-now stake shown).</summary>
+    Player ReachLobby()
+    {
+        var me = ReachMainMenu();
+        Assert.True(EngineHost.RunUntil(() => RoomTypeManager.Data != null && RoomTypeManager.Data.Count > 0, 10));
+        return me;
+    }
+
+    /// <summary>Play now from the lobby to a full table, with the scene's own wiring that blank
+    /// placeholders lack: the state machine beside the card animation, one ArrangeCard and its rows,
+    /// and the leave mark off.</summary>
+    static RoomScene PlayNow()
+    {
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
+        var room = RoomScene.Instance;
+        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        room._exitActive.SetActive(false);
+        room.arrangeCard = room.roomAnimation.arrangeCard;
+        room.roomAnimation._cardCreatorArrange.cardRoot = Field<Transform[]>(room.arrangeCard, "_cardRoot");
+        return room;
+    }
+
+    /// <summary>The table's next deal gives me these cards, the others the rest in order.</summary>
+    void DealNext(Player me, System.Collections.Generic.List<string> mine)
+    {
+        lock (server.State.Lock)
+        {
+            Room table = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null);
+            var rest = "DCHS".SelectMany(c => Enumerable.Range(1, 13).Select(r => c + r.ToString())).Except(mine).ToList();
+            int k = 0;
+            table.NextDeck = table.Seats.Where(s => s != null).SelectMany(s => s.Player == me ? mine : rest.Skip(13 * k++).Take(13)).ToList();
+        }
+    }
+
     static string Notice => (PopupManager.Instance.GetPopup("NotificationPopup") as NotificationPopup).NotificationText.text;
 
     // FindRoomScene: the stake ladder, a filter, a table's live change, the coin check, joining.
     [Fact]
     public void FindingATableListsFiltersFollowsAndJoinsIt()
     {
-        var me = ReachMainMenu();
+        var me = ReachLobby();
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
         Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
         // The ladder starts at the stake the lobby recommends (2K for 100,000 coins); its tables seat
         // computer players.
         Assert.Equal(2000, FindRoomScene.Instance.controllPanelView.controllBar.selectedRoom.BaseBet);
         Assert.All(Listed, t => Assert.Equal(2000, t.betGrade));
-        Assert.Contains(Listed[0].nickname, n => !string.IsNullOrEmpty(n));
+        lock (server.State.Lock) Assert.Contains(server.State.Bots.First(b => b.Id == Listed[0].seat[0]).Nick, Listed[0].nickname);
 
         Assert.Null(EngineHost.Command("call ControllPanelView.OnMissionOnButtonClick"));
         Assert.True(EngineHost.RunUntil(() => Listed.Length >= 2 && Listed.All(t => t.hasMission), 10));
@@ -36,6 +71,12 @@ public class Job10Tests : GameSession
             room.Sit(server.State.Bots.First(b => room.SeatOf(b) == null), null, server.Sfs);
         }
         Assert.True(EngineHost.RunUntil(() => table.seat.Count(s => s >= 0) == 3, 10));
+
+        // A seated player's profile.
+        table.ShowProfile_Click(0);
+        var profile = PopupManager.Instance.GetPopup("PlayerProfilePopup", false) as PlayerProfilePopup;
+        Assert.True(EngineHost.RunUntil(() => profile.Nickname.text == table.nickname[0], 10));
+        profile.OnCloseClick();
 
         ServerManager.Instance.PlayerData.InHandMoney = 30000;
         table.JoinRoom_Click();
@@ -53,11 +94,12 @@ public class Job10Tests : GameSession
     }
 
     // Play now with its preferences, then the table: seats and stake, the countdown, the 13 dealt
-    // cards arranged into rows (a swap, the order check), the hand sent, the result, the next round.
+    // cards arranged into rows (a swap, the order check), the hand sent, re-sorted and sent again, the
+    // result, and a leave reserved during the hand.
     [Fact]
     public void PlayNowSeatsMeAndAHandIsArrangedSentAndScored()
     {
-        var me = ReachMainMenu();
+        var me = ReachLobby();
         Assert.Null(EngineHost.Command("call MainMenuScene.OnEditButtonClick"));
         var panel = Object.FindObjectOfType<EditPlayNowPanel>();
         Assert.True(EngineHost.RunUntil(() => panel.betTextList.Count == 4, 10));
@@ -65,18 +107,9 @@ public class Job10Tests : GameSession
         panel.OnSpeedScroll(new Vector2(0, 1));
         panel.OnMissionScroll(new Vector2(0, 1));
         Assert.Null(EngineHost.Command("call EditPlayNowPanel.OnDone"));
-        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
-        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
-        var room = RoomScene.Instance;
-        System.IO.File.WriteAllText("/tmp/j10scratch/room1.txt", EngineHost.Screen());
-        // The scene's own wiring that blank placeholders lack: the state machine beside the card
-        // animation, and the leave mark off.
-        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
-        room._exitActive.SetActive(false);
-        var arrange = room.roomAnimation.arrangeCard;
-        room.arrangeCard = arrange;
-        var creator = room.roomAnimation._cardCreatorArrange;
-        creator.cardRoot = Field<Transform[]>(arrange, "_cardRoot");
+        var room = PlayNow();
+        Assert.Equal(new[] { "500", "Fast", "Mission" }, new[] { room.roomBetText.text, room.speedText.text, room.missionText.text });
+        var arrange = room.arrangeCard;
         Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13, 30));
         string[] dealt;
         lock (server.State.Lock) dealt = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me).Cards;
@@ -93,16 +126,125 @@ public class Job10Tests : GameSession
         bool ordered = rows[2].compareTo(rows[1]) == 1 && rows[1].compareTo(rows[0]) == 1;
         Assert.Equal(!ordered, Field<Image>(arrange, "_badArrangeText").gameObject.activeSelf);
 
-        string[] shown = arrange.GetIdCard();
         arrange.Done();
         Assert.True(EngineHost.RunUntil(() => !arrange.gameObject.activeSelf && !PopupManager.Instance.IsShowPopups("SendingPopup"), 10));
-        System.IO.File.WriteAllText("/tmp/j10scratch/room3.txt", EngineHost.Screen() + string.Join("\n", EngineHost.Exceptions));
-        lock (server.State.Lock) Assert.False(server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me).Salah);
-        Assert.True(EngineHost.RunUntil(() => me.Played == 1, 40));
-        EngineHost.RunFor(2);
-        System.IO.File.WriteAllText("/tmp/j10scratch/room4.txt", EngineHost.Screen());
-        EngineHost.RunUntil(() => false, 9);
-        System.IO.File.WriteAllText("/tmp/j10scratch/room5.txt", EngineHost.Screen() + string.Join("\n", EngineHost.Exceptions));
+        lock (server.State.Lock)
+        {
+            Seat mine = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me);
+            Assert.False(mine.Salah);
+            // Sent back row first: the rows the player made.
+            Assert.Equal(arrange._cardGroup[2].Select(c => c.CardCode).OrderBy(c => c), mine.Hand.Take(5).OrderBy(c => c));
+            Assert.Equal(arrange._cardGroup[0].Select(c => c.CardCode).OrderBy(c => c), mine.Hand.Skip(10).OrderBy(c => c));
+        }
+        // Re-sorting opens the arrangement again with the dealt cards; the hand is sent once more.
+        Assert.Null(EngineHost.Command("call RoomScene.Resort"));
+        Assert.True(EngineHost.RunUntil(() => arrange.gameObject.activeSelf && arrange._cardGroup.Sum(g => g.Count) == 13, 10));
+        arrange.Done();
+        Assert.True(EngineHost.RunUntil(() => !arrange.gameObject.activeSelf && !PopupManager.Instance.IsShowPopups("SendingPopup"), 10));
+        // Leaving during the hand is only reserved; the seat is given up after the round's result.
+        Assert.Null(EngineHost.Command("call RoomScene.OnExitRoomButtonClick"));
+        Assert.True(room._exitActive.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => me.Played == 1 && room.resultPopup.Nickname[0].text == me.Nick, 40));
+        Assert.Equal("RoomScene", Scene);
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 20));
+        lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // A room made with CreateRoomPopup; at the table: chat, a decoration given (and refused for
+    // too few coins), leaving back to the lobby.
+    [Fact]
+    public void ACreatedRoomChatsGivesDecorationsAndIsLeft()
+    {
+        var me = ReachLobby();
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
+        Assert.Null(EngineHost.Command("call FindRoomScene.ShowCreateRoomPopup"));
+        EngineHost.RunFor(1);
+        Assert.Null(EngineHost.Command("call CreateRoomPopup.CreateButton_Click"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).Count(p => p.PlayerID >= 0) == 2, 15));
+        var room = RoomScene.Instance;
+        room._exitActive.SetActive(false);
+        lock (server.State.Lock) Assert.Same(me, server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).Creator);
+
+        Assert.Null(EngineHost.Command("call RoomScene.Chat_Click"));
+        var chat = PopupManager.Instance.GetPopup("ChatPopup") as ChatPopup;
+        chat.AChatText.text = "halo semua";
+        Assert.Null(EngineHost.Command("call ChatPopup.Send_Click"));
+        Assert.True(EngineHost.RunUntil(() => chat.Grid.GetComponentsInChildren<ChatItem>().Any(c => c.Message.text == "halo semua"), 10));
+
+        // Inviting from the lobby list: the invited computer player takes a seat.
+        Assert.Null(EngineHost.Command("call RoomScene.Invite_Click"));
+        var invite = PopupManager.Instance.GetPopup("InvitePopup", false) as InvitePopup;
+        Assert.True(EngineHost.RunUntil(() => invite.Grid.GetComponentsInChildren<ProfileInviteObject>().Length > 0, 10));
+        var guest = invite.Grid.GetComponentsInChildren<ProfileInviteObject>()[0];
+        guest.Invite_Click();
+        Assert.Equal(string.Format(StringDataManager.GetString("NOTIFICATION", "SENT_INVITE_MESSAGE"), guest.Nickname.text), invite.NotificationText.text);
+        Assert.True(EngineHost.RunUntil(() => room.Players.Take(4).Any(p => p.PlayerID == guest.PlayerID), 10));
+        invite.OnClose();
+
+        int seat = Enumerable.Range(1, 3).First(i => room.Players[i].PlayerID >= 0);
+        Player other;
+        lock (server.State.Lock) other = server.State.ById(room.Players[seat].PlayerID);
+        long coins = ServerManager.Instance.PlayerData.InHandMoney;
+        room.Players[seat].Decoration_Click(seat);
+        var deco = PopupManager.Instance.GetPopup("DecorationPopup") as DecorationPopup;
+        deco.SelectItem(101);
+        ServerManager.Instance.PlayerData.InHandMoney = 50;
+        Assert.Null(EngineHost.Command("call DecorationPopup.Give_Click"));
+        Assert.Equal(StringDataManager.GetString(StringDataManager.Category.NOTIFICATION, DrasariaUtil.NKEY.NO_COIN_TO_BUY), Notice);
+        ServerManager.Instance.PlayerData.InHandMoney = coins;
+        Assert.Null(EngineHost.Command("call DecorationPopup.Give_Click"));
+        Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.PlayerData.InHandMoney < coins, 10));
+        lock (server.State.Lock)
+        {
+            Assert.Contains(101, other.Decorations);
+            Assert.Equal(me.Coins, ServerManager.Instance.PlayerData.InHandMoney);
+        }
+
+        Assert.Null(EngineHost.Command("call RoomScene.OnExitRoomButtonClick"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
+        lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // A deal of thirteen different values (a dragon) wins at once: the dragon result, no arranging;
+    // the next deal is arranged as usual.
+    [Fact]
+    public void ADragonWinsTheRoundAtOnce()
+    {
+        var me = ReachLobby();
+        long before = me.Coins;
+        var room = PlayNow();
+        DealNext(me, Enumerable.Range(1, 13).Select(r => "DCHS"[r % 4] + r.ToString()).ToList());
+        Assert.True(EngineHost.RunUntil(() => room.resultPopup.DrNickname[0].text == me.Nick, 30));
+        Assert.False(room.roomAnimation.arrangeCard.gameObject.activeSelf);
+        Assert.Equal("x13", room.resultPopup.dragonRankText.text);
+        lock (server.State.Lock)
+        {
+            Assert.Equal(before + 3 * 13 * room.baseBet, me.Coins);
+            Assert.Equal("+" + CapsaUtilities.ConvertDisplayNumber(me.Coins - before), room.resultPopup.DrScore[0].text);
+        }
+        // The next deal is arranged again.
+        Assert.True(EngineHost.RunUntil(() => room.roomAnimation.arrangeCard.gameObject.activeSelf
+            && room.roomAnimation.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 40));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // A player left without the coins for the stake after a round is sent back to the lobby.
+    [Fact]
+    public void ABankruptPlayerLeavesTheTableAfterTheRound()
+    {
+        var me = ReachLobby();
+        var room = PlayNow();
+        DealNext(me, "DCHS".SelectMany(c => new[] { c + "2", c + "3", c + "4" }).Append("D5").ToList());
+        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
+        lock (server.State.Lock) me.Coins = 0;
+        room.arrangeCard.Done();
+        Assert.True(EngineHost.RunUntil(() => room.isBankrupt, 30));
+        Assert.False(ServerManager.Instance.GameServer.IsConnected);
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
+        lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
