@@ -147,6 +147,7 @@ public class Job14RewardTests : GameSession, IDisposable
 
         OnServer(p =>
         {
+            p.Gifts.Clear();   // a newcomer's welcome gift
             var budi = server.State.ByNick("Budi");
             server.State.GiveGift(p, budi, 0, 5000);
             server.State.GiveGift(p, budi, 1, 2);
@@ -179,7 +180,7 @@ public class Job14RewardTests : GameSession, IDisposable
     [Fact]
     public void AnAchievementRewardSharedOnFacebookBringsABonus()
     {
-        OnServer(p => { server.State.GiveGift(p, null, 0, 3000, "Achievement"); p.Gifts.Last().Achievement = 2; });
+        OnServer(p => { p.Gifts.Clear(); server.State.GiveGift(p, null, 0, 3000, "Achievement"); p.Gifts.Last().Achievement = 2; });
         long coins = Coins;
         Call("call MainMenuScene.Gift_Click");
         var popup = Popup<GiftBoxPopup>("GiftBoxPopup");
