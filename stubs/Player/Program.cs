@@ -23,8 +23,6 @@ public static class PlayerStart
     {
         ["StartScene"] = new[] { "FCMManager", "ReferrerReceiver", "WeltanixManager", "XimPayManager" },
         ["RoomScene"] = new[] { "RoomStateManager", "CardResultAni" },
-        // The lobby's event badges: found only through SpecialEventController.Instance.view.
-        ["MainMenuScene"] = new[] { "SpecialEventView" },
     };
 
     /// <summary>Starts the game as the Player does (tests use it too): the scenes' objects, then the first scene.</summary>

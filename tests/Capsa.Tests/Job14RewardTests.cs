@@ -16,7 +16,14 @@ public class Job14RewardTests : GameSession, IDisposable
 {
     readonly Player me;
 
-    public Job14RewardTests() { me = ReachMainMenu(); }
+    public Job14RewardTests()
+    {
+        me = ReachMainMenu();
+        // The lobby's event badges, which the main menu scene holds (found only through
+        // SpecialEventController.Instance.view).
+        Call("open SpecialEventView");
+        Until(() => SpecialEventController.Instance.view != null && SpecialEventController.Instance.view.nameText.text != "");
+    }
 
     void IDisposable.Dispose()
     {
