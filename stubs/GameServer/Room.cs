@@ -58,7 +58,7 @@ namespace GameServerStandIn
             {
                 int i = Array.IndexOf(Seats, null);
                 seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
-                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; }
+                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; Pot += fee; }
                 if (srv != null) { Broadcast("UserEnterRoom", EnterInfo(seat, i), p); srv.RoomChanged(this, false); }
             }
             if (c != null && BotsToAdd > 0)
@@ -285,7 +285,7 @@ namespace GameServerStandIn
                 foreach (var s in Seats.Where(s => s?.Conn != null))
                     s.Conn.Ext("TournamentDisplayBet", new P().I("TournamentLastRound", Round).L("TournamentLastBaseBet", BaseBet).I("TournamentLastRoundStatus", 1)
                         .I("TournamentBankruptCoin", 0).I("TournamentBankruptDia", 0).I("TournamentCurrentRound", Round + 1).L("TournamentCurrentBaseBet", BaseBet)
-                        .L("TournamentCurrentCardValue", BaseBet).I("TournamentNextRound", Math.Min(Rounds, Round + 2)).L("TournamentNextBaseBet", BaseBet)
+                        .L("TournamentCurrentCardValue", BaseBet).I("TournamentNextRound", Round + 1).L("TournamentNextBaseBet", BaseBet)
                         .L("TableCoins", s.TableCoins).I("TotalDiamond", (int)s.Player.Diamonds).L("Coins", s.Player.Coins)
                         .L("TournamentContinueCoin", 0).I("TournamentContinueDia", 0).I("Time", T).B("IsTournament", true), Id);
         }

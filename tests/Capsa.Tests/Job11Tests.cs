@@ -1,0 +1,104 @@
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+// Tournaments and leagues, from the game's start against the stand-in host.
+[Collection("Engine")]
+public class Job11Tests : GameSession
+{
+    static TournamentScene Tour => Object.FindObjectOfType<TournamentScene>();
+
+    Player ToTournamentScene(string loginType = "Email")
+    {
+        var me = ReachMainMenu();
+        lock (server.State.Lock) me.LoginType = loginType;
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToTournamentScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene" && Tour._baseMoneyText[0].text == "1K"
+            && ServerManager.Instance.PlayerData.LoginType == loginType, 10));
+        return me;
+    }
+
+    /// <summary>Runs the table's seconds faster than the stand-in's clock; my hand is laid out
+    /// plainly with the given row ranks (high ones win the rows) as soon as the cards are dealt.</summary>
+    void PlayTournament(Player me, bool win, System.Func<bool> until)
+    {
+        for (int i = 0; i < 400 && !until(); i++)
+        {
+            lock (server.State.Lock)
+            {
+                Room room = server.Sfs.Rooms.FirstOrDefault(r => r.SeatOf(me) != null);
+                Seat s = room?.SeatOf(me);
+                if (s != null && s.InRoom)
+                {
+                    if (room.Phase == Phase.Play && s.Cards != null && !s.Done) { s.Hand = s.Cards; s.Combo = new[] { 9, 9, 9 }; s.Salah = !win; s.Done = true; }
+                    room.Second(server.Sfs, server.State);
+                }
+            }
+            System.Threading.Thread.Sleep(30);
+            EngineHost.RunFor(1, 0.25f);
+        }
+    }
+
+    // Status, stakes and my rank; a guest is sent to sign in; too few coins, then the 20x warning;
+    // a tier entered, its three rounds played with the pot and the next round's stake shown between
+    // them, the win popup, and back to the tournament screen with the prize.
+    [Fact]
+    public void ATournamentTierIsEnteredPlayedAndWon()
+    {
+        var me = ToTournamentScene("Guest");
+        var tour = Tour;
+        Assert.Equal(new[] { "1K", "2K", "3K" }, tour._baseMoneyText.Take(3).Select(t => t.text));
+        Assert.StartsWith("Tournament ", tour._tournamentTitleText.text);
+        Assert.Equal(StringDataManager.GetString("TOR", "TOR_MY_RANK") + " 1st", tour._myRankText.text);
+        Assert.True(tour._tournamentHelp.activeSelf); // the rules open by themselves the first time
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickHelpExitButton"));
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom FirstButton"));
+        Assert.True(PopupManager.Instance.IsShowPopups("NeedSignInPanel"));
+        PopupManager.Instance.HideAllPopups(string.Empty);
+        lock (server.State.Lock) me.LoginType = "Email";
+        ServerManager.Instance.PlayerData.LoginType = "Email";
+
+        ServerManager.Instance.PlayerData.InHandMoney = 2999;
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom ThirdButton"));
+        Assert.Equal(StringDataManager.GetString("TOR", "TOR_BALANCE"), (PopupManager.Instance.GetPopup("NotificationPopup") as NotificationPopup).NotificationText.text);
+        PopupManager.Instance.HideAllPopups(string.Empty);
+        ServerManager.Instance.PlayerData.InHandMoney = 59999;
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom ThirdButton"));
+        Assert.True(PopupManager.Instance.IsShowPopups("TorBalancePopup"));
+        ServerManager.Instance.PlayerData.InHandMoney = me.Coins;
+        Assert.Null(EngineHost.Command("call TorBalancePopup.Enter_Click"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene", 15));
+        var room = RoomScene.Instance;
+        room._exitActive.SetActive(false); // the scene's leave mark starts off
+        Assert.True(EngineHost.RunUntil(() => room.Players.Take(4).All(p => p.PlayerID >= 0), 15));
+        Assert.True(GlobalVariables.isTournament);
+        Assert.Equal(3, GlobalVariables.tournamentGrade);
+        // The scene's own wiring that blank placeholders lack (as the table's tests do).
+        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        room.roomAnimation._cardCreatorArrange.cardRoot = (Transform[])typeof(ArrangeCard).GetField("_cardRoot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(room.roomAnimation.arrangeCard);
+        PlayTournament(me, true, () => room.resultPopup.nextRoundText.text == "2");
+        Assert.Equal("12K", room.potCoinView.potCoinText.text);
+        Assert.Equal(StringDataManager.GetString("INROOM", "ROUND") + " 1", room.tournamentInfo.roundText.text);
+        Assert.Equal("300", room.resultPopup.nextBetText.text);
+        PlayTournament(me, true, () => room.winPopup.totalCoin.text != "");
+        long prize;
+        lock (server.State.Lock) prize = me.Coins;
+        Assert.Equal(CapsaUtilities.ConvertDisplayNumber(prize - (100000 - 3000)), room.winPopup.totalCoin.text);
+        Assert.Null(EngineHost.Command("call TournamentWinPopup.OnClose"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene" && Tour._myCoinText.text == CapsaUtilities.ConvertDisplayNumber(prize), 10));
+
+        // Another tier, its last round lost: the elimination notice leads back to the tournaments.
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom FirstButton"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene", 15));
+        room = RoomScene.Instance;
+        room._exitActive.SetActive(false);
+        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        lock (server.State.Lock) server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).Round = 2;
+        PlayTournament(me, false, () => room.leavePopup.contentText.text != "");
+        Assert.Equal(StringDataManager.GetString("INROOM", "BETTING_TIME_OVER"), room.leavePopup.contentText.text);
+        Assert.Null(EngineHost.Command("call LeaveNoticePopup.OnClick"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene", 10));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+}
