@@ -317,6 +317,7 @@ namespace GameServerStandIn
                 var best = Seats.Where(s => s != null).OrderByDescending(s => s.TableCoins).First();
                 foreach (var s in Seats.Where(s => s?.Conn != null).ToList())
                 {
+                    if (s == best && (!srv.State.TournamentBest.TryGetValue(Grade, out var top) || top.Coins < s.TableCoins)) srv.State.TournamentBest[Grade] = (s.Player, s.TableCoins);
                     if (s == best) { s.Player.Coins += s.TableCoins; s.Player.LeaguePoint += 100; s.Conn.Ext("TournamentWin", new P().L("TournamentTotalWin", s.TableCoins).L("TournamentRankPoint", 100), Id); }
                     else s.Conn.Ext("TournamentFailLeave", new P(), Id);
                 }

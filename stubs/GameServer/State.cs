@@ -91,6 +91,8 @@ namespace GameServerStandIn
         public Player ByNick(string nick) =>
             Players.Values.FirstOrDefault(p => string.Equals(p.Nick, nick, StringComparison.OrdinalIgnoreCase));
 
+        /// <summary>Each tournament grade's (1..3) biggest win: the winner and the coins won.</summary>
+        public readonly Dictionary<int, (Player Winner, long Coins)> TournamentBest = new Dictionary<int, (Player, long)>();
         public IEnumerable<Player> Bots => Players.Values.Where(p => p.Bot);
 
         public void Send(Player to, Player from, string text)

@@ -102,15 +102,29 @@ namespace GameServerStandIn
                     new JProperty("Facebook", "http://127.0.0.1:" + host.HttpPort + "/fb"), new JProperty("Facebook_ST", "Capsa Susun"),
                     new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
-                ["GetRankListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
-                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"))),
-                ["GetRewardsListCoroutine"] = (r, p) => Shape("LeagueRankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
-                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800))),
+                // The current tournament ranks players by their rank points (the stand-in's league
+                // points); the stand-in keeps no earlier tournament, so the previous list is empty.
+                ["GetRankListCoroutine"] = (r, p) => Int(r, 0, "current") == 1
+                    ? Shape("RankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
+                        new JProperty("tournamentStart", Time(DateTime.UtcNow.Date)), new JProperty("tournamentEnd", Time(DateTime.UtcNow.Date.AddDays(1))),
+                        new JProperty("timeLeft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds), new JProperty("tournamentTip", "Win tournament tables to earn rank points."),
+                        new JProperty("myRank", TourRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"),
+                        new JProperty("items", new JArray(TourRanked().Take(50).Select(o => new JObject(new JProperty("playerID", o.Id),
+                            new JProperty("nickName", o.Nick), new JProperty("rankPoint", (int)o.LeaguePoint)))))))
+                    : Shape("RankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
+                        new JProperty("tournamentStart", Time(DateTime.UtcNow.Date.AddDays(-1))), new JProperty("tournamentEnd", Time(DateTime.UtcNow.Date)))),
+                ["GetRewardsListCoroutine"] = (r, p) => Shape("RankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
+                    new JProperty("tournamentTitle", "Tournament"), new JProperty("tournamentStart", Time(DateTime.UtcNow.Date)), new JProperty("tournamentEnd", Time(DateTime.UtcNow.Date.AddDays(1))),
+                    new JProperty("timeLeft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
+                    new JProperty("items", new JArray(new[] { ("1st", "Diamond", 100), ("2nd", "Diamond", 50), ("3rd", "Diamond", 30), ("4th-10th", "Coin", 100000) }
+                        .Select(t => new JObject(new JProperty("tierName", t.Item1), new JProperty("tierRewardType", t.Item2), new JProperty("tierRewardAmount", t.Item3))))))),
                 ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", "On"),
                     new JProperty("tournamentTitle", "Tournament"), new JProperty("start", Time(DateTime.UtcNow.Date)), new JProperty("end", Time(DateTime.UtcNow.Date.AddDays(1))),
                     new JProperty("timeleft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
                     new JProperty("lowGradeBaseBet", 1000), new JProperty("midGradeBaseBet", 2000), new JProperty("highGradeBaseBet", 3000),
-                    new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint))),
+                    new JProperty("myRank", TourRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint),
+                    new[] { "low", "mid", "high" }.SelectMany((g, i) => st.TournamentBest.TryGetValue(i + 1, out var b) ? new[] { new JProperty(g + "GradeHighWinPlayerID", b.Winner.Id),
+                        new JProperty(g + "GradeHighWinNickname", b.Winner.Nick), new JProperty(g + "GradeHighWinCoin", b.Coins) } : new JProperty[0]))),
                 // Profiles, friends, messages, gifts, blocking (ServerManager's own calls)
                 ["GetPlayerProfileArray"] = (r, p) => new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
                 ["ListAllMyFriends"] = (r, p) => { var l = List(p.Friends.Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))); l["TotalFriend"] = l["Total"]; return l; },
@@ -310,6 +324,9 @@ namespace GameServerStandIn
         static string GradeTitle(int g) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, g / 10))];
         static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "LSTS0010"),
             new JProperty("leftSec", (long)(7 * 24 * 3600)));
+
+        int TourRank(Player p) => p.LeaguePoint > 0 ? TourRanked().IndexOf(p) + 1 : 0;
+        List<Player> TourRanked() => st.Players.Values.Where(o => o.LeaguePoint > 0).OrderByDescending(o => o.LeaguePoint).ThenBy(o => o.Id).ToList();
 
         JObject League(Player p) => new JObject(new JProperty("rank", st.LeagueRank(p)), new JProperty("division", State.Division(p)),
             new JProperty("point", p.LeaguePoint), new JProperty("playerID", p.Id), new JProperty("season", Season()),

@@ -50,7 +50,7 @@ public class Job11Tests : GameSession
         var tour = Tour;
         Assert.Equal(new[] { "1K", "2K", "3K" }, tour._baseMoneyText.Take(3).Select(t => t.text));
         Assert.StartsWith("Tournament ", tour._tournamentTitleText.text);
-        Assert.Equal(StringDataManager.GetString("TOR", "TOR_MY_RANK") + " 1st", tour._myRankText.text);
+        Assert.Equal(StringDataManager.GetString("TOR", "TOR_MY_RANK") + "    -", tour._myRankText.text);
         Assert.True(tour._tournamentHelp.activeSelf); // the rules open by themselves the first time
         Assert.Null(EngineHost.Command("call TournamentScene.OnClickHelpExitButton"));
         Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom FirstButton"));
@@ -86,7 +86,8 @@ public class Job11Tests : GameSession
         lock (server.State.Lock) prize = me.Coins;
         Assert.Equal(CapsaUtilities.ConvertDisplayNumber(prize - (100000 - 3000)), room.winPopup.totalCoin.text);
         Assert.Null(EngineHost.Command("call TournamentWinPopup.OnClose"));
-        Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene" && Tour._myCoinText.text == CapsaUtilities.ConvertDisplayNumber(prize), 10));
+        Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene" && Tour._myCoinText.text == CapsaUtilities.ConvertDisplayNumber(prize)
+            && Tour._myRankText.text.EndsWith(" 1st") && Tour._playerName[2].text == me.Nick, 10));
 
         // Another tier, its last round lost: the elimination notice leads back to the tournaments.
         Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom FirstButton"));
@@ -99,6 +100,72 @@ public class Job11Tests : GameSession
         Assert.Equal(StringDataManager.GetString("INROOM", "BETTING_TIME_OVER"), room.leavePopup.contentText.text);
         Assert.Null(EngineHost.Command("call LeaveNoticePopup.OnClick"));
         Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene", 10));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // The ranking popup's three tabs, the four rules pages (an unknown page button opens the
+    // first), a tier's top winner and that winner's profile, then the store and back.
+    [Fact]
+    public void TheRankingRulesAndATopWinnerAreShown()
+    {
+        Player top;
+        lock (server.State.Lock)
+        {
+            top = server.State.Bots.First();
+            top.LeaguePoint = 300;
+            server.State.TournamentBest[2] = (top, 25000);
+        }
+        var me = ToTournamentScene();
+        var tour = Tour;
+        Assert.Equal(top.Nick, tour._playerName[1].text);
+        Assert.Equal("25K", tour._maxwinText[1].text);
+        Assert.True(tour._secondInfo.activeSelf);
+        Assert.False(tour._firstInfo.activeSelf); // no winner yet on the first tier
+        Assert.Equal(StringDataManager.GetString("TOR", "TOR_MY_RANK") + "    -", tour._myRankText.text);
+
+        // Rules: opened by themselves on the first visit; next page, a page button, a stray button.
+        Assert.Equal(StringDataManager.GetString("TOR", "TOR_HELP_1_SUB"), tour._helpSubText.text);
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickHelpNextButton"));
+        Assert.Equal(StringDataManager.GetString("TOR", "TOR_HELP_2_SUB"), tour._helpSubText.text);
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickHelpPageButton Button4"));
+        Assert.Equal(StringDataManager.GetString("TOR", "TOR_HELP_4_TEXT"), tour._helpText.text);
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickHelpPageButton Other"));
+        Assert.Equal(StringDataManager.GetString("TOR", "TOR_HELP_1_SUB"), tour._helpSubText.text);
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickHelpExitButton"));
+        Assert.False(tour._tournamentHelp.activeSelf);
+
+        Assert.Null(EngineHost.Command("call TournamentScene.OnShowRanking"));
+        var ranking = PopupManager.Instance.GetPopup("RankingPopup") as RankingPopup;
+        var rows = ranking._rankingListContent.transform;
+        Assert.True(EngineHost.RunUntil(() => !ranking._loadingCircle.activeSelf && rows.childCount == 1, 10));
+        Assert.Equal(new[] { "1", top.Nick, "300" }, rows.GetChild(0).GetComponentsInChildren<UnityEngine.UI.Text>().Take(3).Select(t => t.text));
+        Assert.Equal("", ranking._myRankBG.GetComponentsInChildren<UnityEngine.UI.Text>()[1].text); // I am not ranked
+        Assert.Null(EngineHost.Command("call RankingPopup.OnClickRewardsTab"));
+        Assert.True(EngineHost.RunUntil(() => !ranking._loadingCircle.activeSelf && ranking._rewardsList.transform.childCount >= 10, 10));
+        var first = ranking._rewardsList.transform.GetChild(0).GetComponentsInChildren<UnityEngine.UI.Text>();
+        Assert.Equal("1st", first[0].text);
+        Assert.Equal("100 " + ranking._strDiamond, first[1].text);
+        Assert.Null(EngineHost.Command("call RankingPopup.OnClickPreviousTab"));
+        Assert.True(EngineHost.RunUntil(() => !ranking._loadingCircle.activeSelf && rows.childCount == 0, 10));
+        Assert.Null(EngineHost.Command("call RankingPopup.OnExitRanking"));
+
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickInfoIcon SecondInfoIcon"));
+        var profile = PopupManager.Instance.GetPopup("PlayerProfilePopup") as PlayerProfilePopup;
+        Assert.True(EngineHost.RunUntil(() => profile.Nickname.text == top.Nick, 10));
+        Assert.Null(EngineHost.Command("call PlayerProfilePopup.OnCloseClick"));
+
+        Assert.Null(EngineHost.Command("call TournamentScene.OnOpenStore"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "StoreScene", 10));
+        Assert.Null(EngineHost.Command("call StoreScene.GoToMainMenuScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToTournamentScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene", 10));
+        // The back key closes the rules panel (a blank scene's panel starts open), then leaves.
+        Assert.Null(EngineHost.Command("key Escape"));
+        EngineHost.RunFor(0.2f);
+        Assert.False(Tour._tournamentHelp.activeSelf);
+        Assert.Null(EngineHost.Command("key Escape"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
         Assert.Empty(EngineHost.Exceptions);
     }
 }
