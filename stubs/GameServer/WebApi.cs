@@ -41,8 +41,10 @@ namespace GameServerStandIn
                 ["GetLeagueInfos"] = GetLeagueInfos,
                 ["GetMyLeagueRankList"] = (r, p) => Shape("GetMyLeagueRankListData", new JObject(
                     new JProperty("myRank", League(p)), new JProperty("myLeague", RankList(State.Grade(p))))),
-                ["GetTopPlayerRankList"] = (r, p) => RankList(Int(r, 0, "Grade")),
-                ["GetMyLeagueHistory"] = (r, p) => Shape("GetMyLeagueHistoryData", null),
+                // The stand-in keeps no earlier weeks: their lists are empty, and the history holds only the highest grade.
+                ["GetTopPlayerRankList"] = (r, p) => Int(r, 1, "WeekAgo") > 0 ? new JArray() : RankList(Int(r, 0, "Grade")),
+                ["GetMyLeagueHistory"] = (r, p) => Shape("GetMyLeagueHistoryData", new JObject(new JProperty("highest", new JObject(new JProperty("rank", st.LeagueRank(p)),
+                    new JProperty("grade", State.Grade(p)), new JProperty("seq", 1), new JProperty("seqText", "Season 1 week 1"))))),
                 ["GetLeagueLounge"] = (r, p) => Shape("GetLeagueLoungeData", new JObject(
                     new JProperty("myRank", League(p)), new JProperty("season", Season()),
                     new JProperty("leagueInfos", new JArray(Enumerable.Range(1, 5).Select(g => new JObject(
@@ -330,7 +332,19 @@ namespace GameServerStandIn
 
         JObject League(Player p) => new JObject(new JProperty("rank", st.LeagueRank(p)), new JProperty("division", State.Division(p)),
             new JProperty("point", p.LeaguePoint), new JProperty("playerID", p.Id), new JProperty("season", Season()),
-            new JProperty("grade", new JObject(new JProperty("code", State.Grade(p)), new JProperty("title", GradeTitle(State.Grade(p))))));
+            new JProperty("grade", Grade(p)));
+
+        // A grade spans 1000 points: under 300 is the relegation zone, from 700 the promotion zone
+        // (the lowest grade relegates nobody, the highest promotes nobody).
+        JObject Grade(Player p)
+        {
+            int g = State.Grade(p); long lo = (g / 10 - 1) * 1000L, pt = p.LeaguePoint - lo;
+            string pos = pt < 300 && g > 10 ? "relegation" : pt >= 700 && g < 50 ? "promotion" : "safe";
+            return new JObject(new JProperty("code", g), new JProperty("title", GradeTitle(g)), new JProperty("rewardRatio", g),
+                new JProperty("totalPlayer", st.Players.Values.Count(o => State.Grade(o) == g)),
+                new JProperty("zone", new JObject(new JProperty("rp", lo + 300), new JProperty("gp", lo + 700), new JProperty("ep", lo + 1000), new JProperty("mypos", pos),
+                    new JProperty("promoted", pos == "promotion" ? "Y" : "N"), new JProperty("displayType", g == 10 ? "RSPS0040" : g == 50 ? "RSPS0020" : "RSPS0010"))));
+        }
 
         JObject GetLeagueInfos(JObject r, Player p) => Shape("GetLeagueInfosData", new JObject(new JProperty("season", Season()),
             new JProperty("info", new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(League)))));

@@ -168,4 +168,64 @@ public class Job11Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    // A guest is sent to sign in; the league lounge (season, my grade and rank, reward ratios),
+    // its rules, the league ranking's tabs (my league, top players by grade and week, history),
+    // and play now.
+    [Fact]
+    public void TheLeagueLoungeAndRankingAreShown()
+    {
+        var me = ReachMainMenu();
+        Assert.Null(EngineHost.Command("call MainMenuScene.OnLeagueLounge"));
+        Assert.True(PopupManager.Instance.IsShowPopups("NeedSignInPanel"));
+        PopupManager.Instance.HideAllPopups(string.Empty);
+        lock (server.State.Lock) { me.LoginType = "Email"; me.LeaguePoint = 1200; server.State.Bots.First().LeaguePoint = 1500; }
+        ServerManager.Instance.PlayerData.LoginType = "Email";
+
+        Assert.Null(EngineHost.Command("call MainMenuScene.OnLeagueLounge"));
+        var lounge = PopupManager.Instance.GetPopup("LeagueLounge") as LeagueLounge;
+        Assert.True(EngineHost.RunUntil(() => lounge.IsShow && lounge.week.text != "", 10));
+        Assert.Equal(new[] { "10%", "20%", "30%", "40%", "50%" }, lounge.rewardTextList.Take(5).Select(t => t.text));
+        Assert.Equal("SILVER", lounge.profile.gradeText.text);
+        Assert.Equal("2nd", lounge.profile.rankText.text);
+        Assert.Equal("(Top100%)", lounge.profile.topText.text);
+        Assert.Equal(StringDataManager.GetString("LEAGUE", "PROFILE_RELEGATION"), lounge.profile.promoteText.text);
+        Assert.Equal(1300f, lounge.profile.redProgress.maxValue);
+
+        Assert.Null(EngineHost.Command("call LeagueLounge.OnHelp"));
+        Assert.Equal(StringDataManager.GetString("LEAGUE", "LEAGUE SYSTEM"), (PopupManager.Instance.GetPopup("LeagueSystemPopup") as LeagueSystemPopup).content.text);
+        Assert.Null(EngineHost.Command("call LeagueSystemPopup.Hide"));
+
+        Assert.Null(EngineHost.Command("call LeagueLounge.OnRank"));
+        var ranking = PopupManager.Instance.GetPopup("LeagueRankingPopup") as LeagueRankingPopup;
+        var mine = ranking.myLeaguePanel;
+        Assert.True(EngineHost.RunUntil(() => !mine.loadingCircle.activeSelf && mine.rankListContent.transform.childCount == 2, 10));
+        Assert.Equal("SILVER LEAGUE", mine.myLeagueText.text);
+        Assert.Equal(new[] { "2nd", "1,200 PTS" }, mine.myRankBG.GetComponentsInChildren<UnityEngine.UI.Text>().Skip(1).Take(2).Select(t => t.text));
+        var mineRow = mine.rankListContent.transform.GetChild(1).GetComponent<LeagueRankingItem>();
+        Assert.Equal(me.Nick, mineRow.nickName.text);
+        Assert.True(mineRow.myArrow.activeSelf);
+
+        Assert.Null(EngineHost.Command("call LeagueRankingPopup.OnClickTopPlayersTab"));
+        var top = ranking.topPlayersPanel;
+        Assert.True(EngineHost.RunUntil(() => !top.loadingCircle.activeSelf, 10));
+        Assert.True(top.empptyText.gameObject.activeSelf); // nobody has reached the Legend league
+        top.OnClickLeagueType((int)LeagueGrade.Silver);
+        Assert.True(EngineHost.RunUntil(() => top.topPlayerBG.activeSelf && top.topRankText.text != "", 10));
+        Assert.Equal("1,500 PTS", top.topPointText.text);
+        Assert.Equal(me.Nick, top.topPlayerListContent.transform.GetChild(0).GetComponent<LeagueRankingItem>().nickName.text);
+        top.OnClickWeekType((int)WeekType.OneWeek);
+        Assert.True(EngineHost.RunUntil(() => top.empptyText.gameObject.activeSelf, 10));
+
+        Assert.Null(EngineHost.Command("call LeagueRankingPopup.OnClickHistoryTab"));
+        var history = ranking.historyPanel;
+        Assert.True(EngineHost.RunUntil(() => !history.loadingCircle.activeSelf, 10));
+        Assert.Equal("2nd", history.highest.rankText.text);
+        Assert.Equal(StringDataManager.GetString("LEAGUE", "RANK_EMPTYHISTORY"), history.week1.emptyHistory.text);
+        Assert.Null(EngineHost.Command("call LeagueRankingPopup.OnExitRanking"));
+
+        Assert.Null(EngineHost.Command("call LeagueLounge.OnPlayNow"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene", 10));
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
