@@ -144,7 +144,7 @@ namespace GameServerStandIn
             var prm = Wire.Read(m["params"] as JObject);
             switch (t)
             {
-                case "login": Login(c, (string)m["zone"], (string)m["user"], (string)m["pass"], prm); break;
+                case "login": Login(c, (string)m["user"], (string)m["pass"], prm); break;
                 case "logout":
                     if (c.Room != null) Leave(c, c.Room);
                     c.Send(new JObject(new JProperty("t", "logout")));
@@ -160,13 +160,13 @@ namespace GameServerStandIn
             }
         }
 
-        void Login(Conn c, string zone, string user, string pass, SFSObject prm)
+        void Login(Conn c, string user, string pass, SFSObject prm)
         {
             // The player is found by the web token (in the params, the password or the user name),
             // else by the player id as user name.
             string token = P.Str(prm, "Token") ?? P.Str(prm, "token");
             var p = st.ByToken(token) ?? st.ByToken(pass) ?? st.ByToken(user)
-                ?? (int.TryParse(user, out var id) ? st.ById(id) : null);
+                ?? (string.IsNullOrEmpty(pass) && int.TryParse(user, out var id) ? st.ById(id) : null);
             if (p == null || p.Bot)
             {
                 c.Send(new JObject(new JProperty("t", "loginError"), new JProperty("code", 2), new JProperty("message", "Unknown player")));
@@ -177,14 +177,11 @@ namespace GameServerStandIn
                 c.Send(new JObject(new JProperty("t", "loginError"), new JProperty("code", 207), new JProperty("message", "This account is blocked.")));
                 return;
             }
-            c.Player = p; c.Zone = zone ?? ""; p.Online = true;
+            c.Player = p; p.Online = true;
             var info = new P().I("user_id", p.Id).S("nick", p.Nick).L("Coins", p.Coins).I("Gender", p.Gender).I("Lvl", p.Level)
                 .L("Exp", p.Exp).L("TotalDiamond", p.Diamonds).I("TotalFriends", p.Friends.Count).B("IsGuest", p.LoginType == "Guest")
                 .S("ServerTime", DateTime.UtcNow.ToString("o"));
             c.Send(new JObject(new JProperty("t", "login"), new JProperty("user", p.Nick), new JProperty("id", p.Id), new JProperty("params", Wire.Write(info.O))));
-            // Pending friend requests are pushed on sign-in, as they would be when they arrive.
-            foreach (var from in p.FriendRequests.Select(st.ById).Where(o => o != null))
-                c.Ext("GetFriendRequest", new P().I("user_id", from.Id).S("nick", from.Nick));
         }
 
         // ---------------- lobby ----------------
@@ -209,7 +206,6 @@ namespace GameServerStandIn
             switch (cmd)
             {
                 case "KeepAlive": c.Ext("KeepAlive", new P().L("Time", Now)); break;
-                case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now)); break;
                 case "getHotTime":
                     c.Ext("getHotTime", new P().B("isHotTime", st.HotTime).I("HotTimeRewardTimes", State.HotTimeTarget).I("HotTimeTaxReduce", State.HotTimeTax)
                         .I("HotTimeCurrent", c.Player?.HotTimePlays ?? 0).L("HotTimeTimeleft", Math.Max(0L, (long)(st.HotTimeEnd - DateTime.UtcNow).TotalSeconds)));
@@ -307,21 +303,6 @@ namespace GameServerStandIn
                         }
                         break;
                     }
-                case "AddFriendRequest":
-                    {
-                        var f = st.ById(P.Int(prm, "user_id", P.Int(prm, "TargetID")));
-                        if (f != null && f != p && !p.Friends.Contains(f.Id) && !f.BlockList.Contains(p.Id))
-                        {
-                            if (f.Bot) { MakeFriends(p, f); c.Ext("ApprovedFriendRequest", FriendInfo(f)); }
-                            else if (!f.FriendRequests.Contains(p.Id))
-                            {
-                                f.FriendRequests.Add(p.Id);
-                                if (f.Online) Lobby(f)?.Ext("GetFriendRequest", new P().I("user_id", p.Id).S("nick", p.Nick));
-                            }
-                        }
-                        c.Ext("AddFriendRequest", new P().I("user_id", f?.Id ?? -1).B("IsSuccess", f != null));
-                        break;
-                    }
                 case "ResultFriendRequest":
                 case "AcceptAllFriendRequest":
                     {
@@ -335,13 +316,6 @@ namespace GameServerStandIn
                             if (f.Online) Lobby(f)?.Ext("ApprovedFriendRequest", FriendInfo(p));
                         }
                         c.Ext(cmd, new P().B("IsApproved", approved).I("TotalFriends", p.Friends.Count));
-                        break;
-                    }
-                case "DeleteFriend":
-                    {
-                        var f = st.ById(P.Int(prm, "user_id", P.Int(prm, "TargetID")));
-                        if (f != null) { p.Friends.Remove(f.Id); f.Friends.Remove(p.Id); }
-                        c.Ext("DeleteFriend", new P().I("user_id", f?.Id ?? -1).I("TotalFriends", p.Friends.Count));
                         break;
                     }
                 case "InviteGetUsers":
@@ -366,7 +340,8 @@ namespace GameServerStandIn
                         break;
                     }
                 case "ClientCSServiceStatus":
-                    c.Ext(cmd, new P().I("cs_service_stage", 1).S("cs_service_message", "Customer service is open.").L("last_case_number", p.Id).B("has_record", cs.ContainsKey(p.Id)));
+                    c.Ext(cmd, new P().S("cs_service_stage", "on").S("cs_service_message", "Customer service is open. How can we help?")
+                        .S("empty_history_message", "No messages yet.").S("created_at", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss")));
                     break;
                 case "ClientCSHistory":
                     c.Ext(cmd, new P().A("msgs", Cs(p)));
@@ -485,7 +460,8 @@ namespace GameServerStandIn
                     return true;
                 case "BuyDeco":
                     {
-                        var to = P.Ints(prm, "UserList"); long price = 1000L * Math.Max(1, to.Length);
+                        // A decoration costs what DecorationData lists: 100 coins for 101, 200 for 102, ...
+                        var to = P.Ints(prm, "UserList"); long price = 100L * Math.Max(1, P.Int(prm, "DecoID") - 100) * Math.Max(1, to.Length);
                         if (p.Coins < price)
                         {
                             c.Ext("BuyDeco", new P().Err("E301", "You do not have enough coins.", "Koin Anda tidak cukup.", "你的金币不足。"), room.Id);
@@ -506,7 +482,6 @@ namespace GameServerStandIn
                         return true;
                     }
                 case "KeepAlive": c.Ext("TestTick", new P().L("Time", Now), room.Id); return true;
-                case "GetTimeStamp": c.Ext("GetTimeStamp", new P().L("Id", P.Long(prm, "Id")).L("Time", Now), room.Id); return true;
             }
             return false;
         }

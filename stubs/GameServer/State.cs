@@ -11,7 +11,7 @@ namespace GameServerStandIn
         public int Id;
         public string Token, Nick, LoginType = "Guest", LoginId = "", Password = "", Email = "", FacebookId = "";
         public string PersonalMessage = "";
-        public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak;
+        public int Gender, Level = 1, VipGrade, FreeNickname = 1, DailyLoginDay = 1, Wins, Played, SpinStreak, Tournaments, TournamentWins;
         public long Coins = 100000, Diamonds = 30, Exp, LeaguePoint, MostWin;
         public bool Bot, Blocked, Online, ReferralClaimed, LeveledUp;
         public int AdViews, BankruptHelps, HotTimePlays;
@@ -38,7 +38,7 @@ namespace GameServerStandIn
             }
         }
         public int TournamentGrade = -1;
-        public int AyamGrade, ActiveCardPack;
+        public int AyamGrade, ActiveCardPack, VipShown;
         public long VipPoint, Payback, AyamBalance;
         public bool OfferBought;
         public HashSet<string> Orders = new HashSet<string>();
@@ -73,13 +73,24 @@ namespace GameServerStandIn
                 var p = NewPlayer("Guest");
                 p.Nick = nick; p.Gender = g; p.Bot = true; p.Level = 5 + p.Id % 7; p.Exp = WebApi.ExpFor(p.Level); p.Coins = 5000000;
             }
+            ready = true;
         }
+
+        bool ready;
 
         public Player NewPlayer(string loginType)
         {
             var p = new Player { Id = nextId++, Token = Guid.NewGuid().ToString("N"), LoginType = loginType };
             p.Nick = "Guest" + p.Id;
             Players[p.Id] = p;
+            if (ready)
+            {
+                // A newcomer finds a message and a gift from the people already here, and a card pack.
+                var bots = Bots.ToList();
+                Send(p, bots[1], "Welcome to the tables! Good luck.");
+                GiveGift(p, bots[2], 0, 1000);
+                p.CardPacks.Add(new CardPack { ProductKey = 301 });
+            }
             return p;
         }
 
