@@ -95,8 +95,8 @@ public class ResultSusunPopup : MonoBehaviour
 	}
 
 	/// <summary>
-	/// After the delay the panel drops to the centre; a normal result then shows each slot's
-	/// money, e.g. 12000 as "+12K" and -500 as "-500".
+	/// After the delay the panel drops to the centre and the players' league standings are asked
+	/// for; a normal result then shows each slot's money, e.g. 12000 as "+12K" and -500 as "-500".
 	/// </summary>
 	public void StartRstDropAni(float delay = 0f)
 	{
@@ -105,6 +105,8 @@ public class ResultSusunPopup : MonoBehaviour
 		sequence.Append(transform.DOLocalMove(Vector3.zero, 0.7f, false));
 		sequence.AppendCallback(() =>
 		{
+			// The players' league standings after the game: frames, and the notice of my change.
+			GameServerResponse.GetLeagueInfos(new System.Collections.Generic.List<int>(playerIDs).FindAll(id => id >= 0));
 			if (GlobalVariables.curResultType != GameResultType.Normal)
 			{
 				return;

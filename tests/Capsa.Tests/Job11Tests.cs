@@ -56,7 +56,7 @@ public class Job11Tests : GameSession
         Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom FirstButton"));
         Assert.True(PopupManager.Instance.IsShowPopups("NeedSignInPanel"));
         PopupManager.Instance.HideAllPopups(string.Empty);
-        lock (server.State.Lock) me.LoginType = "Email";
+        lock (server.State.Lock) { me.LoginType = "Email"; me.LeaguePoint = 950; }
         ServerManager.Instance.PlayerData.LoginType = "Email";
 
         ServerManager.Instance.PlayerData.InHandMoney = 2999;
@@ -72,6 +72,8 @@ public class Job11Tests : GameSession
         var room = RoomScene.Instance;
         room._exitActive.SetActive(false); // the scene's leave mark starts off
         Assert.True(EngineHost.RunUntil(() => room.Players.Take(4).All(p => p.PlayerID >= 0), 15));
+        // The league frames at the table: I lead the bronze league, the computer players follow.
+        Assert.True(EngineHost.RunUntil(() => room.Players[0].rankText.text == "1" && room.Players[1].rankText.text == "2", 10));
         Assert.True(GlobalVariables.isTournament);
         Assert.Equal(3, GlobalVariables.tournamentGrade);
         // The scene's own wiring that blank placeholders lack (as the table's tests do).
@@ -84,7 +86,14 @@ public class Job11Tests : GameSession
         PlayTournament(me, true, () => room.winPopup.totalCoin.text != "");
         long prize;
         lock (server.State.Lock) prize = me.Coins;
-        Assert.Equal(CapsaUtilities.ConvertDisplayNumber(prize - (100000 - 3000)), room.winPopup.totalCoin.text);
+        Assert.Equal("100", room.winPopup.winPoint.text);
+        // The games' league points took me to the silver league: when the result drops in (at the
+        // end of the cards' comparison, which blank placeholders leave unfinished), the notice tells of it.
+        room.resultPopup.StartRstDropAni();
+        EngineHost.RunUntil(() => false, 1);
+        var notice = PopupManager.Instance.GetPopup("LeagueNoticePopup") as LeagueNoticePopup;
+        Assert.Equal(StringDataManager.GetString("LEAGUE", "PROMOTED") + "!", notice.promotedText.text);
+        Assert.Equal("SILVER LEAGUE", notice.grageText.text);
         Assert.Null(EngineHost.Command("call TournamentWinPopup.OnClose"));
         Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene" && Tour._myCoinText.text == CapsaUtilities.ConvertDisplayNumber(prize)
             && Tour._myRankText.text.EndsWith(" 1st") && Tour._playerName[2].text == me.Nick, 10));
