@@ -38,6 +38,10 @@ namespace GameServerStandIn
             }
         }
         public int TournamentGrade = -1;
+        // The league grade the player was last told of (a promotion is told once), and the last
+        // season's result not yet told.
+        public int GradeTold = 10;
+        public Newtonsoft.Json.Linq.JObject SeasonResult;
         public int AyamGrade, ActiveCardPack, VipShown;
         public long VipPoint, Payback, AyamBalance;
         public bool OfferBought;
@@ -118,6 +122,22 @@ namespace GameServerStandIn
 
         /// <summary>League grade code 10, 20 .. 50 from the points (the client counts grades in tens); division 1..3 inside a grade.</summary>
         public static int Grade(Player p) => 10 * Math.Min(5, 1 + (int)(p.LeaguePoint / 1000));
+        /// <summary>The week's league season ends: who reached a grade's promotion zone (700 points into
+        /// it) moves up, who stayed under its relegation zone (300) moves down, the rest stay.</summary>
+        public void EndSeason()
+        {
+            foreach (var p in Players.Values.Where(o => !o.Bot))
+            {
+                int g = Grade(p), rank = LeagueRank(p); long pt = p.LeaguePoint % 1000, point = p.LeaguePoint;
+                bool up = pt >= 700 && g < 50, down = pt < 300 && g > 10;
+                if (up) p.LeaguePoint = g / 10 * 1000L; else if (down) p.LeaguePoint = (g / 10 - 2) * 1000L + 500;
+                p.GradeTold = Grade(p);
+                p.SeasonResult = new Newtonsoft.Json.Linq.JObject(new Newtonsoft.Json.Linq.JProperty("has", "Y"),
+                    new Newtonsoft.Json.Linq.JProperty("status", up ? "PRST0010" : down ? "PRST0030" : "PRST0020"), new Newtonsoft.Json.Linq.JProperty("grade", g),
+                    new Newtonsoft.Json.Linq.JProperty("changedGrade", Grade(p)), new Newtonsoft.Json.Linq.JProperty("rank", rank), new Newtonsoft.Json.Linq.JProperty("point", point));
+            }
+        }
+
         public static int Division(Player p) => 3 - (int)(p.LeaguePoint % 1000 / 334);
 
         public int LeagueRank(Player p) =>

@@ -380,7 +380,7 @@ namespace GameServerStandIn
             new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)), new JProperty("max", VipNext(p)), new JProperty("point", p.VipPoint))))),
             new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", p.WelcomeBack > 0 ? "Y" : "N"), new JProperty("reward", p.WelcomeBack))), new JProperty("vip", "N"),
                 new JProperty("levelup", LevelUp(p)), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
-                new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
+                new JProperty("league", new JObject(new JProperty("promote", Promote(p)), new JProperty("seasonResult", TakeSeasonResult(p)))))),
             new JProperty("ayam", Ayam(p)),
             new JProperty("special_event", new JObject(new JProperty("has", "N"), new JProperty("leftSec", -1L)))));
 
@@ -524,6 +524,23 @@ namespace GameServerStandIn
         static bool CanClaim(Player p, int slot) => Missions[slot - 1].current(p) >= Missions[slot - 1].target && !p.MissionsClaimed.Contains(slot);
 
         // A level-up (its reward went to the gift box at the table) is told once.
+        // A grade reached during the season is told once, with its prize (sent to the gift box).
+        JObject Promote(Player p)
+        {
+            int g = State.Grade(p), told = p.GradeTold;
+            p.GradeTold = g;
+            if (g <= told) return new JObject(new JProperty("has", "N"));
+            st.GiveGift(p, null, 0, 1000L * g, "League promotion prize");
+            return new JObject(new JProperty("has", "Y"), new JProperty("grade", g), new JProperty("bonus", 1000 * g), new JProperty("bonusRatio", g), new JProperty("vipBous", 0));
+        }
+
+        static JObject TakeSeasonResult(Player p)
+        {
+            var o = p.SeasonResult ?? new JObject(new JProperty("has", "N"));
+            p.SeasonResult = null;
+            return o;
+        }
+
         static JObject LevelUp(Player p)
         {
             if (!p.LeveledUp) return new JObject(new JProperty("status", "N"));

@@ -242,4 +242,39 @@ public class Job11Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene", 10));
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    // Back in the lobby: a grade reached during the season is told once with its prize; at the
+    // season's end the result (here relegated, from the bottom of the silver league) is told and
+    // the stored league data follows it.
+    [Fact]
+    public void ThePromotionAndTheSeasonsResultAreTold()
+    {
+        var me = ReachMainMenu();
+        lock (server.State.Lock) me.LeaguePoint = 1050;
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToTournamentScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene", 10));
+        Assert.Null(EngineHost.Command("call TournamentScene.GoToMainMenuScene"));
+        EngineHost.Step();
+        Assert.Null(EngineHost.Command("open SpecialEventView")); // the lobby's event buttons
+        var promote = PopupManager.Instance.GetPopup("LeaguePromotePopup") as LeaguePromotePopup;
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene" && promote.IsShow, 10));
+        Assert.Equal(string.Format(StringDataManager.GetString("LEAGUE", "ADVANCED LEAGUE"), LeagueGrade.Silver), promote.Info.text);
+        Assert.Equal(StringDataManager.GetString("LEAGUE", "PROMOTION PRIZE") + "\n20,000", promote.prizeTotal.text);
+        lock (server.State.Lock) Assert.Contains(me.Gifts, g => g.Value == 20000 && g.Sender == "League promotion prize");
+        Assert.Null(EngineHost.Command("call LeaguePromotePopup.OnContinue"));
+
+        lock (server.State.Lock) server.State.EndSeason();
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToTournamentScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene", 10));
+        Assert.Null(EngineHost.Command("call TournamentScene.GoToMainMenuScene"));
+        EngineHost.Step();
+        Assert.Null(EngineHost.Command("open SpecialEventView"));
+        var result = PopupManager.Instance.GetPopup("LeagueResultPopup") as LeagueResultPopup;
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene" && result.IsShow && ServerManager.Instance.myLeaguerData.grade.code == 10, 10));
+        Assert.False(promote.IsShow);
+        Assert.True(result.relegated.activeSelf);
+        Assert.Equal(StringDataManager.GetString("LEAGUE", "SORRY"), result.Title.text);
+        Assert.Equal(string.Format(StringDataManager.GetString("LEAGUE", "RELEGATED LEAGUE"), "Bronze"), result.Info.text);
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
