@@ -277,4 +277,25 @@ public class Job11Tests : GameSession
         Assert.Equal(string.Format(StringDataManager.GetString("LEAGUE", "RELEGATED LEAGUE"), "Bronze"), result.Info.text);
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    // The table given for a tier fills up before I sit down: the join is refused and the tier is
+    // asked for again after three seconds, which seats me at another table.
+    [Fact]
+    public void ARefusedTournamentJoinIsRetried()
+    {
+        var me = ToTournamentScene();
+        int before = ServerManager.Instance.CurrentRoomKey;
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom SecondButton"));
+        Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.CurrentRoomKey != before, 10));
+        int first = ServerManager.Instance.CurrentRoomKey;
+        lock (server.State.Lock)
+        {
+            Room full = server.Sfs.Rooms.Single(r => r.Id == first);
+            foreach (var bot in server.State.Bots.Where(b => full.SeatOf(b) == null).Take(full.Free).ToList()) full.Sit(bot, null, server.Sfs);
+        }
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene", 15));
+        Assert.NotEqual(first, ServerManager.Instance.CurrentRoomKey);
+        Assert.Equal(2, GlobalVariables.tournamentGrade);
+        lock (server.State.Lock) Assert.Equal(2, server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).Grade);
+    }
 }
