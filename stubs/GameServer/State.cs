@@ -141,6 +141,6 @@ namespace GameServerStandIn
         public static int Division(Player p) => 3 - (int)(p.LeaguePoint % 1000 / 334);
 
         public int LeagueRank(Player p) =>
-            1 + Players.Values.Count(o => Grade(o) == Grade(p) && o.LeaguePoint > p.LeaguePoint);
+            1 + Players.Values.Count(o => Grade(o) == Grade(p) && (o.LeaguePoint > p.LeaguePoint || o.LeaguePoint == p.LeaguePoint && o.Id < p.Id));
     }
 }

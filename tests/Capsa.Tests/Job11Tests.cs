@@ -73,7 +73,7 @@ public class Job11Tests : GameSession
         room._exitActive.SetActive(false); // the scene's leave mark starts off
         Assert.True(EngineHost.RunUntil(() => room.Players.Take(4).All(p => p.PlayerID >= 0), 15));
         // The league frames at the table: I lead the bronze league, the computer players follow.
-        Assert.True(EngineHost.RunUntil(() => room.Players[0].rankText.text == "1" && room.Players[1].rankText.text == "2", 10));
+        Assert.True(EngineHost.RunUntil(() => room.Players[0].rankText.text == "1" && int.Parse("0" + room.Players[1].rankText.text) > 1, 10));
         Assert.True(GlobalVariables.isTournament);
         Assert.Equal(3, GlobalVariables.tournamentGrade);
         // The scene's own wiring that blank placeholders lack (as the table's tests do).
