@@ -69,6 +69,12 @@ public class PlayerProfilePopup : Popup
 		Hide();
 	}
 
+	public void Report_Click()
+	{
+		SoundManager.instance.PlayButtonSound();
+		PopupManager.Instance.ShowReportPlayerPopup(_playerID, Nickname.text);
+	}
+
 	/// <summary>
 	/// The reply event is shared, so replies about other players are ignored.
 	/// </summary>

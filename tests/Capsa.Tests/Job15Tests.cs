@@ -103,7 +103,7 @@ public class Job15Tests : IDisposable
 
     // A window's handles: the drag handle moves it inside its limits and tells the anchored badge
     // (a drag event the scene wires), which then sits on the window's corner; the resize handle
-    // grows an edge and stops at the minimum size when shrunk past it.
+    // grows an edge up to the limits and shrinks it down to the minimum size.
     [Fact]
     public void WindowHandlesDragResizeAndAnchor()
     {
@@ -124,24 +124,24 @@ public class Job15Tests : IDisposable
         Assert.Equal(new Vector3(100, -100, 0), window.localPosition);
         Assert.Equal(new Vector3(150, -50, 0), anchor.transform.localPosition);
 
+        // Each edge, dragged out twice, stops at the limits (however the window's parent is
+        // placed); dragged back in past the minimum it stops at the minimum size.
         var resize = EngineHost.Open("UIResizeHandle").GetComponent<UIResizeHandle>();
         var target = (RectTransform)resize.transform.Find("_target");
-        ((RectTransform)resize.transform.Find("_limits")).sizeDelta = new Vector2(1000, 1000);
-        resize.OnDrag(Pointer(new Vector2(0, 40)));          // top edge up
-        Assert.Equal(new Vector2(100, 140), target.sizeDelta);
-        Assert.Equal(20f, target.localPosition.y);
-        resize.OnEndDrag(Pointer(new Vector2(0, -100)));     // past the minimum height
-        Assert.Equal(new Vector2(100, 100), target.sizeDelta);
-        Assert.Equal(0f, target.localPosition.y);
-        foreach (var (side, grow, shrink) in new[] {
-            (UIResizeHandle.Pivot.Bottom, new Vector2(0, -30), new Vector2(0, 100)),
-            (UIResizeHandle.Pivot.Left, new Vector2(-30, 0), new Vector2(100, 0)),
-            (UIResizeHandle.Pivot.Right, new Vector2(30, 0), new Vector2(-100, 0)) })
+        ((RectTransform)resize.transform.Find("_limits")).sizeDelta = new Vector2(160, 160);
+        resize.transform.position = new Vector3(500, 0, 0);
+        foreach (var (side, outward) in new[] {
+            (UIResizeHandle.Pivot.Top, new Vector2(0, 1)), (UIResizeHandle.Pivot.Bottom, new Vector2(0, -1)),
+            (UIResizeHandle.Pivot.Left, new Vector2(-1, 0)), (UIResizeHandle.Pivot.Right, new Vector2(1, 0)) })
         {
             Wire(resize, "_side", side);
-            resize.OnDrag(Pointer(grow));
-            Assert.Equal(130f, side == UIResizeHandle.Pivot.Bottom ? target.sizeDelta.y : target.sizeDelta.x);
-            resize.OnDrag(Pointer(shrink));
+            target.localPosition = Vector3.zero;
+            target.sizeDelta = new Vector2(100, 100);
+            resize.OnDrag(Pointer(outward * 50));
+            resize.OnDrag(Pointer(outward * 50));
+            Assert.Equal(new Vector2(100, 100) + 30 * new Vector2(Mathf.Abs(outward.x), Mathf.Abs(outward.y)), target.sizeDelta);
+            Assert.Equal((Vector3)(outward * 15), target.localPosition);
+            resize.OnEndDrag(Pointer(outward * -100));
             Assert.Equal(new Vector2(100, 100), target.sizeDelta);
             Assert.Equal(Vector3.zero, target.localPosition);
         }
@@ -335,7 +335,7 @@ public class Job15Tests : IDisposable
     // events raise its canvas, play the pick sound for the first three cards of the front row and
     // show the combo for a second.
     [Fact]
-    public void AnimationEventsPlayBannersFireworksAndComboes()
+    public void AnimationEventsPlayBannersFireworksAndCombos()
     {
         var banner = EngineHost.Open("RoundCountAnimation").GetComponent<RoundCountAnimation>();
         EngineHost.Step();
@@ -494,26 +494,10 @@ public class Job15Tests : IDisposable
         var normalizer = new GameObject("jackpot").AddComponent<JackpotNumberNormalizer>();
         for (int r = 0; r < 2; r++)
         {
-            var g = new GameObject("reel" + r);
-            g.SetActive(false);
-            g.transform.SetParent(normalizer.transform);
-            g.AddComponent<BoxCollider2D>();
-            g.AddComponent<BoxCollider2D>();
-            var area = (RectTransform)new GameObject("digits").transform;
-            area.SetParent(g.transform);
-            var digits = new RectTransform[10];
-            for (int d = 0; d < 10; d++)
-            {
-                var digit = new GameObject(d.ToString());
-                digit.AddComponent<BoxCollider2D>();
-                digits[d] = (RectTransform)digit.transform;
-                digits[d].SetParent(area);
-                digits[d].localPosition = new Vector3(0, -100 * d, 0);
-            }
-            var reel = g.AddComponent<ScrollRectEnsureVisibleJackpot>();
-            reel.GetComponent<ScrollRect>().content = area;
+            var reel = Reel<ScrollRectEnsureVisibleJackpot>(normalizer.transform, out RectTransform area, out RectTransform[] digits);
+            for (int d = 0; d < digits.Length; d++) digits[d].localPosition = new Vector3(0, -100 * d, 0);
             reel.TargetList = digits;
-            reel.MaskTransform = (RectTransform)g.transform;
+            reel.MaskTransform = (RectTransform)reel.transform;
             reel.scrollArea = area;
             reel.endAnimationPos = new Vector2(0, 900);
             reel.loops = 3;
@@ -543,8 +527,8 @@ public class Job15Tests : IDisposable
     // Small scene helpers: a label's background grows with it (BGAutoScale, TextBGStretch); an
     // overlay keeps its target's place and size; effects draw on the particle layer; an input
     // field takes its text in the chosen language; the toggle slider lights the chosen label; the
-    // daily reward list enlarges today's item and then the one picked; a kept object outlives
-    // the scene.
+    // daily reward list enlarges today's item and then the one picked; the scene's singleton is
+    // the one found; a kept object outlives the scene.
     [Fact]
     public void SceneHelpersFollowTheirTargets()
     {
@@ -564,7 +548,9 @@ public class Job15Tests : IDisposable
         Wire(field.GetComponent<Localize>(), "_category", "OTHER");
         Wire(field.GetComponent<Localize>(), "_key", "FREE");
         var kept = EngineHost.Open("SelfDontDestroyOnLoad");
+        var single = EngineHost.Open("TempSingleton");
         EngineHost.Step();
+        Assert.Same(single.GetComponent<TempSingleton>(), TempSingleton.Instance);
 
         Assert.Equal(255f, ((RectTransform)bg.transform).sizeDelta.x);
         Assert.Equal(new Vector2(350, 100), ((RectTransform)stretch.transform).sizeDelta);
@@ -615,6 +601,76 @@ public class Job15Tests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    /// <summary>A scrolled list as the scene holds it (inactive until the caller has wired it):
+    /// two box colliders on the view (centre marker, scaling zone), ten items with colliders
+    /// under the content, the component T, under a parent.</summary>
+    static T Reel<T>(Transform parent, out RectTransform content, out RectTransform[] items) where T : Component
+    {
+        var g = new GameObject(typeof(T).Name);
+        g.SetActive(false);
+        g.transform.SetParent(parent);
+        g.AddComponent<BoxCollider2D>();
+        g.AddComponent<BoxCollider2D>();
+        content = (RectTransform)new GameObject("content").transform;
+        content.SetParent(g.transform);
+        items = new RectTransform[10];
+        for (int i = 0; i < items.Length; i++)
+        {
+            var item = new GameObject(i.ToString());
+            item.AddComponent<BoxCollider2D>();
+            item.AddComponent<Text>();
+            items[i] = (RectTransform)item.transform;
+            items[i].SetParent(content);
+        }
+        T reel = g.AddComponent<T>();
+        reel.GetComponent<ScrollRect>().content = content;
+        return reel;
+    }
+
+    // The wheels (ScrollRectCenterOnChild, BasicCenterOnChild): the item under the centre marker
+    // is scrolled to the middle, and at the end of a drag it is shown large and the others small.
+    [Fact]
+    public void WheelCentresTheItemUnderItsMarker()
+    {
+        var wheel = Reel<ScrollRectCenterOnChild>(new GameObject("canvas").transform, out RectTransform content, out RectTransform[] items);
+        content.sizeDelta = new Vector2(1000, 100);
+        for (int i = 0; i < items.Length; i++) items[i].localPosition = new Vector3(100 * i - 230, 0, 0);
+        wheel.TargetList = items;
+        wheel.MaskTransform = (RectTransform)wheel.transform;
+        wheel.Snap = true;
+        wheel.scaleMinimal = 0.6f;
+        wheel.gameObject.SetActive(true);
+        EngineHost.Step();
+        ScrollRect list = wheel.GetComponent<ScrollRect>();
+        list.normalizedPosition = new Vector2(0.5f, 0);
+
+        wheel.OnDrags();
+        wheel.CenterOnItem();
+        Assert.Same(items[2], wheel.CenteredObject);
+        Assert.Equal(0.5f - 30f / 900, list.normalizedPosition.x, 4);   // content moves right by 30 of its 900
+        wheel.IncreaseFontSizeEndDrag();
+        wheel.IncreaseScaleSizeEndDrag();
+        Assert.Equal(25, items[2].GetComponent<Text>().fontSize);
+        Assert.Equal(20, items[3].GetComponent<Text>().fontSize);
+        Assert.Equal(Vector3.one, items[2].localScale);
+        Assert.Equal(0.6f, items[3].localScale.x, 4);
+        wheel.EndDrags();
+
+        // The plain version (BasicCenterOnChild) centres the same way.
+        var basic = Reel<BasicCenterOnChild>(wheel.transform.parent, out content, out items);
+        content.sizeDelta = new Vector2(1000, 100);
+        for (int i = 0; i < items.Length; i++) items[i].localPosition = new Vector3(100 * i - 420, 0, 0);
+        basic.TargetList = items;
+        basic.MaskTransform = (RectTransform)basic.transform;
+        basic.Snap = true;
+        basic.gameObject.SetActive(true);
+        basic.GetComponent<ScrollRect>().normalizedPosition = new Vector2(0.5f, 0);
+        basic.CenterOnItem();
+        Assert.Same(items[4], basic.CenteredObject);
+        Assert.Equal(0.5f - 20f / 900, basic.GetComponent<ScrollRect>().normalizedPosition.x, 4);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     static UnityEngine.EventSystems.PointerEventData Pointer(Vector2 delta) => new UnityEngine.EventSystems.PointerEventData(null) { delta = delta };
 
     static FieldInfo FieldInfoOf(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -625,4 +681,54 @@ public class Job15Tests : IDisposable
     // A 1x1 PNG.
     static readonly byte[] Png = Convert.FromBase64String(
         "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC");
+}
+
+// The card table's arranging panel: a card dragged onto another (DragMe, DropMe) trades places;
+// SwitchRow's button swaps the middle and back rows with its animation, and the rows' order comes
+// back when the panel shows again after an "up" switch.
+[Collection("Engine")]
+public class Job15RoomTests : GameSession
+{
+    [Fact]
+    public void ArrangingPanelCardsDragAndRowsSwitch()
+    {
+        ReachMainMenu();
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
+        var room = RoomScene.Instance;
+        // The scene's own state: its leave mark off, the state machine beside the card animation,
+        // the arranging panel and its card rows wired.
+        room._exitActive.SetActive(false);
+        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        ArrangeCard arrange = room.arrangeCard = room.roomAnimation.arrangeCard;
+        room.roomAnimation._cardCreatorArrange.cardRoot = (Transform[])typeof(ArrangeCard)
+            .GetField("_cardRoot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(arrange);
+        Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13 && arrange.gameObject.activeInHierarchy, 30));
+
+        // A front card dragged onto a back card (DragMe, DropMe on the table's cards) trades rows.
+        CardObject front = arrange._cardGroup[0][0], last = arrange._cardGroup[2][4];
+        var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerDrag = front.gameObject };
+        front.GetComponent<DragMe>().OnBeginDrag(data);
+        last.GetComponent<DropMe>().OnDrop(data);
+        front.GetComponent<DragMe>().OnEndDrag(data);
+        Assert.Contains(last, arrange._cardGroup[0]);
+        Assert.Contains(front, arrange._cardGroup[2]);
+
+        CardObject[] middle = arrange._cardGroup[1].ToArray(), back = arrange._cardGroup[2].ToArray();
+        SwitchRow row = arrange.switchRow;
+        Canvas card = back[0].GetComponent<Canvas>();
+        int order = card.sortingOrder;
+        row.Switch(back[0].transform.parent.parent);   // the dealt cards' root
+        Assert.Equal(back, arrange._cardGroup[1]);
+        Assert.Equal(middle, arrange._cardGroup[2]);
+        Assert.All(back, c => Assert.Equal(1, c.GroupIndex));
+        Assert.All(middle, c => Assert.Equal(2, c.GroupIndex));
+        Assert.Contains("up", row.GetComponent<Animator>().triggers);
+        Assert.Equal(order + 1, card.sortingOrder);
+
+        arrange.gameObject.SetActive(false);    // the next hand's panel
+        arrange.gameObject.SetActive(true);
+        Assert.False(row.GetComponent<Animator>().enabled);
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
