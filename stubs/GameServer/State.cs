@@ -142,6 +142,9 @@ namespace GameServerStandIn
         public static int Division(Player p) => 3 - (int)(p.LeaguePoint % 1000 / 334);
 
         public int LeagueRank(Player p) =>
-            1 + Players.Values.Count(o => Grade(o) == Grade(p) && (o.LeaguePoint > p.LeaguePoint || o.LeaguePoint == p.LeaguePoint && o.Id < p.Id));
+            1 + Players.Values.Count(o => Grade(o) == Grade(p) && LeagueOrder(o).CompareTo(LeagueOrder(p)) < 0);
+
+        /// <summary>A league's order: more points first; on equal points people before computer players, then by id.</summary>
+        public static (long, bool, int) LeagueOrder(Player p) => (-p.LeaguePoint, p.Bot, p.Id);
     }
 }

@@ -349,7 +349,7 @@ namespace GameServerStandIn
         JObject GetLeagueInfos(JObject r, Player p) => Shape("GetLeagueInfosData", new JObject(new JProperty("season", Season()),
             new JProperty("info", new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(League)))));
 
-        JArray RankList(int grade) => new JArray(st.Players.Values.Where(o => State.Grade(o) == grade).OrderByDescending(o => o.LeaguePoint).ThenBy(o => o.Id).Take(50)
+        JArray RankList(int grade) => new JArray(st.Players.Values.Where(o => State.Grade(o) == grade).OrderBy(State.LeagueOrder).Take(50)
             .Select((o, i) => new JObject(new JProperty("rank", i + 1), new JProperty("playerID", o.Id), new JProperty("nickName", o.Nick), new JProperty("point", o.LeaguePoint))));
 
         JObject Trimmed(Player o, Player me) => new JObject(new JProperty("PlayerID", o.Id), new JProperty("Nickname", o.Nick),
