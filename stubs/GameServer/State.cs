@@ -63,6 +63,8 @@ namespace GameServerStandIn
         // and whether the lobby opens the news page by itself.
         public string Version = "0.0.0";
         public bool Maintenance, News;
+        // Whether the day's tournament is closed (it opens again the next day).
+        public bool TournamentClosed;
         // The hot-time event runs for two hours from the stand-in's start: every HotTimeTarget hands
         // played in it bring a hot-time box (a property) to the gift box.
         public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2);

@@ -120,7 +120,8 @@ namespace GameServerStandIn
                     new JProperty("timeLeft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
                     new JProperty("items", new JArray(new[] { ("1st", "Diamond", 100), ("2nd", "Diamond", 50), ("3rd", "Diamond", 30), ("4th-10th", "Coin", 100000) }
                         .Select(t => new JObject(new JProperty("tierName", t.Item1), new JProperty("tierRewardType", t.Item2), new JProperty("tierRewardAmount", t.Item3))))))),
-                ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", "On"),
+                ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", st.TournamentClosed ? "Off" : "On"),
+                    new JProperty("nextTournamentStartTime", Time(DateTime.UtcNow.Date.AddDays(1))),
                     new JProperty("tournamentTitle", "Tournament"), new JProperty("start", Time(DateTime.UtcNow.Date)), new JProperty("end", Time(DateTime.UtcNow.Date.AddDays(1))),
                     new JProperty("timeleft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
                     new JProperty("lowGradeBaseBet", 1000), new JProperty("midGradeBaseBet", 2000), new JProperty("highGradeBaseBet", 3000),

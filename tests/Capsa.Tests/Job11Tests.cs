@@ -163,6 +163,14 @@ public class Job11Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => profile.Nickname.text == top.Nick, 10));
         Assert.Null(EngineHost.Command("call PlayerProfilePopup.OnCloseClick"));
 
+        // The day's tournament closes: the tiers are shut and the next opening is shown.
+        lock (server.State.Lock) server.State.TournamentClosed = true;
+        Assert.Null(EngineHost.Command("call TournamentScene.Init"));
+        Assert.True(EngineHost.RunUntil(() => !tour._firstButton.enabled, 10));
+        Assert.True(tour._preparingText[2].gameObject.activeSelf);
+        Assert.False(tour._baseMoneyText[2].gameObject.activeSelf);
+        Assert.Equal(tour.strNextTime + " " + System.DateTime.UtcNow.Date.AddDays(1).ToString("HH:mmtt dd.MMM.yyyy") + " " + tour.strGMT, tour._closedNextText.text);
+
         Assert.Null(EngineHost.Command("call TournamentScene.OnOpenStore"));
         Assert.True(EngineHost.RunUntil(() => Scene == "StoreScene", 10));
         Assert.Null(EngineHost.Command("call StoreScene.GoToMainMenuScene"));
