@@ -19,8 +19,18 @@ public class Job11Tests : GameSession
         return me;
     }
 
-    /// <summary>Runs the table's seconds faster than the stand-in's clock; my hand is laid out
-    /// plainly with the given row ranks (high ones win the rows) as soon as the cards are dealt.</summary>
+    /// <summary>The table scene's own wiring that blank placeholders lack (as the table's tests do):
+    /// the leave mark off, the state machine beside the card animation, the arranging rows.</summary>
+    static void WireTable(RoomScene room)
+    {
+        room._exitActive.SetActive(false);
+        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        room.roomAnimation._cardCreatorArrange.cardRoot = (Transform[])typeof(ArrangeCard).GetField("_cardRoot",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(room.roomAnimation.arrangeCard);
+    }
+
+    /// <summary>Runs the table's seconds faster than the stand-in's clock; as soon as the cards are
+    /// dealt my hand is laid out as dealt, with the top row ranks (win) or as set wrongly (lose).</summary>
     void PlayTournament(Player me, bool win, System.Func<bool> until)
     {
         for (int i = 0; i < 400 && !until(); i++)
@@ -70,15 +80,12 @@ public class Job11Tests : GameSession
         Assert.Null(EngineHost.Command("call TorBalancePopup.Enter_Click"));
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene", 15));
         var room = RoomScene.Instance;
-        room._exitActive.SetActive(false); // the scene's leave mark starts off
+        WireTable(room);
         Assert.True(EngineHost.RunUntil(() => room.Players.Take(4).All(p => p.PlayerID >= 0), 15));
         // The league frames at the table: I lead the bronze league, the computer players follow.
         Assert.True(EngineHost.RunUntil(() => room.Players[0].rankText.text == "1" && int.Parse("0" + room.Players[1].rankText.text) > 1, 10));
         Assert.True(GlobalVariables.isTournament);
         Assert.Equal(3, GlobalVariables.tournamentGrade);
-        // The scene's own wiring that blank placeholders lack (as the table's tests do).
-        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
-        room.roomAnimation._cardCreatorArrange.cardRoot = (Transform[])typeof(ArrangeCard).GetField("_cardRoot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(room.roomAnimation.arrangeCard);
         PlayTournament(me, true, () => room.resultPopup.nextRoundText.text == "2");
         Assert.Equal("12K", room.potCoinView.potCoinText.text);
         Assert.Equal(StringDataManager.GetString("INROOM", "ROUND") + " 1", room.tournamentInfo.roundText.text);
@@ -102,8 +109,7 @@ public class Job11Tests : GameSession
         Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom FirstButton"));
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene", 15));
         room = RoomScene.Instance;
-        room._exitActive.SetActive(false);
-        room.roomAnimation.gameObject.AddComponent<RoomStateManager>();
+        WireTable(room);
         lock (server.State.Lock) server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).Round = 2;
         PlayTournament(me, false, () => room.leavePopup.contentText.text != "");
         Assert.Equal(StringDataManager.GetString("INROOM", "BETTING_TIME_OVER"), room.leavePopup.contentText.text);
