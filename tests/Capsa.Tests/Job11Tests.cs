@@ -237,6 +237,11 @@ public class Job11Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => top.topPlayerBG.activeSelf && top.topRankText.text != "", 10));
         Assert.Equal("1,500 PTS", top.topPointText.text);
         Assert.Equal(me.Nick, top.topPlayerListContent.transform.GetChild(0).GetComponent<LeagueRankingItem>().nickName.text);
+        // The leader's profile.
+        Assert.Null(EngineHost.Command("call TopPlayersPanel.OnClickTopPlayer"));
+        var profile = PopupManager.Instance.GetPopup("PlayerProfilePopup") as PlayerProfilePopup;
+        Assert.True(EngineHost.RunUntil(() => profile.Nickname.text == top.topRankText.text, 10));
+        Assert.Null(EngineHost.Command("call PlayerProfilePopup.OnCloseClick"));
         top.OnClickWeekType((int)WeekType.OneWeek);
         Assert.True(EngineHost.RunUntil(() => top.empptyText.gameObject.activeSelf, 10));
 
