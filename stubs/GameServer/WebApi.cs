@@ -41,8 +41,10 @@ namespace GameServerStandIn
                 ["GetLeagueInfos"] = GetLeagueInfos,
                 ["GetMyLeagueRankList"] = (r, p) => Shape("GetMyLeagueRankListData", new JObject(
                     new JProperty("myRank", League(p)), new JProperty("myLeague", RankList(State.Grade(p))))),
-                ["GetTopPlayerRankList"] = (r, p) => RankList(Int(r, 0, "Grade")),
-                ["GetMyLeagueHistory"] = (r, p) => Shape("GetMyLeagueHistoryData", null),
+                // The stand-in keeps no earlier weeks: their lists are empty, and the history holds only the highest grade.
+                ["GetTopPlayerRankList"] = (r, p) => Int(r, 1, "WeekAgo") > 0 ? new JArray() : RankList(Int(r, 0, "Grade")),
+                ["GetMyLeagueHistory"] = (r, p) => Shape("GetMyLeagueHistoryData", new JObject(new JProperty("highest", new JObject(new JProperty("rank", st.LeagueRank(p)),
+                    new JProperty("grade", State.Grade(p)), new JProperty("seq", 1), new JProperty("seqText", "Season 1 week 1"))))),
                 ["GetLeagueLounge"] = (r, p) => Shape("GetLeagueLoungeData", new JObject(
                     new JProperty("myRank", League(p)), new JProperty("season", Season()),
                     new JProperty("leagueInfos", new JArray(Enumerable.Range(1, 5).Select(g => new JObject(
@@ -102,19 +104,30 @@ namespace GameServerStandIn
                     new JProperty("Facebook", "http://127.0.0.1:" + host.HttpPort + "/fb"), new JProperty("Facebook_ST", "Capsa Susun"),
                     new JProperty("Email", "support@localhost"))))),
                 // Ranking and tournament (ServerManager's coroutines)
-                ["GetRankListCoroutine"] = (r, p) => Shape("RankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
-                    new JProperty("timeLeft", 604800), new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"),
-                    new JProperty("items", new JArray(st.Players.Values.OrderByDescending(o => o.LeaguePoint).Take(20).Select(o => new JObject(
-                        new JProperty("playerID", o.Id), new JProperty("nickName", o.Nick), new JProperty("rankPoint", (int)o.LeaguePoint))))))),
+                // The current tournament ranks players by their rank points (the stand-in's league
+                // points); the stand-in keeps no earlier tournament, so the previous list is empty.
+                ["GetRankListCoroutine"] = (r, p) => Int(r, 0, "current") == 1
+                    ? Shape("RankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
+                        new JProperty("tournamentStart", Time(DateTime.UtcNow.Date)), new JProperty("tournamentEnd", Time(DateTime.UtcNow.Date.AddDays(1))),
+                        new JProperty("timeLeft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds), new JProperty("tournamentTip", "Win tournament tables to earn rank points."),
+                        new JProperty("myRank", TourRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint), new JProperty("myRankTierDisplayYN", "N"),
+                        new JProperty("items", new JArray(TourRanked().Take(50).Select(o => new JObject(new JProperty("playerID", o.Id),
+                            new JProperty("nickName", o.Nick), new JProperty("rankPoint", (int)o.LeaguePoint)))))))
+                    : Shape("RankingPopup+RankingList", new JObject(new JProperty("tournamentTitle", "Tournament"),
+                        new JProperty("tournamentStart", Time(DateTime.UtcNow.Date.AddDays(-1))), new JProperty("tournamentEnd", Time(DateTime.UtcNow.Date)))),
                 ["GetRewardsListCoroutine"] = (r, p) => Shape("RankingPopup+RewardsList", new JObject(new JProperty("isSpecialTournament", "N"),
-                    new JProperty("tournamentTitle", "Tournament"), new JProperty("timeLeft", 604800),
-                    new JProperty("items", new JArray(new[] { ("1st", 100000), ("2nd - 3rd", 50000), ("4th - 10th", 10000) }.Select(t => new JObject(
-                        new JProperty("tierName", t.Item1), new JProperty("tierRewardType", "Coin"), new JProperty("tierRewardAmount", t.Item2))))))),
-                ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", "On"),
+                    new JProperty("tournamentTitle", "Tournament"), new JProperty("tournamentStart", Time(DateTime.UtcNow.Date)), new JProperty("tournamentEnd", Time(DateTime.UtcNow.Date.AddDays(1))),
+                    new JProperty("timeLeft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
+                    new JProperty("items", new JArray(new[] { ("1st", "Diamond", 100), ("2nd", "Diamond", 50), ("3rd", "Diamond", 30), ("4th-10th", "Coin", 100000) }
+                        .Select(t => new JObject(new JProperty("tierName", t.Item1), new JProperty("tierRewardType", t.Item2), new JProperty("tierRewardAmount", t.Item3))))))),
+                ["GetCurrentTournametInfoCoroutine"] = (r, p) => Shape("TournamentScene+TournamentInfo", new JObject(new JProperty("tournamentStatus", st.TournamentClosed ? "Off" : "On"),
+                    new JProperty("nextTournamentStartTime", Time(DateTime.UtcNow.Date.AddDays(1))),
                     new JProperty("tournamentTitle", "Tournament"), new JProperty("start", Time(DateTime.UtcNow.Date)), new JProperty("end", Time(DateTime.UtcNow.Date.AddDays(1))),
                     new JProperty("timeleft", (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds),
                     new JProperty("lowGradeBaseBet", 1000), new JProperty("midGradeBaseBet", 2000), new JProperty("highGradeBaseBet", 3000),
-                    new JProperty("myRank", st.LeagueRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint))),
+                    new JProperty("myRank", TourRank(p)), new JProperty("myRankPoint", (int)p.LeaguePoint),
+                    new[] { "low", "mid", "high" }.SelectMany((g, i) => st.TournamentBest.TryGetValue(i + 1, out var b) ? new[] { new JProperty(g + "GradeHighWinPlayerID", b.Winner.Id),
+                        new JProperty(g + "GradeHighWinNickname", b.Winner.Nick), new JProperty(g + "GradeHighWinCoin", b.Coins) } : new JProperty[0]))),
                 // Profiles, friends, messages, gifts, blocking (ServerManager's own calls)
                 ["GetPlayerProfileArray"] = (r, p) => new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))),
                 ["ListAllMyFriends"] = (r, p) => { var l = List(p.Friends.Select(st.ById).Where(o => o != null).Select(o => Trimmed(o, p))); l["TotalFriend"] = l["Total"]; return l; },
@@ -315,14 +328,29 @@ namespace GameServerStandIn
         static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "LSTS0010"),
             new JProperty("leftSec", (long)(7 * 24 * 3600)));
 
+        int TourRank(Player p) => p.LeaguePoint > 0 ? TourRanked().IndexOf(p) + 1 : 0;
+        List<Player> TourRanked() => st.Players.Values.Where(o => o.LeaguePoint > 0).OrderByDescending(o => o.LeaguePoint).ThenBy(o => o.Id).ToList();
+
         JObject League(Player p) => new JObject(new JProperty("rank", st.LeagueRank(p)), new JProperty("division", State.Division(p)),
             new JProperty("point", p.LeaguePoint), new JProperty("playerID", p.Id), new JProperty("season", Season()),
-            new JProperty("grade", new JObject(new JProperty("code", State.Grade(p)), new JProperty("title", GradeTitle(State.Grade(p))))));
+            new JProperty("grade", Grade(p)));
+
+        // A grade spans 1000 points: under 300 is the relegation zone, from 700 the promotion zone
+        // (the lowest grade relegates nobody, the highest promotes nobody).
+        JObject Grade(Player p)
+        {
+            int g = State.Grade(p); long lo = (g / 10 - 1) * 1000L, pt = p.LeaguePoint - lo;
+            string pos = pt < 300 && g > 10 ? "relegation" : pt >= 700 && g < 50 ? "promotion" : "safe";
+            return new JObject(new JProperty("code", g), new JProperty("title", GradeTitle(g)), new JProperty("rewardRatio", g),
+                new JProperty("totalPlayer", st.Players.Values.Count(o => State.Grade(o) == g)),
+                new JProperty("zone", new JObject(new JProperty("rp", lo + 300), new JProperty("gp", lo + 700), new JProperty("ep", lo + 1000), new JProperty("mypos", pos),
+                    new JProperty("promoted", pos == "promotion" ? "Y" : "N"), new JProperty("displayType", g == 10 ? "RSPS0040" : g == 50 ? "RSPS0020" : "RSPS0010"))));
+        }
 
         JObject GetLeagueInfos(JObject r, Player p) => Shape("GetLeagueInfosData", new JObject(new JProperty("season", Season()),
             new JProperty("info", new JArray(Ids(r).Select(st.ById).Where(o => o != null).Select(League)))));
 
-        JArray RankList(int grade) => new JArray(st.Players.Values.Where(o => State.Grade(o) == grade).OrderByDescending(o => o.LeaguePoint).Take(50)
+        JArray RankList(int grade) => new JArray(st.Players.Values.Where(o => State.Grade(o) == grade).OrderBy(State.LeagueOrder).Take(50)
             .Select((o, i) => new JObject(new JProperty("rank", i + 1), new JProperty("playerID", o.Id), new JProperty("nickName", o.Nick), new JProperty("point", o.LeaguePoint))));
 
         JObject Trimmed(Player o, Player me) => new JObject(new JProperty("PlayerID", o.Id), new JProperty("Nickname", o.Nick),
@@ -353,7 +381,7 @@ namespace GameServerStandIn
             new JProperty("vip", new JObject(new JProperty("info", new JObject(new JProperty("grade", p.VipGrade), new JProperty("title", VipTitle(p.VipGrade)), new JProperty("max", VipNext(p)), new JProperty("point", p.VipPoint))))),
             new JProperty("popup", new JObject(new JProperty("welcomeback", new JObject(new JProperty("available", p.WelcomeBack > 0 ? "Y" : "N"), new JProperty("reward", p.WelcomeBack))), new JProperty("vip", "N"),
                 new JProperty("levelup", LevelUp(p)), new JProperty("suggest", new JObject(new JProperty("has", "N"))),
-                new JProperty("league", new JObject(new JProperty("promote", new JObject(new JProperty("has", "N"))), new JProperty("seasonResult", new JObject(new JProperty("has", "N"))))))),
+                new JProperty("league", new JObject(new JProperty("promote", Promote(p)), new JProperty("seasonResult", TakeSeasonResult(p)))))),
             new JProperty("ayam", Ayam(p)),
             new JProperty("special_event", new JObject(new JProperty("has", "N"), new JProperty("leftSec", -1L)))));
 
@@ -497,6 +525,23 @@ namespace GameServerStandIn
         static bool CanClaim(Player p, int slot) => Missions[slot - 1].current(p) >= Missions[slot - 1].target && !p.MissionsClaimed.Contains(slot);
 
         // A level-up (its reward went to the gift box at the table) is told once.
+        // A grade reached during the season is told once, with its prize (sent to the gift box).
+        JObject Promote(Player p)
+        {
+            int g = State.Grade(p), told = p.GradeTold;
+            p.GradeTold = g;
+            if (g <= told) return new JObject(new JProperty("has", "N"));
+            st.GiveGift(p, null, 0, 1000L * g, "League promotion prize");
+            return new JObject(new JProperty("has", "Y"), new JProperty("grade", g), new JProperty("bonus", 1000 * g), new JProperty("bonusRatio", g), new JProperty("vipBous", 0));
+        }
+
+        static JObject TakeSeasonResult(Player p)
+        {
+            var o = p.SeasonResult ?? new JObject(new JProperty("has", "N"));
+            p.SeasonResult = null;
+            return o;
+        }
+
         static JObject LevelUp(Player p)
         {
             if (!p.LeveledUp) return new JObject(new JProperty("status", "N"));
