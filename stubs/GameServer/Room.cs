@@ -58,7 +58,7 @@ namespace GameServerStandIn
             {
                 int i = Array.IndexOf(Seats, null);
                 seat = Seats[i] = new Seat { Player = p, Waiting = Phase == Phase.Play || Phase == Phase.Result };
-                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; p.Tournaments++; }
+                if (Tournament) { long fee = BaseBet * 10; p.Coins -= Math.Min(p.Coins, fee); seat.TableCoins = fee; p.Tournaments++; Pot += fee; }
                 if (srv != null) { Broadcast("UserEnterRoom", EnterInfo(seat, i), p); srv.RoomChanged(this, false); }
             }
             if (c != null && BotsToAdd > 0)
@@ -312,7 +312,7 @@ namespace GameServerStandIn
                 foreach (var s in Seats.Where(s => s?.Conn != null))
                     s.Conn.Ext("TournamentDisplayBet", new P().I("TournamentLastRound", Round).L("TournamentLastBaseBet", BaseBet).I("TournamentLastRoundStatus", 1)
                         .I("TournamentBankruptCoin", 0).I("TournamentBankruptDia", 0).I("TournamentCurrentRound", Round + 1).L("TournamentCurrentBaseBet", BaseBet)
-                        .L("TournamentCurrentCardValue", BaseBet).I("TournamentNextRound", Math.Min(Rounds, Round + 2)).L("TournamentNextBaseBet", BaseBet)
+                        .L("TournamentCurrentCardValue", BaseBet).I("TournamentNextRound", Round + 1).L("TournamentNextBaseBet", BaseBet)
                         .L("TableCoins", s.TableCoins).I("TotalDiamond", (int)s.Player.Diamonds).L("Coins", s.Player.Coins)
                         .L("TournamentContinueCoin", 0).I("TournamentContinueDia", 0).I("Time", T).B("IsTournament", true), Id);
         }
@@ -344,6 +344,7 @@ namespace GameServerStandIn
                 var best = Seats.Where(s => s != null).OrderByDescending(s => s.TableCoins).First();
                 foreach (var s in Seats.Where(s => s?.Conn != null).ToList())
                 {
+                    if (s == best && (!srv.State.TournamentBest.TryGetValue(Grade, out var top) || top.Coins < s.TableCoins)) srv.State.TournamentBest[Grade] = (s.Player, s.TableCoins);
                     if (s == best) { s.Player.Coins += s.TableCoins; s.Player.TournamentWins++; s.Player.LeaguePoint += 100; s.Conn.Ext("TournamentWin", new P().L("TournamentTotalWin", s.TableCoins).L("TournamentRankPoint", 100), Id); }
                     else s.Conn.Ext("TournamentFailLeave", new P(), Id);
                 }
