@@ -22,7 +22,7 @@ public class Job10Tests : GameSession
     /// <summary>Play now from the lobby to a full table, with the scene's own wiring that blank
     /// placeholders lack: the state machine beside the card animation, one ArrangeCard and its rows,
     /// and the leave mark off.</summary>
-    static RoomScene PlayNow()
+    internal static RoomScene PlayNow()
     {
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));

@@ -207,6 +207,23 @@ public class Job14RewardTests : GameSession, IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // At the table in hot time: the banner shows the hands played toward the next hot-time box,
+    // and a hand played counts one.
+    [Fact]
+    public void HotTimeCountsTheHandsPlayedAtTheTable()
+    {
+        Until(() => RoomTypeManager.Data != null && RoomTypeManager.Data.Count > 0);
+        var room = Job10Tests.PlayNow();
+        var hot = room.hotTimeEventView;
+        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
+        Assert.Equal("0/" + State.HotTimeTarget, hot.playCountText.text);   // asked when the cards are dealt
+        Assert.True(hot.banner.activeSelf);
+        room.arrangeCard.Done();
+        Assert.True(EngineHost.RunUntil(() => hot.playCountText.text == "1/" + State.HotTimeTarget, 40));
+        lock (server.State.Lock) Assert.Equal(1, me.HotTimePlays);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     [Fact]
     public void CouponsGoodWrongAndUsedTwice()
     {
