@@ -38,6 +38,10 @@ namespace GameServerStandIn
             }
         }
         public int TournamentGrade = -1;
+        // The league grade the player was last told of (a promotion is told once), and the last
+        // season's result not yet told.
+        public int GradeTold = 10;
+        public Newtonsoft.Json.Linq.JObject SeasonResult;
         public int AyamGrade, ActiveCardPack, VipShown;
         public long VipPoint, Payback, AyamBalance;
         public bool OfferBought;
@@ -45,7 +49,7 @@ namespace GameServerStandIn
     }
 
     public class Message { public int Id, SenderId; public string Sender, Text; public bool Read; public DateTime Time = DateTime.UtcNow; }
-    public class Gift { public int Id, SenderId, Type; public long Value; public string Sender; public DateTime Time = DateTime.UtcNow; }
+    public class Gift { public int Id, SenderId, Type, Achievement = -1; public long Value; public string Sender; public DateTime Time = DateTime.UtcNow; }
     public class CardPack { public int ProductKey; public DateTime Expires = DateTime.UtcNow.AddDays(30); }
 
     /// <summary>All the stand-in's data; every member is used under its lock.</summary>
@@ -59,9 +63,11 @@ namespace GameServerStandIn
         // and whether the lobby opens the news page by itself.
         public string Version = "0.0.0";
         public bool Maintenance, News;
+        // Whether the day's tournament is closed (it opens again the next day).
+        public bool TournamentClosed;
         // The hot-time event runs for two hours from the stand-in's start: every HotTimeTarget hands
         // played in it bring a hot-time box (a property) to the gift box.
-        public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2);
+        public DateTime HotTimeEnd = DateTime.UtcNow.AddHours(2), SpecialEventEnd = DateTime.UtcNow.AddDays(7);
         public const int HotTimeTarget = 5, HotTimeTax = 10, HotTimeProperty = 4;
         public bool HotTime => DateTime.UtcNow < HotTimeEnd;
         public readonly Dictionary<string, long> Coupons = new Dictionary<string, long> { ["CAPSA10K"] = 10000, ["SUSUN5K"] = 5000 };
@@ -103,6 +109,8 @@ namespace GameServerStandIn
         public Player ByNick(string nick) =>
             Players.Values.FirstOrDefault(p => string.Equals(p.Nick, nick, StringComparison.OrdinalIgnoreCase));
 
+        /// <summary>Each tournament grade's (1..3) biggest win: the winner and the coins won.</summary>
+        public readonly Dictionary<int, (Player Winner, long Coins)> TournamentBest = new Dictionary<int, (Player, long)>();
         public IEnumerable<Player> Bots => Players.Values.Where(p => p.Bot);
 
         public void Send(Player to, Player from, string text)
@@ -117,9 +125,28 @@ namespace GameServerStandIn
 
         /// <summary>League grade code 10, 20 .. 50 from the points (the client counts grades in tens); division 1..3 inside a grade.</summary>
         public static int Grade(Player p) => 10 * Math.Min(5, 1 + (int)(p.LeaguePoint / 1000));
+        /// <summary>The week's league season ends: who reached a grade's promotion zone (700 points into
+        /// it) moves up, who stayed under its relegation zone (300) moves down, the rest stay.</summary>
+        public void EndSeason()
+        {
+            foreach (var p in Players.Values.Where(o => !o.Bot))
+            {
+                int g = Grade(p), rank = LeagueRank(p); long pt = p.LeaguePoint % 1000, point = p.LeaguePoint;
+                bool up = pt >= 700 && g < 50, down = pt < 300 && g > 10;
+                if (up) p.LeaguePoint = g / 10 * 1000L; else if (down) p.LeaguePoint = (g / 10 - 2) * 1000L + 500;
+                p.GradeTold = Grade(p);
+                p.SeasonResult = new Newtonsoft.Json.Linq.JObject(new Newtonsoft.Json.Linq.JProperty("has", "Y"),
+                    new Newtonsoft.Json.Linq.JProperty("status", up ? "PRST0010" : down ? "PRST0030" : "PRST0020"), new Newtonsoft.Json.Linq.JProperty("grade", g),
+                    new Newtonsoft.Json.Linq.JProperty("changedGrade", Grade(p)), new Newtonsoft.Json.Linq.JProperty("rank", rank), new Newtonsoft.Json.Linq.JProperty("point", point));
+            }
+        }
+
         public static int Division(Player p) => 3 - (int)(p.LeaguePoint % 1000 / 334);
 
         public int LeagueRank(Player p) =>
-            1 + Players.Values.Count(o => Grade(o) == Grade(p) && o.LeaguePoint > p.LeaguePoint);
+            1 + Players.Values.Count(o => Grade(o) == Grade(p) && LeagueOrder(o).CompareTo(LeagueOrder(p)) < 0);
+
+        /// <summary>A league's order: more points first; on equal points people before computer players, then by id.</summary>
+        public static (long, bool, int) LeagueOrder(Player p) => (-p.LeaguePoint, p.Bot, p.Id);
     }
 }

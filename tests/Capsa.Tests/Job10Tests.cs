@@ -21,7 +21,7 @@ public class Job10Tests : GameSession
 
     /// <summary>Play now from the lobby to a full table, with the leave mark off as the scene has it
     /// (a blank object starts active).</summary>
-    static RoomScene PlayNow()
+    internal static RoomScene PlayNow()
     {
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
