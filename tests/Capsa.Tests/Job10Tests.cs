@@ -140,7 +140,8 @@ public class Job10Tests : GameSession
         // Leaving during the hand is only reserved; the seat is given up after the round's result.
         Assert.Null(EngineHost.Command("call RoomScene.OnExitRoomButtonClick"));
         Assert.True(room._exitActive.activeSelf);
-        Assert.True(EngineHost.RunUntil(() => me.Played == 1 && room.resultPopup.Nickname[0].text == me.Nick, 40));
+        // The round's result plays out (rows compared, cards flipped) and its scores drop in.
+        Assert.True(EngineHost.RunUntil(() => me.Played == 1 && room.resultPopup.Nickname[0].text == me.Nick && room.resultPopup.Score[0].text != "", 40));
         Assert.Equal("RoomScene", Scene);
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 20));
         lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
