@@ -125,10 +125,9 @@ public class Job12Tests : StandInTest
             else Do("call GetFriendRequestPopup.CloseButton_Click");
         }
         // Accepting refreshes the requests tab.
-        Wait(() => Rows(Scene.FriendRequestListGrid).Contains("Ming") && Rows(Scene.FriendRequestListGrid).Contains("Sari"), "no request rows");
+        Wait(() => Rows(Scene.FriendRequestListGrid).Contains("Ming") && Rows(Scene.FriendRequestListGrid).Contains("Sari")
+            && Scene.FriendRequestCount.text == "Friend requests: 2" && SpecialEventController.Instance.specialEventData.TotalFriendRequest == 2, "no request rows");
         Assert.Contains(Bot("Budi").Id, Me.Friends);
-        Assert.Equal("Friend requests: 2", Scene.FriendRequestCount.text);
-        Assert.Equal(2, SpecialEventController.Instance.specialEventData.TotalFriendRequest);
         var sari = Scene.FriendRequestListGrid.GetComponentsInChildren<FriendStatus>().First(f => f.nickname == "Sari");
         sari.On_Click();
         Wait(() => Popup<FriendRequestPopup>("FriendRequestPopup").Nickname.text == "Sari", "no request popup");

@@ -87,6 +87,7 @@ namespace Sfs2X
 
 		void Receive(JObject m)
 		{
+			Interlocked.Exchange(ref replyAwaited, 0);
 			switch ((string)m["t"])
 			{
 			case "login":
@@ -123,6 +124,14 @@ namespace Sfs2X
 			events.Enqueue(new SFSEvent(type, p));
 		}
 
+		// Until when (ticks) a reply to the last request is awaited: the engine's test clock waits for it.
+		static long replyAwaited;
+
+		static SmartFox()
+		{
+			UnityEngine.EngineHost.ReplyAwaited += () => DateTime.UtcNow.Ticks < Interlocked.Read(ref replyAwaited);
+		}
+
 		public void Send(IRequest request)
 		{
 			var m = request.Message(this);
@@ -133,6 +142,7 @@ namespace Sfs2X
 				try
 				{
 					writer.WriteLine(m.ToString(Formatting.None));
+					Interlocked.Exchange(ref replyAwaited, DateTime.UtcNow.AddMilliseconds(300).Ticks);
 				}
 				catch (IOException)
 				{

@@ -18,6 +18,8 @@ namespace UnityEngine
 
         /// <summary>Runs once per frame after Update and the coroutines, before LateUpdate.</summary>
         public static event Action FrameUpdate;
+        /// <summary>A library's network says a reply is under way: RunUntil holds the frame clock.</summary>
+        public static event Func<bool> ReplyAwaited;
         /// <summary>Exceptions thrown by the game's code during messages, coroutines and invokes.</summary>
         public static IReadOnlyList<Exception> Exceptions => exceptions;
         public static string ActiveScene { get; private set; }
@@ -84,7 +86,8 @@ namespace UnityEngine
             {
                 if (DateTime.UtcNow > end && Time.time > clockEnd) return false;
                 // The clock waits for a web reply under way, as a reply is quick next to the game's timers.
-                Step(WWW.pending > 0 ? 0f : 1 / 30f);
+                bool awaited = WWW.pending > 0 || (ReplyAwaited?.GetInvocationList().Any(f => ((Func<bool>)f)()) ?? false);
+                Step(awaited ? 0f : 1 / 30f);
                 Thread.Sleep(2);
             }
             return true;
