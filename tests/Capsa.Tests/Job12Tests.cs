@@ -172,8 +172,10 @@ public class Job12Tests : StandInTest
         Assert.Equal("Invite friends: 10K coins", Scene.inviteWindow.titleText.text);
 
         Scene.ShowFriendListWindow(true);
-        Do("call FriendsWindow.OnFBFriendsClick");
         var window = Scene.friendsWindow;
+        // The friend list's reply fills the same grid: it comes before the Facebook tab, as a person's click would.
+        Wait(() => !window.loadingCircle.activeSelf, "no friend list");
+        Do("call FriendsWindow.OnFBFriendsClick");
         Wait(() => window.FriendListGrid.GetComponentsInChildren<FBFriendStatus>().Length == 3, "no Facebook friends");
         var rows = window.FriendListGrid.GetComponentsInChildren<FBFriendStatus>();
         Assert.All(rows, r => Assert.False(r.InviteImage.activeSelf));
