@@ -125,10 +125,9 @@ public class Job12Tests : StandInTest
             else Do("call GetFriendRequestPopup.CloseButton_Click");
         }
         // Accepting refreshes the requests tab.
-        Wait(() => Rows(Scene.FriendRequestListGrid).Contains("Ming") && Rows(Scene.FriendRequestListGrid).Contains("Sari"), "no request rows");
+        Wait(() => Rows(Scene.FriendRequestListGrid).Contains("Ming") && Rows(Scene.FriendRequestListGrid).Contains("Sari")
+            && Scene.FriendRequestCount.text == "Friend requests: 2" && SpecialEventController.Instance.specialEventData.TotalFriendRequest == 2, "no request rows");
         Assert.Contains(Bot("Budi").Id, Me.Friends);
-        Assert.Equal("Friend requests: 2", Scene.FriendRequestCount.text);
-        Assert.Equal(2, SpecialEventController.Instance.specialEventData.TotalFriendRequest);
         var sari = Scene.FriendRequestListGrid.GetComponentsInChildren<FriendStatus>().First(f => f.nickname == "Sari");
         sari.On_Click();
         Wait(() => Popup<FriendRequestPopup>("FriendRequestPopup").Nickname.text == "Sari", "no request popup");
@@ -173,8 +172,10 @@ public class Job12Tests : StandInTest
         Assert.Equal("Invite friends: 10K coins", Scene.inviteWindow.titleText.text);
 
         Scene.ShowFriendListWindow(true);
-        Do("call FriendsWindow.OnFBFriendsClick");
         var window = Scene.friendsWindow;
+        // The friend list's reply fills the same grid: it comes before the Facebook tab, as a person's click would.
+        Wait(() => !window.loadingCircle.activeSelf, "no friend list");
+        Do("call FriendsWindow.OnFBFriendsClick");
         Wait(() => window.FriendListGrid.GetComponentsInChildren<FBFriendStatus>().Length == 3, "no Facebook friends");
         var rows = window.FriendListGrid.GetComponentsInChildren<FBFriendStatus>();
         Assert.All(rows, r => Assert.False(r.InviteImage.activeSelf));
