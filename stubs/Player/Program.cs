@@ -18,10 +18,11 @@ public static class PlayerStart
 
     /// <summary>What the game's scenes hold beside their root that the code finds only through a
     /// static Instance (no field, no prefab, no AddComponent makes them): the first scene's
-    /// DontDestroyOnLoad singletons and the room's result animation (its state machine is RoomAnimation's field).</summary>
+    /// DontDestroyOnLoad singletons, the lobby's event panel and the room's result animation (its state machine is RoomAnimation's field).</summary>
     public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
     {
         ["StartScene"] = new[] { "FCMManager", "ReferrerReceiver", "WeltanixManager", "XimPayManager" },
+        ["MainMenuScene"] = new[] { "SpecialEventView" },
         ["RoomScene"] = new[] { "CardResultAni" },
     };
 

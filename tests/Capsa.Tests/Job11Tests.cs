@@ -271,7 +271,6 @@ public class Job11Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene", 10));
         Assert.Null(EngineHost.Command("call TournamentScene.GoToMainMenuScene"));
         EngineHost.Step();
-        Assert.Null(EngineHost.Command("open SpecialEventView")); // the lobby's event buttons
         var promote = PopupManager.Instance.GetPopup("LeaguePromotePopup") as LeaguePromotePopup;
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene" && promote.IsShow, 10));
         Assert.Equal(string.Format(StringDataManager.GetString("LEAGUE", "ADVANCED LEAGUE"), LeagueGrade.Silver), promote.Info.text);
@@ -284,7 +283,6 @@ public class Job11Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene", 10));
         Assert.Null(EngineHost.Command("call TournamentScene.GoToMainMenuScene"));
         EngineHost.Step();
-        Assert.Null(EngineHost.Command("open SpecialEventView"));
         var result = PopupManager.Instance.GetPopup("LeagueResultPopup") as LeagueResultPopup;
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene" && result.IsShow && ServerManager.Instance.myLeaguerData.grade.code == 10, 10));
         Assert.False(promote.IsShow);

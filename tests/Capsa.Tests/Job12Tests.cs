@@ -42,7 +42,6 @@ public class Job12Tests : StandInTest
         SaveDataManager.Instance.GiftBoxSaveDataDic.Clear();
         PlayerStart.Start();
         Wait(() => EngineHost.ActiveScene == "MainMenuScene" && ServerManager.Instance.MasterServer.IsConnected, "no main menu");
-        Do("open SpecialEventView");
     }
 
     static void OpenFriendsScene()

@@ -26,7 +26,6 @@ public class Job13StoreTests : IDisposable
         PlayerPrefs.SetInt("LanguageSelect", 999);
         PlayerStart.Start();
         Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "MainMenuScene", 20));
-        OpenEventView();
         Assert.True(EngineHost.RunUntil(() => SpecialEventController.Instance.specialEventData.StoreAllOpen, 5));
     }
 
@@ -39,12 +38,6 @@ public class Job13StoreTests : IDisposable
     }
 
     GameServerStandIn.Player Me => host.State.ById(ServerManager.Instance.PlayerID);
-
-    // The lobby's event buttons, which the main menu scene holds.
-    static void OpenEventView()
-    {
-        if (UnityEngine.Object.FindObjectOfType<SpecialEventView>() == null) EngineHost.Open("SpecialEventView");
-    }
 
     static void Do(string command) => Assert.Null(EngineHost.Command(command));
 
@@ -126,7 +119,6 @@ public class Job13StoreTests : IDisposable
         // Back in the lobby, the new VIP grade is told once.
         Do("call StoreScene.GoToMainMenuScene");
         Until(() => EngineHost.ActiveScene == "MainMenuScene");
-        OpenEventView();
         Assert.Equal("You've achieved VIP Bronze", Popup<VIPLevelUpPopup>("VIPLevelUpPopup").infoText.text);
         Assert.False(PopupManager.Instance.IsShowPopups("UnfinishedPurchasePopup"));
     }

@@ -21,7 +21,6 @@ public class Job14RewardTests : GameSession, IDisposable
         me = ReachMainMenu();
         // The lobby's event badges, which the main menu scene holds (found only through
         // SpecialEventController.Instance.view).
-        Call("open SpecialEventView");
         Until(() => SpecialEventController.Instance.view != null && SpecialEventController.Instance.view.nameText.text != "");
     }
 

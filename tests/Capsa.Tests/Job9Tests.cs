@@ -47,7 +47,7 @@ public class Job9Tests : IDisposable
         PlayerStart.Start();
         Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "MainMenuScene", 20), EngineHost.ActiveScene + string.Join("\n", EngineHost.Exceptions) + EngineHost.Screen());
         lock (host.State.Lock) { me = host.State.ById(ServerManager.Instance.PlayerID); before?.Invoke(me); }
-        var view = EngineHost.Open("SpecialEventView").GetComponent<SpecialEventView>();
+        var view = Object.FindObjectOfType<SpecialEventView>();
         Assert.True(EngineHost.RunUntil(() => view.leagueRank.text != "", 10));
         return view;
     }
