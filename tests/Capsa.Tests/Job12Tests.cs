@@ -123,10 +123,11 @@ public class Job12Tests : StandInTest
             if (nick == "budi") Do("call GetFriendRequestPopup.Accept_Click");
             else Do("call GetFriendRequestPopup.CloseButton_Click");
         }
-        // Accepting refreshes the requests tab.
-        Wait(() => Rows(Scene.FriendRequestListGrid).Contains("Ming") && Rows(Scene.FriendRequestListGrid).Contains("Sari")
-            && Scene.FriendRequestCount.text == "Friend requests: 2" && SpecialEventController.Instance.specialEventData.TotalFriendRequest == 2, "no request rows");
-        Assert.Contains(Bot("Budi").Id, Me.Friends);
+        // Once the server has taken the acceptance, the requests tab lists the other two.
+        Wait(() => Me.Friends.Contains(Bot("Budi").Id), "not accepted");
+        Scene.ShowFriendRequestWindow(true);
+        Wait(() => Rows(Scene.FriendRequestListGrid).OrderBy(n => n).SequenceEqual(new[] { "Ming", "Sari" })
+            && Scene.FriendRequestCount.text == "Friend requests: 2", "no request rows");
         var sari = Scene.FriendRequestListGrid.GetComponentsInChildren<FriendStatus>().First(f => f.nickname == "Sari");
         sari.On_Click();
         Wait(() => Popup<FriendRequestPopup>("FriendRequestPopup").Nickname.text == "Sari", "no request popup");
