@@ -4,17 +4,22 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// The free daily spin. The reply has the same shape as GetSpinResult's.
+/// The free daily spin (UsePremiumSpin sends the paid one the same way). The reply has the same
+/// shape as GetSpinResult's.
 /// </summary>
 public class UseFreeSpin : ProtocolBase
 {
     UnityAction<GetSpinResultData> callBack;
     UnityAction<string> errorCallBack;
 
-    public UseFreeSpin(UnityAction<GetSpinResultData> cb, UnityAction<string> errorCb)
+    public UseFreeSpin(UnityAction<GetSpinResultData> cb, UnityAction<string> errorCb) : this("UseFreeSpin", cb, errorCb)
+    {
+    }
+
+    protected UseFreeSpin(string action, UnityAction<GetSpinResultData> cb, UnityAction<string> errorCb)
     {
         SendObject = new JObject(
-           new JProperty("Action", "UseFreeSpin"),
+           new JProperty("Action", action),
            new JProperty("Token", PlayerPrefs.GetString("CapsaSaveData"))
         );
 

@@ -1,43 +1,11 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// The daily spin paid with diamonds. The reply has the same shape as GetSpinResult's.
+/// The daily spin paid with diamonds: sent and answered as UseFreeSpin, under its own action.
 /// </summary>
-public class UsePremiumSpin : ProtocolBase
+public class UsePremiumSpin : UseFreeSpin
 {
-    UnityAction<GetSpinResultData> callBack;
-    UnityAction<string> errorCallBack;
-
-    public UsePremiumSpin(UnityAction<GetSpinResultData> cb, UnityAction<string> errorCb)
+    public UsePremiumSpin(UnityAction<GetSpinResultData> cb, UnityAction<string> errorCb) : base("UsePremiumSpin", cb, errorCb)
     {
-        SendObject = new JObject(
-           new JProperty("Action", "UsePremiumSpin"),
-           new JProperty("Token", PlayerPrefs.GetString("CapsaSaveData"))
-        );
-
-        callBack = cb;
-        errorCallBack = errorCb;
-    }
-
-    public override void OnResponse(string json)
-    {
-        var data = JsonConvert.DeserializeObject<GetSpinResultData>(json);
-        if (callBack != null)
-        {
-            callBack(data);
-            callBack = null;
-        }
-    }
-
-    public override void OnError(string json)
-    {
-        Debug.Log(json);
-        if (errorCallBack != null)
-        {
-            errorCallBack(json);
-        }
     }
 }
