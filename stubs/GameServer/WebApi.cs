@@ -514,8 +514,10 @@ namespace GameServerStandIn
         JObject BuyProperty(JObject r, Player p)
         {
             int id = Int(r, 0);
-            if (p.Diamonds < 10) return NotEnough("diamonds", "berlian", "钻石");
-            p.Diamonds -= 10;
+            PropertyDataManager.LoadData();
+            int price = PropertyDataManager.Data[id].Price;
+            if (p.Diamonds < price) return NotEnough("diamonds", "berlian", "钻石");
+            p.Diamonds -= price;
             foreach (var to in Ids(r, 1).Select(st.ById).Where(o => o != null).DefaultIfEmpty(p)) to.Properties.Add(id);
             return Ok(p);
         }

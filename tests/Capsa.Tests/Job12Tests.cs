@@ -282,7 +282,7 @@ public class Job12Tests : StandInTest
 
         GiftToFriendPopup OpenGift()
         {
-            ((PropertyPopup)PopupManager.Instance.ShowPopup("PropertyPopup")).Show(3);
+            ((PropertyPopup)PopupManager.Instance.ShowPopup("PropertyPopup")).Show(1);
             Do("call PropertyPopup.GiftPropertyToFriends");
             var popup = Popup<GiftToFriendPopup>("GiftToFriendPopup");
             Wait(() => popup.IsShow && popup.friendsScroller.GetComponentsInChildren<GiftFriendObject>().Length == 1, "no friend to choose");
@@ -296,7 +296,7 @@ public class Job12Tests : StandInTest
         Do("call GiftFriendObject.SelectFriends");
         Do("call GiftToFriendPopup.BuyToFriend_Click");
         Do("call QuestionPopup.Yes_Click");
-        Wait(() => budi.Properties.Contains(3), "no property bought for the friend");
+        Wait(() => budi.Properties.Contains(1), "no property bought for the friend");
         Assert.Equal(20, Me.Diamonds);
         Assert.False(gift.IsShow);
 
