@@ -6,7 +6,8 @@ using UnityEngine.UI;
 /// (getStoreInformation, one Prefabs/StoreItem each), the coin products bought with diamonds
 /// (getCoinItemList, one Prefabs/CoinItemNew each) and the diamond product (getDiaItem, bought
 /// through the BuyDiamondPopup). Purchases and popups refresh it through Refresh, UpdateCoin and
-/// DisplayDiamond.
+/// DisplayDiamond. Its windows sit behind its tabs: the coin products' and the property window, with
+/// one Prefabs/PropertyInStoreObject for each property the shop sells (PropertyDataManager).
 /// </summary>
 public class StoreScene : Scene
 {
@@ -18,6 +19,10 @@ public class StoreScene : Scene
 	public Transform coinItemRoot;
 	public GameObject coinShopClosed;
 	public Text coinShopClosedText;
+
+	public StoreTab coinTab;
+	public StoreTab propertyTab;
+	public Transform propertyItemRoot;
 
 	public ConvertCoinPopup convertCoinPopup;
 	public Button convertButton;
@@ -34,6 +39,8 @@ public class StoreScene : Scene
 		ShowCoin();
 		DisplayDiamond();
 		Refresh();
+		ShowProperties();
+		SelectTab(coinTab);
 
 		// Set by SpecialOfferTipPopup when it sends the player here.
 		if (GlobalVariables.openTip)
@@ -98,6 +105,48 @@ public class StoreScene : Scene
 	void OnGetDiaItem(GetDiaItemData data)
 	{
 		diaItemData = data;
+	}
+
+	void ShowProperties()
+	{
+		foreach (PropertyData data in PropertyDataManager.Data.Values)
+		{
+			if (data.ShopOpen)
+			{
+				PropertyInStoreObject property = (Instantiate(Resources.Load("Prefabs/PropertyInStoreObject"), propertyItemRoot) as GameObject).GetComponent<PropertyInStoreObject>();
+				property.propertyId = data.PropertyID;
+				property.propertyPrice.text = data.Price.ToString();
+				// The bonus badge stays active: the tile's Start looks for its Image.
+				if (data.BonusCoin > 0)
+				{
+					property.propertyBonus.text = CapsaUtilities.ConvertDisplayNumber(data.BonusCoin) + " " + StringDataManager.GetString(StringDataManager.Category.OTHER, "COINS");
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Shows the chosen tab's window and hides the other one.
+	/// </summary>
+	public void OnClickTab(StoreTab tab)
+	{
+		SoundManager.instance.PlayButtonSound();
+		SelectTab(tab);
+	}
+
+	void SelectTab(StoreTab tab)
+	{
+		foreach (StoreTab storeTab in new StoreTab[] { coinTab, propertyTab })
+		{
+			if (storeTab == tab)
+			{
+				storeTab.LightStore();
+			}
+			else
+			{
+				storeTab.UnlightStore();
+			}
+		}
 	}
 
 	/// <summary>

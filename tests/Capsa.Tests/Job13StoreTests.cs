@@ -143,14 +143,13 @@ public class Job13StoreTests : IDisposable
         Assert.Equal(30L, Me.Diamonds);
     }
 
-    // A property from the store's shelf (its id set as the scene sets it) is bought with diamonds
+    // A property from the store's property window (its first, the Watch) is bought with diamonds
     // for oneself; a guest is sent to sign in to gift one, a signed-in player buys one for a friend.
     [Fact]
     public void PropertyIsBoughtWithDiamondsForMeOrAFriend()
     {
         StoreScene store = OpenStore();
-        PropertyInStoreObject shelf = EngineHost.Open("PropertyInStoreObject").GetComponent<PropertyInStoreObject>();
-        shelf.propertyId = 1;
+        PropertyInStoreObject shelf = store.propertyItemRoot.GetChild(0).GetComponent<PropertyInStoreObject>();
         shelf.ShowPropertyPopup();
         PropertyPopup popup = Popup<PropertyPopup>("PropertyPopup");
         Assert.Equal(("Watch", "10"), (popup.txtName.text, popup.txtPrice.text));
@@ -186,6 +185,35 @@ public class Job13StoreTests : IDisposable
         Do("call QuestionPopup.Yes_Click");
         Until(() => friend.Properties.Contains(1));
         Assert.Equal(10L, Me.Diamonds);
+    }
+
+    // Issue 18: the property tab shows what the shop sells at its price; the last tile (the Ring,
+    // 30) takes all the diamonds and shows in the profile's property tab; a second is refused.
+    [Fact]
+    public void PropertyTabSellsAtItsPriceAndTheProfileListsIt()
+    {
+        StoreScene store = OpenStore();
+        Do("call StoreScene.OnClickTab propertyTab");
+        Assert.True(store.propertyTab.storeWindow.activeSelf && !store.coinTab.storeWindow.activeSelf);
+        Assert.Equal(new[] { "10", "20", "50", "100", "30" }, store.propertyItemRoot.GetComponentsInChildren<PropertyInStoreObject>().Select(p => p.propertyPrice.text));
+        void Buy()
+        {
+            Do("call PropertyInStoreObject.ShowPropertyPopup");
+            AsGuest("call PropertyPopup.BuyProperty");
+            Do("call QuestionPopup.Yes_Click");
+        }
+        Buy();
+        Until(() => store.diamondDisplay._text.text == "0");
+        Buy();
+        Assert.Equal("You do not have enough diamonds.", Notice());
+        Assert.Equal(new[] { 5 }, Me.Properties);
+
+        Do("call StoreScene.GoToMainMenuScene");
+        Until(() => EngineHost.ActiveScene == "MainMenuScene");
+        Do("call ProfileObject.OnClick");
+        Until(() => UnityEngine.Object.FindObjectOfType<ProfileScene>() != null);
+        Do("call ProfileScene.PropertyTab_Click");
+        Until(() => UnityEngine.Object.FindObjectOfType<ProfileScene>().FirstPropertyGrid.GetComponentInChildren<ProfilePropertyItem>()?.ID == 5);
     }
 
     // The limited offer is shown, unpaid first, then bought; bought, it is gone. The purchase made
