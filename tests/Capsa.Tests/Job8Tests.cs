@@ -258,7 +258,7 @@ public class Job8Tests : StandInTest
         WaitFor("TutorialScene");
         var t = Find<TutorialScene>();
         Text message = t._message.GetComponentInChildren<Text>();
-        Assert.Equal("Each player gets 13 cards.", message.text);
+        Assert.Equal("每位玩家拿到13张牌。", message.text);
         for (int page = 2; page <= 14; page++)
         {
             Do("call TutorialScene.OnClickNext");
@@ -266,7 +266,7 @@ public class Job8Tests : StandInTest
         }
         Assert.Empty(EngineHost.Exceptions);
         Assert.True(t._finishexitButton.activeSelf && !t._nextButton.activeSelf);
-        Assert.Equal("You are ready to play!", message.text);
+        Assert.Equal("你可以开始游戏了！", message.text);
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Step();
         Assert.True(t._instantWin.activeSelf && !t._message.activeSelf);
