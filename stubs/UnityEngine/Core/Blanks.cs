@@ -18,7 +18,8 @@
 //    Shared: a scene wires one object to every script that names it. A game component field, or an
 //    array/list of objects, transforms or game components, that a prefab file does not give takes the
 //    value that a field of the same type and name of a component of ANOTHER type already holds in the
-//    same tree (scene root or prefab), when exactly one such value exists (two copies of one script
+//    same tree (scene root or prefab; an object the scene holds beside its root, EngineHost.Open, also
+//    looks in the root's tree), when exactly one such value exists (two copies of one script
 //    keep their own). An array/list's name compares as the inspector shows it (a leading "m_" or "_"
 //    dropped, any case: `cardRoot` rows are `_cardRoot` rows); a single one's exactly (a panel's
 //    `_timer` is not the room's `timer`).
@@ -227,7 +228,9 @@ namespace UnityEngine
             string nice = key(field.Name);
             var found = new HashSet<object>();
             var all = new List<Component>();
-            for (var level = new List<Transform> { root }; level.Count > 0; level = level.SelectMany(t => t.children).ToList())
+            var roots = new List<Transform> { root };
+            if (root.go.besideRoot != null) roots.Add(root.go.besideRoot.transform);
+            for (var level = roots; level.Count > 0; level = level.SelectMany(t => t.children).ToList())
                 all.AddRange(level.Where(t => !t.destroyed).SelectMany(t => t.go.components));
             foreach (Component c in all)
             {

@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
         static string pendingScene;
         static AsyncOperation pendingOp;
+        static GameObject sceneRoot;
 
         /// <summary>Runs once per frame after Update and the coroutines, before LateUpdate.</summary>
         public static event Action FrameUpdate;
@@ -110,7 +111,7 @@ namespace UnityEngine
             foreach (GameObject g in Life.objects.ToArray())
                 if (!g.destroyed && g.transform.parentT == null && !g.dontDestroy && !g.IsAsset) Life.DestroyNow(g);
             ActiveScene = name;
-            var root = new GameObject(name) { placeholder = true };
+            var root = sceneRoot = new GameObject(name) { placeholder = true };
             root.activeFlag = false;
             Type t = FindComponentType(name);
             if (t == null) Debug.LogError("Scene " + name + ": no component type of that name");
@@ -143,12 +144,12 @@ namespace UnityEngine
         public static string Screen() => ScreenTree.Print();
 
         /// <summary>Puts an object carrying the game's component of that name into the current scene
-        /// (a root, filled with blanks as a scene's root is).</summary>
+        /// (a root beside the scene's root, filled with blanks as a scene's root is, R1 Shared with it).</summary>
         public static GameObject Open(string name)
         {
             Type t = FindComponentType(name);
             if (t == null) return null;
-            var g = new GameObject(name) { placeholder = true };
+            var g = new GameObject(name) { placeholder = true, besideRoot = sceneRoot };
             g.activeFlag = false;
             Blanks.Fill(g.AddInternal(t));
             g.SetActive(true);

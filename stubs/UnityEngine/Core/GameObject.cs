@@ -18,6 +18,7 @@ namespace UnityEngine
         [NonSerialized] internal bool placeholder;
         [NonSerialized] internal int blankDepth;
         [NonSerialized] internal GameObject heldBy;   // a blank prefab: the object whose field holds it
+        [NonSerialized] internal GameObject besideRoot; // an object the scene holds beside its root: that root
         [NonSerialized] internal long order;          // creation order (message order)
         public string tag = "Untagged";
         public int layer;
