@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's services: Debug (to the console), Time (the frame clock),
-// Application (an Android phone; persistentDataPath from env CAPSA_DATA_DIR, default ./data),
+// Application (an Android phone; persistentDataPath the folder files/ of env CAPSA_DATA_DIR, default ./data),
 // Screen and SystemInfo (answer as a phone), Input (the keys the Player feeds), and the enums.
 using System;
 using System.Collections.Generic;
@@ -65,7 +65,19 @@ namespace UnityEngine
             Enum.TryParse(Environment.GetEnvironmentVariable("CAPSA_SYSTEM_LANGUAGE"), true, out SystemLanguage l) ? l : SystemLanguage.English;
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        /// <summary>The app's files: the folder "files" of the device's data folder, beside (not
+        /// holding) PlayerPrefs and the device id, as a phone keeps its preferences apart.</summary>
         public static string persistentDataPath
+        {
+            get
+            {
+                string d = Path.Combine(devicePath, "files");
+                Directory.CreateDirectory(d);
+                return d;
+            }
+        }
+        /// <summary>The device's data folder: env CAPSA_DATA_DIR, default ./data.</summary>
+        internal static string devicePath
         {
             get
             {
@@ -105,12 +117,12 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        /// <summary>A fixed id per data folder (kept in a file there), as a phone keeps its own.</summary>
+        /// <summary>A fixed id per data folder (kept in a file there, beside persistentDataPath), as a phone keeps its own.</summary>
         public static string deviceUniqueIdentifier
         {
             get
             {
-                string f = Path.Combine(Application.persistentDataPath, "device-id");
+                string f = Path.Combine(Application.devicePath, "device-id");
                 if (!File.Exists(f)) File.WriteAllText(f, Guid.NewGuid().ToString("N"));
                 return File.ReadAllText(f).Trim();
             }

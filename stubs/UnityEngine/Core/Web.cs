@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's PlayerPrefs (kept in the file playerprefs.json under
-// Application.persistentDataPath, written at each change) and WWW/WWWForm (real HTTP through
+// Stand-in for the Unity engine's PlayerPrefs (kept in the file playerprefs.json of the data folder
+// CAPSA_DATA_DIR, beside Application.persistentDataPath, written at each change) and WWW/WWWForm (real HTTP through
 // HttpClient on a background task: GET, or a url-encoded POST with a form; a file:// address reads
 // the local file).
 using System;
@@ -16,7 +16,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static JObject values;
-        static string File => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+        static string File => Path.Combine(Application.devicePath, "playerprefs.json");
         static JObject Values
         {
             get
