@@ -148,8 +148,8 @@ public class Job10Tests : GameSession
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // A room made with CreateRoomPopup; at the table: chat, a decoration given (and refused for
-    // too few coins), leaving back to the lobby.
+    // A room made with CreateRoomPopup (public: the private-room slider starts off); at the table:
+    // chat, a decoration given (and refused for too few coins), leaving back to the lobby.
     [Fact]
     public void ACreatedRoomChatsGivesDecorationsAndIsLeft()
     {
@@ -162,7 +162,7 @@ public class Job10Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).Count(p => p.PlayerID >= 0) == 2, 15));
         var room = RoomScene.Instance;
         room._exitActive.SetActive(false);
-        lock (server.State.Lock) Assert.Same(me, server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).Creator);
+        lock (server.State.Lock) Assert.Same(me, server.Sfs.Rooms.Single(r => r.SeatOf(me) != null && !r.Vip).Creator);
 
         Assert.Null(EngineHost.Command("call RoomScene.Chat_Click"));
         var chat = PopupManager.Instance.GetPopup("ChatPopup") as ChatPopup;

@@ -7,10 +7,11 @@
 //       { "name": "X", "active": true, "components": ["TypeName", ...], "fields": { "Field": value, ... },
 //         "children": [ <same shape>, ... ] }
 //   "name" defaults to the file name (children: "Child<i>"); component types are found by name
-//   (the game's first, then the engine's); "fields" sets data fields of the node's components that
-//   the scene would have set; a child named after a component's field is what that field points to,
-//   children field_0, field_1, ... are the elements of an array or list field (R1 fills the rest);
-//   only the structure the code reads is written;
+//   (the game's first, then the engine's); "fields" sets data fields (public or [SerializeField],
+//   such as a Slider's m_Value) of the node's components that the scene would have set; a child
+//   named after a component's field is what that field points to, children field_0, field_1, ...
+//   are the elements of an array or list field (R1 fills the rest); only the structure the code
+//   reads is written;
 // - else a placeholder object named after the file carrying the game's component of that name when
 //   one exists (Popups/X, Prefabs/.../X), else a blank object.
 // Blanks (R1) fill every component of a prefab.
@@ -18,6 +19,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -114,7 +116,8 @@ namespace UnityEngine
             foreach (Component c in added)
             {
                 foreach (JProperty f in node["fields"]?.Children<JProperty>() ?? Enumerable.Empty<JProperty>())
-                    c.GetType().GetField(f.Name)?.SetValue(c, f.Value.ToObject(c.GetType().GetField(f.Name).FieldType));
+                    if (c.GetType().GetField(f.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo fi)
+                        fi.SetValue(c, f.Value.ToObject(fi.FieldType));
                 Blanks.Fill(c);
             }
             return g;
