@@ -242,12 +242,7 @@ public class Job11Tests : GameSession
         top.OnClickWeekType((int)WeekType.OneWeek);
         Assert.True(EngineHost.RunUntil(() => top.empptyText.gameObject.activeSelf, 10));
 
-        // The history's rows are objects of a [Serializable] class that the scene wires and blank
-        // placeholders leave empty.
         var history = ranking.historyPanel;
-        foreach (var item in new[] { history.highest, history.week1, history.week2, history.week3, history.week4 })
-            foreach (var f in item.GetType().GetFields())
-                f.SetValue(item, f.FieldType == typeof(GameObject) ? new GameObject(f.Name) : (object)new GameObject(f.Name).AddComponent(f.FieldType));
         Assert.Null(EngineHost.Command("call LeagueRankingPopup.OnClickHistoryTab"));
         Assert.True(EngineHost.RunUntil(() => !history.loadingCircle.activeSelf, 10));
         Assert.Equal("2nd", history.highest.rankText.text);

@@ -33,7 +33,10 @@
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null.
 //    Data fields are left as Unity's loading of a scene leaves them: a null string is "", a null
 //    array ArrayCount (14) default elements, a null List an empty one, a null [Serializable] class
-//    a new one (its data fields likewise).
+//    a new one (its data fields likewise). The object, component and asset fields of a
+//    [Serializable] class's object held in a field (or in an array's elements) get blanks as a
+//    component's do, made under a child named after the holding field (`highest/root`, or
+//    `_events_0/target` for an element).
 //    Blank children are active, but for those carrying one of the game's popups (a class derived
 //    from its `Popup`): these start hidden, as a scene's popups do until shown.
 //    Components on blank children get blanks in turn down to MaxDepth (4) levels below the scene
@@ -119,7 +122,8 @@ namespace UnityEngine
                     object v = f.GetValue(c);
                     if (!Blankable(et ?? ft))
                     {
-                        if (v == null) f.SetValue(c, Data(ft, 0));
+                        if (v == null) f.SetValue(c, v = Data(ft, 0));
+                        if (deep) Items(c, v, f.Name);
                         continue;
                     }
                     if (!deep || (IsEngine(k) && Makeable(et ?? ft) && !typeof(Transform).IsAssignableFrom(et ?? ft))) continue;
@@ -176,6 +180,20 @@ namespace UnityEngine
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 if (Serialized(f) && f.GetValue(o) == null) f.SetValue(o, Data(f.FieldType, depth + 1));
             return o;
+        }
+
+        /// <summary>R1 on a [Serializable] class's object held in a component's field (or on each
+        /// element of such an array): its object, component and asset fields that are null get blanks
+        /// as a component's do, under a child named after the holding field (field_0, ... for elements).</summary>
+        static void Items(Component c, object v, string name)
+        {
+            if (v is Array a && SerializableClass(a.GetType().GetElementType()))
+                for (int i = 0; i < a.Length; i++) Items(c, a.GetValue(i), name + "_" + i);
+            if (v == null || !SerializableClass(v.GetType())) return;
+            Transform holder = null;
+            foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Serialized(f) && Blankable(f.FieldType) && f.GetValue(v) as Object == null)
+                    f.SetValue(v, Make(holder ??= Named(c.transform, name) ?? Child(c.transform, name, null).transform, f.FieldType, f.Name, true, f));
         }
 
         static bool Blankable(Type t) => t == typeof(GameObject) || IsAsset(t) || Makeable(t);

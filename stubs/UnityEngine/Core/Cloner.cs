@@ -3,7 +3,8 @@
 // [SerializeField] fields; on the stand-in's own engine types every field; never [NonSerialized],
 // static, readonly or delegate fields, nor dictionaries and other collections than arrays and List<T>.
 // Copies are shallow, but references to objects inside the copied hierarchy point to their copies,
-// arrays and lists are new ones, and event holders of the stand-in (UnityEvent and the like) are new
+// arrays and lists are new ones, [Serializable] class objects are new ones copied likewise (Unity
+// keeps them by value), and event holders of the stand-in (UnityEvent and the like) are new
 // empty ones (listeners added at run time are not copied, as in Unity).
 using System;
 using System.Collections;
@@ -94,7 +95,7 @@ namespace UnityEngine
                 case Object o: return map.TryGetValue(o, out Object n) ? n : o;
                 case Array a:
                     var arr = (Array)a.Clone();
-                    for (int i = 0; i < arr.Length; i++) if (arr.GetValue(i) is Object e) arr.SetValue(CopyValue(e, map), i);
+                    for (int i = 0; i < arr.Length; i++) if (arr.GetValue(i) is object e && !(e is ValueType)) arr.SetValue(CopyValue(e, map), i);
                     return arr;
                 case IList l when v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>):
                     var list = (IList)Activator.CreateInstance(v.GetType());
@@ -104,6 +105,12 @@ namespace UnityEngine
             Type t = v.GetType();
             if (t.IsClass && t != typeof(string) && t.Assembly == engine && t.GetConstructor(Type.EmptyTypes) != null)
                 return Activator.CreateInstance(t);
+            if (t.IsClass && (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null)
+            {
+                object n = Activator.CreateInstance(t);
+                foreach (FieldInfo fi in Fields(t)) fi.SetValue(n, CopyValue(fi.GetValue(v), map));
+                return n;
+            }
             return v;
         }
     }
