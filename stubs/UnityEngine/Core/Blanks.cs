@@ -36,7 +36,7 @@
 //    a new one (its data fields likewise). The object, component and asset fields of a
 //    [Serializable] class's object held in a field (or in an array's elements) get blanks as a
 //    component's do, made under a child named after the holding field (`highest/root`, or
-//    `_events_0/target` for an element).
+//    `_dragEvents_0/target` for an element).
 //    Blank children are active, but for those carrying one of the game's popups (a class derived
 //    from its `Popup`): these start hidden, as a scene's popups do until shown.
 //    Components on blank children get blanks in turn down to MaxDepth (4) levels below the scene

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's PlayerPrefs (kept in the file playerprefs.json of the data folder
-// CAPSA_DATA_DIR, beside Application.persistentDataPath, written at each change) and WWW/WWWForm (real HTTP through
-// HttpClient on a background task: GET, or a url-encoded POST with a form; a file:// address reads
-// the local file).
+// CAPSA_DATA_DIR, beside Application.persistentDataPath, written at each change) and WWW/WWWForm
+// (real HTTP through HttpClient on a background task: GET, or a url-encoded POST with a form; a
+// file:// address reads the local file).
 using System;
 using System.Collections.Generic;
 using System.IO;
