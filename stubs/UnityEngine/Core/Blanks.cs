@@ -18,7 +18,8 @@
 //    Shared: a scene wires one object to every script that names it. A game component field, or an
 //    array/list of objects, transforms or game components, that a prefab file does not give takes the
 //    value that a field of the same type and name of a component of ANOTHER type already holds in the
-//    same tree (scene root or prefab), when exactly one such value exists (two copies of one script
+//    same tree (scene root or prefab; an object the scene holds beside its root, EngineHost.Open, also
+//    looks in the root's tree), when exactly one such value exists (two copies of one script
 //    keep their own). An array/list's name compares as the inspector shows it (a leading "m_" or "_"
 //    dropped, any case: `cardRoot` rows are `_cardRoot` rows); a single one's exactly (a panel's
 //    `_timer` is not the room's `timer`).
@@ -32,7 +33,10 @@
 //    Abstract types, interfaces, TextAsset and plain MonoBehaviour fields stay null.
 //    Data fields are left as Unity's loading of a scene leaves them: a null string is "", a null
 //    array ArrayCount (14) default elements, a null List an empty one, a null [Serializable] class
-//    a new one (its data fields likewise).
+//    a new one (its data fields likewise). The object, component and asset fields of a
+//    [Serializable] class's object held in a field (or in an array's elements) get blanks as a
+//    component's do, made under a child named after the holding field (`highest/root`, or
+//    `_dragEvents_0/target` for an element).
 //    Blank children are active, but for those carrying one of the game's popups (a class derived
 //    from its `Popup`): these start hidden, as a scene's popups do until shown.
 //    Components on blank children get blanks in turn down to MaxDepth (4) levels below the scene
@@ -118,7 +122,8 @@ namespace UnityEngine
                     object v = f.GetValue(c);
                     if (!Blankable(et ?? ft))
                     {
-                        if (v == null) f.SetValue(c, Data(ft, 0));
+                        if (v == null) f.SetValue(c, v = Data(ft, 0));
+                        if (deep) Items(c, v, f.Name);
                         continue;
                     }
                     if (!deep || (IsEngine(k) && Makeable(et ?? ft) && !typeof(Transform).IsAssignableFrom(et ?? ft))) continue;
@@ -177,6 +182,20 @@ namespace UnityEngine
             return o;
         }
 
+        /// <summary>R1 on a [Serializable] class's object held in a component's field (or on each
+        /// element of such an array): its object, component and asset fields that are null get blanks
+        /// as a component's do, under a child named after the holding field (field_0, ... for elements).</summary>
+        static void Items(Component c, object v, string name)
+        {
+            if (v is Array a && SerializableClass(a.GetType().GetElementType()))
+                for (int i = 0; i < a.Length; i++) Items(c, a.GetValue(i), name + "_" + i);
+            if (v == null || !SerializableClass(v.GetType())) return;
+            Transform holder = null;
+            foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Serialized(f) && Blankable(f.FieldType) && f.GetValue(v) as Object == null)
+                    f.SetValue(v, Make(holder ??= Named(c.transform, name) ?? Child(c.transform, name, null).transform, f.FieldType, f.Name, true, f));
+        }
+
         static bool Blankable(Type t) => t == typeof(GameObject) || IsAsset(t) || Makeable(t);
 
         static object Make(Component owner, Type t, string name, bool single, FieldInfo field = null)
@@ -227,7 +246,9 @@ namespace UnityEngine
             string nice = key(field.Name);
             var found = new HashSet<object>();
             var all = new List<Component>();
-            for (var level = new List<Transform> { root }; level.Count > 0; level = level.SelectMany(t => t.children).ToList())
+            var roots = new List<Transform> { root };
+            if (root.go.besideRoot != null) roots.Add(root.go.besideRoot.transform);
+            for (var level = roots; level.Count > 0; level = level.SelectMany(t => t.children).ToList())
                 all.AddRange(level.Where(t => !t.destroyed).SelectMany(t => t.go.components));
             foreach (Component c in all)
             {
