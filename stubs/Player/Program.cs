@@ -1,7 +1,7 @@
 // The start (stand-in for the engine's player): loads StartScene (or the scene named as the first
 // argument), runs frames at about 30 per second in real time, and reads commands from standard input
 // on a separate thread; they run between frames (see UnityEngine.EngineHost.Command and ScreenTree):
-//   screen | click PATH | call Component.Method [ARG] | type PATH TEXT | open NAME | key NAME |
+//   screen | click PATH | call [PATH] Component.Method [ARG] | type PATH TEXT | open NAME | key NAME |
 //   wait SECONDS | quit
 // Anything else prints an error and the Player goes on. When standard input ends, the Player quits.
 using System;

@@ -171,11 +171,7 @@ namespace UnityEngine
                     int s2 = rest.IndexOf(' ');
                     return s2 < 0 ? ScreenTree.Type(rest, "") : ScreenTree.Type(rest.Substring(0, s2), rest.Substring(s2 + 1));
                 }
-                case "call":
-                {
-                    int s2 = rest.IndexOf(' ');
-                    return s2 < 0 ? ScreenTree.Call(rest, null) : ScreenTree.Call(rest.Substring(0, s2), rest.Substring(s2 + 1));
-                }
+                case "call": return ScreenTree.Call(rest);
                 case "open": return Open(rest) == null ? "error: no component type " + rest : null;
                 case "key":
                     if (!Enum.TryParse(rest, true, out KeyCode k)) return "error: no key " + rest;

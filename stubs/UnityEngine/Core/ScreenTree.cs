@@ -161,15 +161,22 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>`call Component.Method [ARG]`: the last made active component of that type name.</summary>
-        internal static string Call(string target, string arg)
+        /// <summary>`call [PATH] Component.Method [ARG]`: the component of that type name on the object at
+        /// PATH (or its nearest parent), or without PATH the last made active one.</summary>
+        internal static string Call(string line)
         {
-            int dot = target.LastIndexOf('.');
-            if (dot <= 0) return "error: call Component.Method [ARG]";
-            string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
-            Component comp = Life.objects.Where(o => o.Live).SelectMany(o => o.components)
-                .LastOrDefault(c => !c.destroyed && c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled));
-            if (comp == null) return "error: no active " + typeName;
+            string[] words = line.Split(' ');
+            int at = Array.FindIndex(words, w => System.Text.RegularExpressions.Regex.IsMatch(w, @"^[A-Za-z_]\w*\.[A-Za-z_]\w*$"));
+            if (at < 0) return "error: call [PATH] Component.Method [ARG]";
+            string path = string.Join(" ", words.Take(at)), arg = at + 1 < words.Length ? string.Join(" ", words.Skip(at + 1)) : null;
+            int dot = words[at].IndexOf('.');
+            string typeName = words[at].Substring(0, dot), method = words[at].Substring(dot + 1);
+            GameObject g = path.Length == 0 ? null : Find(path);
+            if (path.Length > 0 && g == null) return "error: no active object " + path;
+            Func<Component, bool> usable = c => !c.destroyed && c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled);
+            Component comp = g == null ? Life.objects.Where(o => o.Live).SelectMany(o => o.components).LastOrDefault(usable) : null;
+            for (Transform t = g?.transform; t != null && comp == null; t = t.parentT) comp = t.go.components.FirstOrDefault(usable);
+            if (comp == null) return "error: no active " + typeName + (g == null ? "" : " at " + path);
             int argc = arg == null ? 0 : 1;
             MethodInfo m = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .Where(x => x.Name == method && x.GetParameters().Length >= argc && x.GetParameters().Skip(argc).All(p => p.IsOptional))
