@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player: the runtime entry points that the Player (stubs/Player)
 // and the tests use to run the game's code: Reset, LoadFirstScene, Step (one frame), RunFor,
-// RunUntil, Screen (the `screen` tree), and the FrameUpdate hook for libraries (tweens).
+// RunUntil, Screen (the `screen` tree), and the hooks for libraries (FrameUpdate for tweens, Keyboard).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +26,8 @@ namespace UnityEngine
         /// <summary>Objects a scene holds beside its root (scene name -> the game's component names),
         /// placed as roots when the scene is built; the start (Player) fills it with the game's.</summary>
         public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>();
+        /// <summary>The device keyboard's stand-in (a library's) takes `type keyboard TEXT`: false when none is open.</summary>
+        public static Func<string, bool> Keyboard;
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 

@@ -152,8 +152,11 @@ namespace UnityEngine
             return "error: nothing to click on " + path;
         }
 
+        /// <summary>`type PATH TEXT` sets an InputField's text and ends the edit; `type keyboard TEXT` types
+        /// into the open device keyboard and presses done.</summary>
         internal static string Type(string path, string text)
         {
+            if (path == "keyboard") return EngineHost.Keyboard != null && EngineHost.Keyboard(text) ? null : "error: no open keyboard";
             GameObject g = Find(path);
             InputField f = g?.components.OfType<InputField>().FirstOrDefault(c => !c.destroyed);
             if (f == null) return "error: no active input field " + path;

@@ -1,12 +1,19 @@
-/// <summary>
-/// Wrapper of the native Android soft keyboard used by the chat input. Stands in for the native
-/// keyboard plugin, which this build does not have: opening it shows nothing, so it never reports
-/// done or canceled, and Text keeps the last text (cut to the maximum length).
-/// </summary>
+// Stand-in for the native Android soft keyboard plugin that the chat inputs read (ChatPopup,
+// ChattingView). Open shows an empty keyboard; the Player's `type keyboard TEXT` (through
+// EngineHost.Keyboard) types the text into the open keyboard and presses done. Text is cut to the
+// maximum length.
+using UnityEngine;
+
 public static class AndroidKeyboard
 {
 	private static string _text = string.Empty;
 	private static int _maxLength;
+	private static bool _isOpen;
+
+	static AndroidKeyboard()
+	{
+		EngineHost.Keyboard = Typed;
+	}
 
 	public static string Text
 	{
@@ -27,12 +34,15 @@ public static class AndroidKeyboard
 
 	public static void Open()
 	{
+		_isOpen = true;
+		_text = string.Empty;
 		IsDone = false;
 		IsCanceled = false;
 	}
 
 	public static void Close()
 	{
+		_isOpen = false;
 	}
 
 	/// <summary>
@@ -42,5 +52,16 @@ public static class AndroidKeyboard
 	{
 		_maxLength = int.Parse(maxLength);
 		Text = _text;
+	}
+
+	static bool Typed(string text)
+	{
+		if (!_isOpen)
+		{
+			return false;
+		}
+		Text = text;
+		IsDone = true;
+		return true;
 	}
 }
