@@ -1,8 +1,10 @@
 // Stand-in for Stan's Assets Android Native's device parts: camera/gallery picker, local
-// notifications and GCM push. They answer as a device without them: the picker returns no picture,
-// push registration fails and no push message is held; local notifications are only kept in a list.
+// notifications and GCM push. The gallery and the camera give the image file that env
+// CAPSA_PICTURE names (no picture without it); the rest answer as a device without them: push
+// registration fails and no push message is held; local notifications are only kept in a list.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public class AndroidImagePickResult
@@ -22,18 +24,25 @@ public class AndroidCamera : SA_Singleton<AndroidCamera>
 
 	public void GetImageFromGallery()
 	{
-		Invoke("NothingPicked", 0f);
+		Invoke("Picked", 0f);
 	}
 
 	public void GetImageFromCamera()
 	{
-		Invoke("NothingPicked", 0f);
+		Invoke("Picked", 0f);
 	}
 
-	void NothingPicked()
+	void Picked()
 	{
+		string file = Environment.GetEnvironmentVariable("CAPSA_PICTURE");
+		Texture2D image = null;
+		if (!string.IsNullOrEmpty(file) && File.Exists(file))
+		{
+			image = new Texture2D(1, 1);
+			image.LoadImage(File.ReadAllBytes(file));
+		}
 		if (OnImagePicked != null)
-			OnImagePicked(new AndroidImagePickResult(null));
+			OnImagePicked(new AndroidImagePickResult(image));
 	}
 }
 
