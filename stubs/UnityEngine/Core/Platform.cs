@@ -154,8 +154,8 @@ namespace UnityEngine
     public class GUIUtility { internal static string systemCopyBuffer { get; set; } = ""; }
 
     /// <summary>The device's Java classes: a phone without the game's own plugins. Every call is a
-    /// no-op and reads give defaults; only the engine's own com.unity3d.player.UnityPlayer gives
-    /// its static objects (the current activity), which take calls and do nothing.</summary>
+    /// no-op and reads give defaults; a static object (UnityPlayer's current activity, the game
+    /// activity's instance) is a plain object that takes calls and does nothing.</summary>
     public class AndroidJavaObject : IDisposable
     {
         readonly string className;
@@ -165,7 +165,7 @@ namespace UnityEngine
         public T Get<T>(string fieldName) => default;
         public void Set<T>(string fieldName, T value) { }
         public T GetStatic<T>(string fieldName) =>
-            typeof(T) == typeof(AndroidJavaObject) && className == "com.unity3d.player.UnityPlayer" ? (T)(object)new AndroidJavaObject(fieldName) : default;
+            typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default;
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => default;
         public void Dispose() { }
