@@ -4,7 +4,9 @@
 // CAPSA_MAINTENANCE=1 (GetVersion answers that the servers are under maintenance), CAPSA_NEWS=1
 // (GetVersion asks the lobby to open the news page by itself).
 // Prints one line "READY http=<port> sfs=<port>" once listening; runs until stdin closes or it is
-// killed. A line "announce TEXT" on stdin sends TEXT to the lobby as a server announcement.
+// killed. A line "announce TEXT" on stdin sends TEXT to the lobby as a server announcement; "block
+// NICKNAME" blocks that player's account; "endseason" ends the league's season; "closetournament"
+// closes the day's tournament.
 using System;
 using GameServerStandIn;
 
@@ -27,7 +29,15 @@ public static class Program
         Console.Out.Flush();
         string line;
         while ((line = Console.In.ReadLine()) != null)
+        {
             if (line.StartsWith("announce ")) host.Sfs.Announce(line.Substring(9));
+            lock (host.State.Lock)
+            {
+                if (line.StartsWith("block ") && host.State.ByNick(line.Substring(6)) is Player p) p.Blocked = true;
+                else if (line == "endseason") host.State.EndSeason();
+                else if (line == "closetournament") host.State.TournamentClosed = true;
+            }
+        }
         host.Stop();
     }
 }

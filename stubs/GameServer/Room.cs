@@ -1,8 +1,8 @@
 // Stand-in for a game server's table: seats, the countdown, the deal of 13 cards to each seat, the
 // arranging time, the hands taken (or the time-out) and the results, in the formats that
-// GameServerResponse parses. The card rules are not written again: a person's rows are ranked by
-// the combination ranks the client itself sends with its hand (UserDeckCombo), a computer player's
-// rows count as plain high cards, and equal ranks are decided plainly by the sum of card values.
+// GameServerResponse parses. A person's rows are ranked by the combination ranks the client itself
+// sends with its hand (UserDeckCombo), a computer player's rows plainly on the client's scale
+// (RowRank), and equal ranks are decided plainly by the sum of card values.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -237,8 +237,26 @@ namespace GameServerStandIn
         static void BotHand(Seat s)
         {
             s.Hand = s.Cards.OrderByDescending(Value).ToArray();
-            s.Combo = new[] { 0, 0, 0 };
+            s.Combo = new[] { RowRank(Row(s, 2)), RowRank(Row(s, 1)), RowRank(Row(s, 0)) };
             s.Done = true;
+        }
+
+        /// <summary>A row's rank on the client's scale (CapsaUtilities.GetComboName): 1 high card, 2 pair,
+        /// 3 two pairs, 4 triple, 5 straight (A-2-3-4-5 too), 6 flush, 7 full house, 8 four of a kind,
+        /// 9 straight flush, 10 royal flush; a front row of three has only high card, pair and triple.</summary>
+        static int RowRank(string[] row)
+        {
+            var n = row.GroupBy(Value).Select(g => g.Count()).OrderByDescending(c => c).ToArray();
+            var v = row.Select(Value).OrderBy(x => x).ToArray();
+            bool flush = row.Length == 5 && row.Select(c => c[0]).Distinct().Count() == 1;
+            bool straight = n.Length == 5 && (v[4] - v[0] == 4 || v.SequenceEqual(new[] { 2, 3, 4, 5, 14 }));
+            if (straight && flush) return v[0] == 10 ? 10 : 9;
+            if (n[0] == 4) return 8;
+            if (n[0] == 3 && n.Length == 2) return 7;
+            if (flush) return 6;
+            if (straight) return 5;
+            if (n[0] == 3) return 4;
+            return n[0] == 2 ? (n[1] == 2 ? 3 : 2) : 1;
         }
 
         static string[] Row(Seat s, int row) => row == 0 ? s.Hand.Take(5).ToArray() : row == 1 ? s.Hand.Skip(5).Take(5).ToArray() : s.Hand.Skip(10).ToArray();
@@ -292,8 +310,8 @@ namespace GameServerStandIn
                 if (!Tournament && money < 0) p.AyamBalance = Math.Min(1000000, p.AyamBalance - money / 10); // the Ayam bank saves a tenth of a loss
                 p.Played++; p.Exp += money > 0 ? 20 : 10; if (money > 0) { p.Wins++; p.MostWin = Math.Max(p.MostWin, money); }
                 p.LeaguePoint += Math.Max(0, units[s]) * 10;
-                // The first achievement of the game's data (one game played) and its coins.
-                if (!p.Bot && !p.Achievements.Contains(0)) { p.Achievements.Add(0); p.Coins += 1000; }
+                // The first achievement of the game's data (one game played): its coins go to the gift box.
+                if (!p.Bot && !p.Achievements.Contains(0)) { p.Achievements.Add(0); srv.State.GiveGift(p, null, 0, 1000, "Achievement", 0); }
                 bool up = false;
                 while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; p.LeveledUp = true; srv.State.GiveGift(p, null, 0, 1000L * p.Level, "Level " + p.Level + " reward"); }
                 if (srv.State.HotTime && !Tournament)

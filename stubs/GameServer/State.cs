@@ -118,9 +118,9 @@ namespace GameServerStandIn
             to.Inbox.Add(new Message { Id = nextMsg++, SenderId = from.Id, Sender = from.Nick, Text = text });
         }
 
-        public void GiveGift(Player to, Player from, int type, long value, string note = null)
+        public void GiveGift(Player to, Player from, int type, long value, string note = null, int achievement = -1)
         {
-            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from?.Id ?? 0, Sender = from?.Nick ?? note, Type = type, Value = value });
+            to.Gifts.Add(new Gift { Id = nextMsg++, SenderId = from?.Id ?? 0, Sender = from?.Nick ?? note, Type = type, Value = value, Achievement = achievement });
         }
 
         /// <summary>League grade code 10, 20 .. 50 from the points (the client counts grades in tens); division 1..3 inside a grade.</summary>

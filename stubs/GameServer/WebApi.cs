@@ -156,7 +156,9 @@ namespace GameServerStandIn
                 ["GetUserPropertyList"] = (r, p) => Properties(p),
                 ["GetPlayerPropertyData"] = (r, p) => Properties(st.ById(Int(r, 0)) ?? p),
                 ["BuyPropertyUseDiamond"] = BuyProperty,
-                ["SellProperty"] = (r, p) => { int id = Int(r, 0); if (!p.Properties.Remove(id)) return Err("E301", "You do not own this.", "Anda tidak memilikinya.", "你没有这个物品。"); p.Coins += 10000; return Ok(p); },
+                // A property sells for the price ProfileScene shows (the game's own PropertyData and its sale price).
+                ["SellProperty"] = (r, p) => { int id = Int(r, 0); if (!p.Properties.Remove(id)) return Err("E301", "You do not own this.", "Anda tidak memilikinya.", "你没有这个物品。");
+                    PropertyDataManager.LoadData(); p.Coins += CapsaUtilities.CalculatePropertySellPrice(PropertyDataManager.Data[id]); return Ok(p); },
                 ["GetPlayerAchievement"] = (r, p) => { var o = st.ById(Int(r, 0)) ?? p; return List(o.Achievements.Select(a => new JObject(
                     new JProperty("AchievementID", a), new JProperty("CompletionTime", Time(o.Registered))))); },
                 // Status 0 is not yet claimed, 1 claimed; the client shows the claim button once Current reaches Target.
@@ -234,7 +236,7 @@ namespace GameServerStandIn
                 new JProperty("MaintenanceStatus", st.Maintenance ? 1 : 0), new JProperty("MaintenanceMessage", st.Maintenance
                     ? Msg("The servers are under maintenance.", "Server sedang dalam pemeliharaan.", "服务器维护中。") : Msg("", "", "")),
                 new JProperty("ShowNews", 0), new JProperty("ForceShowNews", st.News ? 1 : 0), new JProperty("CrashLog", 0),
-                new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", 200000), new JProperty("G", 150000))),
+                new JProperty("SignupBonus", new JObject(new JProperty("N", SignupBonus), new JProperty("F", FacebookBonus), new JProperty("G", 150000))),
                 new JProperty("serverAddressInfo", new JObject(
                     new JProperty("webApi", Info("http", host.HttpPort, "/")),
                     new JProperty("fileUpload", Info("http", host.HttpPort, "/upload/")),
@@ -270,6 +272,8 @@ namespace GameServerStandIn
         {
             string fb = (string)r["FacebookID"] ?? Str(r, 0);
             var p = st.Players.Values.FirstOrDefault(o => o.FacebookId == fb) ?? Guest(r) ?? st.NewPlayer("Facebook");
+            // A guest who links Facebook gets the Facebook sign-up bonus that GetVersion names, once.
+            if (p.LoginType == "Guest") p.Coins += FacebookBonus;
             p.FacebookId = fb; p.LoginType = "Facebook"; p.LoginId = fb;
             string first = (string)r["FirstName"] ?? Str(r, 1);
             if (p.Nick.StartsWith("Guest") && !string.IsNullOrEmpty(first) && st.ByNick(first) == null) p.Nick = first;
@@ -320,9 +324,10 @@ namespace GameServerStandIn
                 new JProperty("TotalDiamond", o.Diamonds)));
         }
 
-        const long SignupBonus = 100000;
+        const long SignupBonus = 100000, FacebookBonus = 200000;
 
-        public static long ExpFor(int level) => 100L * (level - 1) * level;
+        /// <summary>The experience a level starts at, from the client's own table (CapsaUtilities.GetLevel).</summary>
+        public static long ExpFor(int level) => CapsaUtilities.ExpTable[level - 1];
 
         static string GradeTitle(int g) => new[] { "", "Bronze", "Silver", "Gold", "Platinum", "Diamond" }[Math.Max(0, Math.Min(5, g / 10))];
         static JObject Season() => new JObject(new JProperty("title", "Season"), new JProperty("week", "1"), new JProperty("status", "LSTS0010"),
