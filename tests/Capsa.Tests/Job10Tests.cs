@@ -228,6 +228,21 @@ public class Job10Tests : GameSession
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // A computer player's rows are rated as the client rates them: each seat's lowest three cards
+    // hold a pair, shown as "PAIR" when the front rows are compared.
+    [Fact]
+    public void AComputerPlayersPairIsLabelledPair()
+    {
+        var me = ReachLobby();
+        var room = PlayNow();
+        lock (server.State.Lock) server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).NextDeck =
+            new[] { "DC", "HS" }.SelectMany(two => Enumerable.Range(1, 13).SelectMany(r => two.Select(s => s + r.ToString()))).ToList();
+        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
+        room.arrangeCard.Done();
+        Assert.True(EngineHost.RunUntil(() => CardResultAni.Instance.userCoinNOdds.Skip(1).Any(t => t.text.StartsWith("PAIR")), 40));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     // A player left without the coins for the stake after a round is sent back to the lobby.
     [Fact]
     public void ABankruptPlayerLeavesTheTableAfterTheRound()

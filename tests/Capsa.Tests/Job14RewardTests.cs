@@ -181,12 +181,20 @@ public class Job14RewardTests : GameSession, IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // An achievement's reward can be shared on Facebook for a bonus: without a Facebook sign-in the
-    // game asks for one first; signed in, the share (stand-in) brings the bonus and the gift.
+    // An achievement's reward (the first hand played) comes to the gift box and can be shared on
+    // Facebook for a bonus: without a Facebook sign-in the game asks for one first; signed in, the
+    // share (stand-in) brings the bonus and the gift.
     [Fact]
     public void AnAchievementRewardSharedOnFacebookBringsABonus()
     {
-        OnServer(p => { p.Gifts.Clear(); server.State.GiveGift(p, null, 0, 3000, "Achievement"); p.Gifts.Last().Achievement = 2; });
+        OnServer(p => p.Gifts.Clear());
+        Until(() => RoomTypeManager.Data != null && RoomTypeManager.Data.Count > 0);
+        var room = Job10Tests.PlayNow();
+        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
+        room.arrangeCard.Done();
+        Call("call RoomScene.OnExitRoomButtonClick");
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 60));
+        Until(() => UnityEngine.Object.FindObjectOfType<ProfileObject>().InHandMoney.text != "");   // the lobby's user data hides every popup
         long coins = Coins;
         Call("call MainMenuScene.Gift_Click");
         var popup = Popup<GiftBoxPopup>("GiftBoxPopup");
@@ -201,8 +209,8 @@ public class Job14RewardTests : GameSession, IDisposable
         Call("call MainMenuScene.Gift_Click");
         Until(() => popup.Grid.childCount == 1 && popup.Grid.GetComponentInChildren<GiftBoxItem>() != item);
         popup.Grid.GetComponentInChildren<GiftBoxItem>().OnShareButtonClick();
-        Until(() => ServerManager.Instance.PlayerData.InHandMoney == coins + 4000);
-        Assert.Equal(coins + 4000, Coins);
+        Until(() => ServerManager.Instance.PlayerData.InHandMoney == coins + 2000);
+        Assert.Equal(coins + 2000, Coins);
         Assert.Empty(EngineHost.Exceptions);
     }
 

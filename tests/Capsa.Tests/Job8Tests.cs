@@ -152,12 +152,14 @@ public class Job8Tests : StandInTest
     }
 
     // A guest asked to sign in (daily spin) signs up with Facebook: the guest's account becomes the
-    // Facebook one, and the spin opens; the next start signs in to it again.
+    // Facebook one with the sign-up bonus the lobby shows, and the spin opens; the next start signs
+    // in to it again.
     [Fact]
     public void GuestSignsUpWithFacebook()
     {
         StartInMainMenu();
         int guest = ServerManager.Instance.PlayerID;
+        long coins = Me.Coins;
         Do("call MainMenuScene.DailySpin_Click");
         Assert.True(Shown("NeedSignInPanel"));
         Do("call NeedSignInPanel.OnSignUp");
@@ -167,6 +169,7 @@ public class Job8Tests : StandInTest
         Assert.Equal(guest, ServerManager.Instance.PlayerID);
         Assert.Equal("Facebook", Me.LoginType);
         Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.PlayerData.LoginType == "Facebook", 10));
+        Assert.Equal(coins + SignupEvtData.facebookGold, ServerManager.Instance.PlayerData.InHandMoney);
         Do("call MainMenuScene.DailySpin_Click");
         Assert.True(Shown("SpinPopup"));
 

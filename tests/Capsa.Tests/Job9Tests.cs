@@ -199,8 +199,8 @@ public class Job9Tests : IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // My properties: the tab lists them with their count; selling one pays its coins and lowers
-    // the count, and the last one sold leaves the grid.
+    // My properties: the tab lists them with their count; selling one pays the price it shows and
+    // lowers the count, and the last one sold leaves the grid.
     [Fact]
     public void ProfilePropertiesViewAndSell()
     {
@@ -219,6 +219,7 @@ public class Job9Tests : IDisposable
         var items = profile.FirstPropertyGrid.GetComponentsInChildren<ProfilePropertyItem>();
         Assert.Equal(new[] { (2, 2), (3, 1) }, items.Select(i => (i.ID, i.Quantity)));
         Assert.False(profile.notification.gameObject.activeSelf);
+        long coins = me.Coins;
 
         foreach (var item in items)
         {
@@ -229,6 +230,7 @@ public class Job9Tests : IDisposable
         Assert.Equal(new[] { 1, 0 }, items.Select(i => i.Quantity));
         Assert.False(items[1].gameObject.activeSelf);
         lock (host.State.Lock) Assert.Equal(new[] { 2 }, me.Properties);
+        Assert.Equal(coins + items.Sum(i => long.Parse(i.SellingPriceText.text.Replace(",", ""))), me.Coins);
         Assert.Equal(string.Format("{0:n0}", me.Coins), profile.CurrentCoins.text);
         Assert.Empty(EngineHost.Exceptions);
     }
