@@ -441,6 +441,7 @@ public class ArrangeCard : MonoBehaviour
     {
         Hand h = new Hand(_cardGroup[group]);
         _comboNameText[group].text = h.display();
+        _comboRank[group] = h.value[0];
         CapsaUtilities.ColorCardList(h.candidate(), _highlight);
         SetComboIcon(group, h);
         ShowMissionInfo();
@@ -560,6 +561,9 @@ public class ArrangeCard : MonoBehaviour
         int tempScore = _comboScore[1];
         _comboScore[1] = _comboScore[2];
         _comboScore[2] = tempScore;
+        int tempRank = _comboRank[1];
+        _comboRank[1] = _comboRank[2];
+        _comboRank[2] = tempRank;
         CheckComboOrder();
         SwitchRoot();
         if (_cardClickFirst != null)
