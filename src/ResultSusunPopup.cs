@@ -109,6 +109,21 @@ public class ResultSusunPopup : MonoBehaviour
 		{
 			// The players' league standings after the game: frames, and the notice of my change.
 			GameServerResponse.GetLeagueInfos(new System.Collections.Generic.List<int>(playerIDs).FindAll(id => id >= 0));
+			// Each seat's coins after the round; mine also in PlayerData outside tournaments.
+			for (int i = 0; i < 4; i++)
+			{
+				for (int j = 0; j < 4; j++)
+				{
+					if (ArrPidx[i] >= 0 && ArrPidx[i] == RoomScene.Instance.Players[j].PlayerID)
+					{
+						RoomScene.Instance.Players[j].CoinLabel.text = CapsaUtilities.ConvertDisplayNumber(userHandMoney[i]);
+					}
+				}
+				if (ArrPidx[i] == ServerManager.Instance.PlayerData.PlayerID && !GlobalVariables.isTournament)
+				{
+					ServerManager.Instance.PlayerData.InHandMoney = userHandMoney[i];
+				}
+			}
 			if (GlobalVariables.curResultType != GameResultType.Normal)
 			{
 				return;
