@@ -56,6 +56,9 @@ public class Job10Tests : GameSession
         Assert.Equal(2000, FindRoomScene.Instance.controllPanelView.controllBar.selectedRoom.BaseBet);
         Assert.All(Listed, t => Assert.Equal(2000, t.betGrade));
         lock (server.State.Lock) Assert.Contains(server.State.Bots.First(b => b.Id == Listed[0].seat[0]).Nick, Listed[0].nickname);
+        // A new mission room at this stake joins the list of all rooms as it opens.
+        lock (server.State.Lock) new Room { Id = 999, BaseBet = 2000, Mission = true }.Sit(server.State.Bots.First(), null, server.Sfs);
+        Assert.True(EngineHost.RunUntil(() => Listed.Any(t => t.roomKey == 999 && t.hasMission), 10));
 
         Assert.Null(EngineHost.Command("call ControllPanelView.OnMissionOnButtonClick"));
         Assert.True(EngineHost.RunUntil(() => Listed.Length >= 2 && Listed.All(t => t.hasMission), 10));
@@ -234,14 +237,52 @@ public class Job10Tests : GameSession
     {
         var me = ReachLobby();
         var room = PlayNow();
-        DealNext(me, "DCHS".SelectMany(c => new[] { c + "2", c + "3", c + "4" }).Append("D5").ToList());
         Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
-        lock (server.State.Lock) me.Coins = 0;
         room.arrangeCard.Done();
+        // The round is scored, whoever wins it; then nothing is left.
+        Assert.True(EngineHost.RunUntil(() => { lock (server.State.Lock) return me.Played == 1; }, 30));
+        lock (server.State.Lock) me.Coins = 0;
         Assert.True(EngineHost.RunUntil(() => room.isBankrupt, 30));
         Assert.False(ServerManager.Instance.GameServer.IsConnected);
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
         lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // The rows' ranks go out with the hand as the labels show them, also after the back and
+    // middle rows trade places.
+    [Fact]
+    public void TheRanksShownForTheRowsAreSent()
+    {
+        var me = ReachLobby();
+        var room = PlayNow();
+        DealNext(me, new System.Collections.Generic.List<string> { "S13", "S12", "S11", "S10", "S9", "D2", "C2", "H2", "S2", "D3", "H4", "C6", "D8" });
+        var arrange = room.arrangeCard;
+        Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13, 30));
+        arrange.SwitchGroup();
+        arrange.Done();
+        Assert.True(EngineHost.RunUntil(() => !PopupManager.Instance.IsShowPopups("SendingPopup"), 10));
+        lock (server.State.Lock)
+            Assert.Equal(Field<Text[]>(arrange, "_comboNameText").Take(3).Select(t => t.text),
+                server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me).Combo.Select(CapsaUtilities.GetComboName));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // When the round's scores drop in, each seat shows its coins after the round, and so do mine.
+    [Fact]
+    public void TheSeatsCoinsFollowTheRound()
+    {
+        var me = ReachLobby();
+        var room = PlayNow();
+        long before = ServerManager.Instance.PlayerData.InHandMoney;
+        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
+        room.arrangeCard.Done();
+        var result = room.resultPopup;
+        Assert.True(EngineHost.RunUntil(() => result.Score[0].text != "", 40));
+        int mine = System.Array.IndexOf(result.ArrPidx, me.Id);
+        Assert.Equal(before + result.userMoney[mine], ServerManager.Instance.PlayerData.InHandMoney);
+        foreach (var seat in room.Players.Take(4))
+            Assert.Equal(CapsaUtilities.ConvertDisplayNumber(result.userHandMoney[System.Array.IndexOf(result.ArrPidx, seat.PlayerID)]), seat.CoinLabel.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
