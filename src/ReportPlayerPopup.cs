@@ -118,8 +118,7 @@ public class ReportPlayerPopup : Popup
             SetReportTimer();
             Hide();
 
-            // This popup never adds targetID to the tryed sets, so graying after a report depends
-            // on those sets being filled elsewhere.
+            // ServerManager adds targetID to the tryed set of this kind once the server takes it.
             ServerManager.Instance.SendReportServer(targetID, targetNickname, REPORT_TYPE_PICTURE);
             PopupManager.Instance.ShowFadeMessagePopup(StringDataManager.GetString("NOTIFICATION", "REPORT_THANKS"), Color.red, 2.0f);
         }

@@ -540,7 +540,10 @@ public class ServerManager : MonoBehaviour
 
     public void SendReportServer(int targetID, string targetNickname, byte reportType)
     {
-        Send("SendReportServer", null,
+        // Once the server takes it, this kind of report on this player shows the popup's tooltip.
+        Send("SendReportServer", json => (reportType == ReportPlayerPopup.REPORT_TYPE_PICTURE ? GlobalVariables.tryedPhotoReport
+            : reportType == ReportPlayerPopup.REPORT_TYPE_INTRO ? GlobalVariables.tryedIntroReport
+            : GlobalVariables.tryedBehaviourReport).Add(targetID),
             new JProperty("targetID", targetID),
             new JProperty("targetNickname", targetNickname),
             new JProperty("reportType", reportType));

@@ -352,6 +352,11 @@ public class Job9Tests : IDisposable
         Assert.True(report.IsShow);
         report.ReportPicture_Click();
         Assert.False(report.IsShow);
+        // Once the server has taken it, the same report again only shows the "once" tooltip.
+        Assert.True(EngineHost.RunUntil(() => GlobalVariables.tryedPhotoReport.Contains(budi), 5));
+        popup.Report_Click();
+        report.ReportPicture_Click();
+        Assert.True(report.IsShow && report.photoTooltip.gameObject.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
