@@ -619,15 +619,14 @@ public class TableScrollView : MonoBehaviour
 		if(!isNewRoom)
 		{
 			Debug.Log ("add roomKey: "+ roomKey);
-			// New rooms must match the active speed and mission filters; None or Off accepts any
-			// room.
-			if(FindRoomScene.Instance.controllPanelView.SpeedMode != SpeedMode.None)
+			// New rooms must match the active speed and mission filters; All accepts any room.
+			if(FindRoomScene.Instance.controllPanelView.SpeedMode != SpeedMode.All)
 			{
 				bool currentSpeedMode = (FindRoomScene.Instance.controllPanelView.SpeedMode == SpeedMode.Fast);
 				if (currentSpeedMode != tObject.speedRoom) return;
 			}
 
-			if(FindRoomScene.Instance.controllPanelView.MissionMode != MissionMode.Off)
+			if(FindRoomScene.Instance.controllPanelView.MissionMode != MissionMode.All)
 			{
 				bool currentMissionMode = (FindRoomScene.Instance.controllPanelView.MissionMode == MissionMode.On);
 				if (currentMissionMode != tObject.hasMission) return;
