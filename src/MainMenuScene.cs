@@ -627,7 +627,7 @@ public class MainMenuScene : Scene
     public void FreeCoin_Click()
     {
         SoundManager.instance.PlayButtonSound();
-        PopupManager.Instance.ShowPopup("FreeChargePopup");
+        PopupManager.Instance.ShowPopup("FreeCoinsPopup");
     }
 
     public void SignUp_Click()

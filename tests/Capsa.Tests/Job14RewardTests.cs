@@ -273,7 +273,7 @@ public class Job14RewardTests : GameSession, IDisposable
     public void RewardedVideoAndBankruptHelp()
     {
         SignedUp();
-        Call("call SpecialEventView.OnFreeCoinClick");
+        Call("call MainMenuScene.FreeCoin_Click");
         var free = Popup<FreeCoinsPopup>("FreeCoinsPopup");
         // The popup's Update reads the reply from its first second on, as the reply comes on a
         // phone: short frames until it is here, so the stepped clock does not outrun it.
