@@ -258,7 +258,8 @@ public class FriendsScene : Scene
 	/// <summary>
 	/// A grid counts as still only after its position has stayed unchanged for STOP_CHECK_TIME_SEC.
 	/// For example, with a 0.1 s window at 60 fps, about 6 unmoved frames are needed after
-	/// scrolling stops. Until then, the IsVisible checks return false.
+	/// scrolling stops. Until then, the IsVisible checks return false. The back key is read here,
+	/// once a frame.
 	/// </summary>
 	void Update()
 	{
@@ -286,14 +287,7 @@ public class FriendsScene : Scene
 		{
 			_storedInviteFriendsCount = ServerManager.Instance.totalInvite;
 		}
-	}
 
-	/// <summary>
-	/// Runs on the fixed-timestep loop, so a back press is polled once per physics step, not once
-	/// per rendered frame.
-	/// </summary>
-	void FixedUpdate()
-	{
 		BackFunc();
 	}
 

@@ -436,9 +436,9 @@ public class ProfileScene : Scene {
 	}
 
 	/// <summary>
-	/// The back key is checked every physics step, not every frame.
+	/// The back key is checked once a frame.
 	/// </summary>
-	private void FixedUpdate()
+	private void Update()
 	{
 		this.BackFunc();
 	}

@@ -87,7 +87,12 @@ public class Job12Tests : StandInTest
 
         Do("call FriendStatus.On_Click");   // the last row made: Alice
         Wait(() => Popup<PlayerProfilePopup>("PlayerProfilePopup").Nickname.text == "Alice", "no profile");
-        Do("call PlayerProfilePopup.OnCloseClick");
+        // One back key press closes the profile and leaves the scene open, even in a frame long
+        // enough for two fixed steps.
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(0.05f);
+        Assert.False(Popup<PlayerProfilePopup>("PlayerProfilePopup").IsShow);
+        Assert.Equal("FriendsScene", EngineHost.ActiveScene);
         // The list's own filter: any part of the nickname, in any case; no match says so.
         window.SearchField.text = "LIC";
         window.OnSearchChangeValue("LIC");
