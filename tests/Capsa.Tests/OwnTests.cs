@@ -117,12 +117,14 @@ public class OwnTests : IDisposable
         Assert.Equal(51, (int)PlayingCards.S1);
     }
 
-    // After the drop a normal result shows each player's money with its sign.
+    // After the drop a normal result shows each player's money with its sign (the popup in the
+    // table's scene, whose seats take the coins after the round).
     [Fact]
     public void NormalResultShowsSignedScoresAfterTheDrop()
     {
-        EngineHost.LoadFirstScene("TestScene");
-        ResultSusunPopup popup = EngineHost.Open("ResultSusunPopup").GetComponent<ResultSusunPopup>();
+        EngineHost.LoadFirstScene("RoomScene");
+        ServerManager.Instance.PlayerData = new UserProfileData();
+        ResultSusunPopup popup = RoomScene.Instance.resultPopup;
         popup.Show();
         GlobalVariables.curResultType = GameResultType.Normal;
         popup.ArrPidx = new[] { 7, 8, -3, -3 };
