@@ -30,13 +30,13 @@ public class Job10Tests : GameSession
         return room;
     }
 
-    /// <summary>The table's next deal gives me these cards, the others the rest in order.</summary>
+    /// <summary>The table's next deal gives me these cards, the others the rest in order of rank.</summary>
     void DealNext(Player me, System.Collections.Generic.List<string> mine)
     {
         lock (server.State.Lock)
         {
             Room table = server.Sfs.Rooms.Single(r => r.SeatOf(me) != null);
-            var rest = "DCHS".SelectMany(c => Enumerable.Range(1, 13).Select(r => c + r.ToString())).Except(mine).ToList();
+            var rest = Enumerable.Range(1, 13).SelectMany(r => "DCHS".Select(c => c + r.ToString())).Except(mine).ToList();
             int k = 0;
             table.NextDeck = table.Seats.Where(s => s != null).SelectMany(s => s.Player == me ? mine : rest.Skip(13 * k++).Take(13)).ToList();
         }
@@ -231,21 +231,6 @@ public class Job10Tests : GameSession
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // A computer player's rows are rated as the client rates them: each seat's lowest three cards
-    // hold a pair, shown as "PAIR" when the front rows are compared.
-    [Fact]
-    public void AComputerPlayersPairIsLabelledPair()
-    {
-        var me = ReachLobby();
-        var room = PlayNow();
-        lock (server.State.Lock) server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).NextDeck =
-            new[] { "DC", "HS" }.SelectMany(two => Enumerable.Range(1, 13).SelectMany(r => two.Select(s => s + r.ToString()))).ToList();
-        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
-        room.arrangeCard.Done();
-        Assert.True(EngineHost.RunUntil(() => CardResultAni.Instance.userCoinNOdds.Skip(1).Any(t => t.text.StartsWith("PAIR")), 40));
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
     // A player left without the coins for the stake after a round is sent back to the lobby.
     [Fact]
     public void ABankruptPlayerLeavesTheTableAfterTheRound()
@@ -264,13 +249,16 @@ public class Job10Tests : GameSession
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // The rows' ranks go out with the hand as the labels show them, also after the back and
-    // middle rows trade places.
+    // A round: the rows' ranks go out with the hand as the labels show them, also after the back and
+    // middle rows trade places; a computer player's rows are rated as the client rates them (the
+    // others' lowest three cards hold pairs, shown as "PAIR"); when the scores drop in, each seat
+    // shows its coins after the round, and so do mine.
     [Fact]
-    public void TheRanksShownForTheRowsAreSent()
+    public void ARoundSendsTheRanksShownRatesTheComputerPlayersAndShowsTheCoins()
     {
         var me = ReachLobby();
         var room = PlayNow();
+        long before = ServerManager.Instance.PlayerData.InHandMoney;
         DealNext(me, new System.Collections.Generic.List<string> { "S13", "S12", "S11", "S10", "S9", "D2", "C2", "H2", "S2", "D3", "H4", "C6", "D8" });
         var arrange = room.arrangeCard;
         Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13, 30));
@@ -280,18 +268,7 @@ public class Job10Tests : GameSession
         lock (server.State.Lock)
             Assert.Equal(Field<Text[]>(arrange, "_comboNameText").Take(3).Select(t => t.text),
                 server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me).Combo.Select(CapsaUtilities.GetComboName));
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
-    // When the round's scores drop in, each seat shows its coins after the round, and so do mine.
-    [Fact]
-    public void TheSeatsCoinsFollowTheRound()
-    {
-        var me = ReachLobby();
-        var room = PlayNow();
-        long before = ServerManager.Instance.PlayerData.InHandMoney;
-        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
-        room.arrangeCard.Done();
+        Assert.True(EngineHost.RunUntil(() => CardResultAni.Instance.userCoinNOdds.Skip(1).Any(t => t.text.StartsWith("PAIR")), 40));
         var result = room.resultPopup;
         Assert.True(EngineHost.RunUntil(() => result.Score[0].text != "", 40));
         int mine = System.Array.IndexOf(result.ArrPidx, me.Id);

@@ -181,17 +181,23 @@ public class Job14RewardTests : GameSession, IDisposable
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // An achievement's reward (the first hand played) comes to the gift box and can be shared on
-    // Facebook for a bonus: without a Facebook sign-in the game asks for one first; signed in, the
-    // share (stand-in) brings the bonus and the gift.
+    // A hand played at the table in hot time: the banner shows the hands played toward the next
+    // hot-time box and the hand counts one. Its achievement reward (the first hand played) comes to
+    // the gift box and can be shared on Facebook for a bonus: without a Facebook sign-in the game
+    // asks for one first; signed in, the share (stand-in) brings the bonus and the gift.
     [Fact]
-    public void AnAchievementRewardSharedOnFacebookBringsABonus()
+    public void AHandCountsForHotTimeAndItsAchievementRewardIsSharedForABonus()
     {
         OnServer(p => p.Gifts.Clear());
         Until(() => RoomTypeManager.Data != null && RoomTypeManager.Data.Count > 0);
         var room = Job10Tests.PlayNow();
+        var hot = room.hotTimeEventView;
         Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
+        Assert.Equal("0/" + State.HotTimeTarget, hot.playCountText.text);   // asked when the cards are dealt
+        Assert.True(hot.banner.activeSelf);
         room.arrangeCard.Done();
+        Assert.True(EngineHost.RunUntil(() => hot.playCountText.text == "1/" + State.HotTimeTarget, 40));
+        lock (server.State.Lock) Assert.Equal(1, me.HotTimePlays);
         Call("call RoomScene.OnExitRoomButtonClick");
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 60));
         Until(() => UnityEngine.Object.FindObjectOfType<ProfileObject>().InHandMoney.text != "");   // the lobby's user data hides every popup
@@ -211,23 +217,6 @@ public class Job14RewardTests : GameSession, IDisposable
         popup.Grid.GetComponentInChildren<GiftBoxItem>().OnShareButtonClick();
         Until(() => ServerManager.Instance.PlayerData.InHandMoney == coins + 2000);
         Assert.Equal(coins + 2000, Coins);
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
-    // At the table in hot time: the banner shows the hands played toward the next hot-time box,
-    // and a hand played counts one.
-    [Fact]
-    public void HotTimeCountsTheHandsPlayedAtTheTable()
-    {
-        Until(() => RoomTypeManager.Data != null && RoomTypeManager.Data.Count > 0);
-        var room = Job10Tests.PlayNow();
-        var hot = room.hotTimeEventView;
-        Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
-        Assert.Equal("0/" + State.HotTimeTarget, hot.playCountText.text);   // asked when the cards are dealt
-        Assert.True(hot.banner.activeSelf);
-        room.arrangeCard.Done();
-        Assert.True(EngineHost.RunUntil(() => hot.playCountText.text == "1/" + State.HotTimeTarget, 40));
-        lock (server.State.Lock) Assert.Equal(1, me.HotTimePlays);
         Assert.Empty(EngineHost.Exceptions);
     }
 
