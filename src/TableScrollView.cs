@@ -361,6 +361,8 @@ public class TableScrollView : MonoBehaviour
 
 
 		TableObject tableObj = table.GetComponent<TableObject> ();
+		// A new room can fill this table in the same frame, before its Start sets RectTransform.
+		tableObj.RectTransform = tableTransform;
 		tableObj.SetUpString ();
 		tableObj.SetEmptyTable ();
 		tableObjects.Add(tableObj);
