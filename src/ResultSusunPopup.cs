@@ -112,12 +112,10 @@ public class ResultSusunPopup : MonoBehaviour
 			// Each seat's coins after the round; mine also in PlayerData outside tournaments.
 			for (int i = 0; i < 4; i++)
 			{
-				for (int j = 0; j < 4; j++)
+				PlayerObject seat = ArrPidx[i] >= 0 ? RoomScene.Instance.GetPlayerInRoom(ArrPidx[i]) : null;
+				if (seat != null)
 				{
-					if (ArrPidx[i] >= 0 && ArrPidx[i] == RoomScene.Instance.Players[j].PlayerID)
-					{
-						RoomScene.Instance.Players[j].CoinLabel.text = CapsaUtilities.ConvertDisplayNumber(userHandMoney[i]);
-					}
+					seat.CoinLabel.text = CapsaUtilities.ConvertDisplayNumber(userHandMoney[i]);
 				}
 				if (ArrPidx[i] == ServerManager.Instance.PlayerData.PlayerID && !GlobalVariables.isTournament)
 				{

@@ -154,7 +154,7 @@ namespace UnityEngine
                 }
         }
 
-        static bool SerializableClass(Type t) => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
+        internal static bool SerializableClass(Type t) => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
             && (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Object).IsAssignableFrom(t)
             && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null
             && t.Assembly != typeof(object).Assembly && !(t.Namespace ?? "").StartsWith("System") && !(t.Namespace ?? "").StartsWith("Newtonsoft");

@@ -105,7 +105,7 @@ namespace UnityEngine
             Type t = v.GetType();
             if (t.IsClass && t != typeof(string) && t.Assembly == engine && t.GetConstructor(Type.EmptyTypes) != null)
                 return Activator.CreateInstance(t);
-            if (t.IsClass && (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null)
+            if (Blanks.SerializableClass(t))
             {
                 object n = Activator.CreateInstance(t);
                 foreach (FieldInfo fi in Fields(t)) fi.SetValue(n, CopyValue(fi.GetValue(v), map));
