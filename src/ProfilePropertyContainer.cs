@@ -108,8 +108,7 @@ public class ProfilePropertyContainer : MonoBehaviour
 
     public void Clear()
     {
-        // Stops at i > 0, so the first child is always kept.
-        for (int i = transform.childCount - 1; i > 0; i--)
+        for (int i = transform.childCount - 1; i >= 0; i--)
         {
             Destroy(transform.GetChild(i).gameObject);
         }

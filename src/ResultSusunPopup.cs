@@ -107,8 +107,9 @@ public class ResultSusunPopup : MonoBehaviour
 		sequence.Append(transform.DOLocalMove(Vector3.zero, 0.7f, false));
 		sequence.AppendCallback(() =>
 		{
-			// The players' league standings after the game: frames, and the notice of my change.
-			GameServerResponse.GetLeagueInfos(new System.Collections.Generic.List<int>(playerIDs).FindAll(id => id >= 0));
+			// The players' league standings after the game and mine (I may have waited out the hand):
+			// frames, and the notice of my change.
+			GameServerResponse.GetLeagueInfos(new System.Collections.Generic.List<int>(new System.Collections.Generic.HashSet<int>(playerIDs) { ServerManager.Instance.PlayerData.PlayerID }).FindAll(id => id >= 0));
 			// Each seat's coins after the round; mine also in PlayerData outside tournaments.
 			for (int i = 0; i < 4; i++)
 			{

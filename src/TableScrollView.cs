@@ -639,6 +639,7 @@ public class TableScrollView : MonoBehaviour
 				if (tableObjects.Count > tableNumber) {
 					tableDataList.Add (tObject);
 					tableObjects [tableNumber].UpdateTable (tObject);
+					tableObjects [tableNumber].isEmptyRoom = false;
 					pos = new Vector3 (tableObjects [tableNumber].RectTransform.anchoredPosition.x + distances, 0f, 0f);
 
 					tableNumber++;

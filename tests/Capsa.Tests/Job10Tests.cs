@@ -59,6 +59,12 @@ public class Job10Tests : GameSession
         // A new mission room at this stake joins the list of all rooms as it opens.
         lock (server.State.Lock) new Room { Id = 999, BaseBet = 2000, Mission = true }.Sit(server.State.Bots.First(), null, server.Sfs);
         Assert.True(EngineHost.RunUntil(() => Listed.Any(t => t.roomKey == 999 && t.hasMission), 10));
+        // Its table is joined, not the create slot it filled: too few coins are told, as at any table.
+        ServerManager.Instance.PlayerData.InHandMoney = 30000;
+        Listed.Single(t => t.roomKey == 999).JoinRoom_Click();
+        Assert.Equal(StringDataManager.GetString("NOTIFICATION", "ROOM_NOT_ENOUGH_COIN"), Notice);
+        Assert.Null(EngineHost.Command("call NotificationPopup.OnClick"));
+        ServerManager.Instance.PlayerData.InHandMoney = me.Coins;
 
         Assert.Null(EngineHost.Command("call ControllPanelView.OnMissionOnButtonClick"));
         Assert.True(EngineHost.RunUntil(() => Listed.Length >= 2 && Listed.All(t => t.hasMission), 10));
@@ -275,6 +281,13 @@ public class Job10Tests : GameSession
         Assert.Equal(before + result.userMoney[mine], ServerManager.Instance.PlayerData.InHandMoney);
         foreach (var seat in room.Players.Take(4))
             Assert.Equal(CapsaUtilities.ConvertDisplayNumber(result.userHandMoney[System.Array.IndexOf(result.ArrPidx, seat.PlayerID)]), seat.CoinLabel.text);
+        // A hand waited out at the table lists the others alone: its result drops in all the same and
+        // my league standing is read from it.
+        Assert.True(EngineHost.RunUntil(() => result.DrRankText[mine].text != "", 10)); // this hand's standings are in
+        var league = ServerManager.Instance.myLeaguerData;
+        result.playerIDs[mine] = -1;
+        result.StartRstDropAni();
+        Assert.True(EngineHost.RunUntil(() => ServerManager.Instance.myLeaguerData != league, 5));
         Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -77,6 +77,8 @@ public class Job12Tests : StandInTest
         {
             var away = host.State.NewPlayer("Guest");
             away.Nick = "Alice";
+            away.Properties.Add(1);                      // a Watch
+            host.State.ByNick("Budi").Properties.Add(2); // a Car
             foreach (var f in new[] { away, host.State.ByNick("Budi") }) { Me.Friends.Add(f.Id); f.Friends.Add(Me.Id); }
         }
         OpenFriendsScene();
@@ -85,8 +87,14 @@ public class Job12Tests : StandInTest
         Assert.Equal(new[] { "Budi", "Alice" }, Rows(window.FriendListGrid));
         Assert.Equal("Friends: 2", window.FriendCount.text);
 
+        // Budi's profile lists his Car; Alice's after it lists her Watch alone.
+        string[] Owned() => Popup<PlayerProfilePopup>("PlayerProfilePopup").FirstPropertyGrid.GetComponentsInChildren<ProfilePropertyItem>().Select(p => p.TooltipName.text).ToArray();
+        window.FriendListGrid.GetComponentsInChildren<FriendStatus>()[0].On_Click();
+        Wait(() => Owned().SequenceEqual(new[] { "Car" }), "no Car in Budi's profile");
+        Do("call PlayerProfilePopup.OnCloseClick");
         Do("call FriendStatus.On_Click");   // the last row made: Alice
         Wait(() => Popup<PlayerProfilePopup>("PlayerProfilePopup").Nickname.text == "Alice", "no profile");
+        Wait(() => Owned().SequenceEqual(new[] { "Watch" }), "Alice's profile lists more than her Watch");
         // One back key press closes the profile and leaves the scene open, even in a frame long
         // enough for two fixed steps.
         EngineHost.PressKey(KeyCode.Escape);
