@@ -284,7 +284,8 @@ namespace GameServerStandIn
                         units[playing[a]] += Math.Sign(c); units[playing[b]] -= Math.Sign(c);
                     }
 
-            // Rounds as the client reads them: the first player against each other, back row first.
+            // Rounds as the client reads them: the first player against each other, back row first;
+            // an entry's column counts from the front (CardResultAni stores it reversed).
             var round = new List<string>();
             var A = playing[0];
             for (int row = 0; row < 3; row++)
@@ -292,7 +293,7 @@ namespace GameServerStandIn
                 {
                     int c = Compare(A, B, row);
                     var winner = c >= 0 ? A : B;
-                    round.Add(string.Join(":", row, A.Player.Id, B.Player.Id, c > 0 ? 1 : 2, 0, Math.Sign(c) * BaseBet,
+                    round.Add(string.Join(":", 2 - row, A.Player.Id, B.Player.Id, c > 0 ? 1 : 2, 0, Math.Sign(c) * BaseBet,
                         Cards(A, row), Digits(A, row), Cards(B, row), Digits(B, row), ComboOf(winner, row), 0));
                 }
 

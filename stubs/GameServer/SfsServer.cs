@@ -252,7 +252,8 @@ namespace GameServerStandIn
                             c.Ext("RoomToEnter", new P().Err("E301", "You do not have enough coins for the tournament.", "Koin Anda tidak cukup untuk turnamen.", "你的金币不足以参加锦标赛。"));
                             break;
                         }
-                        var room = rooms.Values.FirstOrDefault(r => r.Tournament && r.Grade == grade && r.Free > 0 && r.Phase == Phase.Wait)
+                        // An entrant starts at round 1: a table whose rounds began (a player knocked out left it) takes no one.
+                        var room = rooms.Values.FirstOrDefault(r => r.Tournament && r.Grade == grade && r.Free > 0 && r.Phase == Phase.Wait && r.Round == 0)
                             ?? NewRoom(fee / 10, false, false, false, true, 3, null);
                         room.Grade = grade;
                         c.Ext("RoomToEnter", new P().I("RoomKey", room.Id).S("GameServerAddress", Address).B("IsTournament", true).B("RoomNotLikeRequest", false));

@@ -251,15 +251,16 @@ public class Job10Tests : GameSession
 
     // A round: the rows' ranks go out with the hand as the labels show them, also after the back and
     // middle rows trade places; a computer player's rows are rated as the client rates them (the
-    // others' lowest three cards hold pairs, shown as "PAIR"); when the scores drop in, each seat
-    // shows its coins after the round, and so do mine.
+    // others' lowest three cards hold pairs, shown as "PAIR"); each of my rows shows its own coins
+    // (the straight flush behind beats every back, the four 2s two of the three middles, the front
+    // loses to all); when the scores drop in, each seat shows its coins after the round, and so do mine.
     [Fact]
     public void ARoundSendsTheRanksShownRatesTheComputerPlayersAndShowsTheCoins()
     {
         var me = ReachLobby();
         var room = PlayNow();
         long before = ServerManager.Instance.PlayerData.InHandMoney;
-        DealNext(me, new System.Collections.Generic.List<string> { "S13", "S12", "S11", "S10", "S9", "D2", "C2", "H2", "S2", "D3", "H4", "C6", "D8" });
+        DealNext(me, new System.Collections.Generic.List<string> { "D3", "H4", "C6", "S13", "S12", "S11", "S10", "S9", "D2", "C2", "H2", "S2", "D8" });
         var arrange = room.arrangeCard;
         Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13, 30));
         arrange.SwitchGroup();
@@ -268,7 +269,14 @@ public class Job10Tests : GameSession
         lock (server.State.Lock)
             Assert.Equal(Field<Text[]>(arrange, "_comboNameText").Take(3).Select(t => t.text),
                 server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me).Combo.Select(CapsaUtilities.GetComboName));
-        Assert.True(EngineHost.RunUntil(() => CardResultAni.Instance.userCoinNOdds.Skip(1).Any(t => t.text.StartsWith("PAIR")), 40));
+        var rows = new System.Collections.Generic.List<string>();
+        Assert.True(EngineHost.RunUntil(() =>
+        {
+            string shown = CardResultAni.Instance.userCoinNOdds[0].text;
+            if (shown.Contains("<b>") && rows.LastOrDefault() != shown) rows.Add(shown);
+            return CardResultAni.Instance.userCoinNOdds.Skip(1).Any(t => t.text.StartsWith("PAIR"));
+        }, 40));
+        Assert.Equal(new[] { "STRAIGHT FLUSH<b> +6,000</b>", "FOUR OF A KIND<b> +2,000</b>", "HIGH CARD<b> -6,000</b>" }, rows);
         var result = room.resultPopup;
         Assert.True(EngineHost.RunUntil(() => result.Score[0].text != "", 40));
         int mine = System.Array.IndexOf(result.ArrPidx, me.Id);

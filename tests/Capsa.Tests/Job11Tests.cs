@@ -49,7 +49,8 @@ public class Job11Tests : GameSession
 
     // Status, stakes and my rank; a guest is sent to sign in; too few coins, then the 20x warning;
     // a tier entered, its three rounds played with the pot and the next round's stake shown between
-    // them, the win popup, and back to the tournament screen with the prize.
+    // them, the win popup, and back to the tournament screen with the prize; a knock-out, then the
+    // next entry starts at round 1 with its own pot.
     [Fact]
     public void ATournamentTierIsEnteredPlayedAndWon()
     {
@@ -102,12 +103,24 @@ public class Job11Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => Scene == "TournamentScene" && Tour._myCoinText.text == CapsaUtilities.ConvertDisplayNumber(prize)
             && Tour._myRankText.text.EndsWith(" 1st") && Tour._playerName[2].text == me.Nick, 10));
 
-        // Another tier, its last round lost: the elimination notice leads back to the tournaments.
+        // Another tier, knocked out in its first round (my table coins all lost): back to the tournaments.
         Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom FirstButton"));
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene", 15));
         room = RoomScene.Instance;
         WireTable(room);
-        lock (server.State.Lock) server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).Round = 2;
+        lock (server.State.Lock) server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).SeatOf(me).TableCoins = 100;
+        PlayTournament(me, false, () => Scene == "TournamentScene");
+
+        // The tier again, its last round lost: a table of its own at round 1 with the pot of its four
+        // entries, and the elimination notice leads back to the tournaments.
+        Assert.Null(EngineHost.Command("call TournamentScene.OnClickEnterRoom FirstButton"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene", 15));
+        room = RoomScene.Instance;
+        WireTable(room);
+        PlayTournament(me, false, () => room.resultPopup.NextGame.text != "");
+        Assert.Equal(StringDataManager.GetString("INROOM", "ROUND") + " 1", room.tournamentInfo.roundText.text);
+        Assert.Equal("4K", room.potCoinView.potCoinText.text);
+        lock (server.State.Lock) server.Sfs.Rooms.Single(r => r.SeatOf(me) != null).Round = 3;
         PlayTournament(me, false, () => room.leavePopup.contentText.text != "");
         Assert.Equal(StringDataManager.GetString("INROOM", "BETTING_TIME_OVER"), room.leavePopup.contentText.text);
         Assert.Null(EngineHost.Command("call LeaveNoticePopup.OnClick"));
