@@ -1,8 +1,9 @@
 // The start (stand-in for the engine's player): loads StartScene (or the scene named as the first
 // argument), runs frames at about 30 per second in real time, and reads commands from standard input
-// on a separate thread; they run between frames (see UnityEngine.EngineHost.Command and ScreenTree):
-//   screen | click PATH | call [PATH] Component.Method [ARG] | type PATH TEXT | open NAME | key NAME |
-//   wait SECONDS | quit
+// on a separate thread; they run between frames (see UnityEngine.EngineHost.Command and ScreenTree),
+// the first once the first scene has handed over (a frame has run within one scene):
+//   screen | click PATH | drag PATH [TARGET] | call [PATH] Component.Method [ARG] | type PATH TEXT |
+//   open NAME | key NAME | wait SECONDS | quit
 // Anything else prints an error and the Player goes on. When standard input ends, the Player quits.
 using System;
 using System.Collections.Concurrent;
@@ -26,10 +27,18 @@ public static class PlayerStart
         ["RoomScene"] = new[] { "CardResultAni" },
     };
 
-    /// <summary>Starts the game as the Player does (tests use it too): the scenes' objects, then the first scene.</summary>
+    /// <summary>What the game's prefabs carry beside the component named after them that only the
+    /// event system reaches (no field, no GetComponent): a hand card's drag and drop handlers.</summary>
+    public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>
+    {
+        ["CardObject"] = new[] { "DragMe", "DropMe" },
+    };
+
+    /// <summary>Starts the game as the Player does (tests use it too): the scenes' and prefabs' objects, then the first scene.</summary>
     public static void Start(string firstScene = "StartScene")
     {
         foreach (var pair in SceneObjects) EngineHost.SceneObjects[pair.Key] = pair.Value;
+        foreach (var pair in PrefabComponents) EngineHost.PrefabComponents[pair.Key] = pair.Value;
         EngineHost.LoadFirstScene(firstScene);
     }
 
@@ -48,9 +57,10 @@ public static class PlayerStart
 
         var clock = Stopwatch.StartNew();
         double waitUntil = 0, next = 0;
+        bool handedOver = false;
         while (!EngineHost.QuitRequested)
         {
-            if (clock.Elapsed.TotalSeconds >= waitUntil)
+            if (handedOver && clock.Elapsed.TotalSeconds >= waitUntil)
             {
                 while (commands.TryTake(out string line))
                 {
@@ -75,8 +85,10 @@ public static class PlayerStart
                 }
                 if (commands.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) break;
             }
+            string scene = EngineHost.ActiveScene;
             try { EngineHost.Step(FrameTime); }
             catch (Exception e) { Console.Error.WriteLine("[Error] " + e); }
+            handedOver |= EngineHost.ActiveScene == scene;
             next += FrameTime;
             double sleep = next - clock.Elapsed.TotalSeconds;
             if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));

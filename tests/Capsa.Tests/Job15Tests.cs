@@ -701,12 +701,11 @@ public class Job15RoomTests : GameSession
         ArrangeCard arrange = room.arrangeCard;
         Assert.True(EngineHost.RunUntil(() => arrange._cardGroup.Sum(g => g.Count) == 13 && arrange.gameObject.activeInHierarchy, 30));
 
-        // A front card dragged onto a back card (DragMe, DropMe on the table's cards) trades rows.
-        CardObject front = arrange._cardGroup[0][0], last = arrange._cardGroup[2][4];
-        var data = new UnityEngine.EventSystems.PointerEventData(null) { pointerDrag = front.gameObject };
-        front.GetComponent<DragMe>().OnBeginDrag(data);
-        last.GetComponent<DropMe>().OnDrop(data);
-        front.GetComponent<DragMe>().OnEndDrag(data);
+        // The first front card dragged onto the last back card (DragMe, DropMe on the table's cards,
+        // as the screen marks them) trades rows.
+        CardObject front = arrange._cardGroup[0].First(c => c.RowIndex == 0), last = arrange._cardGroup[2].First(c => c.RowIndex == 4);
+        Assert.Contains("CardObject(Clone) (" + front.CardCode + ") ~drag ~drop", EngineHost.Screen());
+        Assert.Null(EngineHost.Command("drag _cardRoot_0/CardObject(Clone) _cardRoot_2/CardObject(Clone)[4]"));
         Assert.Contains(last, arrange._cardGroup[0]);
         Assert.Contains(front, arrange._cardGroup[2]);
 

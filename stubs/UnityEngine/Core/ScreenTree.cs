@@ -1,11 +1,13 @@
 // Stand-in for looking at and touching the screen (the Player's commands, also usable by tests).
 // The `screen` tree lists the active roots (the scene's and the DontDestroyOnLoad ones) and, indented,
 // their active children that show something: a Text's text ("..."), an InputField's text
-// (input="..."), a Toggle's state ([on]/[off]), and `*` on what can be clicked (a Button, a Toggle or
-// another IPointerClickHandler; `(off)` when not interactable). Subtrees that show nothing are left out
-// (roots too, but the scene's). Under the scene's root and under each shown popup (a game class
-// derived from `Popup`) a line `= Type: Method, Method(arg)` names the public handlers that `call`
-// can reach (the scene's button wiring is not written).
+// (input="..."), a Toggle's state ([on]/[off]), `*` on what can be clicked (a Button, a Toggle or
+// another IPointerClickHandler; `(off)` when not interactable), `~drag` on what can be dragged and
+// `~drop` on what can be dropped on (with a card's CardCode, else its Image's sprite name, as
+// `(H13)`). Subtrees that show nothing are left out (roots too, but the scene's). Under the scene's
+// root and under each shown popup (a game class derived from `Popup`) a line `= Type: Method,
+// Method(arg)` names the public handlers that `call` can reach (the scene's button wiring is not
+// written).
 // PATH rule: object names from the root joined by '/'; among active siblings of the same name the
 // first is `Name`, the next ones `Name[1]`, `Name[2]`, ... (as the tree prints them). A path that is not
 // found from a root is looked for as the end of any active object's path (so `OkButton` alone works
@@ -97,6 +99,12 @@ namespace UnityEngine
             }
             IPointerClickHandler h = g.components.OfType<IPointerClickHandler>().FirstOrDefault(c => !(c is Behaviour b) || b.enabled);
             if (h != null) sb.Append(h is Selectable s && !s.IsInteractable() ? " *(off)" : " *");
+            bool drag = Live<IDragHandler>(g).Any(), drop = Live<IDropHandler>(g).Any();
+            string card = g.components.Select(c => c.GetType().GetField("CardCode")?.GetValue(c) as string).FirstOrDefault(n => !string.IsNullOrEmpty(n))
+                ?? g.components.OfType<Image>().FirstOrDefault()?.sprite?.name;
+            if ((drag || drop) && !string.IsNullOrEmpty(card)) sb.Append(" (").Append(card).Append(')');
+            if (drag) sb.Append(" ~drag");
+            if (drop) sb.Append(" ~drop");
             return sb.ToString();
         }
 
@@ -150,6 +158,38 @@ namespace UnityEngine
                 return null;
             }
             return "error: nothing to click on " + path;
+        }
+
+        static T[] Live<T>(GameObject g) => g == null ? new T[0] : g.components.OfType<T>().Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).ToArray();
+        static GameObject Nearest<T>(GameObject g)
+        {
+            for (Transform t = g?.transform; t != null; t = t.parentT) if (Live<T>(t.go).Length > 0) return t.go;
+            return null;
+        }
+        static void Send<T>(GameObject g, Action<T> send)
+        {
+            foreach (T h in Live<T>(g))
+                try { send(h); } catch (Exception e) { Life.Report(e); }
+        }
+
+        /// <summary>A drag, as a pointer sends it: begin-drag and drag to the object's (or its nearest
+        /// parent's) drag handlers, pointer-enter, drop and pointer-up to the target's (or its nearest
+        /// parent's), then end-drag; the pointer moves from the object's position to the target's.</summary>
+        internal static string Drag(string path, string target)
+        {
+            GameObject g = Find(path), to = target == null ? null : Find(target);
+            if (g == null || (target != null && to == null)) return "error: no active object " + (g == null ? path : target);
+            GameObject from = Nearest<IDragHandler>(g);
+            if (from == null) return "error: nothing to drag on " + path;
+            var data = new PointerEventData(null) { pointerDrag = from, pointerEnter = to, pressPosition = from.transform.position, position = (to ?? from).transform.position };
+            data.delta = data.position - data.pressPosition;
+            Send<IBeginDragHandler>(from, h => h.OnBeginDrag(data));
+            Send<IDragHandler>(from, h => h.OnDrag(data));
+            Send<IPointerEnterHandler>(Nearest<IPointerEnterHandler>(to), h => h.OnPointerEnter(data));
+            Send<IDropHandler>(Nearest<IDropHandler>(to), h => h.OnDrop(data));
+            Send<IPointerUpHandler>(Nearest<IPointerUpHandler>(to), h => h.OnPointerUp(data));
+            Send<IEndDragHandler>(from, h => h.OnEndDrag(data));
+            return null;
         }
 
         /// <summary>`type PATH TEXT` sets an InputField's text and ends the edit; `type keyboard TEXT` types

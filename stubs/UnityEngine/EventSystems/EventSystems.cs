@@ -1,7 +1,7 @@
 // Stands in for the Unity engine's UnityEngine.EventSystems: the handler interfaces that the
 // project's components implement, the event data handed to them, UIBehaviour (base of the UI
 // components) and EventTrigger. The stand-in has no pointer raycasting: the Player calls the
-// handlers of the object it is told to click.
+// handlers of the object it is told to click or drag (and of the drag's target).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
