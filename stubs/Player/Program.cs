@@ -27,18 +27,10 @@ public static class PlayerStart
         ["RoomScene"] = new[] { "CardResultAni" },
     };
 
-    /// <summary>What the game's prefabs carry beside the component named after them that only the
-    /// event system reaches (no field, no GetComponent): a hand card's drag and drop handlers.</summary>
-    public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>
-    {
-        ["CardObject"] = new[] { "DragMe", "DropMe" },
-    };
-
-    /// <summary>Starts the game as the Player does (tests use it too): the scenes' and prefabs' objects, then the first scene.</summary>
+    /// <summary>Starts the game as the Player does (tests use it too): the scenes' objects, then the first scene.</summary>
     public static void Start(string firstScene = "StartScene")
     {
         foreach (var pair in SceneObjects) EngineHost.SceneObjects[pair.Key] = pair.Value;
-        foreach (var pair in PrefabComponents) EngineHost.PrefabComponents[pair.Key] = pair.Value;
         EngineHost.LoadFirstScene(firstScene);
     }
 

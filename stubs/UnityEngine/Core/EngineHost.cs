@@ -27,9 +27,6 @@ namespace UnityEngine
         /// <summary>Objects a scene holds beside its root (scene name -> the game's component names),
         /// placed as roots when the scene is built; the start (Player) fills it with the game's.</summary>
         public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>();
-        /// <summary>Components a placeholder prefab carries beside the one named after it (prefab name ->
-        /// the game's component names); the start (Player) fills it with the game's.</summary>
-        public static readonly Dictionary<string, string[]> PrefabComponents = new Dictionary<string, string[]>();
         /// <summary>The device keyboard's stand-in (a library's) takes `type keyboard TEXT`: false when none is open.</summary>
         public static Func<string, bool> Keyboard;
         /// <summary>Set by Application.Quit.</summary>

@@ -13,8 +13,7 @@
 //   are the elements of an array or list field (R1 fills the rest); only the structure the code
 //   reads is written;
 // - else a placeholder object named after the file carrying the game's component of that name when
-//   one exists (Popups/X, Prefabs/.../X), and those that EngineHost.PrefabComponents names for it,
-//   else a blank object.
+//   one exists (Popups/X, Prefabs/.../X), else a blank object.
 // Blanks (R1) fill every component of a prefab.
 using System;
 using System.Collections.Generic;
@@ -94,8 +93,6 @@ namespace UnityEngine
                 g = new GameObject(name) { placeholder = true, assetFlag = true };
                 Type t = EngineHost.FindComponentType(name);
                 if (t != null) Blanks.Fill(g.AddInternal(t));
-                if (t != null && EngineHost.PrefabComponents.TryGetValue(name, out string[] more))
-                    foreach (string m in more) Blanks.Fill(g.AddInternal(EngineHost.FindComponentType(m)));
             }
             g.assetFlag = true;
             return g;
