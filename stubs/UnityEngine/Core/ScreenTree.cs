@@ -148,16 +148,11 @@ namespace UnityEngine
         {
             GameObject g = Find(path);
             if (g == null) return "error: no active object " + path;
-            for (Transform t = g.transform; t != null; t = t.parentT)
-            {
-                var handlers = t.go.components.OfType<IPointerClickHandler>().Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).ToArray();
-                if (handlers.Length == 0) continue;
-                var data = new PointerEventData(null) { pointerPress = t.go, pointerEnter = g };
-                foreach (IPointerClickHandler h in handlers)
-                    try { h.OnPointerClick(data); } catch (Exception e) { Life.Report(e); }
-                return null;
-            }
-            return "error: nothing to click on " + path;
+            GameObject at = Nearest<IPointerClickHandler>(g);
+            if (at == null) return "error: nothing to click on " + path;
+            var data = new PointerEventData(null) { pointerPress = at, pointerEnter = g };
+            Send<IPointerClickHandler>(at, h => h.OnPointerClick(data));
+            return null;
         }
 
         static T[] Live<T>(GameObject g) => g == null ? new T[0] : g.components.OfType<T>().Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).ToArray();
