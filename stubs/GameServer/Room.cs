@@ -285,17 +285,21 @@ namespace GameServerStandIn
                     }
 
             // Rounds as the client reads them: the first player against each other, back row first;
-            // an entry's column counts from the front (CardResultAni stores it reversed).
-            var round = new List<string>();
-            var A = playing[0];
-            for (int row = 0; row < 3; row++)
-                foreach (var B in playing.Skip(1))
-                {
-                    int c = Compare(A, B, row);
-                    var winner = c >= 0 ? A : B;
-                    round.Add(string.Join(":", 2 - row, A.Player.Id, B.Player.Id, c > 0 ? 1 : 2, 0, Math.Sign(c) * BaseBet,
-                        Cards(A, row), Digits(A, row), Cards(B, row), Digits(B, row), ComboOf(winner, row), 0));
-                }
+            // an entry's column counts from the front (CardResultAni stores it reversed). Each person
+            // is sent them with that person first (one waiting the hand out: the table's first).
+            List<string> RoundsOf(Seat A)
+            {
+                var round = new List<string>();
+                for (int row = 0; row < 3; row++)
+                    foreach (var B in playing.Where(s => s != A))
+                    {
+                        int c = Compare(A, B, row);
+                        var winner = c >= 0 ? A : B;
+                        round.Add(string.Join(":", 2 - row, A.Player.Id, B.Player.Id, c > 0 ? 1 : 2, 0, Math.Sign(c) * BaseBet,
+                            Cards(A, row), Digits(A, row), Cards(B, row), Digits(B, row), ComboOf(winner, row), 0));
+                    }
+                return round;
+            }
 
             var total = new string[4];
             for (int i = 0; i < 4; i++)
@@ -324,8 +328,10 @@ namespace GameServerStandIn
             }
             lastTotal = total;
             foreach (var s in Seats.Where(s => s?.Conn != null))
-                s.Conn.Ext("GameResult", new P().SA("RoundResult", round).SA("TotalResult", total).B("TimeoutSalahSusun", s.TimedOut), Id);
-            Phase = Phase.Result; T = 8;
+                s.Conn.Ext("GameResult", new P().SA("RoundResult", RoundsOf(playing.Contains(s) ? s : playing[0])).SA("TotalResult", total).B("TimeoutSalahSusun", s.TimedOut), Id);
+            // The client's result display (the three rows, the total, then the scores) takes about 14 s:
+            // no seat is given up before it ends.
+            Phase = Phase.Result; T = 15;
             // Between a tournament's rounds: the next round's stakes, the betting time and everyone's call.
             if (Tournament && Round < Rounds)
                 foreach (var s in Seats.Where(s => s?.Conn != null))

@@ -475,11 +475,9 @@ namespace GameServerStandIn
                     }
                 case "RequestLeaveRoom":
                     {
-                        // Leaving is granted at once outside a hand; during a hand the seat is given up
-                        // when the hand ends.
-                        bool now = room.Phase != Phase.Play;
-                        if (!now) room.SeatOf(p).LeaveAfter = true;
-                        c.Ext("RequestLeaveRoom", new P().B("RequestResult", now), room.Id);
+                        // Leaving is granted at once outside a hand; during a hand it is refused, and the
+                        // client's leave mark asks again in the next countdown.
+                        c.Ext("RequestLeaveRoom", new P().B("RequestResult", room.Phase != Phase.Play), room.Id);
                         return true;
                     }
                 case "KeepAlive": c.Ext("TestTick", new P().L("Time", Now), room.Id); return true;

@@ -146,11 +146,12 @@ public class Job10Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => arrange.gameObject.activeSelf && arrange._cardGroup.Sum(g => g.Count) == 13, 10));
         arrange.Done();
         Assert.True(EngineHost.RunUntil(() => !arrange.gameObject.activeSelf && !PopupManager.Instance.IsShowPopups("SendingPopup"), 10));
-        // Leaving during the hand is only reserved; the seat is given up after the round's result.
+        // Leaving during the hand is refused and only marked; the mark asks again in the next countdown.
         Assert.Null(EngineHost.Command("call RoomScene.OnExitRoomButtonClick"));
         Assert.True(room._exitActive.activeSelf);
         // The round's result plays out (rows compared, cards flipped) and its scores drop in.
         Assert.True(EngineHost.RunUntil(() => me.Played == 1 && room.resultPopup.Nickname[0].text == me.Nick && room.resultPopup.Score[0].text != "", 40));
+        Assert.True(EngineHost.RunUntil(() => room.resultPopup.NextGame.text == string.Format(StringDataManager.GetString("POPUPS", "GAME_RESULT_TIMER"), 8), 30));
         Assert.Equal("RoomScene", Scene);
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 20));
         lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
@@ -247,8 +248,10 @@ public class Job10Tests : GameSession
         room.arrangeCard.Done();
         // The round is scored, whoever wins it; then nothing is left.
         Assert.True(EngineHost.RunUntil(() => { lock (server.State.Lock) return me.Played == 1; }, 30));
+        var scored = System.DateTime.UtcNow;
         lock (server.State.Lock) me.Coins = 0;
         Assert.True(EngineHost.RunUntil(() => room.isBankrupt, 30));
+        Assert.True((System.DateTime.UtcNow - scored).TotalSeconds >= 14); // once the result has been shown (about 14 s)
         Assert.False(ServerManager.Instance.GameServer.IsConnected);
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene", 10));
         lock (server.State.Lock) Assert.DoesNotContain(server.Sfs.Rooms, r => r.SeatOf(me) != null);
@@ -259,12 +262,21 @@ public class Job10Tests : GameSession
     // middle rows trade places; a computer player's rows are rated as the client rates them (the
     // others' lowest three cards hold pairs, shown as "PAIR"); each of my rows shows its own coins
     // (the straight flush behind beats every back, the four 2s two of the three middles, the front
-    // loses to all); when the scores drop in, each seat shows its coins after the round, and so do mine.
+    // loses to all); the row and total lines are my own, though I sit last; when the scores drop in,
+    // each seat shows its coins after the round, and so do mine.
     [Fact]
     public void ARoundSendsTheRanksShownRatesTheComputerPlayersAndShowsTheCoins()
     {
         var me = ReachLobby();
-        var room = PlayNow();
+        // A listed table, where three computer players sit before me.
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
+        var table = Listed[0];
+        lock (server.State.Lock) { Room t = server.Sfs.Rooms.First(r => r.Id == table.roomKey); t.Sit(server.State.Bots.First(b => t.SeatOf(b) == null), null, server.Sfs); }
+        table.JoinRoom_Click();
+        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
+        var room = RoomScene.Instance;
+        room._exitActive.SetActive(false);
         long before = ServerManager.Instance.PlayerData.InHandMoney;
         DealNext(me, new System.Collections.Generic.List<string> { "D3", "H4", "C6", "S13", "S12", "S11", "S10", "S9", "D2", "C2", "H2", "S2", "D8" });
         var arrange = room.arrangeCard;
@@ -285,6 +297,8 @@ public class Job10Tests : GameSession
         Assert.Equal(new[] { "STRAIGHT FLUSH<b> +6,000</b>", "FOUR OF A KIND<b> +2,000</b>", "HIGH CARD<b> -6,000</b>" }, rows);
         var result = room.resultPopup;
         Assert.True(EngineHost.RunUntil(() => result.Score[0].text != "", 40));
+        var ani = CardResultAni.Instance;
+        Assert.Equal(new[] { "Back <b>+6K</b>", "Middle <b>+2K</b>", "Front <b>-6K</b>", "<b>+2K</b>" }, new[] { ani.backTotal.text, ani.middleTotal.text, ani.frontTotal.text, ani.total.text });
         int mine = System.Array.IndexOf(result.ArrPidx, me.Id);
         Assert.Equal(before + result.userMoney[mine], ServerManager.Instance.PlayerData.InHandMoney);
         foreach (var seat in room.Players.Take(4))
