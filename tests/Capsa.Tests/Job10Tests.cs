@@ -19,15 +19,31 @@ public class Job10Tests : GameSession
         return me;
     }
 
-    /// <summary>Play now from the lobby to a full table, with the leave mark off as the scene has it
-    /// (a blank object starts active).</summary>
+    /// <summary>Play now from the lobby to a full table.</summary>
     internal static RoomScene PlayNow()
     {
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToPlayScene"));
+        return AtFullTable();
+    }
+
+    /// <summary>The table once its four seats are taken, with the leave mark off as the scene has it
+    /// (a blank object starts active).</summary>
+    static RoomScene AtFullTable()
+    {
         Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
         var room = RoomScene.Instance;
         room._exitActive.SetActive(false);
         return room;
+    }
+
+    /// <summary>A computer player takes a free seat at the listed table.</summary>
+    void SeatABot(TableObject table)
+    {
+        lock (server.State.Lock)
+        {
+            Room room = server.Sfs.Rooms.First(r => r.Id == table.roomKey);
+            room.Sit(server.State.Bots.First(b => room.SeatOf(b) == null), null, server.Sfs);
+        }
     }
 
     /// <summary>The table's next deal gives me these cards, the others the rest in order of rank.</summary>
@@ -70,11 +86,7 @@ public class Job10Tests : GameSession
         Assert.True(EngineHost.RunUntil(() => Listed.Length >= 2 && Listed.All(t => t.hasMission), 10));
 
         var table = Listed[0];
-        lock (server.State.Lock)
-        {
-            Room room = server.Sfs.Rooms.First(r => r.Id == table.roomKey);
-            room.Sit(server.State.Bots.First(b => room.SeatOf(b) == null), null, server.Sfs);
-        }
+        SeatABot(table);
         Assert.True(EngineHost.RunUntil(() => table.seat.Count(s => s >= 0) == 3, 10));
 
         // A seated player's profile.
@@ -272,11 +284,9 @@ public class Job10Tests : GameSession
         Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
         Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
         var table = Listed[0];
-        lock (server.State.Lock) { Room t = server.Sfs.Rooms.First(r => r.Id == table.roomKey); t.Sit(server.State.Bots.First(b => t.SeatOf(b) == null), null, server.Sfs); }
+        SeatABot(table);
         table.JoinRoom_Click();
-        Assert.True(EngineHost.RunUntil(() => Scene == "RoomScene" && RoomScene.Instance.Players.Take(4).All(p => p.PlayerID >= 0), 15));
-        var room = RoomScene.Instance;
-        room._exitActive.SetActive(false);
+        var room = AtFullTable();
         long before = ServerManager.Instance.PlayerData.InHandMoney;
         DealNext(me, new System.Collections.Generic.List<string> { "D3", "H4", "C6", "S13", "S12", "S11", "S10", "S9", "D2", "C2", "H2", "S2", "D8" });
         var arrange = room.arrangeCard;
