@@ -17,6 +17,7 @@ public class AyamEffect : MonoBehaviour
 	/// </summary>
 	public void InitEffect()
 	{
+		effLightObj.DOKill();
 		effLightObj.localScale = new Vector3(0f,0f,0f);
 		effLightObj.sizeDelta = new Vector2(700f,700f);
 

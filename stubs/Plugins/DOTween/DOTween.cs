@@ -35,6 +35,18 @@ namespace DG.Tweening
 			return false;
 		}
 
+		public static int Kill(object targetOrId)
+		{
+			int n = 0;
+			foreach (var t in TweenManager.active)
+				if (t.target == targetOrId && !t.killed)
+				{
+					t.killed = true;
+					n++;
+				}
+			return n;
+		}
+
 		public static void KillAll(bool complete = false)
 		{
 			foreach (var t in TweenManager.active.ToArray())
@@ -62,6 +74,11 @@ namespace DG.Tweening
 		static Tweener F(Transform target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
 			return new TweenerCore<float>(target, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b);
+		}
+
+		public static int DOKill(this Transform target)
+		{
+			return DOTween.Kill(target);
 		}
 
 		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
