@@ -69,6 +69,7 @@ public class BlacklistPopup : Popup {
 	
 	public void HandleLoadBlockList(string jsonData){
 		ServerManager.Instance.OnLoadBlockList -= HandleLoadBlockList;
+		LoadingCircle.SetActive(false);
 		// Clearing again here covers a second Show that happened before the first reply arrived.
 		ClearGrid();
 		SelectedBlockID.Clear();
@@ -118,6 +119,7 @@ public class BlacklistPopup : Popup {
 	/// </summary>
 	public void HandleUnblockPlayer(string jsonData){
 		ServerManager.Instance.OnUnblockPlayer -= HandleUnblockPlayer;
+		LoadingCircle.SetActive(false);
 		var json = JObject.Parse(jsonData);
 		if((bool)json["IsSucess"] == true){
 			// The count is read before SelectedBlockID is cleared below, so the message shows how

@@ -257,6 +257,7 @@ public class Job9Tests : IDisposable
         list.BlacklistButton_Click();
         var blacklist = Shown<BlacklistPopup>("BlacklistPopup");
         Assert.True(EngineHost.RunUntil(() => blacklist.GetComponentsInChildren<BlacklistItem>().Length == 1, 5));
+        Assert.False(blacklist.LoadingCircle.activeSelf);
         blacklist.Hide();
         inbox.UnblockButton_Click();
         Assert.True(EngineHost.RunUntil(() => inbox.BlockButton.activeSelf, 5));
