@@ -382,7 +382,7 @@ public class CapsaUtilities
 			{
 				if (GetCardValue(list[i + 1].CardCode) - GetCardValue(list[i].CardCode) != 1)
 				{
-					if (i == 3 && flag)
+					if (i == 3 && flag && GetCardValue(list[0].CardCode) == 0)
 					{
 						continue;
 					}
@@ -1326,8 +1326,8 @@ public class CapsaUtilities
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
 			string text = Application.persistentDataPath;
-			// On iOS this swaps the "/Documents/" segment for the file name.
-			text = text.Replace("/Documents/", filename);
+			// On iOS the file goes in the Documents folder.
+			text = Path.Combine(text, filename);
 			return text;
 		}
 		if (Application.platform == RuntimePlatform.Android)
