@@ -47,12 +47,13 @@ public class Card : IComparable {
 	{
 		Card c = (Card)obj;
 
-		// Never returns 0, so equal ranks order differently depending on which card is compared
-		// first.
+		// Orders by rank only; cards of equal rank compare as equal.
 		if (getRank() > c.getRank())
 			return 1;
+		if (getRank() < c.getRank())
+			return -1;
 
-		return -1;
+		return 0;
 	}
 
 		public static System.Collections.IComparer CardSort()
