@@ -214,7 +214,7 @@ public class CardResultAni : MonoBehaviour {
                     // indexes cardRData, cardVec3 and the UI arrays.
                     int apiSeat = RoomScene.Instance.Players[i].Seat;
 
-                    if (RoomScene.Instance.Players[apiSeat].PlayerID == ServerManager.Instance.PlayerData.PlayerID)
+                    if (RoomScene.Instance.Players[i].PlayerID == ServerManager.Instance.PlayerData.PlayerID)
                     {
                         this.cardRData[apiSeat].me = true;
                     }
@@ -232,8 +232,8 @@ public class CardResultAni : MonoBehaviour {
                             if (this.cardRData[apiSeat].me)
                             {
                                 //card front
-                                this.cardRData[i].cardAniData[j].aniCardRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(101f, 141f);
-                                this.cardRData[i].cardAniData[j].aniCardImage.GetComponent<RectTransform>().sizeDelta = new Vector2(101f, 141f);
+                                this.cardRData[apiSeat].cardAniData[j].aniCardRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(101f, 141f);
+                                this.cardRData[apiSeat].cardAniData[j].aniCardImage.GetComponent<RectTransform>().sizeDelta = new Vector2(101f, 141f);
 
                                 // When salahSusun is set, the sprite is left unchanged, because
                                 // those cards are not revealed.
@@ -251,8 +251,8 @@ public class CardResultAni : MonoBehaviour {
                             else
                             {
                                 //card back
-                                this.cardRData[i].cardAniData[j].aniCardRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(76f, 106f);
-                                this.cardRData[i].cardAniData[j].aniCardImage.GetComponent<RectTransform>().sizeDelta = new Vector2(76f, 106f);
+                                this.cardRData[apiSeat].cardAniData[j].aniCardRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(76f, 106f);
+                                this.cardRData[apiSeat].cardAniData[j].aniCardImage.GetComponent<RectTransform>().sizeDelta = new Vector2(76f, 106f);
 
                                 if (RoomScene.Instance.isVipRoom)
                                 {
