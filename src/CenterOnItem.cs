@@ -35,9 +35,9 @@ public class CenterOnItem : MonoBehaviour {
 
 			}
 		}
-		// Index over count: with 4 items, item 2 maps to 0.5, so the last item never reaches 1. An
-		// empty list gives -1/0, which is NaN.
-		Vector2 movePos = new Vector2((float)centeredIndex / (float)itemList.Count,0);
+		// Index over (count - 1): with 4 items, item 2 maps to 0.667 and the last item maps to 1. A
+		// list of one item or none maps to 0.
+		Vector2 movePos = new Vector2(itemList.Count > 1 ? (float)centeredIndex / (float)(itemList.Count - 1) : 0f,0);
 		Debug.Log(movePos);
 		DG.Tweening.DOTween.To(()=>scrollRect.normalizedPosition, x=>scrollRect.normalizedPosition = x, movePos, 0.5f);
 	}

@@ -440,7 +440,7 @@ public class Job15Tests : IDisposable
         center.centerCollider.position = new Vector3(720, 0, 0);
         center.OnEndDrag();
         EngineHost.RunFor(0.6f, 0.1f);
-        Assert.Equal(new Vector2(7f / center.itemList.Count, 0), center.scrollRect.normalizedPosition);
+        Assert.Equal(new Vector2(7f / (center.itemList.Count - 1), 0), center.scrollRect.normalizedPosition);
 
         var grid = EngineHost.Open("CenterOnChild").GetComponent<CenterOnChild>();
         grid.GridGroup.cellSize = new Vector2(120, 80);
