@@ -117,7 +117,7 @@ public class ChattingView : MonoBehaviour {
             if (_isSupport)
             {
                 // 31 Dec 1900 marks "no bubble shown yet". MakeBubble checks for this exact value,
-                // so the first bubble on each side never gets a date line.
+                // so the first bubble shown never gets a date line.
                 _oldestDate = new DateTime(1900, 12, 31);
                 _latestDate = new DateTime(1900, 12, 31);
 
@@ -226,7 +226,7 @@ public class ChattingView : MonoBehaviour {
 
                 timeLine.SetActive(true);
 
-                timeLine.GetComponent<Text>().text = GetTimeLineString(time);
+                timeLine.GetComponent<Text>().text = setAsFirst ? _oldestDate.ToString("d.M.yyyy") : GetTimeLineString(time);
             }
 
             if (setAsFirst)
@@ -236,6 +236,10 @@ public class ChattingView : MonoBehaviour {
             else
             {
                 _latestDate = dt;
+                if (_oldestDate == new DateTime(1900, 12, 31))
+                {
+                    _oldestDate = dt;
+                }
             }
 
             GameObject obj;
@@ -259,16 +263,16 @@ public class ChattingView : MonoBehaviour {
             bbl.SetText(str);
             bbl.SetTime(GetTimeString(time));
 
-            // The bubble is moved first and the date line after it, so the date line ends up above
-            // the bubble.
+            // The date line is moved first and the bubble after it, so the date line ends up
+            // below the bubble and above the newer day it names.
             if (setAsFirst)
             {
-                tr.SetAsFirstSibling();
-
                 if (trTimeLine != null)
                 {
                     trTimeLine.SetAsFirstSibling();
                 }
+
+                tr.SetAsFirstSibling();
             }
         }
     }
@@ -667,7 +671,7 @@ public class ChattingView : MonoBehaviour {
         // Does nothing while a page is still loading, so the same last id is not asked for twice.
         if (_needRefresh)
         {
-            if (!_isLoadingHistory)
+            if (!_isLoadingHistory && _lastMsgId != 0)
             {
                 History(_lastMsgId);
             }
