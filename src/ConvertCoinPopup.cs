@@ -46,9 +46,9 @@ public class ConvertCoinPopup : MonoBehaviour
 	{
 		diaCount = count;
 
-		controlBar.minValue = 1f;
+		controlBar.minValue = count < 100 ? 0f : 1f;
 		// Slider counts hundreds by integer division, e.g. 1,250 diamonds gives 12 steps; below
-		// 100 the max of 0 is under the min of 1.
+		// 100 the min and max are both 0.
 		controlBar.maxValue = count / 100;
 		controlBar.value = count / 100;
 

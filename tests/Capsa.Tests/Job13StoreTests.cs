@@ -83,7 +83,7 @@ public class Job13StoreTests : IDisposable
 
         Assert.False(store.convertButton.interactable);
         Do("call StoreScene.ConvertCoinClick");
-        Until(() => store.convertCoinPopup.consumeDiaText.text == "100");
+        Until(() => store.convertCoinPopup.consumeDiaText.text == "0");
         Do("call ConvertCoinPopup.ConvertClick");
         Assert.Equal("You do not have enough diamonds.", Notice());
         Assert.Equal(20L, Me.Diamonds);
