@@ -13,8 +13,8 @@ public class DailySpin : MonoBehaviour
     void Start()
     {
         currPointerPos = thePointer.GetComponent<RectTransform>();
-        // Drag baseline. It is set only here, so every drag is measured from the pointer's start
-        // position.
+        // Drag baseline. It is set here and updated after each drag call, so every drag is measured
+        // from the previous pointer position.
         lastPointerPos = currPointerPos.anchoredPosition;
     }
     
@@ -36,6 +36,7 @@ public class DailySpin : MonoBehaviour
         // torque.
         float theDragFunctionFinalResult = (currPos.x - lastPointerPos.x) + (currPos.y - lastPointerPos.y);
         GetComponent<Rigidbody2D>().AddTorque(theDragFunctionFinalResult);
+        lastPointerPos = currPos;
     }
 
 }
