@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Newtonsoft.Json;
 
@@ -47,12 +48,12 @@ public class DailySpinDataJSON : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves every page as one nested array, under a name with listNumber on the end, for example
+    /// Saves every page as one flat prize list, under a name with listNumber on the end, for example
     /// PrizeList01.
     /// </summary>
     public void CreateJSON()
     {
-        var s = JsonConvert.SerializeObject(Data);
+        var s = JsonConvert.SerializeObject(Data.SelectMany(page => page).ToList());
         var path = Application.dataPath + "/Resources/JSON Data/PreData/" + JSONName + listNumber + ".txt";
         System.IO.File.WriteAllText(path, s);
     }
