@@ -100,7 +100,7 @@ public class DiamondDisplay : MonoBehaviour
 
             // An ErrorCode response shows and reports 0. Otherwise totDia is shown with group
             // separators, for example 12345 as 12,345.
-            if (www.text.Contains("ErrorCode"))
+            if (result.Contains("ErrorCode"))
             {
                 _text.text = "0";
                 if (getDiaCount != null)

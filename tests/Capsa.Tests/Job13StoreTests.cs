@@ -87,6 +87,12 @@ public class Job13StoreTests : IDisposable
         Do("call ConvertCoinPopup.ConvertClick");
         Assert.Equal("You do not have enough diamonds.", Notice());
         Assert.Equal(20L, Me.Diamonds);
+
+        // An error reply (here a blocked account) shows 0 diamonds.
+        lock (host.State.Lock) Me.Blocked = true;
+        store.diamondDisplay.UpdateValue();
+        Until(() => store.diamondDisplay._text.text == "0");
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     // Diamonds for money: the payment methods are listed; the app store's billing answers unpaid
