@@ -188,8 +188,8 @@ public class ETCMenuListView : MonoBehaviour
         {
             FacebookUserInfo userInfo = FacebookManager.instance.myFacebookInfo;
 
-            // Enum.Parse ignores case here. A null or unknown gender string throws, and the login
-            // chain stops with the loading overlay still shown.
+            // FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+            // ignored) always finds a GenderType name.
             GenderType gender = (GenderType)System.Enum.Parse(typeof(GenderType), userInfo.gender, true);
 
             // This handler is added per attempt and removed in OnSignInSuccess, so a repeated

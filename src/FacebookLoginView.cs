@@ -69,8 +69,8 @@ public class FacebookLoginView : MonoBehaviour {
 	void OnGetFacebookDataSuccess() {
 		if (FacebookManager.instance.IsLoadedUserInfo) {
 			FacebookUserInfo userData = FacebookManager.instance.myFacebookInfo;
-			// Enum.Parse throws if gender is not a GenderType name; the manager only swaps an
-			// empty or null gender for "Other".
+			// FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+			// ignored) always finds a GenderType name.
 			GenderType myGender = (GenderType) Enum.Parse(typeof(GenderType), userData.gender, true);
 			// Unsubscribed in OnSignInSuccess, so each successful login adds and removes exactly
 			// one handler.

@@ -173,8 +173,9 @@ public class FacebookManager : MonoBehaviour
 		// Replaces the whole info object, including its friend list, before friends are fetched
 		// into it.
 		myFacebookInfo = JsonConvert.DeserializeObject<FacebookUserInfo>(result.RawResult);
-		// A missing gender becomes "Other" so later enum parsing has a value.
-		if(myFacebookInfo.gender == null || myFacebookInfo.gender == string.Empty) {
+		// A missing or unknown gender becomes "Other" so later enum parsing has a value.
+		GenderType parsedGender;
+		if(!System.Enum.TryParse(myFacebookInfo.gender, true, out parsedGender)) {
 			myFacebookInfo.gender = "Other";
 		}
 		GetFriends();
@@ -237,7 +238,8 @@ public class FacebookManager : MonoBehaviour
 		}
 		IsLoadedUserInfo = true;
 		myFacebookInfo = JsonConvert.DeserializeObject<FacebookUserInfo>(result.RawResult);
-		if(myFacebookInfo.gender == null || myFacebookInfo.gender == string.Empty) {
+		GenderType parsedGender;
+		if(!System.Enum.TryParse(myFacebookInfo.gender, true, out parsedGender)) {
 			myFacebookInfo.gender = "Other";
 		}
         GetFriends();

@@ -111,8 +111,8 @@ public class FacebookSignUpPopup : Popup
 
         if (FacebookManager.instance.IsLoadedUserInfo == true) {
             
-            // Throws if the gender string is not a GenderType name, leaving the loading circle
-            // visible.
+            // FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+            // ignored) always finds a GenderType name.
             var genderData = (GenderType) Enum.Parse (typeof (GenderType), userInfo.gender, true);
 
             ServerManager.Instance.ServerLoginAction += OnSignInSuccess;

@@ -963,8 +963,8 @@ public class FriendsScene : Scene
 
         if (fb.IsLoadedUserInfo)
         {
-			// Parsing is case-insensitive. A gender string matching no GenderType value, or null,
-			// throws, and the server login is skipped.
+			// FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+			// ignored) always finds a GenderType name.
 			GenderType gender = (GenderType)System.Enum.Parse(typeof(GenderType), fui.gender, true);
             ServerManager.Instance.LoginToServerWithFacebook(fui.id, fui.first_name, fui.last_name, Facebook.Unity.AccessToken.CurrentAccessToken.TokenString, fui.token_for_business, gender, fui.email);
         }

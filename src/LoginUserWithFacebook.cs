@@ -15,8 +15,8 @@ public class LoginUserWithFacebook : ProtocolBase
     {
         url = ServerManager.Instance.authServerUrl;
 
-        // Enum.Parse ignores case here but throws on an unknown or null gender string, which stops
-        // the request before it is built.
+        // FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+        // ignored) always finds a GenderType name.
         GenderType userGender = (GenderType)Enum.Parse(typeof(GenderType), info.gender, true);
         // Other is sent as Male, so the server only ever gets those two values from this path.
         if(userGender == GenderType.Other)

@@ -97,7 +97,8 @@ public class NeedFacebookSignInPopup : Popup
 		if (FacebookManager.instance.IsLoadedUserInfo)
 		{
 			FacebookUserInfo info = FacebookManager.instance.myFacebookInfo;
-			// Parsing ignores case, and an unexpected or null gender string throws.
+			// FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+			// ignored) always finds a GenderType name.
 			GenderType gender = (GenderType)System.Enum.Parse(typeof(GenderType), info.gender, true);
 			ServerManager.Instance.ServerLoginAction += OnSignInSuccess;
 			ServerManager.Instance.LoginToServerWithFacebook(info.id, info.first_name, info.last_name, AccessToken.CurrentAccessToken.TokenString, info.token_for_business, gender, info.email);

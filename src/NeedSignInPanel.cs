@@ -125,8 +125,8 @@ public class NeedSignInPanel : Popup
 
         if (FacebookManager.instance.IsLoadedUserInfo)
         {
-            // Enum.Parse ignores case here, and throws if gender is null or matches no GenderType
-            // name.
+            // FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+            // ignored) always finds a GenderType name.
             GenderType genderType = (GenderType)System.Enum.Parse(typeof(GenderType), info.gender, true);
             ServerManager.Instance.ServerLoginAction += OnSignInSuccess;
             ServerManager.Instance.LoginToServerWithFacebook(info.id, info.first_name, info.last_name, 

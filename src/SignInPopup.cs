@@ -360,8 +360,8 @@ public class SignInPopup : Popup
 
         if (manager.IsLoadedUserInfo)
         {
-            // Enum.Parse ignores case but throws if the Facebook gender string is not a GenderType
-            // name.
+            // FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+            // ignored) always finds a GenderType name.
             GenderType gender = (GenderType)Enum.Parse(typeof(GenderType), userInfo.gender, true);
 
             ServerManager.Instance.LoginToServerWithFacebook(userInfo.id, userInfo.first_name, userInfo.last_name, Facebook.Unity.AccessToken.CurrentAccessToken.TokenString, userInfo.token_for_business, gender, userInfo.email);
