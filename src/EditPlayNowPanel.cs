@@ -192,13 +192,17 @@ public class EditPlayNowPanel : MonoBehaviour {
 				betItem.grade = Grade.Master;
 			
             // The saved Play Now id is treated as an index into the room data; if it is above
-            // maxBet, centerIndex keeps its earlier value.
+            // maxBet, the highest affordable room is used instead.
             if (GlobalVariables.selectedPlayNowData.id == i) {
 				centerIndex = i;
 			}
 
 
 			snapBet.snapAction = OnSnapBet;
+		}
+
+		if (GlobalVariables.selectedPlayNowData.id > maxBet) {
+			centerIndex = maxBet;
 		}
 
 		StartCoroutine (SetBetValue ());
