@@ -151,8 +151,8 @@ public class FacebookInvitePopup : Popup {
 		if(FacebookManager.instance.IsLoadedUserInfo) {
 
 			FacebookUserInfo userInfo = FacebookManager.instance.myFacebookInfo;
-			// Enum.Parse throws if the gender string matches no GenderType name. The match ignores
-			// case.
+			// FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+			// ignored) always finds a GenderType name.
 			GenderType gender = (GenderType)System.Enum.Parse(typeof(GenderType), userInfo.gender, true);
 
 			// Both handlers unsubscribe themselves when they fire. If login never answers, they
@@ -404,9 +404,20 @@ public class FacebookInvitePopup : Popup {
 
 		_needRefresh = true;
 
-		// Every checked item is recorded as invited, including any past the 50 that were sent.
-		// Dictionary.Add throws if the name is already saved.
-		for(int i= Grid.childCount-1; i>=0 ; i--)
+		// Only the checked items that were sent (the first 50 in list order) are recorded as
+		// invited. A name that is already saved is overwritten.
+		int sentEnd = Grid.childCount - 1;
+		int sentCount = 0;
+		for(int j=0; j< Grid.childCount; j++)
+		{
+			if(Grid.GetChild(j).GetComponent<FBFriendItem>().Checkbox.isOn && ++sentCount >= 50)
+			{
+				sentEnd = j;
+				break;
+			}
+		}
+
+		for(int i= sentEnd; i>=0 ; i--)
 		{
 			FBFriendItem temp = Grid.GetChild(i).GetComponent<FBFriendItem>();
 
@@ -416,11 +427,11 @@ public class FacebookInvitePopup : Popup {
 
 				if(isBankrupt)
 				{
-					SaveDataManager.Instance.BankruptSaveDic.Add(saveT.name, saveT);
+					SaveDataManager.Instance.BankruptSaveDic[saveT.name] = saveT;
 				}
 				else
 				{
-					SaveDataManager.Instance.InviteSaveDic.Add(saveT.name, saveT);
+					SaveDataManager.Instance.InviteSaveDic[saveT.name] = saveT;
 				}
 
 				// Destroy is deferred, so the childCount check below still counts these items
@@ -482,9 +493,9 @@ public class FacebookInvitePopup : Popup {
 
 		foreach(FacebookFriendData friend in FacebookManager.instance.myFacebookInfo.invitable_friends.data)
 		{
-			// Search always filters on the normal invite dictionary, even in bankrupt mode. It
-			// also lists invitable_friends, not the random subset.
-			if(SaveDataManager.Instance.InviteSaveDic.ContainsKey(friend.name))
+			// Search filters on the saved dictionary for the current mode. It also lists
+			// invitable_friends, not the random subset.
+			if((isBankrupt ? SaveDataManager.Instance.BankruptSaveDic : SaveDataManager.Instance.InviteSaveDic).ContainsKey(friend.name))
 			{
 				Debug.Log("Ignore: " + friend.name);
 				continue;
