@@ -58,8 +58,8 @@ public class FacebookLoginPanel : Popup
 
         if (manager.IsLoadedUserInfo == true) {
 
-            // Throws if the gender string is not a GenderType name, case ignored, and login is
-            // then not sent.
+            // FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+            // ignored) always finds a GenderType name.
             var genderData = (GenderType) System.Enum.Parse (typeof (GenderType), userInfo.gender, true);
             // Unsubscribed in OnSignInSuccess; repeated logins without success stack handlers.
             ServerManager.Instance.ServerLoginAction += OnSignInSuccess;
