@@ -7,7 +7,7 @@ using com.vitiglobal.cashtree.sdk;
 
 /// <summary>
 /// The free-coins panel: rewarded videos, friend invites, and bankruptcy recovery. All state comes
-/// from GetFreeCoinInfo. Until it answers, freeCoinData is null and Update would throw.
+/// from GetFreeCoinInfo. Until it answers, freeCoinData is null and Update skips its timer tick.
 /// </summary>
 public class FreeCoinsPopup : Popup
 {
@@ -315,7 +315,7 @@ public class FreeCoinsPopup : Popup
         // server is asked for fresh state rather than the client enabling the button itself.
         updateTime -= Time.deltaTime;
 
-        if (updateTime < 0)
+        if (updateTime < 0 && freeCoinData != null)
         {
             updateTime = 1;
 

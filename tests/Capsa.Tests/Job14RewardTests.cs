@@ -272,6 +272,9 @@ public class Job14RewardTests : GameSession, IDisposable
         SignedUp();
         Call("call MainMenuScene.FreeCoin_Click");
         var free = Popup<FreeCoinsPopup>("FreeCoinsPopup");
+        // A second passes before the reply: the timer waits for it.
+        EngineHost.Step(1.1f);
+        Assert.Empty(EngineHost.Exceptions);
         // The popup's Update reads the reply from its first second on, as the reply comes on a
         // phone: short frames until it is here, so the stepped clock does not outrun it.
         var end = DateTime.UtcNow.AddSeconds(10);
