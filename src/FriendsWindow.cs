@@ -83,6 +83,7 @@ public class FriendsWindow : MonoBehaviour
     public void Show()
     {
         gameObject.SetActive(true);
+        activeTab = TabType.MyFriends;
 
         if (FacebookManager.instance.IsAuth)
         {
@@ -304,6 +305,9 @@ public class FriendsWindow : MonoBehaviour
 
         ServerManager.Instance.OnGetPlayerProfileArray -= OnGetPlayerProfileArray;
         ServerManager.Instance.OnGetPlayerProfileArrayFail -= OnGetPlayerProfileArrayFail;
+
+        if (activeTab != TabType.MyFriends)
+            return;
 
         GetTrimmedPlayerProfileArray[] trimmedProfileArray = JsonConvert.DeserializeObject<GetTrimmedPlayerProfileArray[]>(JsonString);
 
