@@ -45,8 +45,9 @@ public class GameItemsStoreObject : MonoBehaviour
 			{
 				useDay.text = pd.UseDay + StringDataManager.GetString("PROPERTY", "GAMEITEM_DAYS");
 			}
-			coinText.text = StringDataManager.GetString("PROPERTY", "GAMEITEM_CONTENT"+pd.PropertyID);
+			itemContent.text = StringDataManager.GetString("PROPERTY", "GAMEITEM_CONTENT"+pd.PropertyID);
 			diaText.text = pd.Price.ToString();
+			coinText.text = pd.Price.ToString();
 
 			// Cash-priced items show the diamond icon, all others the coin icon.
 			if(pd.PriceType == PriceTagType.Cash)
