@@ -1572,9 +1572,9 @@ public class GameServerResponse : MonoBehaviour {
 						resultPopup.Nickname [resultIndex].color = Color.white;
 					}
 
-					// Field 1 is parsed twice, once as int for userMoney and once as long for the
-					// local array, so a value past the int range throws here.
-					int playerMoney = int.Parse (rewardStr [1]);
+					// Field 1 is parsed twice as long, once for the popup's userMoney and once for
+					// the local array.
+					long playerMoney = long.Parse (rewardStr [1]);
 					userMoney [resultIndex] = long.Parse (rewardStr [1]);
 
 					// Spaces the cards 190 units apart and centred around 0. With 3 results the x
