@@ -38,6 +38,7 @@ public class GiftBoxItem : MonoBehaviour
 
     private int rewardBoxID;
     private int rewardItemID;
+    private Texture2D ownedPhoto;
 
 
     public Text ReceiveText;
@@ -213,11 +214,18 @@ public class GiftBoxItem : MonoBehaviour
         yield return WebServer;
         if (string.IsNullOrEmpty(WebServer.error))
         {
-            if (WebServer.texture != null)
+            Texture2D downloaded = WebServer.texture;
+            if (downloaded != null)
             {
                 Texture2D texture = new Texture2D(1, 1, TextureFormat.RGB24, false);
                 // Re-encoding copies the downloaded image into a texture owned by this row.
-                texture.LoadImage(WebServer.texture.EncodeToJPG(100));
+                texture.LoadImage(downloaded.EncodeToJPG(100));
+                Destroy(downloaded);
+                if (ownedPhoto != null)
+                {
+                    Destroy(ownedPhoto);
+                }
+                ownedPhoto = texture;
                 Photo.texture = texture;
             }
             else if (Gender == GenderType.Male)
@@ -239,6 +247,15 @@ public class GiftBoxItem : MonoBehaviour
             {
                 Photo.texture = SpriteResourceManager.Instance.profileWomanImage;
             }
+        }
+        WebServer.Dispose();
+    }
+
+    private void OnDestroy()
+    {
+        if (ownedPhoto != null)
+        {
+            Destroy(ownedPhoto);
         }
     }
 
