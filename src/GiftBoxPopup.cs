@@ -218,7 +218,7 @@ public class GiftBoxPopup : Popup
         List<int> dicKeyList = new List<int>(GiftIDs.Keys);
         JToken giftToken;
         // Builds a row for the 20th entry in key order, the one past the first 19.
-        if (GiftIDs.TryGetValue(dicKeyList[19], out giftToken))
+        if (Grid.childCount < GiftIDs.Count && GiftIDs.TryGetValue(dicKeyList[19], out giftToken))
         {
 
             GameObject giftObj = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GiftBoxItem"));
