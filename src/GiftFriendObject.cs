@@ -20,6 +20,8 @@ public class GiftFriendObject : MonoBehaviour
 
 	private bool _nowProcess = false;
 
+	private Texture2D _photoTexture;
+
 	private void Update()
 	{
 		// Checks stop after the first load and are skipped while the list scrolls.
@@ -47,6 +49,15 @@ public class GiftFriendObject : MonoBehaviour
 		if (_nowProcess == true)
 		{
 			_giftToFriendPopup.loadedFriendObjectCount--;
+			_nowProcess = false;
+			_isVisible = false;
+		}
+	}
+	private void OnDestroy()
+	{
+		if (_photoTexture != null)
+		{
+			Destroy(_photoTexture);
 		}
 	}
 	public void Activate(int playerID, string nickname, GenderType gender, GiftToFriendPopup giftToFriendPopup)
@@ -73,10 +84,17 @@ public class GiftFriendObject : MonoBehaviour
 
 		WWW www = new WWW(ServerManager.Instance.contentServerUrl + _playerID + ".jpg?t=" + UnityEngine.Random.Range(0, 1000));
 		yield return www;
-		if (string.IsNullOrEmpty(www.error) && www.texture != null)
+		Texture2D downloaded = string.IsNullOrEmpty(www.error) ? www.texture : null;
+		if (downloaded != null)
 		{
 			Texture2D texture = new Texture2D(1, 1, TextureFormat.RGB24, false);
-			texture.LoadImage(www.texture.EncodeToJPG(100));
+			texture.LoadImage(downloaded.EncodeToJPG(100));
+			Destroy(downloaded);
+			if (_photoTexture != null)
+			{
+				Destroy(_photoTexture);
+			}
+			_photoTexture = texture;
 			Photo.texture = texture;
 		}
 		_giftToFriendPopup.loadedFriendObjectCount--;
