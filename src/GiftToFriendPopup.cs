@@ -114,6 +114,8 @@ public class GiftToFriendPopup : Popup {
 			if(PropertyDataManager.Data[propertyID].PriceType == PriceTagType.Cash) {
 				txtPriceRp.gameObject.SetActive (true);
 				txtPriceRp.text		= MoneyTranslator.translatedComma(PropertyDataManager.Data[propertyID].Price); 
+			} else {
+				txtPriceRp.gameObject.SetActive (false);
 			}
 		} else {
 			GiftButton.SetActive (false);
@@ -184,6 +186,7 @@ public class GiftToFriendPopup : Popup {
 		}
 		else {
 			description.gameObject.SetActive(true);
+			LoadingCircle.SetActive(false);
 		}
 	}
 
