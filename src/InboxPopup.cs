@@ -101,6 +101,7 @@ public class InboxPopup : Popup
     public void HandleReadMessage(string jsonData)
     {
         ServerManager.Instance.OnReadMessage -= HandleReadMessage;
+        LoadingCircle.SetActive(false);
 
         Debug.Log(jsonData);
 
@@ -249,6 +250,7 @@ public class InboxPopup : Popup
     public void HandleBlockPlayer(string jsonData)
     {
         ServerManager.Instance.OnBlockPlayer -= HandleBlockPlayer;
+        LoadingCircle.SetActive(false);
 
         JObject jsonObject = JObject.Parse(jsonData);
 
@@ -275,6 +277,7 @@ public class InboxPopup : Popup
     public void HandleUnblockPlayer(string jsonData)
     {
         ServerManager.Instance.OnUnblockPlayer -= HandleUnblockPlayer;
+        LoadingCircle.SetActive(false);
 
         JObject jsonObject = JObject.Parse(jsonData);
 

@@ -249,10 +249,12 @@ public class Job9Tests : IDisposable
         item.MessageItem_Click();
         var inbox = Shown<InboxPopup>("InboxPopup");
         Assert.True(EngineHost.RunUntil(() => inbox.NicknameText.text == "Budi", 5));
+        Assert.False(inbox.LoadingCircle.activeSelf);
         Assert.Equal("Want to play?", inbox.Message.text);
         int budiId = item.SenderID;
         inbox.BlockButton_Click();
         Assert.True(EngineHost.RunUntil(() => inbox.UnblockButton.activeSelf, 5));
+        Assert.False(inbox.LoadingCircle.activeSelf);
         Assert.Contains(budiId, me.BlockList);
         list.BlacklistButton_Click();
         var blacklist = Shown<BlacklistPopup>("BlacklistPopup");
