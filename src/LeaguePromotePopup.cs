@@ -70,9 +70,8 @@ public class LeaguePromotePopup : Popup
             prizeTotal.text = StringDataManager.GetString("LEAGUE", "TOTAL")  + " " + CapsaUtilities.ConvertDisplayNumberForComma(data.bonus + data.vipBous);
             string str = StringDataManager.GetString("LEAGUE", "PROMOTION PRIZE");
             string total = CapsaUtilities.ConvertDisplayNumberForComma(data.bonus);
-            // This assignment replaces the total text set just above, so only the prize line and
-            // amount are shown.
-            prizeTotal.text = str + "\n" + total;
+            // The prize line and amount are shown in the bonus label, beside the total set just above.
+            prizeBonus.text = str + "\n" + total;
 
         }
         else

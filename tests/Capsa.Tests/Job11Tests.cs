@@ -282,7 +282,8 @@ public class Job11Tests : GameSession
         var promote = PopupManager.Instance.GetPopup("LeaguePromotePopup") as LeaguePromotePopup;
         Assert.True(EngineHost.RunUntil(() => Scene == "MainMenuScene" && promote.IsShow, 10));
         Assert.Equal(string.Format(StringDataManager.GetString("LEAGUE", "ADVANCED LEAGUE"), LeagueGrade.Silver), promote.Info.text);
-        Assert.Equal(StringDataManager.GetString("LEAGUE", "PROMOTION PRIZE") + "\n20,000", promote.prizeTotal.text);
+        Assert.Equal(StringDataManager.GetString("LEAGUE", "TOTAL") + " 20,000", promote.prizeTotal.text);
+        Assert.Equal(StringDataManager.GetString("LEAGUE", "PROMOTION PRIZE") + "\n20,000", promote.prizeBonus.text);
         lock (server.State.Lock) Assert.Contains(me.Gifts, g => g.Value == 20000 && g.Sender == "League promotion prize");
         Assert.Null(EngineHost.Command("call LeaguePromotePopup.OnContinue"));
 
