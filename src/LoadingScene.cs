@@ -82,8 +82,8 @@ public class LoadingScene : Scene
 
     private void Update()
     {
-        // Every server reply resets this to 15; if none arrives in time the reconnect popup shows
-        // and the countdown restarts.
+        // Every server reply resets this to 15, and a version reply that shows a notice stops it at
+        // 0; if none arrives in time the reconnect popup shows and the countdown restarts.
         if (serverRemainTime > 0.0f)
         {
             serverRemainTime -= Time.deltaTime;
@@ -217,6 +217,7 @@ public class LoadingScene : Scene
         }
 
         bool maintStates = ((int)jsonObject["MaintenanceStatus"] == 1) ? true : false;
+        serverRemainTime = 0.0f;
 
         if (maintStates)
         {

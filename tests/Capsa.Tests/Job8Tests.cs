@@ -67,6 +67,9 @@ public class Job8Tests : StandInTest
         notice = Find<LoadingScene>().versionIncorrectNoticePopup;
         Assert.True(EngineHost.RunUntil(() => notice.IsShow, 10));
         Assert.False(notice.isforcedUpdate);
+        // The user takes a while to choose: no reconnect popup comes over the notice.
+        EngineHost.RunFor(16, 0.5f);
+        Assert.False(Find<LoadingScene>().launcherReconnectPopup.IsShow);
         Do("call VersionIncorrectNoticePopup.OnSkip");
         Assert.True(EngineHost.RunUntil(LeftLoadingScene, 20));
     }
