@@ -264,8 +264,9 @@ public class MasterServerResponse : MonoBehaviour
                                 var gameServerIP = _params.GetUtfString("GameServerAddress");
                                 ServerManager.Instance.gameServerIP = gameServerIP;
 
-                                // Unlike the branch above, this path leaves
-                                // GlobalVariables.isTournament as it was.
+                                // Like the branch above, this path sets
+                                // GlobalVariables.isTournament from the reply.
+                                GlobalVariables.isTournament = _params.GetBool("IsTournament");
                                 ServerManager.Instance.StartGameServer();
                             }
                         }
@@ -275,6 +276,7 @@ public class MasterServerResponse : MonoBehaviour
 
                             var gameServerIP = _params.GetUtfString("GameServerAddress");
                             ServerManager.Instance.gameServerIP = gameServerIP;
+                            GlobalVariables.isTournament = _params.GetBool("IsTournament");
 
                             ServerManager.Instance.StartGameServer();
                         }
