@@ -92,6 +92,7 @@ public class MessagePopup : Popup
 	public void HandleLoadAllMessages (string jsonData)
 	{
 		UnityEngine.Debug.Log (jsonData);
+		this.LoadingCircle.SetActive (false);
 		ServerManager.Instance.OnLoadAllMessages -= this.HandleLoadAllMessages;
 		// The response is parsed twice. The rows are built from the MessageData view only.
 		this.allMessages = Newtonsoft.Json.JsonConvert.DeserializeObject<LoadAllMessagesData> (jsonData);
@@ -160,6 +161,7 @@ public class MessagePopup : Popup
 	public void HandleDeleteMessage (string jsonData)
 	{
 		ServerManager.Instance.OnDeleteMessages -= this.HandleDeleteMessage;
+		this.LoadingCircle.SetActive (false);
 		Newtonsoft.Json.Linq.JObject jObject = Newtonsoft.Json.Linq.JObject.Parse (jsonData);
 		// Reads the "IsSucess" key as the server spells it. Only the success toast depends on it.
 		if ((bool)jObject ["IsSucess"]) {

@@ -243,6 +243,7 @@ public class Job9Tests : IDisposable
         MainMenuScene.Instance.Message_Click();
         var list = Shown<MessagePopup>("MessagePopup");
         Assert.True(EngineHost.RunUntil(() => list.Grid.GetComponentsInChildren<MessageItem>().Length == 2, 5));
+        Assert.False(list.LoadingCircle.activeSelf);
         var item = list.Grid.GetComponentsInChildren<MessageItem>()[0];
         Assert.Equal("Want to play?", item.Message.text);
 
