@@ -214,8 +214,8 @@ public class NewFaceBookInvitePopup : Popup
         {
             var fb = FacebookManager.instance.myFacebookInfo;
 
-            // Enum.Parse throws when fb.gender is null or names no GenderType member; the match
-            // ignores case.
+            // FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+            // ignored) always finds a GenderType name.
             GenderType gender = (GenderType)Enum.Parse(typeof(GenderType), fb.gender, true);
             // Both handlers remove themselves on their first call, so each login attempt adds one
             // subscription for each.
@@ -429,8 +429,7 @@ public class NewFaceBookInvitePopup : Popup
     }
 
     /// <summary>
-    /// Every checked item is saved and removed here, including checked items beyond the 50 that
-    /// were sent.
+    /// Checked items up to the 50 that were sent are saved and removed here.
     /// </summary>
     void InviteScuccess(string reqId, string[] ids)
     {
@@ -438,16 +437,20 @@ public class NewFaceBookInvitePopup : Popup
         _needRefresh = true;
 
         int cnt = 0;
+        int lastSent = Grid.childCount - 1;
+        for (int i = 0, n = 0; i < Grid.childCount; i++)
+        {
+            if (Grid.GetChild(i).GetComponent<FBFriendItem>().Checkbox.isOn && ++n >= 50) { lastSent = i; break; }
+        }
         // Runs backward so removing items does not move the indices that remain to be visited.
-        for(int i = Grid.childCount-1; i >= 0; i--)
+        for(int i = lastSent; i >= 0; i--)
         {
             var item = Grid.GetChild(i).GetComponent<FBFriendItem>();
             if (item.Checkbox.isOn)
             {
                 SaveInviteData _saveInvite = new SaveInviteData(item.userFullName, DateTime.Now);
-                // Dictionary.Add throws on a name that is already a key; checked items are
-                // expected to come only from names not yet saved.
-                SaveDataManager.Instance.InviteSaveDic.Add(_saveInvite.name, _saveInvite);
+                // A name that is already saved is overwritten.
+                SaveDataManager.Instance.InviteSaveDic[_saveInvite.name] = _saveInvite;
 
                 Destroy(Grid.GetChild(i).gameObject);
                 cnt++;
