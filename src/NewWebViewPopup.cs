@@ -260,7 +260,7 @@ public class NewWebViewPopup : Popup
         }
 
 
-        string playerInfo = connectCheck + "lang=" + language + "&LoginID=" + playerData.LoginID + "&userLevel=" + playerLevel + "&Nickname=" + playerData.Nickname + "&PlayerID=" + playerData.PlayerID + "&InHandMoney=" + playerData.InHandMoney.ToString() + "&TotalFriend=" + playerData.TotalFriend.ToString() + "&did=" + SystemInfo.deviceUniqueIdentifier + "&loginOS=" + ServerManager.Instance.loginOS + "&date=" + date + "&sBuilder=" + sBuilder.ToString() + "&LoginType=" + ServerManager.Instance.PlayerData.LoginType + "&token=" + (FacebookManager.instance.myFacebookInfo == null ? string.Empty : FacebookManager.instance.myFacebookInfo.token_for_business) + "&offerToken=" + offerToken + "&atoken=" + PlayerPrefs.GetString("CapsaSaveData") + "&r=" + string.Format("{0:00000}",UnityEngine.Random.Range(0,99999));
+        string playerInfo = connectCheck + "lang=" + language + "&LoginID=" + playerData.LoginID + "&userLevel=" + playerLevel + "&Nickname=" + Uri.EscapeDataString(playerData.Nickname ?? string.Empty) + "&PlayerID=" + playerData.PlayerID + "&InHandMoney=" + playerData.InHandMoney.ToString() + "&TotalFriend=" + playerData.TotalFriend.ToString() + "&did=" + SystemInfo.deviceUniqueIdentifier + "&loginOS=" + ServerManager.Instance.loginOS + "&date=" + date + "&sBuilder=" + sBuilder.ToString() + "&LoginType=" + ServerManager.Instance.PlayerData.LoginType + "&token=" + (FacebookManager.instance.myFacebookInfo == null ? string.Empty : FacebookManager.instance.myFacebookInfo.token_for_business) + "&offerToken=" + offerToken + "&atoken=" + PlayerPrefs.GetString("CapsaSaveData") + "&r=" + string.Format("{0:00000}",UnityEngine.Random.Range(0,99999));
 
         Debug.Log("GetPlayerInfo");
 
