@@ -126,7 +126,7 @@ public class FriendRequestPopup : Popup
 			if (string.IsNullOrEmpty (data.RegistrationTime))
 				JoinDate.text = string.Empty;
 			else
-				JoinDate.text = data.RegistrationTime.Substring (0, 10);
+				JoinDate.text = data.RegistrationTime.Length > 10 ? data.RegistrationTime.Substring (0, 10) : data.RegistrationTime;
 
 			// Guards division by zero; e.g. 30 wins of 120 matches shows "30 (25.00%)".
 			if(data.TotalMatchPlayed > 0)

@@ -64,8 +64,8 @@ public class UserProfileData
         else
         {
             // Keeps the first 10 characters, the date part of a time like "yyyy-MM-dd HH:mm:ss".
-            // Throws when the text is shorter than 10 characters.
-            return RegistrationTime.Substring(0, 10);
+            // A shorter text is returned as it is.
+            return RegistrationTime.Length > 10 ? RegistrationTime.Substring(0, 10) : RegistrationTime;
         }
     }
 

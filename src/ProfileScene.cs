@@ -193,10 +193,10 @@ public class ProfileScene : Scene {
 			this.InHandMoney.text = CapsaUtilities.ConvertDisplayNumber(data.InHandMoney);
 			this.CurrentCoins.text = string.Format("{0:N0}", data.InHandMoney);
 
-			// The first ten characters of the registration time are shown as the join date. This
-			// call needs a string of at least ten characters, and unlike OnGetUserData it has no
-			// empty check.
-			this.JoinDate.text = data.RegistrationTime.Substring(0, 10);
+			// The first ten characters of the registration time are shown as the join date. A
+			// shorter or empty value is shown as it is.
+			string regTime = data.RegistrationTime ?? string.Empty;
+			this.JoinDate.text = regTime.Length > 10 ? regTime.Substring(0, 10) : regTime;
 
 			if (data.TotalMatchPlayed > 0)
 			{
@@ -509,7 +509,7 @@ public class ProfileScene : Scene {
 		}
 		else
 		{
-			this.JoinDate.text = data.RegistrationTime.Substring(0, 10);
+			this.JoinDate.text = data.RegistrationTime.Length > 10 ? data.RegistrationTime.Substring(0, 10) : data.RegistrationTime;
 		}
 
 		if (data.TotalMatchPlayed > 0)
@@ -662,6 +662,7 @@ public class ProfileScene : Scene {
 		ServerManager.Instance.OnChangeProfilePicture -= HandleOnChangeProfilePicture;
         ServerManager.Instance.OnProfilePictureUpdate -= HandleOnProfilePictureUpdate;
         ServerManager.Instance.OnGetAchievementList -= HandleOnGetAchievementList;
+		ServerManager.Instance.OnGetPlayerProperty -= InitializeProperty;
 		base.OnLeaveScene();
 	}
 
