@@ -102,9 +102,11 @@ public class PropertyPopup : Popup
 		else {
 			bonusObject.SetActive(false);
 		}
-		// Only cash-priced items update the price text; others keep whatever it showed before.
+		// Only cash-priced items show a price; others clear the price text.
 		if(PropertyDataManager.Data[propertyID].PriceType == PriceTagType.Cash) {
 			txtPrice.text 		= PropertyDataManager.Data[propertyID].Price.ToString();
+		} else {
+			txtPrice.text 		= string.Empty;
 		}
 	}
 
