@@ -267,8 +267,8 @@ public class RankingPopup : Popup
             // specialRewards list
             _rewardsContent.SetActive(false);
             _specialRewardsContent.SetActive(false);
-            // This coroutine is not stopped when the user switches tabs, so a late download can
-            // switch the image panel back on.
+            // This coroutine is not stopped when the user switches tabs; it checks the current tab
+            // when the download ends and leaves the panel hidden if the tab has changed.
             StartCoroutine(GetSpecialRewardsImage(rewardsList.imgurl));
         }
         else 
@@ -454,6 +454,11 @@ public class RankingPopup : Popup
         WWW www = new WWW(imgurl);
         Debug.Log("GetSpecialRewardsImage : " + imgurl);
         yield return www;
+
+        if (currentStatus != RankingStatus.REWARDS_TAB)
+        {
+            yield break;
+        }
 
         if (string.IsNullOrEmpty(www.error))
         {
