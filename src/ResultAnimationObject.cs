@@ -41,9 +41,8 @@ public class ResultAnimationObject : MonoBehaviour
 
     public void PlayNextAnimation()
     {
-        // Only the count is checked, not the current index, so calling this once the last clip is
-        // reached throws an out-of-range error.
-        if (states.Count > 1)
+        // Does nothing once the last clip in the list is reached.
+        if (states.Count > 1 && currentPlayingIndex < states.Count - 1)
         {
             currentPlayingIndex++;
             states[currentPlayingIndex].time = 0;
