@@ -14,13 +14,15 @@ public class ResultPopup : MonoBehaviour {
 
 	/// <summary>
 	/// positive and negative of 2 make the index step by 2, so filled seats skip one slot. winIndex
-	/// and loseIndex are fields and are not reset between calls.
+	/// and loseIndex are fields and are reset at the start of each call.
 	/// </summary>
 	public void SetResultSeat(string[] pointList, int positive , int negative)
 	{
 		GameObject result = null;
 		int winSeat = 1;
 		int loseSeat = 1;
+		winIndex = 0;
+		loseIndex = 0;
 
 		if( positive == 1)
 		{
