@@ -40,7 +40,7 @@ public class RollingCoinMove : MonoBehaviour {
             GetAnimationUpdate(step);
         }
 
-        float dis = Vector3.Distance(this.transform.position, target.position);
+        float dis = Vector3.Distance(this.transform.position, (!isPlayGiftAni && isPlayGetAni) ? myPos.position : target.position);
 
         if( dis < 0.1f)
         {
