@@ -68,6 +68,8 @@ public class Screenshot : MonoBehaviour {
 
 		int count = 0;
 
+		CheckFolder (screenshotFolder + "/Test");
+
 		foreach (FileInfo file in fileInfo) {
 
 			// The files count is prefixed, so names from separate moves do not collide in the same
