@@ -83,7 +83,7 @@ public class ScrollRectCenterOnChild : MonoBehaviour {
             }
 
             if (!Snap) {
-                DOTween.To(() => _mScrollRect.normalizedPosition, x => _mScrollRect.normalizedPosition = x, finalNormalizedPos, AnimTime);
+                DOTween.To(() => _mScrollRect.normalizedPosition, x => _mScrollRect.normalizedPosition = x, finalNormalizedPos, AnimTime).SetTarget(this);
             } else {
                 _mScrollRect.normalizedPosition = finalNormalizedPos;
             }
@@ -189,8 +189,7 @@ public class ScrollRectCenterOnChild : MonoBehaviour {
     /// </summary>
     public void EndScrollDetect() {
         if (!isDrag) {
-            // At position 0 the previous sample is kept.
-            if (_mScrollRect.horizontalNormalizedPosition > 0) {
+            if (_mScrollRect.horizontalNormalizedPosition >= 0) {
                 tempPos = _mScrollRect.horizontalNormalizedPosition;
                 tempDistance = lastScrollPosition - tempPos;
                 if (tempDistance < 0)
@@ -239,9 +238,8 @@ public class ScrollRectCenterOnChild : MonoBehaviour {
     bool isDrag;
     public void OnDrags() {
         isDrag = true;
-        // Stops running tweens without completing them, so a centring slide does not fight the
-        // drag.
-        DOTween.KillAll(false);
+        // Stops this list's centring slide without completing it, so it does not fight the drag.
+        DOTween.Kill(this);
     }
 
     public void EndDrags() {

@@ -110,7 +110,7 @@ public class ScrollRectEnsureVisibleJackpot : MonoBehaviour
             }
             else
             {
-                DOTween.To(() => _mScrollRect.normalizedPosition, x => _mScrollRect.normalizedPosition = x, finalPosition, AnimTime);
+                DOTween.To(() => _mScrollRect.normalizedPosition, x => _mScrollRect.normalizedPosition = x, finalPosition, AnimTime).SetTarget(this);
                 isTweening = true;
             }
         }
@@ -144,7 +144,7 @@ public class ScrollRectEnsureVisibleJackpot : MonoBehaviour
         {
             // A settled check: if the position moves less than 0.0005 between checks about 0.1 s
             // apart, the reel is treated as stopped and recentred.
-            if (_mScrollRect.verticalNormalizedPosition > 0)
+            if (_mScrollRect.verticalNormalizedPosition >= 0)
             {
                 tempPos = _mScrollRect.verticalNormalizedPosition;
                 tempDistance = lastScrollPosition - tempPos;
@@ -205,8 +205,8 @@ public class ScrollRectEnsureVisibleJackpot : MonoBehaviour
     public void OnDrags()
     {
         isDrag = true;
-        // Kills every DOTween tween in the game, not only this reel's.
-        DOTween.KillAll();
+        // Kills only this reel's centering tween.
+        DOTween.Kill(this);
     }
 
     public void EndDrags()

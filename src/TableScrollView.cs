@@ -208,7 +208,7 @@ public class TableScrollView : MonoBehaviour
 			pos.x = Mathf.Clamp01 (pos.x);
 			pos.y = Mathf.Clamp01 (pos.y);
 
-			DOTween.To( ()=> _mScrollRect.normalizedPosition, x=> {_mScrollRect.normalizedPosition = x;} , pos, AnimTime);
+			DOTween.To( ()=> _mScrollRect.normalizedPosition, x=> {_mScrollRect.normalizedPosition = x;} , pos, AnimTime).SetTarget(this);
 			// Stops EndScrollDetectTableScroller from starting another snap until the next drag or
 			// layout resets the flag.
 			isTweening = true;
@@ -455,7 +455,7 @@ public class TableScrollView : MonoBehaviour
 	{
 		if (!isDrag)
 		{
-			if (_mScrollRect.horizontalNormalizedPosition > 0f)
+			if (_mScrollRect.horizontalNormalizedPosition >= 0f)
 			{
 				tempPos = _mScrollRect.horizontalNormalizedPosition;
 				// Absolute change in normalized position since the last sample, used to decide
@@ -662,9 +662,8 @@ public class TableScrollView : MonoBehaviour
 		
 		isDrag = true;
 
-		// Kills every DOTween tween, including any snap in progress, so the user's drag is not
-		// fought.
-		DOTween.KillAll (false);
+		// Kills this list's snap in progress, so the user's drag is not fought.
+		DOTween.Kill (this);
 	}
 
 	public void DragTableScrollerForScale()

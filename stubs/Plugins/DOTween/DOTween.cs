@@ -179,6 +179,12 @@ namespace DG.Tweening
 			return t;
 		}
 
+		public static T SetTarget<T>(this T t, object target) where T : Tween
+		{
+			t.target = target;
+			return t;
+		}
+
 		public static T SetRelative<T>(this T t) where T : Tween
 		{
 			t.relative = true;
