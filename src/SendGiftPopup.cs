@@ -121,11 +121,12 @@ public class SendGiftPopup : Popup
         }
         else
         {
-            // With no items only the empty message shows; GoToStoreButton stays hidden as set in
-            // Show.
+            // With no items the empty message and GoToStoreButton show in place of the gift
+            // button.
             EmptyMessage.gameObject.SetActive(true);
 
             GiftButton.SetActive(false);
+            GoToStoreButton.SetActive(true);
         }
     }
 
