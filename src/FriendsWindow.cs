@@ -19,6 +19,7 @@ public class FriendsWindow : MonoBehaviour
     }
 
     TabType activeTab;
+    List<string> SentFbids = new List<string>();
 
     public GameObject myFriendsButton;
     public GameObject fbFriendsButton;
@@ -454,6 +455,7 @@ public class FriendsWindow : MonoBehaviour
 
         if (SelectedFbids.Count > 0)
         {
+            SentFbids = SelectedFbids;
             loadingCircle.SetActive(true);
             FB.AppRequest(
                 StringDataManager.GetString("POPUPS", "SEND_GIFT_BOX"),
@@ -535,7 +537,7 @@ public class FriendsWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks every selected row as gifted: adds it to the gift save list once, disables and dims
+    /// Marks every selected row that was sent as gifted: adds it to the gift save list once, disables and dims
     /// it, then writes the save file. It assumes every child has FBFriendStatus.
     /// </summary>
     void Dim()
@@ -543,7 +545,7 @@ public class FriendsWindow : MonoBehaviour
         for (int i = FriendListGrid.transform.childCount - 1; i >= 0; i--)
         {
             FBFriendStatus friendStatus = FriendListGrid.transform.GetChild(i).GetComponent<FBFriendStatus>();
-            if(friendStatus.SelectToggle.isOn )
+            if(friendStatus.SelectToggle.isOn && SentFbids.Contains(friendStatus.data.id))
             {
                 if(!SaveDataManager.Instance.GiftBoxSaveDataDic.ContainsKey(friendStatus.data.id))
                 {

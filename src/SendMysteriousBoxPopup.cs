@@ -77,6 +77,7 @@ public class SendMysteriousBoxPopup : Popup
     public GridLayoutGroup gridLayoutGroup;
 
     List<GiftMysteriousBoxItem> itemList = new List<GiftMysteriousBoxItem>();
+    List<string> requestedIds = new List<string>();
 
     public override void Show()
     {
@@ -165,8 +166,8 @@ public class SendMysteriousBoxPopup : Popup
         if (FacebookManager.instance.IsLoadedUserInfo == true)
         {
             FacebookUserInfo facebookUserInfo = FacebookManager.instance.myFacebookInfo;
-            // Enum.Parse throws if the gender string does not match a GenderType name; case is
-            // ignored.
+            // FacebookManager gives "Other" for a missing or unknown gender, so this parse (case
+            // ignored) always finds a GenderType name.
             GenderType genderType = (GenderType)Enum.Parse(typeof(GenderType), facebookUserInfo.gender, true);
 
             // Unsubscribed in OnSignInSuccess, so each login attach fires at most once.
@@ -325,6 +326,7 @@ public class SendMysteriousBoxPopup : Popup
 
         if (listId.Count > 0)
         {
+            requestedIds = listId;
             loadingCircle.SetActive(true);
 
             FB.AppRequest(
@@ -398,7 +400,7 @@ public class SendMysteriousBoxPopup : Popup
         // row removed.
         for (int i = itemList.Count - 1; i >= 0; --i)
         {
-            if (itemList[i].toggle.isOn == true)
+            if (itemList[i].toggle.isOn == true && requestedIds.Contains(itemList[i].data.id))
             {
                 if (SaveDataManager.Instance.GiftBoxSaveDataDic.ContainsKey(itemList[i].data.id) == false)
                 {
