@@ -396,7 +396,7 @@ public class SignUpPopup : Popup
 		yield return new WaitForSeconds(0.1f);
 
 		// If already signed in to Facebook with info loaded, the login goes straight to the
-		// server; if info is not loaded, the overlay stays up.
+		// server; if info is not loaded, it is loaded first.
 		if (manager.IsAuth)
 		{
 			if (manager.IsLoadedUserInfo)
@@ -405,6 +405,11 @@ public class SignUpPopup : Popup
 				GenderType gender = (GenderType)Enum.Parse(typeof(GenderType), userInfo.gender, true);
 
 				ServerManager.Instance.LoginToServerWithFacebook(userInfo.id, userInfo.first_name, userInfo.last_name, Facebook.Unity.AccessToken.CurrentAccessToken.TokenString, userInfo.token_for_business, gender, userInfo.email);
+			}
+			else
+			{
+				manager.onLoadMyFacebookInfo += OnGetFacebookUserData;
+				manager.LoadMyFacebookData();
 			}
 		}
 		else
