@@ -34,6 +34,8 @@ public class SoundManager : MonoBehaviour {
 
 					// With no saved key, the volume starts at 1.0.
 					_instance._volume = PlayerPrefs.GetFloat(VOLUME_KEY, DEFAULT_VOLUME);
+					foreach (var source in _instance._channels.Values)
+						source.volume = _instance._volume;
 				}
 			}
 			return _instance;
@@ -84,7 +86,7 @@ public class SoundManager : MonoBehaviour {
 		if (IsPlaying (channel))
 			return;
 
-		PlayLoop (Channel.BGM, Resources.Load<AudioClip> ("Sounds/"+channel +"/" + filename));
+		PlayLoop (channel, Resources.Load<AudioClip> ("Sounds/"+channel +"/" + filename));
 	}
 
 	public void Stop (Channel channel) {
