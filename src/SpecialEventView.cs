@@ -702,8 +702,9 @@ public class SpecialEventView : MonoBehaviour {
 				eventIcon.enabled = true;
 			
 			UpdateTimer ();
-			// Each refresh with an active event schedules another InvokeTimer chain, and each
-			// chain decrements the same counter.
+			// Any pending InvokeTimer chain is cancelled first, so only one chain decrements the
+			// counter.
+			CancelInvoke ("InvokeTimer");
 			Invoke ("InvokeTimer", 1f);
 		}
 		else
