@@ -399,6 +399,7 @@ public class SpinPopup : Popup
         }
         wheelRotator.StartRotate();
         spinButton.gameObject.SetActive(false);
+        stopButton.interactable = true;
         stopButton.gameObject.SetActive(true);
         closeButton.gameObject.SetActive(false);
 
