@@ -69,9 +69,10 @@ public class SpinSwipeController : MonoBehaviour, IBeginDragHandler, IDragHandle
                 speedState = AnimationSpeedState.SLOW;
             }
             // At 700 or below, speedState keeps its last value, STOP at first, and StartRotate
-            // then ignores the swipe. The area still hides itself.
+            // then ignores the swipe. The area then stays shown.
             wheelRotator.StartRotate(speedState);
-            gameObject.SetActive(false);
+            if (speedState != AnimationSpeedState.STOP)
+                gameObject.SetActive(false);
         }
     }
 }
