@@ -446,13 +446,17 @@ public class TableObject : MonoBehaviour
                 ShowProfileButtons[i].gameObject.SetActive(true);
                 txtPlayer[i].text = nickname[i];
 
-                // The frame is only turned on here and never hidden for a seated player with grade
-                // 0. A frame left active from an earlier occupant can still show.
+                // The frame is shown for a seated player with a grade above 0 and hidden for a
+                // seated player with grade 0.
                 if (leagueGrade[i] > 0)
                 {
                     frame[i].gameObject.SetActive(true);
                     int frameIndex = CapsaUtilities.GetLeagueFrameIndex(leagueGrade[i], leagueDivision[i]);
                     frame[i].sprite = SpriteResourceManager.Instance.leagueFrameList[frameIndex];
+                }
+                else
+                {
+                    frame[i].gameObject.SetActive(false);
                 }
 
                 //downloading texture
@@ -609,6 +613,10 @@ public class TableObject : MonoBehaviour
                     int frameIndex = CapsaUtilities.GetLeagueFrameIndex(leagueGrade[i], leagueDivision[i]);
                     frame[i].sprite = SpriteResourceManager.Instance.leagueFrameList[frameIndex];
                 }
+                else
+                {
+                    frame[i].gameObject.SetActive(false);
+                }
 
                 //downloading texture
                 string photoURL = ServerManager.Instance.contentServerUrl + seat[i].ToString() + ".jpg?t=" + UnityEngine.Random.Range(0, 1000);
@@ -698,6 +706,10 @@ public class TableObject : MonoBehaviour
                     frame[i].gameObject.SetActive(true);
                     int frameIndex = CapsaUtilities.GetLeagueFrameIndex(leagueGrade[i], leagueDivision[i]);
                     frame[i].sprite = SpriteResourceManager.Instance.leagueFrameList[frameIndex];
+                }
+                else
+                {
+                    frame[i].gameObject.SetActive(false);
                 }
             }
         }
