@@ -569,7 +569,7 @@ public class TableScrollView : MonoBehaviour
 			{
 				// Fills the deleted slot with the last real room's data instead of shifting the
 				// list, so positions stay put.
-				if(tableObjects.Count >= 3)
+				if(tableObjects.Count >= 3 && tableObjects.Count > tableNumber)
 				{
 					int lastindex = GetLastRoomIndex ();
 					int i2 = GetRoomIndex (deleteRoomKey);
@@ -577,6 +577,15 @@ public class TableScrollView : MonoBehaviour
 					tableObjects [i2].CopyTableValue(lastRoomObject);
 					tableObjects [i2].UpdateTableStatus ();
 					tableObjects [i2].UpdateImg (lastRoomObject.Photo);
+				}
+				else if (tableObjects.Count == tableNumber && tableDataList.Count >= tableNumber)
+				{
+					// More rooms remain unloaded, so the deleted slot takes the next unloaded room
+					// and the shown rooms stay the first tableNumber entries of tableDataList.
+					tableObjects [i].CopyTableValue (tableDataList [tableNumber - 1]);
+					tableObjects [i].UpdateTableStatus ();
+					tableObjects [i].LoadUserPic ();
+					break;
 				}
 
 				if (tableObjects.Count > tableNumber)
