@@ -152,7 +152,8 @@ public class NewWebViewPopup : Popup
 	public void OnLoaded(string msg)
 	{
 		Debug.Log(string.Format("CallOnLoaded[{0}]", msg));
-		if (msg.Contains(".nif.")) 
+		Uri loaded;
+		if (Uri.TryCreate(msg, UriKind.Absolute, out loaded) && loaded.Host.Contains(".nif.")) 
 		{
 			string language = StringDataManager.ActiveLanguages.ToString ();
 			UserProfileData playerData = ServerManager.Instance.PlayerData;

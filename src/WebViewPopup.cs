@@ -191,7 +191,13 @@ public class WebViewPopup : Popup {
         if (success == true)
         {
             webView.Show();
-            if (webView.currentUrl.ToString().Contains("payments.html") == false && webView.currentUrl.ToString().Contains(".nif.") == false) {
+            Uri pageUri;
+            Uri homeUri;
+            bool isPaymentPage = Uri.TryCreate(webView.currentUrl.ToString(), UriKind.Absolute, out pageUri)
+                && Uri.TryCreate(_webURL, UriKind.Absolute, out homeUri)
+                && ((pageUri.Host == homeUri.Host && pageUri.AbsolutePath.EndsWith("payments.html"))
+                    || pageUri.Host.Contains(".nif."));
+            if (isPaymentPage == false) {
                 Debug.Log("don't need OnLoadComplete action");
                 return;
             }
@@ -346,7 +352,7 @@ public class WebViewPopup : Popup {
         }
 
         string urlEncode = System.Uri.EscapeUriString("||");
-        string value = language + urlEncode + data.LoginID + urlEncode + userLevel + urlEncode + data.Nickname + urlEncode + data.PlayerID + urlEncode + data.InHandMoney.ToString() + urlEncode + data.TotalFriend.ToString() + urlEncode + SystemInfo.deviceUniqueIdentifier + urlEncode + ServerManager.Instance.loginOS + urlEncode + date + urlEncode + sBuilder.ToString();
+        string value = language + urlEncode + data.LoginID + urlEncode + userLevel + urlEncode + System.Uri.EscapeDataString(data.Nickname ?? string.Empty) + urlEncode + data.PlayerID + urlEncode + data.InHandMoney.ToString() + urlEncode + data.TotalFriend.ToString() + urlEncode + SystemInfo.deviceUniqueIdentifier + urlEncode + ServerManager.Instance.loginOS + urlEncode + date + urlEncode + sBuilder.ToString();
         WWW WebServer = new WWW(ServerManager.Instance._3rdPartyPaymentUrl + value);
         Debug.Log(ServerManager.Instance._3rdPartyPaymentUrl);
         Debug.Log("value length: " + value.Length);
