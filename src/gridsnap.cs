@@ -82,7 +82,7 @@ public class gridsnap : MonoBehaviour
     public void touchUp()
     {
         float pos = Mathf.Round(rect.localPosition.x / (grid.cellSize.x + grid.spacing.x)) * (grid.cellSize.x + grid.spacing.x);
-        pos = Mathf.Sign(pos) * Mathf.Min(Mathf.Abs(pos), (rect.rect.width - scrollRect.GetComponent<RectTransform>().rect.width) / 2);
+        pos = Mathf.Sign(pos) * Mathf.Min(Mathf.Abs(pos), (transform.childCount - 1) * (grid.cellSize.x + grid.spacing.x) / 2);
         targetPos = new Vector2(pos, 0);
         done = false;
     }
