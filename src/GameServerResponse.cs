@@ -1357,13 +1357,13 @@ public class GameServerResponse : MonoBehaviour {
 			string[] ArrRCards = new string[totalPlayer];
 			string[] ArrResult = new string[totalPlayer];
 			int[,] ArrDarumaState = new int[totalPlayer, 3];
-			int[,] kartuselx = new int[totalPlayer, 3];
+			int[,] missionMultipliers = new int[totalPlayer, 3];
 			int[,] Card_Type_res = new int[totalPlayer, 3];
 			int[,] Nilai_Cuan_res = new int[totalPlayer, 3];//hands bonus
 			Dictionary<int, int[]> ArrowNumber = new Dictionary<int, int[]>();// ArrPidx as Key The betting result is an array
 			Dictionary<int, int[]> BarAniNumber = new Dictionary<int, int[]>();
 			Dictionary<int, int[]> CidxResult = new Dictionary<int, int[]>();
-			Dictionary<int, int[]> CheatRes = new Dictionary<int, int[]>();
+			Dictionary<int, int[]> MissionResult = new Dictionary<int, int[]>();
 			int RealdarumaCount = 0;
 			// One round entry per opponent of the first listed player, so there is one fewer than
 			// the players in the game. With one player the count stays 0 and no round entries are
@@ -1398,15 +1398,15 @@ public class GameServerResponse : MonoBehaviour {
 						{
 							Card_Type_res[ 0, rndCol] = int.Parse( resRndCards[10] );
 							Card_Type_res[ 1, rndCol] = 1;
-							kartuselx[ 0, rndCol] = int.Parse( resRndCards[11] );
-							kartuselx[ 1, rndCol] = 1;
+							missionMultipliers[ 0, rndCol] = int.Parse( resRndCards[11] );
+							missionMultipliers[ 1, rndCol] = 1;
 						}
 						else
 						{
 							Card_Type_res[ 0, rndCol] = 1;
 							Card_Type_res[ 1, rndCol] = int.Parse( resRndCards[10] );
-							kartuselx[ 0, rndCol] = 1;
-							kartuselx[ 1, rndCol] = int.Parse( resRndCards[11] );
+							missionMultipliers[ 0, rndCol] = 1;
+							missionMultipliers[ 1, rndCol] = int.Parse( resRndCards[11] );
 						}
 						// Row 0 adds up the field from every pairing in the round, and each
 						// opponent row holds its negated value. For example, pairings of +3 and -1
@@ -1426,7 +1426,7 @@ public class GameServerResponse : MonoBehaviour {
 						if( ArrDarumaState[ rndLoopJ, rndCol] != 1 )
 						{
 							Card_Type_res[ rndLoopJ, rndCol] = int.Parse( resRndCards[10] );
-							kartuselx[ rndLoopJ, rndCol] = int.Parse( resRndCards[11] );
+							missionMultipliers[ rndLoopJ, rndCol] = int.Parse( resRndCards[11] );
 						}
 						Nilai_Cuan_res[ 0, rndCol] += int.Parse( resRndCards[5] );
 						Nilai_Cuan_res[ rndLoopJ, rndCol] = int.Parse( resRndCards[5] ) * -1;
@@ -1447,14 +1447,14 @@ public class GameServerResponse : MonoBehaviour {
 						int[] subtraction = new int[3];
 						int[] rank = new int[3];
 						int[] lbTrue = new int[3];
-						int[] lbFalse = new int[3];
+						int[] mission = new int[3];
 						// Fills the three per-round columns from the last one to the first; the
 						// order has no effect on the result.
 						for( int k = 2; k>-1; --k )
 						{
 							subtraction[k] = Nilai_Cuan_res[ j, k ];
 							lbTrue[k] = Card_Type_res[ j, k ];
-							lbFalse[k] = kartuselx[ j, k ];
+							mission[k] = missionMultipliers[ j, k ];
 							// Rank stays 0 for the local player's own row.
 							if (getPlayerID != ServerManager.Instance.PlayerData.PlayerID) {
 								rank[k] = ArrDarumaState[ j, k ];
@@ -1465,7 +1465,7 @@ public class GameServerResponse : MonoBehaviour {
 						ArrowNumber.Add( getPlayerID, subtraction );
 						BarAniNumber.Add( getPlayerID, rank );
 						CidxResult.Add( getPlayerID, lbTrue );
-						CheatRes.Add( getPlayerID, lbFalse );
+						MissionResult.Add( getPlayerID, mission );
                     }
 				}
 			}
@@ -1476,7 +1476,7 @@ public class GameServerResponse : MonoBehaviour {
 				CardResultAni.Instance.SetRoundUserBankrupt(ArrPidx[k], BarAniNumber[ArrPidx[k]]);
 				CardResultAni.Instance.SetRoundUserOdds(ArrPidx[k],ArrResult[k]);
 				CardResultAni.Instance.SetSHandValue(ArrPidx[k], CidxResult[ArrPidx[k]]);
-				CardResultAni.Instance.SetMissValue(ArrPidx[k], CheatRes[ArrPidx[k]]);
+				CardResultAni.Instance.SetMissValue(ArrPidx[k], MissionResult[ArrPidx[k]]);
 				string[] resultSplit = ArrRCards[k].Split('.');
 				// A result string starting with "B" marks the hand as set wrongly. Any other
 				// string is split on '.', and the last piece, after the final dot, is skipped.
