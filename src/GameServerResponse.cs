@@ -1446,14 +1446,14 @@ public class GameServerResponse : MonoBehaviour {
 					{
 						int[] subtraction = new int[3];
 						int[] rank = new int[3];
-						int[] lbTrue = new int[3];
+						int[] specialHand = new int[3];
 						int[] mission = new int[3];
 						// Fills the three per-round columns from the last one to the first; the
 						// order has no effect on the result.
 						for( int k = 2; k>-1; --k )
 						{
 							subtraction[k] = Nilai_Cuan_res[ j, k ];
-							lbTrue[k] = Card_Type_res[ j, k ];
+							specialHand[k] = Card_Type_res[ j, k ];
 							mission[k] = missionMultipliers[ j, k ];
 							// Rank stays 0 for the local player's own row.
 							if (getPlayerID != ServerManager.Instance.PlayerData.PlayerID) {
@@ -1464,7 +1464,7 @@ public class GameServerResponse : MonoBehaviour {
 
 						ArrowNumber.Add( getPlayerID, subtraction );
 						BarAniNumber.Add( getPlayerID, rank );
-						CidxResult.Add( getPlayerID, lbTrue );
+						CidxResult.Add( getPlayerID, specialHand );
 						MissionResult.Add( getPlayerID, mission );
                     }
 				}
