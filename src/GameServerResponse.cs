@@ -1356,12 +1356,12 @@ public class GameServerResponse : MonoBehaviour {
 			int[] ArrPidx = new int[totalPlayer];
 			string[] ArrRCards = new string[totalPlayer];
 			string[] ArrResult = new string[totalPlayer];
-			int[,] ArrDarumaState = new int[totalPlayer, 3];
+			int[,] winTypes = new int[totalPlayer, 3];
 			int[,] missionMultipliers = new int[totalPlayer, 3];
 			int[,] Card_Type_res = new int[totalPlayer, 3];
 			int[,] Nilai_Cuan_res = new int[totalPlayer, 3];//hands bonus
 			Dictionary<int, int[]> ArrowNumber = new Dictionary<int, int[]>();// ArrPidx as Key The betting result is an array
-			Dictionary<int, int[]> BarAniNumber = new Dictionary<int, int[]>();
+			Dictionary<int, int[]> WinTypeResult = new Dictionary<int, int[]>();
 			Dictionary<int, int[]> CidxResult = new Dictionary<int, int[]>();
 			Dictionary<int, int[]> MissionResult = new Dictionary<int, int[]>();
 			int RealdarumaCount = 0;
@@ -1387,14 +1387,14 @@ public class GameServerResponse : MonoBehaviour {
 					{
 						ArrPidx[0] = int.Parse( resRndCards[1] );
 						ArrPidx[1] = int.Parse( resRndCards[2] );
-						ArrDarumaState[ 1, rndCol] = int.Parse( resRndCards[3] );
+						winTypes[ 1, rndCol] = int.Parse( resRndCards[3] );
 						ArrRCards[0] += resRndCards[6];
 						ArrRCards[1] += resRndCards[8];
 						ArrResult[0] += resRndCards[7];
 						ArrResult[1] += resRndCards[9];
 						// The state field says which of the two sides takes the parsed hand type
 						// and the other value; the other side gets 1 in both arrays.
-						if( ArrDarumaState[ 1, rndCol] == 1 )
+						if( winTypes[ 1, rndCol] == 1 )
 						{
 							Card_Type_res[ 0, rndCol] = int.Parse( resRndCards[10] );
 							Card_Type_res[ 1, rndCol] = 1;
@@ -1420,10 +1420,10 @@ public class GameServerResponse : MonoBehaviour {
 						// in field 1.
 						int rndLoopJ = j + 1;
 						ArrPidx[rndLoopJ] = int.Parse( resRndCards[2] );
-						ArrDarumaState[ rndLoopJ, rndCol] = int.Parse( resRndCards[3] );
+						winTypes[ rndLoopJ, rndCol] = int.Parse( resRndCards[3] );
 						ArrRCards[rndLoopJ] += resRndCards[8];
 						ArrResult[rndLoopJ] += resRndCards[9];
-						if( ArrDarumaState[ rndLoopJ, rndCol] != 1 )
+						if( winTypes[ rndLoopJ, rndCol] != 1 )
 						{
 							Card_Type_res[ rndLoopJ, rndCol] = int.Parse( resRndCards[10] );
 							missionMultipliers[ rndLoopJ, rndCol] = int.Parse( resRndCards[11] );
@@ -1438,7 +1438,7 @@ public class GameServerResponse : MonoBehaviour {
 			for (int i = 0; i < 4; ++i) {
 				int getPlayerID = RoomScene.Instance.Players [i].PlayerID;
 				ArrowNumber.Remove( getPlayerID );
-				BarAniNumber.Remove( getPlayerID );
+				WinTypeResult.Remove( getPlayerID );
 				CidxResult.Remove( getPlayerID );
 				for( int j=0; j < ArrPidx.Length;++j )
 				{
@@ -1457,13 +1457,13 @@ public class GameServerResponse : MonoBehaviour {
 							mission[k] = missionMultipliers[ j, k ];
 							// Rank stays 0 for the local player's own row.
 							if (getPlayerID != ServerManager.Instance.PlayerData.PlayerID) {
-								rank[k] = ArrDarumaState[ j, k ];
+								rank[k] = winTypes[ j, k ];
 							}
 
 						}
 
 						ArrowNumber.Add( getPlayerID, subtraction );
-						BarAniNumber.Add( getPlayerID, rank );
+						WinTypeResult.Add( getPlayerID, rank );
 						CidxResult.Add( getPlayerID, specialHand );
 						MissionResult.Add( getPlayerID, mission );
                     }
@@ -1473,7 +1473,7 @@ public class GameServerResponse : MonoBehaviour {
 			for( int k = 0; k<ArrRCards.Length;++k )
 			{
 				CardResultAni.Instance.SetRoundUserCoin(ArrPidx[k],ArrowNumber[ArrPidx[k]]);
-				CardResultAni.Instance.SetRoundUserBankrupt(ArrPidx[k], BarAniNumber[ArrPidx[k]]);
+				CardResultAni.Instance.SetRoundUserBankrupt(ArrPidx[k], WinTypeResult[ArrPidx[k]]);
 				CardResultAni.Instance.SetRoundUserOdds(ArrPidx[k],ArrResult[k]);
 				CardResultAni.Instance.SetSHandValue(ArrPidx[k], CidxResult[ArrPidx[k]]);
 				CardResultAni.Instance.SetMissValue(ArrPidx[k], MissionResult[ArrPidx[k]]);
