@@ -1318,7 +1318,7 @@ public class CardResultAni : MonoBehaviour {
         this.cardRData[seatPos].salahSusun = salah;
     }
 
-    public void SetRoundUserBankrupt(int pId, int[] bank)
+    public void SetRoundUserWinType(int pId, int[] winTypes)
     {
         int apiSeat = 0;
         for (apiSeat = 0; apiSeat < 4; apiSeat++)
@@ -1329,9 +1329,9 @@ public class CardResultAni : MonoBehaviour {
 
         int seatPos = RoomScene.Instance.Players[apiSeat].Seat;
 
-        this.winType[seatPos, 2] = bank[0];
-        this.winType[seatPos, 1] = bank[1];
-        this.winType[seatPos, 0] = bank[2];
+        this.winType[seatPos, 2] = winTypes[0];
+        this.winType[seatPos, 1] = winTypes[1];
+        this.winType[seatPos, 0] = winTypes[2];
     }
 
     public void SetMissValue(int pId, int[] value)

@@ -1473,7 +1473,7 @@ public class GameServerResponse : MonoBehaviour {
 			for( int k = 0; k<ArrRCards.Length;++k )
 			{
 				CardResultAni.Instance.SetRoundUserCoin(ArrPidx[k],ArrowNumber[ArrPidx[k]]);
-				CardResultAni.Instance.SetRoundUserBankrupt(ArrPidx[k], WinTypeResult[ArrPidx[k]]);
+				CardResultAni.Instance.SetRoundUserWinType(ArrPidx[k], WinTypeResult[ArrPidx[k]]);
 				CardResultAni.Instance.SetRoundUserOdds(ArrPidx[k],ArrResult[k]);
 				CardResultAni.Instance.SetSHandValue(ArrPidx[k], CidxResult[ArrPidx[k]]);
 				CardResultAni.Instance.SetMissValue(ArrPidx[k], MissionResult[ArrPidx[k]]);
