@@ -911,7 +911,7 @@ public class CapsaUtilities
 
 	/// <summary>
 	/// Collects every card that shares its value with another card. Cards are mapped back to
-	/// playerHand by RowIndex, or by the number after the comma in CardName when isNullTns is true,
+	/// playerHand by RowIndex, or by the number after the comma in CardName when IsDestroyed is true,
 	/// so those indexes must point into playerHand.
 	/// </summary>
 	public static void SetSameCardCombo(List<CardObject> playerHand)
@@ -927,7 +927,7 @@ public class CapsaUtilities
 				// after it.
 				if (i > 0 && GetCardValue(list[i].CardCode) == GetCardValue(list[i - 1].CardCode))
 				{
-					if (list[i].isNullTns())
+					if (list[i].IsDestroyed())
 					{
 						_comboCandidate.Add(playerHand[int.Parse(list[i].CardName.Split(',')[1])]);
 					}
@@ -938,7 +938,7 @@ public class CapsaUtilities
 				}
 				continue;
 			}
-			if (list[i].isNullTns())
+			if (list[i].IsDestroyed())
 			{
 				_comboCandidate.Add(playerHand[int.Parse(list[i].CardName.Split(',')[1])]);
 			}
@@ -948,7 +948,7 @@ public class CapsaUtilities
 			}
 			if (GetCardValue(list[i].CardCode) == GetCardValue(list[i + 1].CardCode))
 			{
-				if (list[i + 1].isNullTns())
+				if (list[i + 1].IsDestroyed())
 				{
 					_comboCandidate.Add(playerHand[int.Parse(list[i + 1].CardName.Split(',')[1])]);
 				}

@@ -28,7 +28,7 @@ public class CardObject : MonoBehaviour
         CardBack.GetComponent<Image>().sprite = spr;
     }
 
-    public bool isNullTns()
+    public bool IsDestroyed()
     {
         try
         {
