@@ -1360,24 +1360,24 @@ public class GameServerResponse : MonoBehaviour {
 			int[,] missionMultipliers = new int[totalPlayer, 3];
 			int[,] Card_Type_res = new int[totalPlayer, 3];
 			int[,] Nilai_Cuan_res = new int[totalPlayer, 3];//hands bonus
-			Dictionary<int, int[]> ArrowNumber = new Dictionary<int, int[]>();// ArrPidx as Key The betting result is an array
+			Dictionary<int, int[]> CoinResult = new Dictionary<int, int[]>();// ArrPidx as Key The betting result is an array
 			Dictionary<int, int[]> WinTypeResult = new Dictionary<int, int[]>();
-			Dictionary<int, int[]> CidxResult = new Dictionary<int, int[]>();
+			Dictionary<int, int[]> SpecialHandResult = new Dictionary<int, int[]>();
 			Dictionary<int, int[]> MissionResult = new Dictionary<int, int[]>();
-			int RealdarumaCount = 0;
+			int opponentCount = 0;
 			// One round entry per opponent of the first listed player, so there is one fewer than
 			// the players in the game. With one player the count stays 0 and no round entries are
 			// read.
-			if(totalPlayer==2)RealdarumaCount=1;
-			else if(totalPlayer==3)RealdarumaCount=2;
-			else if(totalPlayer==4)RealdarumaCount=3;
+			if(totalPlayer==2)opponentCount=1;
+			else if(totalPlayer==3)opponentCount=2;
+			else if(totalPlayer==4)opponentCount=3;
 
-			// Unpacks the flat RoundResult array. Entries run round by round, RealdarumaCount to a
-			// round, so entry i * RealdarumaCount + j is round i against opponent j. With 4
+			// Unpacks the flat RoundResult array. Entries run round by round, opponentCount to a
+			// round, so entry i * opponentCount + j is round i against opponent j. With 4
 			// players that is 3 entries a round and 9 in all.
 			for (int i = 0; i < 3; i++) {
-				for (int j = 0; j < RealdarumaCount; ++j) {
-					int rndIdx = i * RealdarumaCount + j;//which Round follow Player
+				for (int j = 0; j < opponentCount; ++j) {
+					int rndIdx = i * opponentCount + j;//which Round follow Player
 					int PIDHand = j;
 					string[] resRndCards = roundResult [rndIdx].Split(':');
 					int rndCol = int.Parse( resRndCards[0] );
@@ -1437,9 +1437,9 @@ public class GameServerResponse : MonoBehaviour {
 			//Result Arrangement
 			for (int i = 0; i < 4; ++i) {
 				int getPlayerID = RoomScene.Instance.Players [i].PlayerID;
-				ArrowNumber.Remove( getPlayerID );
+				CoinResult.Remove( getPlayerID );
 				WinTypeResult.Remove( getPlayerID );
-				CidxResult.Remove( getPlayerID );
+				SpecialHandResult.Remove( getPlayerID );
 				for( int j=0; j < ArrPidx.Length;++j )
 				{
 					if(ArrPidx[j]==getPlayerID)
@@ -1462,9 +1462,9 @@ public class GameServerResponse : MonoBehaviour {
 
 						}
 
-						ArrowNumber.Add( getPlayerID, subtraction );
+						CoinResult.Add( getPlayerID, subtraction );
 						WinTypeResult.Add( getPlayerID, rank );
-						CidxResult.Add( getPlayerID, specialHand );
+						SpecialHandResult.Add( getPlayerID, specialHand );
 						MissionResult.Add( getPlayerID, mission );
                     }
 				}
@@ -1472,10 +1472,10 @@ public class GameServerResponse : MonoBehaviour {
 
 			for( int k = 0; k<ArrRCards.Length;++k )
 			{
-				CardResultAni.Instance.SetRoundUserCoin(ArrPidx[k],ArrowNumber[ArrPidx[k]]);
+				CardResultAni.Instance.SetRoundUserCoin(ArrPidx[k],CoinResult[ArrPidx[k]]);
 				CardResultAni.Instance.SetRoundUserWinType(ArrPidx[k], WinTypeResult[ArrPidx[k]]);
 				CardResultAni.Instance.SetRoundUserOdds(ArrPidx[k],ArrResult[k]);
-				CardResultAni.Instance.SetSHandValue(ArrPidx[k], CidxResult[ArrPidx[k]]);
+				CardResultAni.Instance.SetSHandValue(ArrPidx[k], SpecialHandResult[ArrPidx[k]]);
 				CardResultAni.Instance.SetMissValue(ArrPidx[k], MissionResult[ArrPidx[k]]);
 				string[] resultSplit = ArrRCards[k].Split('.');
 				// A result string starting with "B" marks the hand as set wrongly. Any other
