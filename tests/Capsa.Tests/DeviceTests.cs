@@ -7,7 +7,7 @@ using Xunit;
 // Issue 20: the device's soft keyboard and picture gallery, as the Player drives the game's chat and
 // profile picture.
 [Collection("Engine")]
-public class Job20DeviceTests : GameSession
+public class DeviceTests : GameSession
 {
     static void Do(string command) => Assert.Null(EngineHost.Command(command));
 
@@ -17,7 +17,7 @@ public class Job20DeviceTests : GameSession
     {
         ReachMainMenu();
         Assert.True(EngineHost.RunUntil(() => RoomTypeManager.Data != null && RoomTypeManager.Data.Count > 0, 10));
-        Job10Tests.PlayNow();
+        TableTests.PlayNow();
         Do("call RoomScene.Chat_Click");
         Do("call ChatPopup.OnAndroidChatClick");
         Do("type keyboard halo semua");

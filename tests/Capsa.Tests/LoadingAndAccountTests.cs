@@ -8,7 +8,7 @@ using Xunit;
 // Issue 8: start, language, loading (version check, sign-in, errors), the account popups, the
 // tutorial and the settings, through the game's scenes and popups as the Player drives them.
 [Collection("Engine")]
-public class Job8Tests : StandInTest
+public class LoadingAndAccountTests : StandInTest
 {
     static void Do(string command) => Assert.Null(EngineHost.Command(command));
 

@@ -9,12 +9,12 @@ using Xunit;
 // offer, the VIP lounge and payback and the Ayam bank, through the game's scenes and popups as the
 // Player drives them, against the server stand-in.
 [Collection("Engine")]
-public class Job13StoreTests : IDisposable
+public class StoreTests : IDisposable
 {
     readonly GameServerHost host = new GameServerHost();
-    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-job13-" + Guid.NewGuid().ToString("N"));
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-store-" + Guid.NewGuid().ToString("N"));
 
-    public Job13StoreTests()
+    public StoreTests()
     {
         var (http, _) = host.Start();
         Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + http + "/");

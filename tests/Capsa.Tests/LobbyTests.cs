@@ -11,14 +11,14 @@ using Object = UnityEngine.Object;
 // Issue 9: the lobby, what the servers push to it, ProfileScene and the message popups, through the
 // game's own scenes and popups on the engine stand-in against the server stand-in in-process.
 [Collection("Engine")]
-public class Job9Tests : IDisposable
+public class LobbyTests : IDisposable
 {
     readonly GameServerHost host = new GameServerHost();
-    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-job9-" + Guid.NewGuid().ToString("N"));
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-lobby-" + Guid.NewGuid().ToString("N"));
     readonly string serverUrl = Environment.GetEnvironmentVariable("CAPSA_SERVER_URL");
     Player me;
 
-    public Job9Tests()
+    public LobbyTests()
     {
         var ports = host.Start();
         Environment.SetEnvironmentVariable("CAPSA_SERVER_URL", "http://127.0.0.1:" + ports.http + "/");

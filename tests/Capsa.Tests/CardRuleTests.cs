@@ -7,7 +7,7 @@ using Xunit;
 // order check, combo names and mission effects), CapsaUtilities' combo lists rebuild each row when
 // the hand is sent, and card codes map to values and suits.
 [Collection("Engine")]
-public class Job10CardRuleTests
+public class CardRuleTests
 {
     static List<CardObject> Cards(string codes) =>
         codes.Split(' ').Select(c => { var o = new GameObject(c).AddComponent<CardObject>(); o.CardCode = c; return o; }).ToList();

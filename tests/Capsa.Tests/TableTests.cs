@@ -6,7 +6,7 @@ using Xunit;
 
 // Finding a table, play now and the card table, from the game's start against the stand-in host.
 [Collection("Engine")]
-public class Job10Tests : GameSession
+public class TableTests : GameSession
 {
     static System.Collections.Generic.List<TableObject> Tables => FindRoomScene.Instance.tableScrollView.tableObjects;
     static TableObject[] Listed => Tables.Where(t => t != null && t.roomKey > 0).ToArray();

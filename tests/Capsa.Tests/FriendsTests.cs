@@ -11,7 +11,7 @@ using StandInPlayer = GameServerStandIn.Player;
 // mystery boxes, referral and redeem codes, through the game's scenes and popups as the Player
 // drives them.
 [Collection("Engine")]
-public class Job12Tests : StandInTest
+public class FriendsTests : StandInTest
 {
     static void Do(string command) => Assert.Null(EngineHost.Command(command));
     static bool Shown(string popup) => PopupManager.Instance.IsShowPopups(popup);

@@ -9,11 +9,11 @@ using Xunit;
 // Components that only a scene, a prefab or an animation places (issue 15): each is put into the
 // scene as EngineHost.Open does (the Player's `open`) and acted on as a person or the screen would.
 [Collection("Engine")]
-public class Job15Tests : IDisposable
+public class ScenePlacedComponentTests : IDisposable
 {
-    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-job15-" + Guid.NewGuid().ToString("N"));
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "capsa-scene-placed-" + Guid.NewGuid().ToString("N"));
 
-    public Job15Tests()
+    public ScenePlacedComponentTests()
     {
         Environment.SetEnvironmentVariable("CAPSA_DATA_DIR", dataDir);
         EngineHost.Reset(clearPrefs: true);
@@ -687,7 +687,7 @@ public class Job15Tests : IDisposable
 // SwitchRow's button swaps the middle and back rows with its animation, and the rows' order comes
 // back when the panel shows again after an "up" switch.
 [Collection("Engine")]
-public class Job15RoomTests : GameSession
+public class ArrangingPanelTests : GameSession
 {
     [Fact]
     public void ArrangingPanelCardsDragAndRowsSwitch()

@@ -5,7 +5,7 @@ using Xunit;
 
 // Tournaments and leagues, from the game's start against the stand-in host.
 [Collection("Engine")]
-public class Job11Tests : GameSession
+public class TournamentLeagueTests : GameSession
 {
     static TournamentScene Tour => Object.FindObjectOfType<TournamentScene>();
 

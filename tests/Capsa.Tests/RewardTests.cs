@@ -12,11 +12,11 @@ using Xunit;
 // level-up, free coins and the rewarded video, hot time, the event badges), through the game's
 // popups, ServerManager and the servers' stand-in, from a new user in the main menu.
 [Collection("Engine")]
-public class Job14RewardTests : GameSession, IDisposable
+public class RewardTests : GameSession, IDisposable
 {
     readonly Player me;
 
-    public Job14RewardTests()
+    public RewardTests()
     {
         me = ReachMainMenu();
         // The lobby's event badges, which the main menu scene holds (found only through
@@ -190,7 +190,7 @@ public class Job14RewardTests : GameSession, IDisposable
     {
         OnServer(p => p.Gifts.Clear());
         Until(() => RoomTypeManager.Data != null && RoomTypeManager.Data.Count > 0);
-        var room = Job10Tests.PlayNow();
+        var room = TableTests.PlayNow();
         var hot = room.hotTimeEventView;
         Assert.True(EngineHost.RunUntil(() => room.arrangeCard._cardGroup.Sum(g => g.Count) == 13, 30));
         Assert.Equal("0/" + State.HotTimeTarget, hot.playCountText.text);   // asked when the cards are dealt
