@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 20: the device's soft keyboard and picture gallery, as the Player drives the game's chat and
+// The device's soft keyboard and picture gallery, as the Player drives the game's chat and
 // profile picture.
 [Collection("Engine")]
 public class DeviceTests : GameSession

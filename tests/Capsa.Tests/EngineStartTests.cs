@@ -10,7 +10,7 @@ using Xunit;
 [CollectionDefinition("Engine", DisableParallelization = true)]
 public class EngineCollection { }
 
-// The start (issue 2), through the game's own scenes on the engine stand-in and the servers' stand-in:
+// The start, through the game's own scenes on the engine stand-in and the servers' stand-in:
 // the first start asks for the language, the choice is kept and the loading follows; the next start
 // goes straight to the loading.
 [Collection("Engine")]

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using StandInPlayer = GameServerStandIn.Player;
 
-// Issue 12: FriendsScene and the friend popups, gifts between players, Facebook invitations and
+// FriendsScene and the friend popups, gifts between players, Facebook invitations and
 // mystery boxes, referral and redeem codes, through the game's scenes and popups as the Player
 // drives them.
 [Collection("Engine")]
@@ -68,7 +68,7 @@ public class FriendsTests : StandInTest
         Wait(() => !Shown("NeedFacebookSignInPopup") && ServerManager.Instance.MasterServer.IsConnected, "Facebook sign-in did not end");
     }
 
-    // Job: my friends, online first; a friend's profile; back to the lobby.
+    // My friends, online first; a friend's profile; back to the lobby.
     [Fact]
     public void FriendListShowsOnlineFriendsFirstAndOpensAProfile()
     {
@@ -113,7 +113,7 @@ public class FriendsTests : StandInTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Jobs: search by nickname (found in any case, not found, nothing typed); a computer player found
+    // Search by nickname (found in any case, not found, nothing typed); a computer player found
     // asks to be friends; the requests tab lists requests, one is rejected through
     // FriendRequestPopup, one accepted from the pushed GetFriendRequestPopup, the rest all at once.
     [Fact]
@@ -155,7 +155,7 @@ public class FriendsTests : StandInTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Jobs: invite Facebook friends for the daily reward (through NeedFacebookSignInPopup and
+    // Invite Facebook friends for the daily reward (through NeedFacebookSignInPopup and
     // NewFaceBookInvitePopup), the invite window's progress, then the Facebook friends tab marks
     // nothing invited among players and sends a mystery box to one of them.
     [Fact]
@@ -200,7 +200,7 @@ public class FriendsTests : StandInTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job: another player accepts my friend request while I am in the lobby: RequestAcceptedPopup
+    // Another player accepts my friend request while I am in the lobby: RequestAcceptedPopup
     // names them, and they are my friend.
     [Fact]
     public void AcceptedRequestIsAnnounced()
@@ -223,7 +223,7 @@ public class FriendsTests : StandInTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job: the older invite popup (prefab "FaceBookInvitePopup") signs in to Facebook, lists the
+    // The older invite popup (prefab "FaceBookInvitePopup") signs in to Facebook, lists the
     // friends to invite all chosen, and reports the invitations through SendFacebookInviteData.
     [Fact]
     public void OlderInvitePopupInvitesEveryoneChosen()
@@ -248,7 +248,7 @@ public class FriendsTests : StandInTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job: copy my referral code; ReferralPopup takes another player's code once (a wrong code and
+    // Copy my referral code; ReferralPopup takes another player's code once (a wrong code and
     // a second code show the server's E5xx message in the popup); RedeemCodePopup shows the reply.
     [Fact]
     public void ReferralCodes()
@@ -281,7 +281,7 @@ public class FriendsTests : StandInTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Jobs: GiftToFriendPopup buys a property for a chosen friend (none chosen: a notice);
+    // GiftToFriendPopup buys a property for a chosen friend (none chosen: a notice);
     // SendGiftPopup gives one of my properties to a player; TransferCoinsPopup's amounts stay
     // inside a third of the balance and it sends nothing.
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 8: start, language, loading (version check, sign-in, errors), the account popups, the
+// Start, language, loading (version check, sign-in, errors), the account popups, the
 // tutorial and the settings, through the game's scenes and popups as the Player drives them.
 [Collection("Engine")]
 public class LoadingAndAccountTests : StandInTest

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 9: the lobby, what the servers push to it, ProfileScene and the message popups, through the
+// The lobby, what the servers push to it, ProfileScene and the message popups, through the
 // game's own scenes and popups on the engine stand-in against the server stand-in in-process.
 [Collection("Engine")]
 public class LobbyTests : IDisposable

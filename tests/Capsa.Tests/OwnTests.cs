@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The own classes that jobs rest on: the store screen, popups through PopupManager, card codes to
+// The own classes the game rests on: the store screen, popups through PopupManager, card codes to
 // card pictures, the round result's scores, and the profile picture's resize.
 [Collection("Engine")]
 public class OwnTests : IDisposable

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 14: the lobby's rewards (daily spin, daily login, missions, gift box, coupons, welcome-back,
+// The lobby's rewards (daily spin, daily login, missions, gift box, coupons, welcome-back,
 // level-up, free coins and the rewarded video, hot time, the event badges), through the game's
 // popups, ServerManager and the servers' stand-in, from a new user in the main menu.
 [Collection("Engine")]

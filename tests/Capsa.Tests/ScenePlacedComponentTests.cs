@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Components that only a scene, a prefab or an animation places (issue 15): each is put into the
+// Components that only a scene, a prefab or an animation places: each is put into the
 // scene as EngineHost.Open does (the Player's `open`) and acted on as a person or the screen would.
 [Collection("Engine")]
 public class ScenePlacedComponentTests : IDisposable

@@ -5,7 +5,7 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: the store, money purchases (unpaid unless the test pays), card packs, the limited
+// The store, money purchases (unpaid unless the test pays), card packs, the limited
 // offer, the VIP lounge and payback and the Ayam bank, through the game's scenes and popups as the
 // Player drives them, against the server stand-in.
 [Collection("Engine")]
@@ -193,7 +193,7 @@ public class StoreTests : IDisposable
         Assert.Equal(10L, Me.Diamonds);
     }
 
-    // Issue 18: the property tab shows what the shop sells at its price; the last tile (the Ring,
+    // The property tab shows what the shop sells at its price; the last tile (the Ring,
     // 30) takes all the diamonds and shows in the profile's property tab; a second is refused.
     [Fact]
     public void PropertyTabSellsAtItsPriceAndTheProfileListsIt()
