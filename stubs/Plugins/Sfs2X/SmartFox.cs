@@ -94,7 +94,7 @@ namespace Sfs2X
 				Enqueue(SFSEvent.LOGIN, "user", new User((int)m["id"], (string)m["user"]), "data", Wire.Read(m["params"] as JObject));
 				break;
 			case "loginError":
-				Enqueue(SFSEvent.LOGIN_ERROR, "errorCode", (short)(int)m["code"], "errorMessage", (string)m["message"]);
+				Enqueue(SFSEvent.LOGIN_ERROR, "errorCode", (short)m["code"], "errorMessage", (string)m["message"]);
 				break;
 			case "ext":
 				Room room;
@@ -108,7 +108,7 @@ namespace Sfs2X
 				Enqueue(SFSEvent.ROOM_JOIN, "room", r);
 				break;
 			case "roomJoinError":
-				Enqueue(SFSEvent.ROOM_JOIN_ERROR, "errorCode", (short)(int)m["code"], "errorMessage", (string)m["message"]);
+				Enqueue(SFSEvent.ROOM_JOIN_ERROR, "errorCode", (short)m["code"], "errorMessage", (string)m["message"]);
 				break;
 			case "logout":
 				Enqueue(SFSEvent.LOGOUT);
