@@ -316,12 +316,12 @@ namespace GameServerStandIn
                 p.Played++; p.Exp += money > 0 ? 20 : 10; if (money > 0) { p.Wins++; p.MostWin = Math.Max(p.MostWin, money); }
                 p.LeaguePoint += Math.Max(0, units[s]) * 10;
                 // The first achievement of the game's data (one game played): its coins go to the gift box.
-                if (!p.Bot && !p.Achievements.Contains(0)) { p.Achievements.Add(0); srv.State.GiveGift(p, null, 0, 1000, "Achievement", 0); }
+                if (!p.Bot && !p.Achievements.Contains(0)) { p.Achievements.Add(0); srv.State.GiveGift(p, null, (int)GiftType.Coins, 1000, "Achievement", 0); }
                 bool up = false;
-                while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; p.LeveledUp = true; srv.State.GiveGift(p, null, 0, 1000L * p.Level, "Level " + p.Level + " reward"); }
+                while (p.Exp >= WebApi.ExpFor(p.Level + 1)) { p.Level++; up = true; p.LeveledUp = true; srv.State.GiveGift(p, null, (int)GiftType.Coins, 1000L * p.Level, "Level " + p.Level + " reward"); }
                 if (srv.State.HotTime && !Tournament)
                 {
-                    if (++p.HotTimePlays >= State.HotTimeTarget) { p.HotTimePlays = 0; srv.State.GiveGift(p, null, 4, State.HotTimeProperty, "Hot time box"); }
+                    if (++p.HotTimePlays >= State.HotTimeTarget) { p.HotTimePlays = 0; srv.State.GiveGift(p, null, (int)GiftType.HotTimeReward, State.HotTimeProperty, "Hot time box"); }
                     s.Conn?.Ext("GameHotTime", new P().I("HotTimeCurrent", p.HotTimePlays).I("HotTimeTarget", State.HotTimeTarget), Id);
                 }
                 total[i] = string.Join(":", p.Id, money, s.Salah ? 1 : 0, -1, after, 0, up ? 1 : 0, p.Level, Math.Max(0, units[s]) * 10);

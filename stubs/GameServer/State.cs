@@ -95,7 +95,7 @@ namespace GameServerStandIn
                 // A newcomer finds a message and a gift from the people already here, and a card pack.
                 var bots = Bots.ToList();
                 Send(p, bots[1], "Welcome to the tables! Good luck.");
-                GiveGift(p, bots[2], 0, 1000);
+                GiveGift(p, bots[2], (int)GiftType.Coins, 1000);
                 p.CardPacks.Add(new CardPack { ProductKey = 301 });
             }
             return p;

@@ -141,7 +141,7 @@ namespace GameServerStandIn
                     new JProperty("Nickname", g.Sender), new JProperty("Gender", st.ById(g.SenderId)?.Gender ?? 0), new JProperty("GiftType", g.Type),
                     new JProperty("Value", g.Value), new JProperty("SendTime", Time(g.Time)), new JProperty("CanShareFacebook", g.Achievement >= 0),
                     // Gifts from the game itself (sender 0) say what they are: 0 an achievement's reward (shareable), 7 a hot-time box, 1 a message.
-                    new JProperty("ExtraMessage", g.SenderId != 0 ? null : new JObject(new JProperty("Type", g.Achievement >= 0 ? 0 : g.Type == 4 ? 7 : 1),
+                    new JProperty("ExtraMessage", g.SenderId != 0 ? null : new JObject(new JProperty("Type", g.Achievement >= 0 ? 0 : g.Type == (int)GiftType.HotTimeReward ? 7 : 1),
                         new JProperty("ID", Math.Max(0, g.Achievement)), new JProperty("Message", g.Sender)))))),
                 ["AcceptGift"] = AcceptGift,
                 ["SendGiftToFriend"] = SendGift,
@@ -491,7 +491,7 @@ namespace GameServerStandIn
             foreach (var g in p.Gifts.Where(g => ids.Contains(g.Id) || ids.Count == 0).ToList())
             {
                 if (g.Type >= (int)GiftType.Property) p.Properties.Add((int)g.Value);
-                else if (g.Type == 1) p.Diamonds += g.Value; else p.Coins += g.Value;
+                else if (g.Type == (int)GiftType.Diamond) p.Diamonds += g.Value; else p.Coins += g.Value;
                 p.Gifts.Remove(g);
             }
             return Ok(p);
@@ -509,9 +509,9 @@ namespace GameServerStandIn
                 st.GiveGift(to, p, type, value);
                 return Ok(p);
             }
-            if (value <= 0) value = type == 1 ? 1 : 1000;
-            if ((type == 1 ? p.Diamonds : p.Coins) < value) return type == 1 ? NotEnough("diamonds", "berlian", "钻石") : NotEnough("coins", "koin", "金币");
-            if (type == 1) p.Diamonds -= value; else p.Coins -= value;
+            if (value <= 0) value = type == (int)GiftType.Diamond ? 1 : 1000;
+            if ((type == (int)GiftType.Diamond ? p.Diamonds : p.Coins) < value) return type == (int)GiftType.Diamond ? NotEnough("diamonds", "berlian", "钻石") : NotEnough("coins", "koin", "金币");
+            if (type == (int)GiftType.Diamond) p.Diamonds -= value; else p.Coins -= value;
             st.GiveGift(to, p, type, value);
             return Ok(p);
         }
@@ -540,7 +540,7 @@ namespace GameServerStandIn
             int g = State.Grade(p), told = p.GradeTold;
             p.GradeTold = g;
             if (g <= told) return new JObject(new JProperty("has", "N"));
-            st.GiveGift(p, null, 0, 1000L * g, "League promotion prize");
+            st.GiveGift(p, null, (int)GiftType.Coins, 1000L * g, "League promotion prize");
             return new JObject(new JProperty("has", "Y"), new JProperty("grade", g), new JProperty("bonus", 1000 * g), new JProperty("bonusRatio", g), new JProperty("vipBous", 0));
         }
 
