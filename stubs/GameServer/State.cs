@@ -40,7 +40,7 @@ namespace GameServerStandIn
         public int TournamentGrade = -1;
         // The league grade the player was last told of (a promotion is told once), and the last
         // season's result not yet told.
-        public int GradeTold = 10;
+        public int GradeTold = (int)LeagueGrade.Bronze;
         public Newtonsoft.Json.Linq.JObject SeasonResult;
         public int AyamGrade, ActiveCardPack, VipShown;
         public long VipPoint, Payback, AyamBalance;
@@ -132,7 +132,7 @@ namespace GameServerStandIn
             foreach (var p in Players.Values.Where(o => !o.Bot))
             {
                 int g = Grade(p), rank = LeagueRank(p); long pt = p.LeaguePoint % 1000, point = p.LeaguePoint;
-                bool up = pt >= 700 && g < 50, down = pt < 300 && g > 10;
+                bool up = pt >= 700 && g < (int)LeagueGrade.Diamond, down = pt < 300 && g > (int)LeagueGrade.Bronze;
                 if (up) p.LeaguePoint = g / 10 * 1000L; else if (down) p.LeaguePoint = (g / 10 - 2) * 1000L + 500;
                 p.GradeTold = Grade(p);
                 p.SeasonResult = new Newtonsoft.Json.Linq.JObject(new Newtonsoft.Json.Linq.JProperty("has", "Y"),

@@ -345,11 +345,11 @@ namespace GameServerStandIn
         JObject Grade(Player p)
         {
             int g = State.Grade(p); long lo = (g / 10 - 1) * 1000L, pt = p.LeaguePoint - lo;
-            string pos = pt < 300 && g > 10 ? "relegation" : pt >= 700 && g < 50 ? "promotion" : "safe";
+            string pos = pt < 300 && g > (int)LeagueGrade.Bronze ? "relegation" : pt >= 700 && g < (int)LeagueGrade.Diamond ? "promotion" : "safe";
             return new JObject(new JProperty("code", g), new JProperty("title", GradeTitle(g)), new JProperty("rewardRatio", g),
                 new JProperty("totalPlayer", st.Players.Values.Count(o => State.Grade(o) == g)),
                 new JProperty("zone", new JObject(new JProperty("rp", lo + 300), new JProperty("gp", lo + 700), new JProperty("ep", lo + 1000), new JProperty("mypos", pos),
-                    new JProperty("promoted", pos == "promotion" ? "Y" : "N"), new JProperty("displayType", g == 10 ? "RSPS0040" : g == 50 ? "RSPS0020" : "RSPS0010"))));
+                    new JProperty("promoted", pos == "promotion" ? "Y" : "N"), new JProperty("displayType", g == (int)LeagueGrade.Bronze ? "RSPS0040" : g == (int)LeagueGrade.Diamond ? "RSPS0020" : "RSPS0010"))));
         }
 
         JObject GetLeagueInfos(JObject r, Player p) => Shape("GetLeagueInfosData", new JObject(new JProperty("season", Season()),
@@ -366,7 +366,7 @@ namespace GameServerStandIn
             var o = st.ById(m.SenderId);
             return new JObject(new JProperty("InboxID", m.Id), new JProperty("SenderID", m.SenderId), new JProperty("SentTime", Time(m.Time)),
                 new JProperty("Message", m.Text), new JProperty("IsRead", m.Read ? 1 : 0), new JProperty("IsCTCoupon", 0), new JProperty("Gender", o?.Gender ?? 0),
-                new JProperty("Nickname", m.Sender), new JProperty("LeagueGrade", o == null ? 10 : State.Grade(o)), new JProperty("LeagueDivision", o == null ? 3 : State.Division(o)),
+                new JProperty("Nickname", m.Sender), new JProperty("LeagueGrade", o == null ? (int)LeagueGrade.Bronze : State.Grade(o)), new JProperty("LeagueDivision", o == null ? 3 : State.Division(o)),
                 new JProperty("PersonalMessage", o?.PersonalMessage ?? ""), new JProperty("InHandMoney", o?.Coins ?? 0), new JProperty("PlayerEXP", o?.Exp ?? 0));
         }
 
