@@ -22,6 +22,7 @@ public class PluginsTests : IDisposable
         Environment.SetEnvironmentVariable("CAPSA_DATA_DIR", dataDir);
         _ = BillingManager.instance;
         BillingManager.RemoveGameObject();   // its listeners' flag is static: as on a fresh start
+        global::SceneManager.CurrentScene = null;   // static too: no scene yet, as on a fresh start
         EngineHost.Reset(clearPrefs: true);
     }
 
