@@ -69,9 +69,9 @@ public class CapsaUtilities
 
 	public static long ConvertServerTicksToClientTicks(long serverTicks)
 	{
-		long num = serverTicks * 10000000L;
+		long ticks = serverTicks * 10000000L;
 		// Server time is whole seconds since 1970-01-01; one second is 10,000,000 ticks.
-		return num + new DateTime(1970, 1, 1).Ticks;
+		return ticks + new DateTime(1970, 1, 1).Ticks;
 	}
 
 	public static void CallDelayedMethod(float delay, TweenCallback callback)
@@ -112,18 +112,18 @@ public class CapsaUtilities
 			// Cuts down to hundredths of a thousand, then keeps at most 4 characters. E.g. 12345
 			// gives "12.34"→"12.3K" and 1500 gives "1.50"→"1.5K". Negative input shows the same as
 			// positive.
-			string text = $"{Math.Round((double)Mathf.Floor((float)number / 10f) / 100.0, 2):N2}".Replace(".00", string.Empty);
-			result = (text.Substring(0, Mathf.Min(4, text.Length)) + "K").Replace(".K", "K");
+			string thousands = $"{Math.Round((double)Mathf.Floor((float)number / 10f) / 100.0, 2):N2}".Replace(".00", string.Empty);
+			result = (thousands.Substring(0, Mathf.Min(4, thousands.Length)) + "K").Replace(".K", "K");
 		}
 		else if (number < 1000000000)
 		{
-			string text2 = $"{Math.Round((double)Mathf.Floor((float)number / 10000f) / 100.0, 2):N2}".Replace(".00", string.Empty);
-			result = (text2.Substring(0, Mathf.Min(4, text2.Length)) + "M").Replace(".M", "M");
+			string millions = $"{Math.Round((double)Mathf.Floor((float)number / 10000f) / 100.0, 2):N2}".Replace(".00", string.Empty);
+			result = (millions.Substring(0, Mathf.Min(4, millions.Length)) + "M").Replace(".M", "M");
 		}
 		else
 		{
-			string text3 = $"{Math.Round((double)Mathf.Floor((float)number / 10000000f) / 100.0, 2):N2}".Replace(".00", string.Empty);
-			result = (text3.Substring(0, Mathf.Min(4, text3.Length)) + "B").Replace(".B", "B");
+			string billions = $"{Math.Round((double)Mathf.Floor((float)number / 10000000f) / 100.0, 2):N2}".Replace(".00", string.Empty);
+			result = (billions.Substring(0, Mathf.Min(4, billions.Length)) + "B").Replace(".B", "B");
 		}
 		return result;
 	}
@@ -139,66 +139,66 @@ public class CapsaUtilities
 
 	public static string GetRankNumberText(int number)
 	{
-		string text = "th";
+		string suffix = "th";
 		if (number == 1)
 		{
-			text = "st";
+			suffix = "st";
 		}
 		else if (number == 2)
 		{
-			text = "nd";
+			suffix = "nd";
 		}
 		else if (number == 3)
 		{
-			text = "rd";
+			suffix = "rd";
 		}
 		if (number == 0)
 		{
 			return "-";
 		}
-		return ConvertDisplayNumberForComma(number) + text;
+		return ConvertDisplayNumberForComma(number) + suffix;
 	}
 
 	private static void MakeExpTable()
 	{
 		// Level step starts at 300 XP and grows 17% each level; entry n is the total XP for n
 		// levels, e.g. [1]=300, [2]=651.
-		double num = 300.0;
-		double num2 = 0.0;
+		double step = 300.0;
+		double total = 0.0;
 		_expTable = new List<long>();
 		_expTable.Add(0L);
 		for (int i = 0; i < 100; i++)
 		{
 			if (i > 0)
 			{
-				num += num * 0.17000000178813934;
+				step += step * 0.17000000178813934;
 			}
-			num2 += num;
-			_expTable.Add((long)num2);
+			total += step;
+			_expTable.Add((long)total);
 		}
 	}
 
 	public static string TimeLeftToString(long timeLeft)
 	{
-		string empty = string.Empty;
-		long num = timeLeft % 60;
-		long num2 = timeLeft / 60 % 60;
-		long num3 = timeLeft / 3600 % 24;
+		string timeText = string.Empty;
+		long seconds = timeLeft % 60;
+		long minutes = timeLeft / 60 % 60;
+		long hours = timeLeft / 3600 % 24;
 		// Shows whole days once at least one day is left; otherwise it is hh:mm:ss.
-		long num4 = timeLeft / 3600 / 24;
-		if (num4 > 0)
+		long days = timeLeft / 3600 / 24;
+		if (days > 0)
 		{
-			empty = num4 + " Days";
+			timeText = days + " Days";
 		}
 		else if (timeLeft <= 0)
 		{
-			empty = "00:00:00";
+			timeText = "00:00:00";
 		}
 		else
 		{
-			empty = num3.ToString("00") + ":" + num2.ToString("00") + ":" + num.ToString("00");
+			timeText = hours.ToString("00") + ":" + minutes.ToString("00") + ":" + seconds.ToString("00");
 		}
-		return empty;
+		return timeText;
 	}
 
 	public static int GetLevel(long exp)
@@ -207,18 +207,18 @@ public class CapsaUtilities
 		{
 			MakeExpTable();
 		}
-		int num = -1;
+		int reached = -1;
 		// Only the first 100 entries are checked, so the top level is 100.
 		for (int i = 0; i < 100; i++)
 		{
 			if (exp >= _expTable[i])
 			{
-				num = i;
+				reached = i;
 				continue;
 			}
 			break;
 		}
-		return num + 1;
+		return reached + 1;
 	}
 
 	public static int GetLevelTextureID(int level)
@@ -336,32 +336,32 @@ public class CapsaUtilities
 		// Reset first: each detector below overwrites _comboCandidate, and the last one that
 		// matched decides what is highlighted.
 		_comboCandidate = new List<CardObject>();
-		int num = IsStraight(playerHand);
-		int num2 = IsFlush(playerHand);
+		int straight = IsStraight(playerHand);
+		int flush = IsFlush(playerHand);
 		// 300 is returned as is so the straight-flush offset of 208 is never added on top of it.
-		if (num == 300)
+		if (straight == 300)
 		{
-			return num;
+			return straight;
 		}
-		if (num > -1 && num2 > -1)
+		if (straight > -1 && flush > -1)
 		{
-			return num + 208;
+			return straight + 208;
 		}
-		int num3 = IsFullHouse(playerHand);
+		int sameValue = IsFullHouse(playerHand);
 		// Zero counts as "no combo" here, so a straight whose enum is 0 falls through to the lower
 		// bands.
-		if (num3 > 0 || num2 > 0 || num > 0)
+		if (sameValue > 0 || flush > 0 || straight > 0)
 		{
-			return Mathf.Max(num, num2, num3);
+			return Mathf.Max(straight, flush, sameValue);
 		}
 		// Only -1 from IsFullHouse means no pairs at all; any other negative value is a pair,
 		// two-pair or trips score and is returned below.
-		if (num3 == -1)
+		if (sameValue == -1)
 		{
 			int num4 = -162 + HighCardmax(playerHand);
 			return num4;
 		}
-		return num3;
+		return sameValue;
 	}
 
 	/// <summary>
@@ -372,40 +372,40 @@ public class CapsaUtilities
 	{
 		if (playerHand.Count >= 5)
 		{
-			List<CardObject> list = playerHand.Copy();
-			list.Sort(new ValueCardOrder());
-			bool flag = IsAsExist(playerHand);
-			bool flag2 = true;
+			List<CardObject> sorted = playerHand.Copy();
+			sorted.Sort(new ValueCardOrder());
+			bool hasAce = IsAsExist(playerHand);
+			bool isRun = true;
 			// With an ace present, the last gap (to the ace) may be broken, so A-2-3-4-5 counts:
 			// sorted as 2,3,4,5,A it passes with i == 3 skipped.
 			for (int i = 0; i < 4; i++)
 			{
-				if (GetCardValue(list[i + 1].CardCode) - GetCardValue(list[i].CardCode) != 1)
+				if (GetCardValue(sorted[i + 1].CardCode) - GetCardValue(sorted[i].CardCode) != 1)
 				{
-					if (i == 3 && flag && GetCardValue(list[0].CardCode) == 0)
+					if (i == 3 && hasAce && GetCardValue(sorted[0].CardCode) == 0)
 					{
 						continue;
 					}
-					flag2 = false;
+					isRun = false;
 					break;
 				}
 			}
-			if (flag2)
+			if (isRun)
 			{
 				_comboCandidate = playerHand;
 				// Values 8+9+10+11+12 sum to 50, so with an ace this picks out the ten-to-ace run
 				// in one suit.
-				if (flag && IsSameSuit(playerHand) && GetRowValue(list) == 50)
+				if (hasAce && IsSameSuit(playerHand) && GetRowValue(sorted) == 50)
 				{
 					return 300 + GetCardSuit(playerHand[0].CardCode);
 				}
-				// When an ace is present the ace is not treated as the top card; list[3] is the
+				// When an ace is present the ace is not treated as the top card; sorted[3] is the
 				// fourth sorted card, e.g. the 5 in A-2-3-4-5.
-				if (flag)
+				if (hasAce)
 				{
-					return GetCardEnum(list[3].CardCode);
+					return GetCardEnum(sorted[3].CardCode);
 				}
-				return GetCardEnum(list[4].CardCode);
+				return GetCardEnum(sorted[4].CardCode);
 			}
 			return -1;
 		}
@@ -436,24 +436,24 @@ public class CapsaUtilities
 	/// </summary>
 	public static int IsFullHouse(List<CardObject> playerHand)
 	{
-		Dictionary<int, List<int>> dictionary = new Dictionary<int, List<int>>();
+		Dictionary<int, List<int>> byValue = new Dictionary<int, List<int>>();
 		for (int i = 0; i < playerHand.Count; i++)
 		{
 			GetCardValue(playerHand[i].CardCode);
 			GetCardEnum(playerHand[i].CardCode);
-			if (dictionary.ContainsKey(GetCardValue(playerHand[i].CardCode)))
+			if (byValue.ContainsKey(GetCardValue(playerHand[i].CardCode)))
 			{
-				dictionary[GetCardValue(playerHand[i].CardCode)].Add(GetCardEnum(playerHand[i].CardCode));
+				byValue[GetCardValue(playerHand[i].CardCode)].Add(GetCardEnum(playerHand[i].CardCode));
 			}
 			else
 			{
-				dictionary.Add(GetCardValue(playerHand[i].CardCode), new List<int>());
-				dictionary[GetCardValue(playerHand[i].CardCode)].Add(GetCardEnum(playerHand[i].CardCode));
+				byValue.Add(GetCardValue(playerHand[i].CardCode), new List<int>());
+				byValue[GetCardValue(playerHand[i].CardCode)].Add(GetCardEnum(playerHand[i].CardCode));
 			}
 		}
-		if (dictionary.Count == 2)
+		if (byValue.Count == 2)
 		{
-			using (Dictionary<int, List<int>>.Enumerator enumerator = dictionary.GetEnumerator())
+			using (Dictionary<int, List<int>>.Enumerator enumerator = byValue.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -481,40 +481,40 @@ public class CapsaUtilities
 			return -1;
 		}
 		// A single group in a 3-card hand means all three share a value, scored as trips.
-		if (dictionary.Count == 3 || (dictionary.Count == 1 && playerHand.Count == 3))
+		if (byValue.Count == 3 || (byValue.Count == 1 && playerHand.Count == 3))
 		{
-			int num = 0;
-			int num2 = 0;
-			foreach (KeyValuePair<int, List<int>> item in dictionary)
+			int pairValueSum = 0;
+			int pairCount = 0;
+			foreach (KeyValuePair<int, List<int>> group in byValue)
 			{
-				if (item.Value.Count == 3)
+				if (group.Value.Count == 3)
 				{
 					SetSameCardCombo(playerHand);
-					return -37 + item.Key;
+					return -37 + group.Key;
 				}
-				if (item.Value.Count == 2 && playerHand.Count == 5)
+				if (group.Value.Count == 2 && playerHand.Count == 5)
 				{
-					num += item.Key;
-					num2++;
-					if (num2 == 2)
+					pairValueSum += group.Key;
+					pairCount++;
+					if (pairCount == 2)
 					{
 						SetSameCardCombo(playerHand);
 						// Two pairs score by the sum of their values, e.g. kings (11) and fives
 						// (3) give -84+14 = -70.
-						return -84 + num;
+						return -84 + pairValueSum;
 					}
 				}
 			}
 			return -1;
 		}
-		if (dictionary.Count == 4)
+		if (byValue.Count == 4)
 		{
-			foreach (KeyValuePair<int, List<int>> item2 in dictionary)
+			foreach (KeyValuePair<int, List<int>> group in byValue)
 			{
-				if (item2.Value.Count == 2)
+				if (group.Value.Count == 2)
 				{
 					SetSameCardCombo(playerHand);
-					return -107 + item2.Key;
+					return -107 + group.Key;
 				}
 			}
 			return -1;
@@ -528,21 +528,21 @@ public class CapsaUtilities
 	/// </summary>
 	private static int HighCardmax(List<CardObject> playerHand)
 	{
-		int num = 0;
+		int highValue = 0;
 		int index = -1;
 		for (int i = 0; i < playerHand.Count; i++)
 		{
 			int cardValue = GetCardValue(playerHand[i].CardCode);
-			if (num < cardValue)
+			if (highValue < cardValue)
 			{
-				num = cardValue;
+				highValue = cardValue;
 				index = i;
 			}
 		}
-		num += GetCardSuit(playerHand[index].CardCode) * 13;
+		highValue += GetCardSuit(playerHand[index].CardCode) * 13;
 		_comboCandidate = new List<CardObject>();
 		_comboCandidate.Add(playerHand[index]);
-		return num;
+		return highValue;
 	}
 
 	/// <summary>
@@ -552,19 +552,19 @@ public class CapsaUtilities
 	public static List<CardObject> GetHighCard(List<CardObject> playerHand, int addExtra)
 	{
 		playerHand.Sort(new ValueCardOrder());
-		List<CardObject> list = new List<CardObject>();
+		List<CardObject> highCards = new List<CardObject>();
 		if (addExtra == 0)
 		{
 			addExtra = 1;
 		}
-		int num = playerHand.Count - 1;
+		int index = playerHand.Count - 1;
 		while (addExtra > 0)
 		{
-			list.Add(playerHand[num]);
+			highCards.Add(playerHand[index]);
 			addExtra--;
-			num--;
+			index--;
 		}
-		return list;
+		return highCards;
 	}
 
 	/// <summary>
@@ -576,68 +576,68 @@ public class CapsaUtilities
 	{
 		if (playerHand.Count >= 5)
 		{
-			bool flag;
-			List<CardObject> list = new List<CardObject>();
-			List<List<CardObject>> list2 = null;
+			bool isRun;
+			List<CardObject> run = new List<CardObject>();
+			List<List<CardObject>> runs = null;
 			playerHand.Sort(new ValueCardOrder());
 			for (int i = 0; i < playerHand.Count - 4; i++)
 			{
-				flag = true;
-				list.Add(playerHand[i]);
-				int num = i + 4;
-				int num2 = -1;
-				for (int j = i; j < num; j++)
+				isRun = true;
+				run.Add(playerHand[i]);
+				int end = i + 4;
+				int repeatedValue = -1;
+				for (int j = i; j < end; j++)
 				{
-					if (num2 != -1)
+					if (repeatedValue != -1)
 					{
-						if (GetCardValue(playerHand[j + 1].CardCode) - num2 != 1)
+						if (GetCardValue(playerHand[j + 1].CardCode) - repeatedValue != 1)
 						{
-							// num2 holds a value just seen twice; the next card is compared with
-							// it rather than with the previous card.
-							if (GetCardValue(playerHand[j + 1].CardCode) == num2)
+							// repeatedValue holds a value just seen twice; the next card is
+							// compared with it rather than with the previous card.
+							if (GetCardValue(playerHand[j + 1].CardCode) == repeatedValue)
 							{
-								if (num < playerHand.Count - 1)
+								if (end < playerHand.Count - 1)
 								{
-									num++;
+									end++;
 								}
 								continue;
 							}
-							flag = false;
+							isRun = false;
 							break;
 						}
-						num2 = -1;
-						list.Add(playerHand[j + 1]);
+						repeatedValue = -1;
+						run.Add(playerHand[j + 1]);
 					}
 					else if (GetCardValue(playerHand[j + 1].CardCode) - GetCardValue(playerHand[j].CardCode) != 1)
 					{
 						if (GetCardValue(playerHand[j + 1].CardCode) == GetCardValue(playerHand[j].CardCode))
 						{
-							num2 = GetCardValue(playerHand[j + 1].CardCode);
-							if (num < playerHand.Count - 1)
+							repeatedValue = GetCardValue(playerHand[j + 1].CardCode);
+							if (end < playerHand.Count - 1)
 							{
-								num++;
+								end++;
 							}
 							continue;
 						}
-						flag = false;
+						isRun = false;
 						break;
 					}
 					else
 					{
-						list.Add(playerHand[j + 1]);
+						run.Add(playerHand[j + 1]);
 					}
 				}
-				if (flag && list.Count == 5)
+				if (isRun && run.Count == 5)
 				{
-					if (list2 == null)
+					if (runs == null)
 					{
-						list2 = new List<List<CardObject>>();
+						runs = new List<List<CardObject>>();
 					}
-					list2.Add(new List<CardObject>(list));
+					runs.Add(new List<CardObject>(run));
 				}
-				list.Clear();
+				run.Clear();
 			}
-			return list2;
+			return runs;
 		}
 		return null;
 	}
@@ -646,93 +646,93 @@ public class CapsaUtilities
 	{
 		if (playerHand.Count >= 5)
 		{
-			List<List<CardObject>> list = null;
+			List<List<CardObject>> flushes = null;
 			// Sorts the caller's list by suit, then takes the first five cards of each suit that
 			// has five or more.
 			playerHand.Sort(new SuitCardOrder());
-			List<int> list2 = new List<int>();
-			List<int> list3 = new List<int>();
-			List<int> list4 = new List<int>();
-			List<int> list5 = new List<int>();
+			List<int> diamonds = new List<int>();
+			List<int> clubs = new List<int>();
+			List<int> hearts = new List<int>();
+			List<int> spades = new List<int>();
 			for (int i = 0; i < playerHand.Count; i++)
 			{
 				if (GetCardSuit(playerHand[i].CardCode) == 0)
 				{
-					list2.Add(i);
+					diamonds.Add(i);
 				}
 				else if (GetCardSuit(playerHand[i].CardCode) == 1)
 				{
-					list3.Add(i);
+					clubs.Add(i);
 				}
 				else if (GetCardSuit(playerHand[i].CardCode) == 2)
 				{
-					list4.Add(i);
+					hearts.Add(i);
 				}
 				else if (GetCardSuit(playerHand[i].CardCode) == 3)
 				{
-					list5.Add(i);
+					spades.Add(i);
 				}
 			}
-			if (list2.Count >= 5)
+			if (diamonds.Count >= 5)
 			{
-				List<CardObject> list6 = new List<CardObject>();
+				List<CardObject> flush = new List<CardObject>();
 				for (int j = 0; j < 5; j++)
 				{
-					list6.Add(playerHand[list2[j]]);
+					flush.Add(playerHand[diamonds[j]]);
 				}
-				if (list == null)
+				if (flushes == null)
 				{
-					list = new List<List<CardObject>>();
+					flushes = new List<List<CardObject>>();
 				}
-				list.Add(list6);
+				flushes.Add(flush);
 			}
-			if (list3.Count >= 5)
+			if (clubs.Count >= 5)
 			{
-				List<CardObject> list7 = new List<CardObject>();
+				List<CardObject> flush = new List<CardObject>();
 				for (int k = 0; k < 5; k++)
 				{
-					list7.Add(playerHand[list3[k]]);
+					flush.Add(playerHand[clubs[k]]);
 				}
-				if (list == null)
+				if (flushes == null)
 				{
-					list = new List<List<CardObject>>();
+					flushes = new List<List<CardObject>>();
 				}
-				list.Add(list7);
+				flushes.Add(flush);
 			}
-			if (list4.Count >= 5)
+			if (hearts.Count >= 5)
 			{
-				List<CardObject> list8 = new List<CardObject>();
+				List<CardObject> flush = new List<CardObject>();
 				for (int l = 0; l < 5; l++)
 				{
-					list8.Add(playerHand[list4[l]]);
+					flush.Add(playerHand[hearts[l]]);
 				}
-				if (list == null)
+				if (flushes == null)
 				{
-					list = new List<List<CardObject>>();
+					flushes = new List<List<CardObject>>();
 				}
-				list.Add(list8);
+				flushes.Add(flush);
 			}
-			if (list5.Count >= 5)
+			if (spades.Count >= 5)
 			{
-				List<CardObject> list9 = new List<CardObject>();
+				List<CardObject> flush = new List<CardObject>();
 				for (int m = 0; m < 5; m++)
 				{
-					list9.Add(playerHand[list5[m]]);
+					flush.Add(playerHand[spades[m]]);
 				}
-				if (list == null)
+				if (flushes == null)
 				{
-					list = new List<List<CardObject>>();
+					flushes = new List<List<CardObject>>();
 				}
-				list.Add(list9);
+				flushes.Add(flush);
 			}
-			return list;
+			return flushes;
 		}
 		return null;
 	}
 
 	/// <summary>
-	/// Sorts the caller's list by value and looks for three equal values starting at num. On a
-	/// mismatch num jumps past the mismatching card, so the same cards are not tried again.
+	/// Sorts the caller's list by value and looks for three equal values from index start. On a
+	/// mismatch start jumps past the mismatching card, so the same cards are not tried again.
 	/// </summary>
 	public static List<List<CardObject>> GetFullHouseList(List<CardObject> playerHand)
 	{
@@ -740,88 +740,88 @@ public class CapsaUtilities
 		{
 			return null;
 		}
-		List<CardObject> list = new List<CardObject>();
-		List<List<CardObject>> list2 = null;
+		List<CardObject> fullHouse = new List<CardObject>();
+		List<List<CardObject>> fullHouses = null;
 		playerHand.Sort(new ValueCardOrder());
-		int num = 0;
-		int num2 = playerHand.Count - 2;
-		while (num < num2)
+		int start = 0;
+		int lastStart = playerHand.Count - 2;
+		while (start < lastStart)
 		{
-			bool flag = true;
-			list.Add(playerHand[num]);
-			int num3 = num + 1;
-			int num4 = num + 2;
-			while (num3 <= num4)
+			bool isTriple = true;
+			fullHouse.Add(playerHand[start]);
+			int next = start + 1;
+			int last = start + 2;
+			while (next <= last)
 			{
-				if (GetCardValue(playerHand[num3].CardCode) != GetCardValue(playerHand[num].CardCode))
+				if (GetCardValue(playerHand[next].CardCode) != GetCardValue(playerHand[start].CardCode))
 				{
-					flag = false;
-					num = num3 - 1;
+					isTriple = false;
+					start = next - 1;
 					break;
 				}
-				list.Add(playerHand[num3]);
-				num3++;
+				fullHouse.Add(playerHand[next]);
+				next++;
 			}
-			if (flag)
+			if (isTriple)
 			{
 				// The pair must not share the triple's value, or the triple's own cards would be
 				// reused.
-				List<CardObject> lowestPairCard = GetLowestPairCard(playerHand, new List<int> { GetCardValue(list[0].CardCode) });
+				List<CardObject> lowestPairCard = GetLowestPairCard(playerHand, new List<int> { GetCardValue(fullHouse[0].CardCode) });
 				if (lowestPairCard != null)
 				{
-					list.AddRange(lowestPairCard);
-					if (list2 == null)
+					fullHouse.AddRange(lowestPairCard);
+					if (fullHouses == null)
 					{
-						list2 = new List<List<CardObject>>();
+						fullHouses = new List<List<CardObject>>();
 					}
-					list2.Add(new List<CardObject>(list));
-					// Together with the num++ below this moves past all three cards of the triple.
-					num += 2;
+					fullHouses.Add(new List<CardObject>(fullHouse));
+					// Together with the start++ below this moves past all three cards of the triple.
+					start += 2;
 				}
 			}
-			list.Clear();
-			num++;
+			fullHouse.Clear();
+			start++;
 		}
-		return list2;
+		return fullHouses;
 	}
 
 	public static List<List<CardObject>> GetFourOfAKindList(List<CardObject> playerHand)
 	{
 		if (playerHand.Count >= 5)
 		{
-			bool flag;
-			List<CardObject> list = new List<CardObject>();
-			List<List<CardObject>> list2 = null;
+			bool isQuad;
+			List<CardObject> quad = new List<CardObject>();
+			List<List<CardObject>> quads = null;
 			playerHand.Sort(new ValueCardOrder());
 			for (int i = 0; i < playerHand.Count - 3; i++)
 			{
-				flag = true;
-				list.Add(playerHand[i]);
+				isQuad = true;
+				quad.Add(playerHand[i]);
 				for (int j = i + 1; j <= i + 3; j++)
 				{
 					if (GetCardValue(playerHand[j].CardCode) != GetCardValue(playerHand[i].CardCode))
 					{
-						flag = false;
+						isQuad = false;
 						i = j - 1;
 						break;
 					}
-					list.Add(playerHand[j]);
+					quad.Add(playerHand[j]);
 				}
-				if (flag)
+				if (isQuad)
 				{
 					// The kicker is the lowest card of another value. This call re-sorts the same
 					// list, which stays in value order.
-					list.Add(GetLowestSingleCard(playerHand, GetCardValue(list[0].CardCode)));
-					if (list2 == null)
+					quad.Add(GetLowestSingleCard(playerHand, GetCardValue(quad[0].CardCode)));
+					if (quads == null)
 					{
-						list2 = new List<List<CardObject>>();
+						quads = new List<List<CardObject>>();
 					}
-					list2.Add(new List<CardObject>(list));
+					quads.Add(new List<CardObject>(quad));
 					i += 3;
 				}
-				list.Clear();
+				quad.Clear();
 			}
-			return list2;
+			return quads;
 		}
 		return null;
 	}
@@ -834,34 +834,34 @@ public class CapsaUtilities
 	{
 		if (playerHand.Count >= 5)
 		{
-			bool flag;
-			List<CardObject> list = new List<CardObject>();
-			List<List<CardObject>> list2 = null;
+			bool isRun;
+			List<CardObject> run = new List<CardObject>();
+			List<List<CardObject>> runs = null;
 			playerHand.Sort(new SuitCardOrder());
 			for (int i = 0; i < playerHand.Count - 4; i++)
 			{
-				flag = true;
-				list.Add(playerHand[i]);
+				isRun = true;
+				run.Add(playerHand[i]);
 				for (int j = i; j < i + 4; j++)
 				{
 					if (GetCardSuit(playerHand[j].CardCode) != GetCardSuit(playerHand[j + 1].CardCode) || GetCardValue(playerHand[j + 1].CardCode) - GetCardValue(playerHand[j].CardCode) != 1)
 					{
-						flag = false;
+						isRun = false;
 						break;
 					}
-					list.Add(playerHand[j + 1]);
+					run.Add(playerHand[j + 1]);
 				}
-				if (flag)
+				if (isRun)
 				{
-					if (list2 == null)
+					if (runs == null)
 					{
-						list2 = new List<List<CardObject>>();
+						runs = new List<List<CardObject>>();
 					}
-					list2.Add(new List<CardObject>(list));
+					runs.Add(new List<CardObject>(run));
 				}
-				list.Clear();
+				run.Clear();
 			}
-			return list2;
+			return runs;
 		}
 		return null;
 	}
@@ -889,15 +889,15 @@ public class CapsaUtilities
 	public static List<CardObject> GetLowestPairCard(List<CardObject> playerHand, List<int> restrictedValue)
 	{
 		playerHand.Sort(new ValueCardOrder());
-		List<CardObject> list = null;
+		List<CardObject> pair = null;
 		for (int i = 0; i < playerHand.Count - 1; i++)
 		{
 			if (!restrictedValue.Contains(GetCardValue(playerHand[i].CardCode)))
 			{
 				if (GetCardValue(playerHand[i + 1].CardCode) == GetCardValue(playerHand[i].CardCode))
 				{
-					list = new List<CardObject>();
-					list.AddMany(playerHand[i], playerHand[i + 1]);
+					pair = new List<CardObject>();
+					pair.AddMany(playerHand[i], playerHand[i + 1]);
 					break;
 				}
 			}
@@ -906,7 +906,7 @@ public class CapsaUtilities
 				continue;
 			}
 		}
-		return list;
+		return pair;
 	}
 
 	/// <summary>
@@ -917,44 +917,44 @@ public class CapsaUtilities
 	public static void SetSameCardCombo(List<CardObject> playerHand)
 	{
 		_comboCandidate = new List<CardObject>();
-		List<CardObject> list = playerHand.Copy();
-		list.Sort(new ValueCardOrder());
-		for (int i = 0; i < list.Count - 1; i++)
+		List<CardObject> sorted = playerHand.Copy();
+		sorted.Sort(new ValueCardOrder());
+		for (int i = 0; i < sorted.Count - 1; i++)
 		{
-			if (GetCardValue(list[i].CardCode) != GetCardValue(list[i + 1].CardCode))
+			if (GetCardValue(sorted[i].CardCode) != GetCardValue(sorted[i + 1].CardCode))
 			{
 				// The last card of a run of equal values is added here, when the value changes
 				// after it.
-				if (i > 0 && GetCardValue(list[i].CardCode) == GetCardValue(list[i - 1].CardCode))
+				if (i > 0 && GetCardValue(sorted[i].CardCode) == GetCardValue(sorted[i - 1].CardCode))
 				{
-					if (list[i].IsDestroyed())
+					if (sorted[i].IsDestroyed())
 					{
-						_comboCandidate.Add(playerHand[int.Parse(list[i].CardName.Split(',')[1])]);
+						_comboCandidate.Add(playerHand[int.Parse(sorted[i].CardName.Split(',')[1])]);
 					}
 					else
 					{
-						_comboCandidate.Add(playerHand[list[i].RowIndex]);
+						_comboCandidate.Add(playerHand[sorted[i].RowIndex]);
 					}
 				}
 				continue;
 			}
-			if (list[i].IsDestroyed())
+			if (sorted[i].IsDestroyed())
 			{
-				_comboCandidate.Add(playerHand[int.Parse(list[i].CardName.Split(',')[1])]);
+				_comboCandidate.Add(playerHand[int.Parse(sorted[i].CardName.Split(',')[1])]);
 			}
 			else
 			{
-				_comboCandidate.Add(playerHand[list[i].RowIndex]);
+				_comboCandidate.Add(playerHand[sorted[i].RowIndex]);
 			}
-			if (GetCardValue(list[i].CardCode) == GetCardValue(list[i + 1].CardCode))
+			if (GetCardValue(sorted[i].CardCode) == GetCardValue(sorted[i + 1].CardCode))
 			{
-				if (list[i + 1].IsDestroyed())
+				if (sorted[i + 1].IsDestroyed())
 				{
-					_comboCandidate.Add(playerHand[int.Parse(list[i + 1].CardName.Split(',')[1])]);
+					_comboCandidate.Add(playerHand[int.Parse(sorted[i + 1].CardName.Split(',')[1])]);
 				}
 				else
 				{
-					_comboCandidate.Add(playerHand[list[i + 1].RowIndex]);
+					_comboCandidate.Add(playerHand[sorted[i + 1].RowIndex]);
 				}
 			}
 		}
@@ -988,35 +988,35 @@ public class CapsaUtilities
 		{
 			hand.Sort(new ValueCardOrder());
 		}
-		List<List<CardObject>> list = new List<List<CardObject>>();
+		List<List<CardObject>> pairs = new List<List<CardObject>>();
 		for (int i = 0; i < hand.Count - 1; i++)
 		{
 			if (GetCardValue(hand[i].CardCode) == GetCardValue(hand[i + 1].CardCode))
 			{
-				List<CardObject> list2 = new List<CardObject>();
-				list2.Add(hand[i]);
-				list2.Add(hand[i + 1]);
+				List<CardObject> pair = new List<CardObject>();
+				pair.Add(hand[i]);
+				pair.Add(hand[i + 1]);
 				if (addExtra > 0)
 				{
-					int cardValue = GetCardValue(list2[0].CardCode);
-					int num = 0;
+					int cardValue = GetCardValue(pair[0].CardCode);
+					int extraCount = 0;
 					for (int j = 0; j < hand.Count; j++)
 					{
-						if (num == addExtra)
+						if (extraCount == addExtra)
 						{
 							break;
 						}
 						if (GetCardValue(hand[j].CardCode) != cardValue)
 						{
-							list2.Add(hand[j]);
-							num++;
+							pair.Add(hand[j]);
+							extraCount++;
 						}
 					}
 				}
-				list.Add(list2);
+				pairs.Add(pair);
 			}
 		}
-		return (list.Count > 0) ? list : null;
+		return (pairs.Count > 0) ? pairs : null;
 	}
 
 	public static List<List<CardObject>> GetTwoPairs(List<CardObject> hand, bool needSort, int addExtra)
@@ -1029,34 +1029,34 @@ public class CapsaUtilities
 		{
 			hand.Sort(new ValueCardOrder());
 		}
-		List<List<CardObject>> list = new List<List<CardObject>>();
-		list = GetPairs(hand, false, 0);
-		if (list == null)
+		List<List<CardObject>> pairs = new List<List<CardObject>>();
+		pairs = GetPairs(hand, false, 0);
+		if (pairs == null)
 		{
 			return null;
 		}
-		if (list.Count >= 2)
+		if (pairs.Count >= 2)
 		{
 			// The two highest pairs are merged into the last entry; earlier entries stay as single
 			// pairs.
-			list[list.Count - 1].AddMany(list[list.Count - 2]);
+			pairs[pairs.Count - 1].AddMany(pairs[pairs.Count - 2]);
 			if (addExtra > 0)
 			{
-				int cardValue = GetCardValue(list[list.Count - 1][0].CardCode);
+				int topPairValue = GetCardValue(pairs[pairs.Count - 1][0].CardCode);
 				// Index 2 is the first card of the merged second pair.
-				int cardValue2 = GetCardValue(list[list.Count - 1][2].CardCode);
-				int num = 0;
+				int secondPairValue = GetCardValue(pairs[pairs.Count - 1][2].CardCode);
+				int extraCount = 0;
 				for (int i = 0; i < hand.Count; i++)
 				{
-					if (num == addExtra)
+					if (extraCount == addExtra)
 					{
 						break;
 					}
-					int cardValue3 = GetCardValue(hand[i].CardCode);
-					if (cardValue3 != cardValue && cardValue3 != cardValue2)
+					int cardValue = GetCardValue(hand[i].CardCode);
+					if (cardValue != topPairValue && cardValue != secondPairValue)
 					{
-						list[list.Count - 1].Add(hand[i]);
-						num++;
+						pairs[pairs.Count - 1].Add(hand[i]);
+						extraCount++;
 					}
 				}
 			}
@@ -1065,7 +1065,7 @@ public class CapsaUtilities
 		{
 			return null;
 		}
-		return (list.Count > 0) ? list : null;
+		return (pairs.Count > 0) ? pairs : null;
 	}
 
 	public static List<List<CardObject>> GetTriples(List<CardObject> hand, bool needSort, bool needFive)
@@ -1078,36 +1078,36 @@ public class CapsaUtilities
 		{
 			hand.Sort(new ValueCardOrder());
 		}
-		List<List<CardObject>> list = new List<List<CardObject>>();
+		List<List<CardObject>> triples = new List<List<CardObject>>();
 		for (int i = 0; i < hand.Count - 2; i++)
 		{
 			if (GetCardValue(hand[i].CardCode) == GetCardValue(hand[i + 1].CardCode) && GetCardValue(hand[i].CardCode) == GetCardValue(hand[i + 2].CardCode))
 			{
-				List<CardObject> list2 = new List<CardObject>();
-				list2.Add(hand[i]);
-				list2.Add(hand[i + 1]);
-				list2.Add(hand[i + 2]);
+				List<CardObject> triple = new List<CardObject>();
+				triple.Add(hand[i]);
+				triple.Add(hand[i + 1]);
+				triple.Add(hand[i + 2]);
 				if (needFive)
 				{
-					int cardValue = GetCardValue(list2[0].CardCode);
-					int num = 0;
+					int cardValue = GetCardValue(triple[0].CardCode);
+					int extraCount = 0;
 					for (int j = 0; j < hand.Count; j++)
 					{
-						if (num == 2)
+						if (extraCount == 2)
 						{
 							break;
 						}
 						if (GetCardValue(hand[j].CardCode) != cardValue)
 						{
-							list2.Add(hand[j]);
-							num++;
+							triple.Add(hand[j]);
+							extraCount++;
 						}
 					}
 				}
-				list.Add(list2);
+				triples.Add(triple);
 			}
 		}
-		return (list.Count > 0) ? list : null;
+		return (triples.Count > 0) ? triples : null;
 	}
 
 	public static List<List<CardObject>> GetFullHouses(List<CardObject> hand, bool needSort)
@@ -1126,7 +1126,7 @@ public class CapsaUtilities
 			return null;
 		}
 		List<List<CardObject>> pairs = GetPairs(hand, false, 0);
-		List<List<CardObject>> list = new List<List<CardObject>>();
+		List<List<CardObject>> fullHouses = new List<List<CardObject>>();
 		// Pairs that overlap the triple are skipped by reference, but a pair of the triple's value
 		// taken from a fourth card can still be combined.
 		for (int i = 0; i < triples.Count; i++)
@@ -1135,28 +1135,28 @@ public class CapsaUtilities
 			{
 				if (triples[i].Intersect(pairs[j]).Count() == 0)
 				{
-					List<CardObject> list2 = new List<CardObject>();
-					list2.AddRange(triples[i]);
-					list2.AddRange(pairs[j]);
-					list.Add(list2);
+					List<CardObject> fullHouse = new List<CardObject>();
+					fullHouse.AddRange(triples[i]);
+					fullHouse.AddRange(pairs[j]);
+					fullHouses.Add(fullHouse);
 				}
 			}
 		}
-		return (list.Count > 0) ? list : null;
+		return (fullHouses.Count > 0) ? fullHouses : null;
 	}
 
 	public static List<CardObject> GetLowestTripleCard(List<CardObject> playerHand, List<int> restrictedValue)
 	{
 		playerHand.Sort(new ValueCardOrder());
-		List<CardObject> list = null;
+		List<CardObject> triple = null;
 		for (int i = 0; i < playerHand.Count - 2; i++)
 		{
 			if (!restrictedValue.Contains(GetCardValue(playerHand[i].CardCode)))
 			{
 				if (GetCardValue(playerHand[i].CardCode) == GetCardValue(playerHand[i + 1].CardCode) && GetCardValue(playerHand[i].CardCode) == GetCardValue(playerHand[i + 2].CardCode))
 				{
-					list = new List<CardObject>();
-					list.AddMany(playerHand[i], playerHand[i + 1], playerHand[i + 2]);
+					triple = new List<CardObject>();
+					triple.AddMany(playerHand[i], playerHand[i + 1], playerHand[i + 2]);
 					break;
 				}
 			}
@@ -1165,7 +1165,7 @@ public class CapsaUtilities
 				continue;
 			}
 		}
-		return list;
+		return triple;
 	}
 
 	public static string GetComboName(int index)
@@ -1212,20 +1212,20 @@ public class CapsaUtilities
 
 	private static int GetRowValue(List<CardObject> cg)
 	{
-		int num = 0;
-		foreach (CardObject item in cg)
+		int sum = 0;
+		foreach (CardObject card in cg)
 		{
-			num += GetCardValue(item.CardCode);
+			sum += GetCardValue(card.CardCode);
 		}
-		return num;
+		return sum;
 	}
 
 	private static bool IsAsExist(List<CardObject> playerHand)
 	{
 		bool result = false;
-		foreach (CardObject item in playerHand)
+		foreach (CardObject card in playerHand)
 		{
-			if (item.CardCode.Substring(1) == "1")
+			if (card.CardCode.Substring(1) == "1")
 			{
 				result = true;
 			}
@@ -1238,16 +1238,16 @@ public class CapsaUtilities
 		get
 		{
 			ServerManager instance = ServerManager.Instance;
-			if (!DateTime.TryParse(instance.PlayerData.RegistrationTime, out var result))
+			if (!DateTime.TryParse(instance.PlayerData.RegistrationTime, out var registered))
 			{
 				return string.Empty;
 			}
 			// The offset is added before formatting, and the code is assumed to have at least 3
 			// digits. The registration month picks a two-letter pair that goes around the first
 			// three digits, e.g. id 100000 in January gives "A223X455".
-			string text = (instance.PlayerID + 123455).ToString();
-			string text2 = REGISTER_MONTH_ID_TABLE[result.Month - 1];
-			return text2[0] + text.Substring(0, 3) + text2[1] + text.Substring(3, text.Length - 3);
+			string digits = (instance.PlayerID + 123455).ToString();
+			string letters = REGISTER_MONTH_ID_TABLE[registered.Month - 1];
+			return letters[0] + digits.Substring(0, 3) + letters[1] + digits.Substring(3, digits.Length - 3);
 		}
 	}
 
@@ -1299,47 +1299,47 @@ public class CapsaUtilities
 		{
 			return;
 		}
-		foreach (CardObject item in playerHand)
+		foreach (CardObject card in playerHand)
 		{
-			item.CardMiddle.color = color;
+			card.CardMiddle.color = color;
 		}
 	}
 
 	public static int CalculatePropertySellPrice(PropertyData data)
 	{
-		int num = data.Price;
+		int price = data.Price;
 		if (data.PriceType == PriceTagType.Cash)
 		{
 			// Cash prices are scaled by 10000; other price types sell for the price less 10%
 			// rounded down, e.g. 95 gives 95-9 = 86.
-			num *= 10000;
+			price *= 10000;
 		}
 		else
 		{
-			num -= Mathf.FloorToInt(0.1f * (float)num);
+			price -= Mathf.FloorToInt(0.1f * (float)price);
 		}
-		return num;
+		return price;
 	}
 
 	public static string pathForDocumentsFile(string filename)
 	{
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			string text = Application.persistentDataPath;
+			string folder = Application.persistentDataPath;
 			// On iOS the file goes in the Documents folder.
-			text = Path.Combine(text, filename);
-			return text;
+			folder = Path.Combine(folder, filename);
+			return folder;
 		}
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			string text2 = Application.persistentDataPath;
+			string folder = Application.persistentDataPath;
 			// On Android and in the editor, the file goes in the parent of the data folder.
-			text2 = text2.Substring(0, text2.LastIndexOf('/'));
-			return Path.Combine(text2, filename);
+			folder = folder.Substring(0, folder.LastIndexOf('/'));
+			return Path.Combine(folder, filename);
 		}
-		string text3 = Application.dataPath;
-		text3 = text3.Substring(0, text3.LastIndexOf('/'));
-		return Path.Combine(text3, filename);
+		string dataFolder = Application.dataPath;
+		dataFolder = dataFolder.Substring(0, dataFolder.LastIndexOf('/'));
+		return Path.Combine(dataFolder, filename);
 	}
 
 	public static void writeFaceBookData()
@@ -1351,11 +1351,11 @@ public class CapsaUtilities
 	public static void readFaceBookData()
 	{
 		_fbInviteData.Clear();
-		string @string = PlayerPrefs.GetString("InviteFacebookUser", "{}");
+		string json = PlayerPrefs.GetString("InviteFacebookUser", "{}");
 		// A stored JSON "null" or an empty string leaves the dictionary empty after Clear.
-		if (!@string.Equals("null") && @string.Length > 0)
+		if (!json.Equals("null") && json.Length > 0)
 		{
-			_fbInviteData = JsonConvert.DeserializeObject<Dictionary<string, int>>(@string);
+			_fbInviteData = JsonConvert.DeserializeObject<Dictionary<string, int>>(json);
 		}
 	}
 
@@ -1368,20 +1368,20 @@ public class CapsaUtilities
 	public static void readBankruptFaceBookData()
 	{
 		_fbBankruptInviteData.Clear();
-		string @string = PlayerPrefs.GetString("InviteBankruptFacebookUser", "{}");
-		if (!@string.Equals("null") && @string.Length > 0)
+		string json = PlayerPrefs.GetString("InviteBankruptFacebookUser", "{}");
+		if (!json.Equals("null") && json.Length > 0)
 		{
-			_fbBankruptInviteData = JsonConvert.DeserializeObject<Dictionary<string, int>>(@string);
+			_fbBankruptInviteData = JsonConvert.DeserializeObject<Dictionary<string, int>>(json);
 		}
 	}
 
 	public static void readFaceBookMyData()
 	{
 		_fbmysterData.Clear();
-		string @string = PlayerPrefs.GetString("MysterFacebookUser", "{}");
-		if (!@string.Equals("null") && @string.Length > 0)
+		string json = PlayerPrefs.GetString("MysterFacebookUser", "{}");
+		if (!json.Equals("null") && json.Length > 0)
 		{
-			_fbmysterData = JsonConvert.DeserializeObject<Dictionary<string, int>>(@string);
+			_fbmysterData = JsonConvert.DeserializeObject<Dictionary<string, int>>(json);
 		}
 	}
 
@@ -1408,9 +1408,9 @@ public class CapsaUtilities
 		Debug.Log("GetUSDPrice : " + currency + " " + money);
 		// Only IDR is converted, at a fixed 13000 per dollar; any other currency is returned
 		// unchanged.
-		float num = ((!currency.Equals("IDR")) ? money : (money / 13000f));
-		Debug.Log("price  : " + num);
-		return num;
+		float usdPrice = ((!currency.Equals("IDR")) ? money : (money / 13000f));
+		Debug.Log("price  : " + usdPrice);
+		return usdPrice;
 	}
 
 	public static void SetLocalPush(int id, string title, string message, int leftsec)
