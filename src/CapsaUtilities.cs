@@ -63,13 +63,12 @@ public class CapsaUtilities
 		}
 		// Grades come in steps of 10 with three divisions each; e.g. grade 20 division 2 gives
 		// (2-1)*3+1 = 4. Grade 0 has its own frame 0.
-		int num = (grade / 10 - 1) * 3 + (division - 1);
-		return num;
+		return (grade / 10 - 1) * 3 + (division - 1);
 	}
 
 	public static long ConvertServerTicksToClientTicks(long serverTicks)
 	{
-		long ticks = serverTicks * 10000000L;
+		long ticks = serverTicks * TimeSpan.TicksPerSecond;
 		// Server time is whole seconds since 1970-01-01; one second is 10,000,000 ticks.
 		return ticks + new DateTime(1970, 1, 1).Ticks;
 	}
@@ -112,17 +111,17 @@ public class CapsaUtilities
 			// Cuts down to hundredths of a thousand, then keeps at most 4 characters. E.g. 12345
 			// gives "12.34"→"12.3K" and 1500 gives "1.50"→"1.5K". Negative input shows the same as
 			// positive.
-			string thousands = $"{Math.Round((double)Mathf.Floor((float)number / 10f) / 100.0, 2):N2}".Replace(".00", string.Empty);
+			string thousands = $"{Math.Round(Mathf.Floor(number / 10f) / 100.0, 2):N2}".Replace(".00", string.Empty);
 			result = (thousands.Substring(0, Mathf.Min(4, thousands.Length)) + "K").Replace(".K", "K");
 		}
 		else if (number < 1000000000)
 		{
-			string millions = $"{Math.Round((double)Mathf.Floor((float)number / 10000f) / 100.0, 2):N2}".Replace(".00", string.Empty);
+			string millions = $"{Math.Round(Mathf.Floor(number / 10000f) / 100.0, 2):N2}".Replace(".00", string.Empty);
 			result = (millions.Substring(0, Mathf.Min(4, millions.Length)) + "M").Replace(".M", "M");
 		}
 		else
 		{
-			string billions = $"{Math.Round((double)Mathf.Floor((float)number / 10000000f) / 100.0, 2):N2}".Replace(".00", string.Empty);
+			string billions = $"{Math.Round(Mathf.Floor(number / 10000000f) / 100.0, 2):N2}".Replace(".00", string.Empty);
 			result = (billions.Substring(0, Mathf.Min(4, billions.Length)) + "B").Replace(".B", "B");
 		}
 		return result;
@@ -171,7 +170,7 @@ public class CapsaUtilities
 		{
 			if (i > 0)
 			{
-				step += step * 0.17000000178813934;
+				step += step * 0.17f;
 			}
 			total += step;
 			_expTable.Add((long)total);
@@ -282,8 +281,7 @@ public class CapsaUtilities
 		{
 			// Card enum orders by value first, then suit D<C<H<S, so 0..51 with value*4+suit; e.g.
 			// ace of spades is 12*4+3 = 51.
-			int result = cardValue * 4 + cardSuit;
-			return result;
+			return cardValue * 4 + cardSuit;
 		}
 		return -1;
 	}
@@ -358,8 +356,7 @@ public class CapsaUtilities
 		// two-pair or trips score and is returned below.
 		if (sameValue == -1)
 		{
-			int num4 = -162 + HighCardmax(playerHand);
-			return num4;
+			return -162 + HighCardmax(playerHand);
 		}
 		return sameValue;
 	}
@@ -418,7 +415,6 @@ public class CapsaUtilities
 		{
 			if (IsSameSuit(playerHand))
 			{
-				_comboCandidate = new List<CardObject>();
 				_comboCandidate = playerHand;
 				// Score uses the fifth card as given, not the highest one, so the result depends
 				// on the caller's card order.
@@ -439,8 +435,6 @@ public class CapsaUtilities
 		Dictionary<int, List<int>> byValue = new Dictionary<int, List<int>>();
 		for (int i = 0; i < playerHand.Count; i++)
 		{
-			GetCardValue(playerHand[i].CardCode);
-			GetCardEnum(playerHand[i].CardCode);
 			if (byValue.ContainsKey(GetCardValue(playerHand[i].CardCode)))
 			{
 				byValue[GetCardValue(playerHand[i].CardCode)].Add(GetCardEnum(playerHand[i].CardCode));
@@ -453,29 +447,24 @@ public class CapsaUtilities
 		}
 		if (byValue.Count == 2)
 		{
-			using (Dictionary<int, List<int>>.Enumerator enumerator = byValue.GetEnumerator())
+			foreach (KeyValuePair<int, List<int>> group in byValue)
 			{
-				while (enumerator.MoveNext())
+				if (group.Value.Count > 3)
 				{
-					KeyValuePair<int, List<int>> current = enumerator.Current;
-					if (current.Value.Count > 3)
-					{
-						SetSameCardCombo(playerHand);
-						// Index 3 is the fourth card of that value, added in hand order.
-						return current.Value[3] + 156;
-					}
-					if (current.Value.Count == 3)
-					{
-						_comboCandidate = new List<CardObject>();
-						_comboCandidate = playerHand;
-						return current.Value[2] + 104;
-					}
-					// A 3-card hand with two values is a pair plus a single.
-					if (current.Value.Count == 2 && playerHand.Count == 3)
-					{
-						SetSameCardCombo(playerHand);
-						return -107 + current.Key;
-					}
+					SetSameCardCombo(playerHand);
+					// Index 3 is the fourth card of that value, added in hand order.
+					return group.Value[3] + 156;
+				}
+				if (group.Value.Count == 3)
+				{
+					_comboCandidate = playerHand;
+					return group.Value[2] + 104;
+				}
+				// A 3-card hand with two values is a pair plus a single.
+				if (group.Value.Count == 2 && playerHand.Count == 3)
+				{
+					SetSameCardCombo(playerHand);
+					return -107 + group.Key;
 				}
 			}
 			return -1;
@@ -1029,8 +1018,7 @@ public class CapsaUtilities
 		{
 			hand.Sort(new ValueCardOrder());
 		}
-		List<List<CardObject>> pairs = new List<List<CardObject>>();
-		pairs = GetPairs(hand, false, 0);
+		List<List<CardObject>> pairs = GetPairs(hand, false, 0);
 		if (pairs == null)
 		{
 			return null;
@@ -1255,10 +1243,9 @@ public class CapsaUtilities
 	{
 		if (_systemCopyBufferProperty == null)
 		{
-			Type typeFromHandle = typeof(GUIUtility);
 			// GUIUtility.systemCopyBuffer is read by reflection as a non-public static property;
 			// the result is cached after the first lookup.
-			_systemCopyBufferProperty = typeFromHandle.GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic);
+			_systemCopyBufferProperty = typeof(GUIUtility).GetProperty("systemCopyBuffer", BindingFlags.Static | BindingFlags.NonPublic);
 			if (_systemCopyBufferProperty == null)
 			{
 				throw new Exception("Can't access internal member 'GUIUtility.systemCopyBuffer' it may have been removed / renamed");
@@ -1271,13 +1258,11 @@ public class CapsaUtilities
 	{
 		get
 		{
-			PropertyInfo systemCopyBufferProperty = GetSystemCopyBufferProperty();
-			return (string)systemCopyBufferProperty.GetValue(null, null);
+			return (string)GetSystemCopyBufferProperty().GetValue(null, null);
 		}
 		set
 		{
-			PropertyInfo systemCopyBufferProperty = GetSystemCopyBufferProperty();
-			systemCopyBufferProperty.SetValue(null, value, null);
+			GetSystemCopyBufferProperty().SetValue(null, value, null);
 		}
 	}
 
@@ -1285,12 +1270,12 @@ public class CapsaUtilities
 
 	public static Color MakeColor(byte red, byte green, byte blue)
 	{
-		return new Color((float)(int)red / 255f, (float)(int)green / 255f, (float)(int)blue / 255f);
+		return new Color(red / 255f, green / 255f, blue / 255f);
 	}
 
 	public static Color MakeColor(byte red, byte green, byte blue, byte alpha)
 	{
-		return new Color((float)(int)red / 255f, (float)(int)green / 255f, (float)(int)blue / 255f, (float)(int)alpha / 255f);
+		return new Color(red / 255f, green / 255f, blue / 255f, alpha / 255f);
 	}
 
 	public static void ColorCardList(List<CardObject> playerHand, Color color)
@@ -1316,7 +1301,7 @@ public class CapsaUtilities
 		}
 		else
 		{
-			price -= Mathf.FloorToInt(0.1f * (float)price);
+			price -= Mathf.FloorToInt(0.1f * price);
 		}
 		return price;
 	}
@@ -1327,8 +1312,7 @@ public class CapsaUtilities
 		{
 			string folder = Application.persistentDataPath;
 			// On iOS the file goes in the Documents folder.
-			folder = Path.Combine(folder, filename);
-			return folder;
+			return Path.Combine(folder, filename);
 		}
 		if (Application.platform == RuntimePlatform.Android)
 		{
