@@ -722,9 +722,9 @@ public class ArrangeCard : MonoBehaviour
         Image sw = _comboFinger[1];
         _comboFinger[1] = _comboFinger[2];
         _comboFinger[2] = sw;
-        Image japrak = bgArr[1];
+        Image bg = bgArr[1];
         bgArr[1] = bgArr[2];
-        bgArr[2] = japrak;
+        bgArr[2] = bg;
     }
 
     public void TimeOverPlayer()

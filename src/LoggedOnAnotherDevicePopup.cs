@@ -43,9 +43,9 @@ public class LoggedOnAnotherDevicePopup : Popup
 				// The label changes only when the whole-second value drops. With 5 seconds it
 				// shows 5, then 4 once the remaining time falls below 5.0, and so on down to 0.
 				if (0f < this._remainWaitTimeSec) {
-					int num = (int)this._remainWaitTimeSec;
-					if (num < this._storedWaitTimeSec) {
-						this._storedWaitTimeSec = num;
+					int wholeSeconds = (int)this._remainWaitTimeSec;
+					if (wholeSeconds < this._storedWaitTimeSec) {
+						this._storedWaitTimeSec = wholeSeconds;
 						this._waitTimeText.text = this.CreateMessage ();
 					}
 				} else {

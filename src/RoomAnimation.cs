@@ -70,7 +70,7 @@ public class RoomAnimation : MonoBehaviour{
 		SetDistributionPos();
 
 		GameObject[] go = new GameObject[_cardDistribute.Length];
-		int pcc = 0; //player cardcount
+		int playerCardCount = 0; //player cardcount
 		// Groups are indexed by seat, not by player index; a seat whose player is empty stays
 		// null, so later lookups by seat must allow for that.
 		_playerGroup = new GameObject[4];
@@ -106,20 +106,20 @@ public class RoomAnimation : MonoBehaviour{
 					cardI.sortingLayerName = sLayer;
 
 					// Only slots tagged "Player" belong to the local player; those show the front
-					// face, and pcc walks cardValue in deal order, so cardValue needs at least 13
-					// entries.
+					// face, and playerCardCount walks cardValue in deal order, so cardValue needs at
+					// least 13 entries.
 					if (_cardDistribute[cnt].CompareTag("Player")) {
 						go[cnt].transform.GetChild(2).gameObject.SetActive(false);
 						GameObject frontLayer = go[cnt].transform.GetChild(1).gameObject;
 
-						_cardManager.AssignCardSprite(frontLayer.transform.GetChild(0).GetComponent<Image>(), cardValue[pcc]);
+						_cardManager.AssignCardSprite(frontLayer.transform.GetChild(0).GetComponent<Image>(), cardValue[playerCardCount]);
 						frontLayer.SetActive(true);
 
 						// The negative X scale mirrors the card at 70% size; the zero duration
 						// applies it at once.
 						go[cnt].transform.DOScaleX(-0.7f, 0);
 						go[cnt].transform.DOScaleY(0.7f, 0);
-						pcc++;
+						playerCardCount++;
 					}
 
 					go[cnt].transform.DOMove(_cardDistribute[cnt].position, 0.3f);
@@ -170,7 +170,7 @@ public class RoomAnimation : MonoBehaviour{
 		SetDistributionPos();
 
 		GameObject[] go = new GameObject[_cardDistribute.Length];
-		int pcc = 0; //player cardcount
+		int playerCardCount = 0; //player cardcount
 		_playerGroup = new GameObject[4];
 		for (int i = 0; i < 4; i++) {
 			var seat = RoomScene.Instance.Players[i].Seat;
@@ -212,12 +212,12 @@ public class RoomAnimation : MonoBehaviour{
 						go[cnt].transform.GetChild(2).gameObject.SetActive(false);
 						GameObject frontLayer = go[cnt].transform.GetChild(1).gameObject;
 
-						_cardManager.AssignCardSprite(frontLayer.transform.GetChild(0).GetComponent<Image>(), cardValue[pcc]);
+						_cardManager.AssignCardSprite(frontLayer.transform.GetChild(0).GetComponent<Image>(), cardValue[playerCardCount]);
 						frontLayer.SetActive(true);
 
 						go[cnt].transform.DOScaleX(-0.7f, 0);
 						go[cnt].transform.DOScaleY(0.7f, 0);
-						pcc++;
+						playerCardCount++;
 					}
 					cnt++;
 				}
@@ -419,27 +419,27 @@ public class RoomAnimation : MonoBehaviour{
 
 			RoomScene.Instance.SetActiveCountdown(false);
 
-			// cards is read from the end in per-row chunks: with ffir at 12, row 0 (3 cards,
+			// cards is read from the end in per-row chunks: with lastUnread at 12, row 0 (3 cards,
 			// cntCardRow 2) reads indices 10 to 12, and row 1 (5 cards) reads indices 5 to 9.
-			int ffir = 12;
+			int lastUnread = 12;
 			for (int i = 0; i < 3; i++){
 				Transform groupRow = _player[seat].GetChild(i);
 				int cntCardRow = groupRow.childCount - 1;
-				int clC = ffir - cntCardRow;
+				int cardIndex = lastUnread - cntCardRow;
 				string pattern = "";
 				// comboName holds one digit per row in reverse order, so row i reads character 2 -
 				// i.
 				pattern = CapsaUtilities.GetComboName(int.Parse(comboName[2 - i].ToString()));
 				for (int j = cntCardRow; j >= 0; j--){
-					groupRow.GetChild(j).name = cards[clC];
+					groupRow.GetChild(j).name = cards[cardIndex];
 					if (!_badArrange[seat] || seat == 0) {
-						_cardManager.AssignCardSprite(groupRow.GetChild(j).GetChild(1).GetChild(0).GetComponent<Image>(), cards[clC]);
+						_cardManager.AssignCardSprite(groupRow.GetChild(j).GetChild(1).GetChild(0).GetComponent<Image>(), cards[cardIndex]);
 					}
 
 					SetCompareResult(_player[seat].GetChild(3 + i).gameObject, coins[i], pattern);
 
-					clC++;
-					ffir--;
+					cardIndex++;
+					lastUnread--;
 				}
 				if (player == ServerManager.Instance.PlayerID) {
 					if (_badArrange[seat]) {

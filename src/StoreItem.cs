@@ -44,10 +44,10 @@ public class StoreItem : MonoBehaviour
     {
         // Splits seconds into h:m:s. 3725 gives 01:02:05. Hours are not wrapped, so 90000 gives
         // 25:00:00.
-        long num = leftTime % 60L;
-        long num2 = leftTime / 60L % 60L;
-        long num3 = leftTime / 3600L;
-        this.offerTimeText.text = num3.ToString("00") + ":" + num2.ToString("00") + ":" + num.ToString("00");
+        long seconds = leftTime % 60L;
+        long minutes = leftTime / 60L % 60L;
+        long hours = leftTime / 3600L;
+        this.offerTimeText.text = hours.ToString("00") + ":" + minutes.ToString("00") + ":" + seconds.ToString("00");
     }
 
     public void ClickBuyCoin()
@@ -133,38 +133,38 @@ public class StoreItem : MonoBehaviour
         }
         // An unknown or missing tier falls back to index 0. The three sprite lists need seven
         // entries to cover every tier.
-        int num = 0;
+        int tier = 0;
         if (data.displayTier == "DTIR0010")
         {
-            num = 0;
+            tier = 0;
         }
         else if (data.displayTier == "DTIR0020")
         {
-            num = 1;
+            tier = 1;
         }
         else if (data.displayTier == "DTIR0030")
         {
-            num = 2;
+            tier = 2;
         }
         else if (data.displayTier == "DTIR0040")
         {
-            num = 3;
+            tier = 3;
         }
         else if (data.displayTier == "DTIR0050")
         {
-            num = 4;
+            tier = 4;
         }
         else if (data.displayTier == "DTIR0060")
         {
-            num = 5;
+            tier = 5;
         }
         else if (data.displayTier == "DTIR0070")
         {
-            num = 6;
+            tier = 6;
         }
-        this.itemBG.sprite = this.itemBgList[num];
-        this.itemButton.sprite = this.itemButtonList[num];
-        this.itemImage.sprite = this.itemImageList[num];
+        this.itemBG.sprite = this.itemBgList[tier];
+        this.itemButton.sprite = this.itemButtonList[tier];
+        this.itemImage.sprite = this.itemImageList[tier];
     }
 
     public Text coinText;
