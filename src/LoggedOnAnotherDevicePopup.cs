@@ -24,7 +24,7 @@ public class LoggedOnAnotherDevicePopup : Popup
 	/// </summary>
 	private void OnEnable ()
 	{
-		if (!(this._waitTimeText == null)) {
+		if (this._waitTimeText != null) {
 			this._remainWaitTimeSec = this._waitTimeSec;
 			this._storedWaitTimeSec = (int)this._waitTimeSec;
 			this._waitTimeText.text = this.CreateMessage ();
@@ -37,7 +37,7 @@ public class LoggedOnAnotherDevicePopup : Popup
 	/// </summary>
 	private void Update ()
 	{
-		if (!(this._waitTimeText == null)) {
+		if (this._waitTimeText != null) {
 			if (0f < this._remainWaitTimeSec) {
 				this._remainWaitTimeSec -= UnityEngine.Time.unscaledDeltaTime;
 				// The label changes only when the whole-second value drops. With 5 seconds it
