@@ -19,6 +19,13 @@ public class TableTests : GameSession
         return me;
     }
 
+    /// <summary>From the lobby to the table list, once it lists two tables.</summary>
+    static void ToFindRoomScene()
+    {
+        Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
+    }
+
     /// <summary>Play now from the lobby to a full table.</summary>
     internal static RoomScene PlayNow()
     {
@@ -65,8 +72,7 @@ public class TableTests : GameSession
     public void FindingATableListsFiltersFollowsAndJoinsIt()
     {
         var me = ReachLobby();
-        Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
-        Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
+        ToFindRoomScene();
         // The ladder starts at the stake the lobby recommends (2K for 100,000 coins); its tables seat
         // computer players.
         Assert.Equal(2000, FindRoomScene.Instance.controllPanelView.controllBar.selectedRoom.BaseBet);
@@ -176,8 +182,7 @@ public class TableTests : GameSession
     public void ACreatedRoomChatsGivesDecorationsAndIsLeft()
     {
         var me = ReachLobby();
-        Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
-        Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
+        ToFindRoomScene();
         Assert.Null(EngineHost.Command("call FindRoomScene.ShowCreateRoomPopup"));
         EngineHost.RunFor(1);
         Assert.Null(EngineHost.Command("call CreateRoomPopup.CreateButton_Click"));
@@ -281,8 +286,7 @@ public class TableTests : GameSession
     {
         var me = ReachLobby();
         // A listed table, where three computer players sit before me.
-        Assert.Null(EngineHost.Command("call MainMenuScene.GoToFindRoomScene"));
-        Assert.True(EngineHost.RunUntil(() => Scene == "FindRoomScene" && Listed.Length >= 2, 10));
+        ToFindRoomScene();
         var table = Listed[0];
         SeatABot(table);
         table.JoinRoom_Click();
