@@ -97,7 +97,7 @@ namespace UnityEngine
                 else if (c is InputField f) sb.Append(" input=").Append(Quote(f.text));
                 if (c is Toggle tg) sb.Append(tg.isOn ? " [on]" : " [off]");
             }
-            IPointerClickHandler h = g.components.OfType<IPointerClickHandler>().FirstOrDefault(c => !(c is Behaviour b) || b.enabled);
+            IPointerClickHandler h = Live<IPointerClickHandler>(g).FirstOrDefault();
             if (h != null) sb.Append(h is Selectable s && !s.IsInteractable() ? " *(off)" : " *");
             bool drag = Live<IDragHandler>(g).Any(), drop = Live<IDropHandler>(g).Any();
             string card = g.components.Select(c => c.GetType().GetField("CardCode")?.GetValue(c) as string).FirstOrDefault(n => !string.IsNullOrEmpty(n))
