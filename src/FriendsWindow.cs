@@ -537,8 +537,8 @@ public class FriendsWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks every selected row that was sent as gifted: adds it to the gift save list once, disables and dims
-    /// it, then writes the save file. It assumes every child has FBFriendStatus.
+    /// Marks every selected row that was sent as gifted: adds it to the gift save list once,
+    /// disables and dims it, then writes the save file. It assumes every child has FBFriendStatus.
     /// </summary>
     void Dim()
     {
