@@ -520,6 +520,10 @@ public class Hand {
    /// order, or 0 if the rank is not held.
    /// </summary>
    private int getSuit(int rank) {
+      // Index 13 (see pick) stands for rank 0.
+      if (rank == 13) {
+        rank = 0;
+      }
 
       Card[] orderCard = (Card[])cards.Clone();
       System.Array.Sort(orderCard, Card.CardSort());

@@ -13,8 +13,7 @@ public class TempSingleton : MonoBehaviour
     {
         get
         {
-            // Destroying any TempSingleton, not only on quit, sets this flag. It is never cleared,
-            // so Instance returns null for the rest of the session.
+            // Set on quit, so scripts destroyed after it get null rather than a new object.
             if (applicationIsQuitting)
             {
                 Debug.LogWarning("[TempSingleton] Instance already destroyed on application quit.");
@@ -46,7 +45,7 @@ public class TempSingleton : MonoBehaviour
         }
     }
 
-    public void OnDestroy()
+    public void OnApplicationQuit()
     {
         applicationIsQuitting = true;
     }

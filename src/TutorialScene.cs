@@ -254,12 +254,12 @@ public class TutorialScene : Scene
                 if ((StringDataManager.ActiveLanguages == Languages.EN || StringDataManager.ActiveLanguages == Languages.ID)
                     && _img01_1.GetComponentInChildren<Image>().sprite.name != "img01_1")
                 {
-					_img01_1.GetComponentInChildren<Image>().sprite = _sprImg01;
+					_img01_1.GetComponentInChildren<Image>().sprite = _sprImg01_1;
 				}
                 else if(StringDataManager.ActiveLanguages == Languages.CN
                     && _img01_1.GetComponentInChildren<Image>().sprite.name != "img01_1_cn")
                 {
-                    _img01_1.GetComponentInChildren<Image>().sprite = _sprImg01_cn;
+                    _img01_1.GetComponentInChildren<Image>().sprite = _sprImg01_1_cn;
                 }
 
                 _img01_1.GetComponentInChildren<Image>().SetNativeSize();

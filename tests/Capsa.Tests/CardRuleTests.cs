@@ -32,7 +32,8 @@ public class CardRuleTests
             ("D2 C3 H4 S5 D6", 5),
             ("S9 H13 S12 S11 S10", 5),
             ("S1 H2 S3 S4 S5", 5),   // ace-to-five ranks under ten-to-ace only
-            ("S1 H13 S12 S11 S10", 5),
+            ("H1 H13 S12 S11 S10", 5),
+            ("S1 H13 S12 S11 S10", 5),   // the spade ace beats the heart
             ("H3 H6 H9 H12 H1", 6),
             ("S2 S4 S6 S8 S10", 6),  // a flush is rated by its suit first
             ("S3 H3 D3 C5 S5", 7),

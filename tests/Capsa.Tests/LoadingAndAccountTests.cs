@@ -269,6 +269,7 @@ public class LoadingAndAccountTests : StandInTest
         {
             Do("call TutorialScene.OnClickNext");
             Assert.Equal(page, TutorialScene._curTutorialPage);
+            if (page == 8) Assert.Same(t._sprImg01_1_cn, t._img01_1.GetComponentInChildren<Image>().sprite);
         }
         Assert.Empty(EngineHost.Exceptions);
         Assert.True(t._finishexitButton.activeSelf && !t._nextButton.activeSelf);
